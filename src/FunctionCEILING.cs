@@ -1,0 +1,47 @@
+using System;
+
+namespace Docs.Excel
+{
+    class FunctionCEILING:Function
+    {
+        public FunctionCEILING(int locationId)
+        {
+            string[] LocalizedNames = { "CEILING", "AVRUND.GJELDENDE.MULTIPLUM",
+                                          "OBERGRENZE", "MULTIPLO.SUPERIOR", "PLAFOND", 
+                                          "ARROTONDA.ECCESSO", "ARRED.EXCESSO" };
+            _ID = 288;
+            _Name = "CEILING";
+            this.LocalName = LocalizedNames[locationId];
+            _MinPar = 2;
+            _MaxPar = 2;
+            _RetClass = 'V';
+            _ParamClass = new char[_MaxPar];
+            _ParamClass[0] = 'V';
+            _ParamClass[1] = 'V';
+        }
+        public override object Calculate(object[] Values)
+        {
+            double[] theValues = Functions.ObjectToDouble(Values);
+            // Values holds arguments last first, so theValues[1] is the number and theValues[0]
+            // the significance.
+            return this.Calculate(theValues[1], theValues[0]);
+        }
+        /// <summary>
+        /// Rounds value1 up to a multiple of value2 when the quotient has a fraction: 7 and 3 give
+        /// 9, -7 and 3 give -3.
+        /// </summary>
+        public object Calculate(double value1, double value2)
+        {
+            // A zero value2 makes the result NaN.
+            double valueAfter = value1 / value2;
+            double valueIntegerPart = Math.Truncate(valueAfter);
+            if (valueAfter-valueIntegerPart!=0)
+            {
+                valueIntegerPart++;
+            }
+            double Result = valueIntegerPart*value2;
+            return Result;
+            
+        }
+    }
+}

@@ -1,0 +1,276 @@
+namespace Docs.Excel
+{
+	using System;
+	using System.Drawing;
+	using System.Collections.Generic;
+	using Enums;
+	using Docs.Services;
+
+	/// <summary>
+	/// Converts an sRGB colour to CIE XYZ on a 0 to 100 scale, so colours can be compared. Example:
+	/// white gives about X 95.05, Y 100, Z 108.88.
+	/// </summary>
+	struct XYZColor
+	{
+		public XYZColor(Color color) {
+			double r = (double)color.R / 255;
+			double g = (double)color.G / 255;
+			double b = (double)color.B / 255;
+			// Removes the sRGB gamma curve. Channels at or below 0.04045 lie on the linear part of
+			// the curve.
+			if (r > 0.04045)
+				r = Math.Pow((r + 0.055) / 1.055, 2.4);
+			else
+				r = r / 12.92;
+			if (g > 0.04045)
+				g = Math.Pow((g + 0.055) / 1.055, 2.4);
+			else
+				g = g / 12.92;
+			if (b > 0.04045)
+				b = Math.Pow((b + 0.055) / 1.055, 2.4);
+			else
+				b = b / 12.92;
+
+			r = r * 100;
+			g = g * 100;
+			b = b * 100;
+			X = r * 0.4124564 + g * 0.3575761 + b * 0.1804375;
+			Y = r * 0.2126729 + g * 0.7151522 + b * 0.0721750;
+			Z = r * 0.0193339 + g * 0.1191920 + b * 0.9503041;
+		}
+
+    public double X, Y, Z;
+	}
+
+	/// <summary>
+	/// A shared Graphics object on a 1×1 bitmap, created on first use. It is used to measure text
+	/// without a visible surface.
+	/// </summary>
+	internal class Canvas
+	{
+		#region Fields
+
+		private static Canvas canvas;
+		private static volatile bool isInitialized;
+		private Graphics graphics;
+
+		#endregion
+
+		#region Constructor
+
+		private Canvas()
+		{
+			graphics = Graphics.FromImage(new Bitmap(1,1));
+		}
+
+		#endregion Constructor
+
+		#region Public methods
+
+		public static void Initialized()
+		{
+			if(!isInitialized)
+			{
+				isInitialized = true;
+				canvas = new Canvas();
+			}
+		}
+
+		#endregion Public methods
+
+		#region Properties
+
+		public static Graphics Graphics
+		{
+			get
+			{
+				if(!isInitialized)
+				{
+					Initialized();
+				}
+				return canvas.graphics;
+			}
+		}
+
+		#endregion Properties
+	}
+
+	internal class HtmlCellDescriptor
+	{
+		#region Fields
+
+		public List<Leaf> leafs;
+		public HtmlStyle Style;
+		public Size bounds;
+		public bool widthIsSetsFromAttributes;
+		public bool heightIsSetsFromAttributes;
+		public int RowSpan;
+		public int ColSpan;
+		public bool ContinueRowSpan;
+		public bool ContinueColSpan;
+		#endregion
+
+		#region Constructor
+
+		public HtmlCellDescriptor() 
+		{
+			leafs = new List<Leaf>();
+			bounds = new Size();
+			widthIsSetsFromAttributes = false;
+			heightIsSetsFromAttributes = false;
+			this.RowSpan = 0;
+			this.ColSpan = 0;
+			this.ContinueRowSpan = false;
+			this.ContinueColSpan = false;
+		}
+
+		/// <summary>
+		/// A width set in the style replaces the width argument and is resolved against
+		/// availableWidth. A height set in the style is only flagged, and bounds keeps the height
+		/// argument.
+		/// </summary>
+		public HtmlCellDescriptor(int width,int height,HtmlStyle style,int availableWidth) : this()
+		{
+			this.bounds = new Size(width,height);
+			this.Style = new HtmlStyle(style);
+			if(Style.Width != string.Empty)
+			{
+				this.bounds.Width = Style.GetWidth(availableWidth);
+				widthIsSetsFromAttributes = true;
+			}
+			if(Style.Height != string.Empty)
+			{
+				heightIsSetsFromAttributes = true;
+			}
+		}
+
+		#endregion Constructor
+
+		#region Public methods
+
+		/// <summary>
+		/// If actualWidth is wider than the content, the cell takes that width and the content
+		/// height. If it is narrower, leaves other than tables are laid out again at the new width
+		/// and their heights are added to the current bounds.Height. If it is equal, the cell takes
+		/// the content size.
+		/// </summary>
+		public void Transform(int actualWidth)
+		{
+			Size CS = ContainSize;
+			if(actualWidth > CS.Width)
+			{
+				this.bounds.Height = CS.Height;
+				this.bounds.Width = actualWidth;
+			}
+			else
+			{
+				if(actualWidth < CS.Width)
+				{
+					this.bounds.Width = actualWidth;
+
+					if(leafs.Count > 0)
+					{
+						for(int i = 0;i < leafs.Count;i++)
+						{
+							if(leafs[i].LeafType != ELeafType.Table)
+							{
+								leafs[i].availableWidth = actualWidth;
+								leafs[i].RecountSize();
+								this.bounds.Height += leafs[i].LeafSize.Height;
+							}
+						}
+					}
+
+				}
+				else
+				{
+					this.bounds = ContainSize;
+				}
+			}
+		}
+
+		public void SetHeight()
+		{
+			if(leafs.Count > 0)
+			{
+				int size = 0;
+
+				for(int i = 0;i < leafs.Count;i++)
+				{
+					if(leafs[i].LeafType == ELeafType.Table || leafs[i].LeafType == ELeafType.Image)
+					{
+						size += leafs[i].ContainSize.Height;	
+					}		
+					else
+					{
+						size += leafs[i].LeafSize.Height;
+					}
+					leafs[i].LeafSize.Width = bounds.Width;
+				}
+
+				// If no leaf reports a height, the cell height is shared evenly and the fractions
+				// are truncated. Example: 100 split over 3 leaves gives 33 each. Leaves are
+				// stretched in proportion only when the content is shorter than the cell. Example:
+				// with leaf heights adding to 50, a cell of 100 and a leaf of 20, that leaf
+				// becomes 40.
+				if(size == 0)
+				{
+					float avg = (float)bounds.Height / (float)leafs.Count;
+					for(int i = 0;i < leafs.Count;i++)
+					{
+						leafs[i].SetHeight((int)avg);
+					}
+				}
+				else
+				{
+					if(size < bounds.Height)
+					{
+						for(int i = 0;i < leafs.Count;i++)
+						{
+							if(leafs[i].LeafType == ELeafType.Table)
+							{
+								leafs[i].SetHeight((int)((float)leafs[i].ContainSize.Height / (float)size * bounds.Height));
+							}
+							else
+							{
+								leafs[i].SetHeight((int)((float)leafs[i].LeafSize.Height / (float)size * bounds.Height));	
+							}
+						}
+					}
+				}
+			}
+		}					
+
+		#endregion Public methods
+
+		#region Properties
+
+		/// <summary>
+		/// Leaves are stacked, so the width is the widest leaf and the height is the sum of all
+		/// leaf heights.
+		/// </summary>
+		public Size ContainSize
+		{
+			get
+			{
+				Size size = new Size(0,0);
+
+				for(int i = 0; i < leafs.Count;i++)
+				{
+					Size size1 = leafs[i].ContainSize;
+
+					if( size1.Width > size.Width)
+					{
+						Size size2 = leafs[i].ContainSize;
+						size.Width = size2.Width;
+					}
+
+					size.Height = size.Height + (leafs[i].ContainSize.Height);
+				}
+				return size;
+			}
+		}
+
+		#endregion Properties
+	}
+}

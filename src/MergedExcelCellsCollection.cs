@@ -1,0 +1,122 @@
+using System;           
+using System.Collections.Generic;
+using System.IO; 
+
+namespace Docs.Excel
+{
+    /// <summary>
+    /// Contains collection of merged cells.
+    /// </summary>
+	internal class MergedExcelCellsCollection
+	{
+        /// <summary>
+        /// Num must equal MergedCells.Count. WriteTo declares the length from Num but writes every
+        /// entry in the list. The constructors and AddMergedCells keep the two in step.
+        /// </summary>
+        private short Num;
+        private List<MergedExcelCells> MergedCells;
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="Biff">Generic biff record.</param>
+        public MergedExcelCellsCollection(GenericBiff Biff)
+        {
+            try
+            {
+                MergedCells = new List<MergedExcelCells>();
+                Stream DataStream = new MemoryStream(Biff.Data);
+                BinaryReader reader = new BinaryReader(DataStream);
+                // The 16-bit count comes first. Each range is then consumed from the same reader
+                // in turn.
+                Num = reader.ReadInt16();
+                for (int i = 0; i < Num; i++)
+                {                    
+                    MergedCells.Add(new MergedExcelCells(reader));   
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new ExcelDataFormatException("Invalid data of MergedCells record.", ex);
+            }
+        }
+
+
+        public MergedExcelCellsCollection()
+        {            
+            Num = 0;
+            MergedCells = new List<MergedExcelCells>();
+        }
+
+        public MergedExcelCellsCollection(MergedExcelCellsCollection prototip)
+        {
+            this.Num = prototip.Num;
+            MergedCells = new List<MergedExcelCells>();
+            for (int i = 0; i < prototip.MergedCells.Count; i++)
+            {
+                // A new MergedExcelCells is built from each entry rather than sharing the
+                // prototype's objects.
+                MergedCells.Add(new MergedExcelCells(prototip.MergedCells[i]));
+            }
+        }
+
+        /// <summary>
+        /// Gets element of collection of this object for the defined index. 
+        /// </summary>
+        /// <param name="Index">Index of get.</param>
+        /// <returns>Return object from collection that contains in this object in the indexed position.</returns>
+        public MergedExcelCells this[int Index]
+        {
+            get 
+            { 
+                return MergedCells[Index]; 
+            }
+        }
+
+        /// <summary>
+        /// A range that Equals one already present is ignored, and Num grows only when an item is
+        /// actually added. Each add scans the whole list.
+        /// </summary>
+        public void AddMergedCells(MergedExcelCells MergedCell)
+        {
+            bool IsCompare = true;
+            foreach (MergedExcelCells MC in MergedCells)
+            {
+                if (MC.Equals(MergedCell))
+                    IsCompare = false;
+            }
+            if (IsCompare == true)
+            {
+                MergedCells.Add(MergedCell);
+              Num++;
+            }
+        }
+
+        /// <summary>
+        /// Get the number of existing elements of this collection.
+        /// </summary>
+        public int Count
+        {
+            get
+            {
+                return Num;
+            }
+        }
+
+        public void WriteTo(WorkbookWriter writer)
+        {
+            writer.NotCryptedWrite((Int16)BiffIdRecords.MERGEDCELLS);
+            // The length is 2 bytes for the count plus 8 per range, so 3 ranges give 26. Each
+            // bound is narrowed to 16 bits when written.
+            writer.NotCryptedWrite((Int16)(2 + Num * 8));
+            writer.Write(Num);
+            foreach (MergedExcelCells Merged in MergedCells)
+            {
+                writer.Write((Int16)Merged.FirstRow);
+                writer.Write((Int16)Merged.LastRow);
+                writer.Write((Int16)Merged.FirstColumn);
+                writer.Write((Int16)Merged.LastColumn);
+            }
+        }
+	}  
+}

@@ -1,0 +1,22 @@
+     
+namespace Docs.Excel
+{
+    /// <summary>
+    /// Contains data of STRUN record.
+    /// </summary>
+    internal struct STRUN
+    {
+        /// <summary>
+        /// One formatting run: the character position where a font starts and that font's index,
+        /// one byte each as RSTRING reads them.
+        /// </summary>
+        public byte firstChar;
+        public byte indexFont;
+
+        public STRUN(byte _fc, byte _if)
+        {
+            firstChar = _fc;
+            indexFont = _if;
+        }
+    }
+}

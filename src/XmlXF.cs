@@ -1,0 +1,9 @@
+namespace Docs.Excel
+{
+    /// <summary>
+    /// Declares no members, so it holds no state.
+    /// </summary>
+    class XmlXf
+    {
+    }
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+
+namespace Docs.Excel {
+    /// <summary>
+    /// Используется для хранения ссылок на __com1__ Workbook.
+    /// </summary>
+    class _3DRefCollection {
+
+        // Instance variable
+        /// <summary>
+        /// Коллекция переменных типа __com1__. Длинна этой коллекции равна длинне
+        /// коллекции переменных типа __com2__.
+        /// </summary>
+        List<Supbook> SupBookList;
+
+        /// <summary>
+        /// Коллекция переменных типа __com1__.
+        /// </summary>
+        List<RefStructures> ExternSheetList;
+
+        // Constructor
+        /// <summary>
+        /// Конструктор по умолчанию.
+        /// Создаёт пустые экземпляры __com1__ и __com2__.
+        /// </summary>
+        public _3DRefCollection () {
+            SupBookList = new List<Supbook> ();
+            ExternSheetList = new List<RefStructures> ();
+        }
+
+        //Method
+
+        /// <summary>
+        /// Проверяет есть ли в SupBookList __com1__, если его нет, то
+        /// добавляет. В любом случае возвращает номер тру __com1__, в
+        /// котором хранится данный тру __com2__.
+        /// </summary>
+        public int Add (Supbook SupBook) {
+            // Supbooks match on NumberOfSheets and OwnWorkbook only. The returned index is the one
+            // refs store in IndSupBookRec.
+            for (int Loop = 0; Loop < SupBookList.Count; Loop++) {
+                if ((SupBookList[Loop].NumberOfSheets == SupBook.NumberOfSheets) &&
+                    (SupBookList[Loop].OwnWorkbook == SupBook.OwnWorkbook))
+                    return Loop;
+            }
+            SupBookList.Add (SupBook);
+            return SupBookList.Count - 1;
+        }
+
+        /// <summary>
+        /// Проверяет есть уже такой refstruct в коллекции, если есть, то
+        /// вовращает его порядковый номер. В противном случае, добавляет
+        /// новый и возвращает его порядковый номер.
+        /// </summary>
+        public int Add (RefStructures RefStructure) {
+            // Matches on all three fields, so identical refs share one index.
+            for (int Loop = 0; Loop < ExternSheetList.Count; Loop++) {
+                if ((ExternSheetList[Loop].IndSupBookRec == RefStructure.IndSupBookRec) &&
+                    (ExternSheetList[Loop].IndFirstSheet == RefStructure.IndFirstSheet) &&
+                    (ExternSheetList[Loop].IndLastSheet == RefStructure.IndLastSheet))
+                    return Loop;
+            }
+            ExternSheetList.Add (RefStructure);
+            return ExternSheetList.Count - 1;
+        }
+
+        /// <summary>
+        /// Appends every ref as is, with no duplicate check, so indexes follow the order of the
+        /// given record.
+        /// </summary>
+        public void Add (ExternSheet ExternSheet) {
+            RefStructures[] RefStructures = ExternSheet.GetREFStructures;
+            for (int i = 0; i < RefStructures.Length; i++)
+                ExternSheetList.Add (RefStructures[i]);
+        }
+
+        /// <summary>
+        /// После вставки нового __com1__ (напримвер при помощи ячейки cel,
+        /// для которой будет использоваться новый __com1__, вызывается метод
+        /// ParseColumnDescriptors из класса ExcelWorkbook) каждый __com1__,
+        /// порядковый номер которого больше чем Index, необходимо соответсвенно
+        /// увеличить.
+        /// </summary>
+        public void ReplaseIndOfSheet (int Index, bool IsAdd) {
+            // +1 when a sheet is inserted, -1 when one is removed.
+            sbyte ReplasementValue = 0;
+            if (IsAdd)
+                ReplasementValue++;
+            else
+                ReplasementValue--;
+
+            for (int Loop = 0; Loop < ExternSheetList.Count; Loop++) {
+                RefStructures RefStructure = ExternSheetList[Loop];
+                // Only refs whose first sheet is strictly after Index move. Example: Index 2 with
+                // IsAdd turns a ref 3..4 into 4..5, while a ref starting at 2 stays.
+                if (RefStructure.IndFirstSheet > Index) {
+                    RefStructure.IndFirstSheet += ReplasementValue;
+                    RefStructure.IndLastSheet += ReplasementValue;
+
+                    // The supbook's sheet count changes once per shifted ref, so a supbook used by
+                    // two shifted refs changes by 2.
+                    Supbook Supbook = GetSupBook (RefStructure.IndSupBookRec);
+                    Supbook.NumberOfSheets += ReplasementValue;
+                    // The changed values are stored back at the same positions in both lists.
+                    SupBookList[RefStructure.IndSupBookRec] = Supbook;
+                    ExternSheetList[Loop] = RefStructure;
+                }
+
+            }
+
+        }
+        /// <summary>
+        /// Есть ли supbook в коллекции.
+        /// </summary>
+        public bool HasSupBook (Supbook supBook) {
+            foreach (Supbook item in SupBookList) {
+                if ((item.NumberOfSheets == supBook.NumberOfSheets) &&
+                    (item.OwnWorkbook == supBook.OwnWorkbook))
+                    return true;
+            }
+            return false;
+        }
+        /// <summary>
+        /// Есть ли __com1__ в коллекции.
+        /// </summary>
+        public bool HasExternSheet (RefStructures refStruct) {
+            foreach (RefStructures item in ExternSheetList) {
+                if ((item.IndSupBookRec == refStruct.IndSupBookRec) &&
+                    (item.IndFirstSheet == refStruct.IndFirstSheet) &&
+                    (item.IndLastSheet == refStruct.IndLastSheet))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Возвращает указанный элемент из __com3__.
+        /// </summary>
+        public Supbook GetSupBook (short Index) {
+            // Throws ExcelIndexException for any index outside 0..Count-1.
+            if (Index < 0 || Index >= SupBookList.Count)
+                throw new ExcelIndexException ("Incorrect index of Supbook.");
+            return SupBookList[Index];
+        }
+
+        /// <summary>
+        /// Возвращает указанный элемент из __com2__.
+        /// </summary>
+        public RefStructures GetExternSheet (short Index) {
+            if (Index < 0 || Index >= ExternSheetList.Count)
+                throw new ExcelIndexException ("Incorrect index of RefStructures.");
+            return ExternSheetList[Index];
+        }
+
+        //Properties
+
+        /// <summary>
+        /// Возвращает длинну __com3__.
+        /// </summary>
+        public short CountOfSupBookBlock {
+            get {
+                // Cast to short for the record field; counts past 32767 do not fit.
+                return (short) SupBookList.Count;
+            }
+        }
+
+        /// <summary>
+        /// Возвращает длинну __com2__.
+        /// </summary>
+        public short CountOfExternSheetRec {
+            get {
+                return (short) ExternSheetList.Count;
+            }
+        }
+
+        //Methods
+        /// <summary>
+        /// Если collection не содержит __com1__, то метод ничего не делает.
+        /// В противном случае, записывает __com3__ и __com2__ в поток __com___.
+        /// </summary>
+        public void WriteTo (WorkbookWriter writer) {
+            // With no supbooks nothing is written, not even refs added through Add(ExternSheet).
+            if (SupBookList.Count == 0)
+                return;
+
+            // Supbooks are written before the ExternSheet record because each ref points into them
+            // by position.
+            for (int i = 0; i < SupBookList.Count; i++)
+                SupBookList[i].WriteTo (writer);
+
+            ExternSheet myExternSheet = new ExternSheet (ExternSheetList);
+            myExternSheet.WriteTo (writer);
+        }
+    }
+}
