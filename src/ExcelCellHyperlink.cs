@@ -229,7 +229,7 @@ namespace Docs.Excel
                     {
                         if (Link.Length >= 4)
                         {
-                            string[] Drives = Directory.GetLogicalDrives();
+                            string[] Drives = System.IO.Directory.GetLogicalDrives();
                             string drive;
 
                             // The first three characters, upper-cased, are compared with drive
@@ -252,7 +252,7 @@ namespace Docs.Excel
                         // Relative paths are resolved against the current directory. Example: with
                         // C:\a\b\c and "../../d/e.xls", two ".." drop "b" and "c", giving
                         // "C:\a\d\e.xls".
-                        CurrDirect = Directory.GetCurrentDirectory();
+                        CurrDirect = System.IO.Directory.GetCurrentDirectory();
                         LinkDirect = Link.Split(new char[] { '/' });
                         CurrDirectory = CurrDirect.Split(new char[] { '\\' });
                         PointerCount = 0;

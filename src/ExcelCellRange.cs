@@ -44,41 +44,41 @@ namespace Docs.Excel {
             if (cellStyle.borders.bottomLineColor == ColorPalette.GetColor (0)) {
                 cellStyle.borders.bottomLineColor = style.borders.bottomLineColor;
             }
-            if (cellStyle.borders.bottomLineStyle == TypeOfBorder.None) {
+            if (cellStyle.borders.bottomLineStyle == TypeOfBorderLine.None) {
                 cellStyle.borders.bottomLineStyle = style.borders.bottomLineStyle;
             }
-            if (cellStyle.borders.diagonal == Diagonal.None) {
+            if (cellStyle.borders.diagonal == TypeOfDiagonal.None) {
                 cellStyle.borders.diagonal = style.borders.diagonal;
             }
             if (cellStyle.borders.diagonalLineColor == ColorPalette.GetColor (0)) {
                 cellStyle.borders.diagonalLineColor = style.borders.diagonalLineColor;
             }
-            if (cellStyle.borders.diagonalLineStyle == TypeOfBorder.None) {
+            if (cellStyle.borders.diagonalLineStyle == TypeOfBorderLine.None) {
                 cellStyle.borders.diagonalLineStyle = style.borders.diagonalLineStyle;
             }
             if (cellStyle.borders.leftLineColor == ColorPalette.GetColor (0)) {
                 cellStyle.borders.leftLineColor = style.borders.leftLineColor;
             }
-            if (cellStyle.borders.leftLineStyle == TypeOfBorder.None) {
+            if (cellStyle.borders.leftLineStyle == TypeOfBorderLine.None) {
                 cellStyle.borders.leftLineStyle = style.borders.leftLineStyle;
             }
             if (cellStyle.borders.rightLineColor == ColorPalette.GetColor (0)) {
                 cellStyle.borders.rightLineColor = style.borders.rightLineColor;
             }
-            if (cellStyle.borders.rightLineStyle == TypeOfBorder.None) {
+            if (cellStyle.borders.rightLineStyle == TypeOfBorderLine.None) {
                 cellStyle.borders.rightLineStyle = style.borders.rightLineStyle;
             }
             if (cellStyle.borders.topLineColor == ColorPalette.GetColor (0)) {
                 cellStyle.borders.topLineColor = style.borders.topLineColor;
             }
-            if (cellStyle.borders.topLineStyle == TypeOfBorder.None) {
+            if (cellStyle.borders.topLineStyle == TypeOfBorderLine.None) {
                 cellStyle.borders.topLineStyle = style.borders.topLineStyle;
             }
 
             if (cellStyle.backgroundColor == ColorPalette.GetColor (65)) {
                 cellStyle.backgroundColor = style.backgroundColor;
             }
-            if (cellStyle.patternFillStyle == TypeOfPatternFill.None) {
+            if (cellStyle.patternFillStyle == TypeOfFillPattern.None) {
                 cellStyle.patternFillStyle = style.patternFillStyle;
             }
             if (cellStyle.patternForeColor == ColorPalette.GetColor (64)) {
@@ -94,7 +94,7 @@ namespace Docs.Excel {
             if (cellStyle.font._Height == 0xC8) {
                 cellStyle.font._Height = style.font._Height;
             }
-            if (cellStyle.font._Atributes == TypeOfAttributes.None) {
+            if (cellStyle.font._Atributes == 0) {
                 cellStyle.font._Atributes = style.font._Atributes;
             }
             if (cellStyle.font._Script == TypeOfScript.None) {

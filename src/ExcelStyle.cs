@@ -32,6 +32,41 @@ namespace Docs.Excel
         internal const int PARAM_FONT = 13;
         internal const int PARAM_BORDERS = 14;
         internal const int PARAM_DEFAULT = 15;
+        /// <summary>
+        /// The same codes under the names that RowStyle and ColumnStyle use.
+        /// </summary>
+        internal const int PARAMETER_BORDER_BOTTOM_LINE_COLOR = StyleParameter.BottomLineColor;
+        internal const int PARAMETER_BORDER_BOTTOM_LINE_STYLE = StyleParameter.BottomLineStyle;
+        internal const int PARAMETER_BORDER_DIAGONAL = StyleParameter.Diagonal;
+        internal const int PARAMETER_BORDER_LEFT_LINE_COLOR = StyleParameter.LeftLineColor;
+        internal const int PARAMETER_BORDER_LEFT_LINE_STYLE = StyleParameter.LeftLineStyle;
+        internal const int PARAMETER_BORDER_RIGHT_LINE_COLOR = StyleParameter.RightLineColor;
+        internal const int PARAMETER_BORDER_RIGHT_LINE_STYLE = StyleParameter.RightLineStyle;
+        internal const int PARAMETER_BORDER_TOP_LINE_COLOR = StyleParameter.TopLineColor;
+        internal const int PARAMETER_BORDER_TOP_LINE_STYLE = StyleParameter.TopLineStyle;
+        internal const int PARAMETER_FONT_ATTRIBUTES = ExcelCellFont.PARAM_ATRIBUTES;
+        internal const int PARAMETER_FONT_BOLD_STYLE = ExcelCellFont.PARAM_BOLD;
+        internal const int PARAMETER_FONT_COLOR = ExcelCellFont.PARAM_COLOR;
+        internal const int PARAMETER_FONT_FAMILY = ExcelCellFont.PARAM_FAMILY;
+        internal const int PARAMETER_FONT_HEIGHT = ExcelCellFont.PARAM_HEIGHT;
+        internal const int PARAMETER_FONT_NAME = ExcelCellFont.PARAM_NAME;
+        internal const int PARAMETER_FONT_SCRIPT = ExcelCellFont.PARAM_SCRIPT;
+        internal const int PARAMETER_FONT_UNDERLINE = ExcelCellFont.PARAM_UNDERLINE;
+        internal const int PARAMETER_BACKGROUND_COLOR = PARAM_BACKGROUND;
+        internal const int PARAMETER_BORDERS = PARAM_BORDERS;
+        internal const int PARAMETER_CELL_DATA_FORMAT = PARAM_DATA_FORMAT;
+        internal const int PARAMETER_PATTERN_FILL_STYLE = PARAM_FILL_STYLE;
+        internal const int PARAMETER_FONT = PARAM_FONT;
+        internal const int PARAMETER_PATTERN_FORE_COLOR = PARAM_FORE_COLOR;
+        internal const int PARAMETER_HORIZONTAL_ALIGNMENT = PARAM_H_ALIGNMENT;
+        internal const int PARAMETER_HIDDEN = PARAM_HIDDEN;
+        internal const int PARAMETER_INDENT = PARAM_INDENT;
+        internal const int PARAMETER_LOCKED = PARAM_LOCKED;
+        internal const int PARAMETER_ROTATION = PARAM_ROTATION;
+        internal const int PARAMETER_SHRINK_TO_FIT = PARAM_SHRINK_TO_FIT;
+        internal const int PARAMETER_STRING_FORMAT = PARAM_STRING_FORMAT;
+        internal const int PARAMETER_VERTICAL_ALIGNMENT = PARAM_V_ALIGNMENT;
+        internal const int PARAMETR_WRAP_TEXT = PARAM_WRAP_TEXT;
         #endregion
 
         #region ÏĞÈÂÀÒÍÛÅ ÏÎËß

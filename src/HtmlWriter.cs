@@ -92,7 +92,7 @@ namespace Docs.Excel
 						tbl[i + 1][j].borders.TopLineColor = tbl[i][j].borders.BottomLineColor;
 					}
 					if (tbl[i][j].borders.BottomLineStyle !=
-						ConditionalFormatBorderLineStyleType.XLNone && (i < rowCount - 1))
+						TypeOfBorderLine.None && (i < rowCount - 1))
 					{
 						tbl[i + 1][j].borders.TopLineStyle = tbl[i][j].borders.BottomLineStyle;
 					}
@@ -101,7 +101,7 @@ namespace Docs.Excel
 					{
 						tbl[i - 1][j].borders.BottomLineColor = tbl[i][j].borders.TopLineColor;
 					}
-					if (tbl[i][j].borders.TopLineStyle != ConditionalFormatBorderLineStyleType.XLNone && (i > 0))
+					if (tbl[i][j].borders.TopLineStyle != TypeOfBorderLine.None && (i > 0))
 					{
 						tbl[i - 1][j].borders.BottomLineStyle = tbl[i][j].borders.TopLineStyle;
 					}
@@ -110,7 +110,7 @@ namespace Docs.Excel
 					{
 						tbl[i][j - 1].borders.RightLineColor = tbl[i][j].borders.LeftLineColor;
 					}
-					if (tbl[i][j].borders.LeftLineStyle != ConditionalFormatBorderLineStyleType.XLNone && (j > 0))
+					if (tbl[i][j].borders.LeftLineStyle != TypeOfBorderLine.None && (j > 0))
 					{
 						tbl[i][j - 1].borders.RightLineStyle = tbl[i][j].borders.LeftLineStyle;
 					}
@@ -119,7 +119,7 @@ namespace Docs.Excel
 					{
 						tbl[i][j + 1].borders.LeftLineColor = tbl[i][j].borders.RightLineColor;
 					}
-					if (tbl[i][j].borders.RightLineStyle != ConditionalFormatBorderLineStyleType.XLNone &&
+					if (tbl[i][j].borders.RightLineStyle != TypeOfBorderLine.None &&
 						(j < columnCount - 1))
 					{
 						tbl[i][j + 1].borders.LeftLineStyle = tbl[i][j].borders.RightLineStyle;

@@ -53,7 +53,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							// This copies only the bottom line colour. The bottom line style is a
@@ -70,7 +70,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.borders.bottomLineStyle = this.borders.bottomLineStyle;
@@ -85,7 +85,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.borders.diagonal = this.borders.diagonal;
@@ -100,7 +100,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.borders.leftLineColor = this.borders.leftLineColor;
@@ -115,7 +115,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.borders.leftLineStyle = this.borders.leftLineStyle;
@@ -130,7 +130,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.borders.rightLineColor = this.borders.rightLineColor;
@@ -145,7 +145,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.borders.rightLineStyle = this.borders.rightLineStyle;
@@ -160,7 +160,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.borders.topLineColor = this.borders.topLineColor;
@@ -208,7 +208,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.font._Atributes = this.font._Atributes;
@@ -223,7 +223,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.font._BoldStyle = this.font._BoldStyle;
@@ -238,7 +238,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.font._Color = this.font._Color;
@@ -253,7 +253,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.font._Family = this.font._Family;
@@ -268,7 +268,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.font._Height = this.font._Height;
@@ -283,7 +283,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.font._Name = this.font._Name;
@@ -298,7 +298,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.font._Script = this.font._Script;
@@ -313,7 +313,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.font._Underline = this.font._Underline;
@@ -343,7 +343,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.backgroundColor = this.backgroundColor;
@@ -357,7 +357,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							// This replaces the whole border set of each cell. The border overload
@@ -375,7 +375,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.cellDataFormat = this.cellDataFormat;
@@ -390,7 +390,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.patternFillStyle = this.patternFillStyle;
@@ -405,7 +405,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							// This replaces the whole font of each cell. The font overload changes
@@ -422,7 +422,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.patternForeColor = this.patternForeColor;
@@ -437,7 +437,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.hAlignment = this.hAlignment;
@@ -452,7 +452,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.hidden = this.hidden;
@@ -467,7 +467,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.indent = this.indent;
@@ -482,7 +482,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.locked = this.locked;
@@ -497,7 +497,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.rotation = this.rotation;
@@ -512,7 +512,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.shrinkToFit = this.shrinkToFit;
@@ -527,7 +527,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.stringFormat = this.stringFormat;
@@ -542,7 +542,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.vAlignment = this.vAlignment;
@@ -557,7 +557,7 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						CellCollection cc = rows[i].GetCells();
+						BasicExcelCell[] cc = rows[i].GetCells();
 						foreach(BasicExcelCell cell in cc)
 						{
 							cell._CellStyle.wrapText = this.wrapText;

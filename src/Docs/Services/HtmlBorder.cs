@@ -67,7 +67,7 @@ namespace Docs.Services
                 Color = ColorConverter.GetColor(borderTerm.Value, out toto);
                 return;
             }
-            else if (borderTerm.Type == EStyleValueType.Unit)
+            else if (borderTerm.Type == TermType.Number)
             {
                 Width = GetBorderWidth(borderTerm.Value); 
                 return;
