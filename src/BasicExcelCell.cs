@@ -85,7 +85,7 @@ namespace Docs.Excel
 			ParentWsheet	= Wsheet;
 			_CellIndex 		= new ExcelCellAddress(RowIndex, ColumnIndex, ParentWsheet.WorksheetNumber);
 
-			_CellStyle 		= new ExcelStyle(Xf);
+			_CellStyle 		= new BasicCellStyle(Xf, this);
 			_Hyperlink		= new ExcelCellHyperlink(this);
 			_RichString = new RichTextString(this);
 			
@@ -756,7 +756,7 @@ namespace Docs.Excel
 					{
 						for (int j = fCol; j <= lCol; j++)
 						{
-							ParentWsheet.Rows[fRow][fCol].MergedCells.IsMergered = false;
+							ParentWsheet.Rows[i][j].MergedCells.IsMergered = false;
 						}
 					}
 				}

@@ -27,8 +27,8 @@ namespace Docs.Excel
 
                     // The second value is the count of body bytes that follow: row, column, style
                     // and the double.
-                    writer.NotCryptedWrite(515);
-                    writer.NotCryptedWrite(14);
+                    writer.NotCryptedWrite((short)515);
+                    writer.NotCryptedWrite((short)14);
                     writer.Write((short)cell._CellIndex.RowIndex);
                     writer.Write((short)cell._CellIndex.ColumnIndex);
                     writer.Write(cell._CellStyle.indXF);
@@ -37,8 +37,8 @@ namespace Docs.Excel
 
                 case TypeOfCells.LabelSST:
 
-                    writer.NotCryptedWrite(253);
-                    writer.NotCryptedWrite(10);
+                    writer.NotCryptedWrite((short)253);
+                    writer.NotCryptedWrite((short)10);
                     writer.Write((short)cell._CellIndex.RowIndex);
                     writer.Write((short)cell._CellIndex.ColumnIndex);
                     writer.Write(cell._CellStyle.indXF);
@@ -47,7 +47,7 @@ namespace Docs.Excel
 
                 case TypeOfCells.Formula:
 
-                    writer.NotCryptedWrite(6);
+                    writer.NotCryptedWrite((short)6);
                     // This must run before the length is computed on the next line, because the
                     // length depends on the result.
                     cell._RPN = FormulaParser.RemoveNegativeIndex(cell._RPN);
@@ -106,9 +106,9 @@ namespace Docs.Excel
                         writer.Write((short)cell._RPN.Length);
                         writer.Write(cell._RPN);
 
-                        writer.Write((short)0x0207);
+                        writer.NotCryptedWrite((short)0x0207);
                         byte[] text = StringFactory.GetUnicodeBytes(cell._Value.ToString(), TypeOfInputString.FormulaOrSST);
-                        writer.Write((short)text.Length);
+                        writer.NotCryptedWrite((short)text.Length);
                         writer.Write(text);
                     }
 
@@ -116,8 +116,8 @@ namespace Docs.Excel
 
                 case TypeOfCells.Blank:   // the attributes only
 
-                    writer.NotCryptedWrite(0x0201);
-                    writer.NotCryptedWrite(6);
+                    writer.NotCryptedWrite((short)0x0201);
+                    writer.NotCryptedWrite((short)6);
                     writer.Write((short)cell._CellIndex.RowIndex);
                     writer.Write((short)cell._CellIndex.ColumnIndex);
                     writer.Write(cell._CellStyle.indXF);
@@ -127,8 +127,8 @@ namespace Docs.Excel
                 case TypeOfCells.BoolErr:  // bool or error
                 case TypeOfCells.Boolean:
                     
-                    writer.Write((short)0x0205);
-                    writer.Write((short)8);
+                    writer.NotCryptedWrite((short)0x0205);
+                    writer.NotCryptedWrite((short)8);
                     writer.Write((short)cell._CellIndex.RowIndex);
                     writer.Write((short)cell._CellIndex.ColumnIndex);
                     writer.Write(cell._CellStyle.indXF);
@@ -160,8 +160,8 @@ namespace Docs.Excel
 
                     int LENGTH = 0;
 
-                    writer.NotCryptedWrite(253); // labelsst
-                    writer.NotCryptedWrite(10);
+                    writer.NotCryptedWrite((short)253); // labelsst
+                    writer.NotCryptedWrite((short)10);
                     writer.Write((short)cell._CellIndex.RowIndex);
                     writer.Write((short)cell._CellIndex.ColumnIndex);
                     writer.Write(cell._CellStyle.indXF);
@@ -170,15 +170,15 @@ namespace Docs.Excel
                     // The length counts each string as two bytes per character plus 6. A null
                     // description adds nothing. For example, description "Go" and link "Sheet1!A1"
                     // give 10 + 24 = 34.
-                    writer.NotCryptedWrite(440);  // hyperlink
+                    writer.NotCryptedWrite((short)440);  // hyperlink
                     if (cell._Hyperlink.Description != null)
                     LENGTH = (cell._Hyperlink.Description.Length) * 2 + 6;
                     LENGTH += (cell._Hyperlink.Link.Length) * 2 + 6;
 
                     if (cell._Hyperlink.TypeOfLink == TypeOfHyperlink.BOOKMARK)
                     {
-                        // With the example above, this header is 34 + 34 = 68.
-                        writer.NotCryptedWrite((short)(34 + LENGTH));
+                        // With the example above, this header is 32 + 34 = 66.
+                        writer.NotCryptedWrite((short)(32 + LENGTH));
                         // Row and column are each written twice, giving a range that begins and
                         // ends at this cell.
                         writer.Write((short)cell._CellIndex.RowIndex);
@@ -227,7 +227,7 @@ namespace Docs.Excel
 
                     if (cell._Hyperlink.Tooltip != null)
                     {
-                        writer.NotCryptedWrite(2048);
+                        writer.NotCryptedWrite((short)2048);
                         // LENGTH is reused here after the hyperlink record is complete. A tooltip
                         // "Open" gives 12 + 8 = 20.
                         LENGTH = 12 + cell._Hyperlink.Tooltip.Length * 2;

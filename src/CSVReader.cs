@@ -90,9 +90,7 @@ namespace Docs.Excel
                 }
             }
             //Добавляем хвост. Для файла ( "A; B; C; D; ", где ';' - разделитель) -> {"A", "В", "С", "D", ""} .
-            Temp.Add(InputString.Substring(beginWordIndex, InputString.Length - beginWordIndex));
-            // The tail field is added as it stands, without the quote removal applied to the other
-            // fields.
+            Temp.Add(InputString.Substring(beginWordIndex, InputString.Length - beginWordIndex).Replace("\"", ""));
             return Temp;
         }
 

@@ -69,7 +69,6 @@ namespace Docs.Excel
                     contentString = "";
                 }
             }
-            workbook._Worksheets.Remove(workbook._Worksheets.Count - 1);
             // Tops up the reported progress so the total reaches 100.
             workbook.OnProgress(100 - workbook.progressing);
         }        

@@ -25,6 +25,8 @@ namespace Docs.Excel
             byte bestFit = 0;               //Contains 1 if the columns with this descriptor are well fit. Otherwaise - 0.
             foreach (XmlAttribute curAttribute in xmlColumnInfo.Attributes)
             {
+                // The flags are xsd:boolean, which also allows "true" and "false" (LibreOffice writes them).
+                string flag = curAttribute.Value == "true" ? "1" : (curAttribute.Value == "false" ? "0" : curAttribute.Value);
                 switch (curAttribute.Name)
                 {
                     case "min":
@@ -44,15 +46,15 @@ namespace Docs.Excel
                             throw new ExcelDataFormatException("Incorrect value of width - attribute. Value of width - attribute = " + curAttribute.Value + ".");
                         break;
                     case "customWidth":
-                        if (!Byte.TryParse(curAttribute.Value, style, provider, out customWidth))
+                        if (!Byte.TryParse(flag, style, provider, out customWidth))
                             throw new ExcelDataFormatException("Incorrect value of width - attribute. Value of width - attribute = " + curAttribute.Value + ".");
                         break;
                     case "hidden":
-                        if (!Byte.TryParse(curAttribute.Value, style, provider, out hidden))
+                        if (!Byte.TryParse(flag, style, provider, out hidden))
                             throw new ExcelDataFormatException("Incorrect value of hidden - attribute. Value of hidden - attribute = " + curAttribute.Value + ".");
                         break;
                     case "bestFit":
-                        if (!Byte.TryParse(curAttribute.Value, style, provider, out bestFit))
+                        if (!Byte.TryParse(flag, style, provider, out bestFit))
                             throw new ExcelDataFormatException("Incorrect value of hidden - attribute. Value of hidden - attribute = " + curAttribute.Value + ".");
                         break;
                     case "collapsed":
@@ -70,7 +72,7 @@ namespace Docs.Excel
             if (customWidth == 1)
                 width *= 256;
             else
-                width = worksheet.ColumnWidths.DefColumnWidth;        //Set the default value of width.
+                width = worksheet.ColumnWidths.defaultWidth;        //Set the default value of width.
 
             //A worksheet holds at most 16384 columns (A..XFD).
             if (firstColumn < 0 || lastColumn < firstColumn || lastColumn > 16384)

@@ -5,8 +5,8 @@ namespace Docs.Excel
   {
     public static void Write(WorkbookWriter writer, ColumnInfoCollection columns)
     {
-      writer.NotCryptedWrite(0x0055);
-      writer.NotCryptedWrite(2);
+      writer.NotCryptedWrite((short)0x0055);
+      writer.NotCryptedWrite((short)2);
       // Each division truncates. For example, defaultWidth 2340 gives 16380 / 256 = 63, then 63 /
       // 8 = 7.
       writer.Write((short)((columns.defaultWidth * 7 / 256) / 8));
@@ -28,8 +28,8 @@ namespace Docs.Excel
       }
       for (int i = 0; i < indices.Length; i++)
       {                    
-        writer.NotCryptedWrite(0x007d);
-        writer.NotCryptedWrite(12);
+        writer.NotCryptedWrite((short)0x007d);
+        writer.NotCryptedWrite((short)12);
         // First and last column are the same, so each record covers exactly one column.
         writer.Write((short)indices[i]);
         writer.Write((short)indices[i]);

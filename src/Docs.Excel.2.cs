@@ -179,7 +179,7 @@ namespace Docs.Excel
                 int rowsLength = rows.Length;
                 for (int i = 0; i < rowsLength; i++)
                 {
-                    if (rows[i].Index >= FirstRowIndex)
+                    if (rows[i].Index >= FirstRowIndex && rows[i].Index <= LastRowIndex)
                     {
                         strDataRow = new string[colCount];
                         cells = rows[i].GetCells();

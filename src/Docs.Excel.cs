@@ -407,7 +407,7 @@ namespace Docs.Excel
 		public override object Calculate(object[] Values)
 		{
 			string s = Values[0].ToString();
-			return Functions.IsBool(s);
+			return !Convert.ToBoolean(s);
 		}
 	}
 	/// <summary>

@@ -62,6 +62,8 @@ namespace Docs.Excel
             System.Drawing.Image image = System.Drawing.Image.FromFile(FileName);
             ExcelPicture excelPicture = new ExcelPicture(this);
             excelPicture.Image = image;
+            // A picture made from an image file is an image; the drawing writer skips other types.
+            excelPicture._pictureType = ExcelPicture.TYPE_IMAGE;
             ExcelPictureList.Add(excelPicture);
 
             // New pictures start at position (0, 0), after joining the list.

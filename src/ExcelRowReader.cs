@@ -50,7 +50,8 @@ namespace Docs.Excel
                         break;
                     case "hidden":      //Скрытая строка
                         int hidden;
-                        if (!Int32.TryParse(xmlAtt.Value, out hidden))
+                        // xsd:boolean also allows "true" and "false" (LibreOffice writes them).
+                        if (!Int32.TryParse(xmlAtt.Value == "true" ? "1" : (xmlAtt.Value == "false" ? "0" : xmlAtt.Value), out hidden))
                             throw new ExcelDataFormatException("Incorrect value of s - attribute. Value of s - attribute = " + xmlAtt.Value + ".");
 
                         // Only hidden="1" hides the row. Any other number leaves it visible.

@@ -954,7 +954,7 @@ namespace Docs.Excel
                                     else
                                     {
                                         // The formula text is stored before ReCountFormula runs.
-                                        cells[k]._FormulaString = formulaString;
+                                        cells[k]._FormulaString = "=" + formulaString;
                                         cells[k].ReCountFormula();
                                     }
                                 }
@@ -1198,6 +1198,7 @@ namespace Docs.Excel
             // owns the returned stream.
             StreamWriter sw = new StreamWriter(new MemoryStream(), encoding);
             sw.Write(WriteHTML());
+            sw.Flush();
             sw.BaseStream.Seek(0, SeekOrigin.Begin);
             return sw.BaseStream;
         }

@@ -133,7 +133,7 @@ namespace Docs.Excel {
                             //Replaces a unary on a binary operator.
                             if (ch == '-' || ch == '+') {
                                 if (i > 0) {
-                                    if (Functions.IsOperator (Formula [i - 1]) & Formula [i-1] != ')') {
+                                    if ((Functions.IsOperator (Formula [i - 1]) | Formula [i-1] == '(' | Formula [i-1] == ';') & Formula [i-1] != ')') {
                                         
                                         if (ch == '-') Operand = "_-";
                                         else Operand = "_+";
@@ -145,14 +145,18 @@ namespace Docs.Excel {
                                 }
                             }
 
-                            if (ch == ')') SetOrerators (ref stack, ref RPN);
+                            if (ch == ')') SetOrerators (ref stack, ref RPN, true);
                             else if (stack.Count > 0) {
                                 if (GetPriorityOfOperator 
                                     (Functions.GetOperatorID(Operand), stack) == -1) {                                    
                                     stack.Push (Functions.GetOperatorID (Operand));
                                 }
                                 else {
-                                    SetOrerators (ref stack, ref RPN);
+                                    // Only the stacked operators that bind at least as tightly leave the
+                                    // stack; a unary operator comes before its operand and takes none off.
+                                    while (Operand[0] != '_' && stack.Count > 0 && stack.Peek () != 0x17 &&
+                                        GetPriorityOfOperator (Functions.GetOperatorID (Operand), stack) != -1)
+                                        RPN.Add (stack.Pop ());
                                     stack.Push (Functions.GetOperatorID (Operand));
                                 }
                             }
@@ -392,7 +396,7 @@ namespace Docs.Excel {
 
                     else if (Functions.IsBool (Operand)) {
                         RPN.Add (0x1D);
-                        if (Functions.FunctionsList[35].HasName (Operand))
+                        if (Functions.FunctionsList[35].HasName (Operand.ToUpper ()))
                             RPN.Add (0x00);
                         else
                             RPN.Add (0x01);
@@ -1437,6 +1441,8 @@ namespace Docs.Excel {
 
                         #endregion
                         #region UnarictOperations
+						case 0x12://UnarPlus leaves its operand as it is.
+							break;
 						case 0x13://UnarSub.
 						
 							if (!Functions.IsDouble (ResultStack.Peek ())) {
@@ -2458,7 +2464,8 @@ namespace Docs.Excel {
 
             if (Func != null) {
 
-                char IDClass = Func.ParamClass[Count];
+                // A variable-argument function counts its arguments from 1 (Parse), a fixed one from 0.
+                char IDClass = Func.ParamClass[Func.IsFuncVar ? Count - 1 : Count];
                 switch (IDClass)
                 {
                     case 'R': IDOfRef = (byte)(IDOfRef + 0x20);
@@ -2467,7 +2474,7 @@ namespace Docs.Excel {
                         break;
                     case 'A': IDOfRef = (byte)(IDOfRef + 0x60);
                         break;
-                    default: throw new Exception("Incorrect " + Func.LocalName + ".ParamClass. " + Func.ParamClass[Count]);
+                    default: throw new Exception("Incorrect " + Func.LocalName + ".ParamClass. " + IDClass);
                 }
             }
             else {
@@ -2492,7 +2499,7 @@ namespace Docs.Excel {
 
             if (!(Func == null) && 
                 !Functions.IsOperator(LeftChar) && !Functions.IsOperator(RightChar)) {
-				switch (Func.ParamClass[Count]) {
+				switch (Func.ParamClass[Func.IsFuncVar ? Count - 1 : Count]) {
 					case 'R': IDOfRef = (byte)(IDOfRef + 0x20);
 						break;
 					case 'V': IDOfRef = (byte)(IDOfRef + 0x40);
@@ -2565,7 +2572,11 @@ namespace Docs.Excel {
 			byte[] ValtoBytes = BitConverter.GetBytes (Value);
 			RPN.AddRange (ValtoBytes);
 		}
-		private static void SetOrerators (ref Stack<byte> stack, ref List<byte> RPN) {
+		/// <summary>
+		/// Moves the stacked operators to the RPN down to the last argument mark or open bracket.
+		/// Only a closing bracket (CloseBracket) takes the open bracket off and adds tParen.
+		/// </summary>
+		private static void SetOrerators (ref Stack<byte> stack, ref List<byte> RPN, bool CloseBracket = false) {
 			byte OperatorID;
 			byte[][] Array = new byte[][] { new byte[] { 0x13, 0x12 }, 
 				new byte[] { 0x14 }, 
@@ -2577,6 +2588,7 @@ namespace Docs.Excel {
 			List<byte> TempList = new List<byte> ();
 			if (stack.Count > 0) {
 				while (stack.Count > 0) {
+					if (stack.Peek () == 0x15 && !CloseBracket) break;
 					OperatorID = stack.Pop ();
 					TempList.Add (OperatorID);
 					if (OperatorID == 0x17 || OperatorID == 0x15) break;
@@ -2593,7 +2605,7 @@ namespace Docs.Excel {
 					}
 				}
 				int op = TempList.Count - 1;
-				if (TempList[op] == 0x15) RPN.Add (0x15);
+				if (op >= 0 && TempList[op] == 0x15) RPN.Add (0x15);
 			}
 		}
 

@@ -182,13 +182,14 @@ namespace Docs.Excel
 
 		/// <summary>
 		/// Only function code 9 sums, so SUBTOTAL(9, 2, 3) returns 5; any other code returns 0.
+		/// Values arrive last argument first, so the code is the last value.
 		/// </summary>
 		public override object Calculate(object[] Values)
 			{
 			double[] dvalues = Functions.ObjectToDouble(Values);
 			double d = 0d;
-			if( dvalues[0] == 9 )
-				for( int i = 1; i < dvalues.Length; i++ )
+			if( dvalues[dvalues.Length - 1] == 9 )
+				for( int i = 0; i < dvalues.Length - 1; i++ )
 					d = d + dvalues[i];
 
 			return d;

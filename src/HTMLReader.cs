@@ -124,9 +124,9 @@ namespace Docs.Excel
                             {
                                 try
                                 {
-                                    Uri baseUri = new Uri(html.SourceFile.DirectoryName);
+                                    Uri baseUri = new Uri(html.SourceFile.DirectoryName + Path.DirectorySeparatorChar);
                                     Uri cssUri = new Uri(baseUri, linkAddress.Value);
-                                    StreamReader stream = new StreamReader(cssUri.ToString());
+                                    StreamReader stream = new StreamReader(cssUri.LocalPath);
                                     ReadCSS(stream.ReadToEnd());
                                 }
                                 catch
@@ -146,7 +146,8 @@ namespace Docs.Excel
         private void ReadCSS(string SccStyles)
         {
             CssParser cssParser = new CssParser();
-            cssDoc = cssParser.ParseText(SccStyles);
+            // Each style element and linked stylesheet adds its rules to the ones read before.
+            cssDoc.Rules.AddRange(cssParser.ParseText(SccStyles).Rules);
         }
 
         /// <summary>

@@ -80,14 +80,14 @@ namespace Docs.Excel
 			{
 				// Each border edge a cell defines is copied onto the matching edge of its
 				// neighbour, so both cells describe a shared edge the same way under
-				// border-collapse. ActiveBorder colour and XLNone style mean "not set" and are
-				// never copied. Cells are visited row by row, so a later cell overwrites an edge
-				// an earlier one already pushed. For example, cell (1,0) copies its top onto the
+				// border-collapse. A side whose style is None is "not set": neither its style nor
+				// its colour (which then still holds the default) is copied. Cells are visited row
+				// by row, so a later cell overwrites an edge an earlier one already pushed. For example, cell (1,0) copies its top onto the
 				// bottom of (0,0) after (0,0) has copied its bottom onto the top of (1,0).
 				for (int j = 0; j < columnCount; j++)
 				{
 					// Setting of top border
-					if (tbl[i][j].borders.BottomLineColor != ColorPalette.KnownColor_ActiveBorder && (i < rowCount - 1))
+					if (tbl[i][j].borders.BottomLineStyle != TypeOfBorderLine.None && (i < rowCount - 1))
 					{
 						tbl[i + 1][j].borders.TopLineColor = tbl[i][j].borders.BottomLineColor;
 					}
@@ -97,7 +97,7 @@ namespace Docs.Excel
 						tbl[i + 1][j].borders.TopLineStyle = tbl[i][j].borders.BottomLineStyle;
 					}
 					// Setting of lower border
-					if (tbl[i][j].borders.TopLineColor != ColorPalette.KnownColor_ActiveBorder && (i > 0))
+					if (tbl[i][j].borders.TopLineStyle != TypeOfBorderLine.None && (i > 0))
 					{
 						tbl[i - 1][j].borders.BottomLineColor = tbl[i][j].borders.TopLineColor;
 					}
@@ -106,7 +106,7 @@ namespace Docs.Excel
 						tbl[i - 1][j].borders.BottomLineStyle = tbl[i][j].borders.TopLineStyle;
 					}
 					// Setting of left border
-					if (tbl[i][j].borders.LeftLineColor != ColorPalette.KnownColor_ActiveBorder && (j > 0))
+					if (tbl[i][j].borders.LeftLineStyle != TypeOfBorderLine.None && (j > 0))
 					{
 						tbl[i][j - 1].borders.RightLineColor = tbl[i][j].borders.LeftLineColor;
 					}
@@ -115,7 +115,7 @@ namespace Docs.Excel
 						tbl[i][j - 1].borders.RightLineStyle = tbl[i][j].borders.LeftLineStyle;
 					}
 					// Setting of right border
-					if (tbl[i][j].borders.RightLineColor != ColorPalette.KnownColor_ActiveBorder && (j < columnCount - 1))
+					if (tbl[i][j].borders.RightLineStyle != TypeOfBorderLine.None && (j < columnCount - 1))
 					{
 						tbl[i][j + 1].borders.LeftLineColor = tbl[i][j].borders.RightLineColor;
 					}

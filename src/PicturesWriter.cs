@@ -14,7 +14,7 @@ namespace Docs.Excel{
             // Turns the relative target into a part name, so "../drawings/drawing1.xml" becomes
             // "/xl/drawings/drawing1.xml". Every ".." in the string is replaced.
             uriDrawing = new Uri(uriDrawing.OriginalString.Replace("..", "/xl"), UriKind.Relative);
-            PackagePart partDraw = package.CreatePart(uriDrawing, "application/vnd.openxmlformats-officedocument.drawing+xml");
+            PackagePart partDraw = package.CreatePart(uriDrawing, "application/vnd.openxmlformats-officedocument.drawing+xml", comprOpt);
             MemoryStream ms = new MemoryStream();
             StreamWriter writer = new StreamWriter(ms, Encoding.UTF8);
 
@@ -108,7 +108,7 @@ namespace Docs.Excel{
 
         private static void CreateXmlChart(Package package, Uri uriChart, CompressionOption comprOpt, ExcelPicture picture){
             uriChart = new Uri(uriChart.OriginalString.Replace("..", "/xl"), UriKind.Relative);
-            PackagePart partChart = package.CreatePart(uriChart, "application/vnd.openxmlformats-officedocument.drawingml.chart+xml");
+            PackagePart partChart = package.CreatePart(uriChart, "application/vnd.openxmlformats-officedocument.drawingml.chart+xml", comprOpt);
 
             // Chart XML is stored exactly as the chart already holds it.
             partChart.PartData = picture.Chart.ChartXmlDoc;

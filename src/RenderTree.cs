@@ -219,6 +219,8 @@ namespace Docs.Excel
                             break;
                         }
 
+                    // The text of a style element in body is CSS, not content.
+                    case "style":
                     case "script":
                         return leafCreated;
 
@@ -305,6 +307,9 @@ namespace Docs.Excel
 
             foreach (HtmlNode node in tableTag.Nodes)
             {
+                // CreateTableDescriptors takes its rows from the first tbody, so the size does too.
+                if (node is HtmlTag && ((HtmlTag)node).Name == "tbody")
+                    return CalculateSizeTable((HtmlTag)node);
                 if (node is HtmlTag && ((HtmlTag)node).Name == "tr")
                 {
                     currWidth = CalculateRowLength(node as HtmlTag);
@@ -799,7 +804,7 @@ namespace Docs.Excel
                             }
                             else
                             {
-                                string fileName = ConvertingOptions.basePath + '\\' + imageFile;
+                                string fileName = ConvertingOptions.basePath + Path.DirectorySeparatorChar + imageFile;
 
                                 var ff = fileName.Split('/');
 
@@ -840,7 +845,7 @@ namespace Docs.Excel
         {
             try
             {
-                string baseDir = Path.GetFullPath(ConvertingOptions.basePath + '\\');
+                string baseDir = Path.GetFullPath(ConvertingOptions.basePath + Path.DirectorySeparatorChar);
                 string fullPath = Path.GetFullPath(fileName);
                 return fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
             }

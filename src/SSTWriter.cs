@@ -127,7 +127,7 @@ namespace Docs.Excel{
 
         public static void Write(Package package, Uri WBookUri, CompressionOption ComprOpt, SST sst){
             Uri sstUri = new Uri("/xl/sharedStrings.xml", UriKind.Relative);
-            PackagePart partSST = package.CreatePart(sstUri, "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml");
+            PackagePart partSST = package.CreatePart(sstUri, "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml", ComprOpt);
 
             MemoryStream ms = new MemoryStream();
             StreamWriter writer = new StreamWriter(ms, Encoding.UTF8);

@@ -197,7 +197,11 @@ namespace Docs.Excel {
                     // add up.
                     workbook.OnProgress(ProgressIncrease - ProgressIncrease * 0.05f);
                 }
-                //結合セル
+                //結合セル: the ranges the cells carry, each once.
+                wss[i].MergeredCells = new MergedExcelCellsCollection();
+                foreach (MergedExcelCells range in wss[i]._Rows.GetMergedCellList().Values) {
+                    wss[i].MergeredCells.AddMergedCells(range);
+                }
                 if (wss[i].MergeredCells.Count > 0) {
                     wss[i].MergeredCells.WriteTo(w);
                 }
@@ -215,8 +219,6 @@ namespace Docs.Excel {
             // Rewound so the stream is read from its start.
             mst.Position = 0;
 
-			//一時的に増やしたワークシートを消す
-            workbook._Worksheets.Remove(workbook._Worksheets.Count - 1);
             workbook.defineCellNameList.RemovePrintArea();
             return mst;
         }

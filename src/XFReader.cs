@@ -118,7 +118,7 @@ namespace Docs.Excel
 				switch (xatt.Name)
 				{
 					case "applyAlignment"	:
-						if(xatt.Value=="1")
+						if(xatt.Value=="1" || xatt.Value=="true")
 						{
 							hasApplyAlignment=true;
 						}
@@ -130,7 +130,7 @@ namespace Docs.Excel
 					case "applyNumberFormat":break;
 
 					case "applyProtection"	:
-						if(xatt.Value=="1")
+						if(xatt.Value=="1" || xatt.Value=="true")
 						{
 							hasApplyProtection=true;
 						}
@@ -190,7 +190,7 @@ namespace Docs.Excel
 				}
 			}
 
-			if(hasApplyProtection)
+			if(hasApplyProtection || hasApplyAlignment)
 			{
 				while(!xmlXF.EndData)
 				{
@@ -202,7 +202,7 @@ namespace Docs.Excel
 						{
 							if (xatt.Name=="locked")
 							{
-								if(xatt.Value=="0")
+								if(xatt.Value=="0" || xatt.Value=="false")
 								{
 									xf.Locked=(byte)0;
 								}
@@ -249,7 +249,7 @@ namespace Docs.Excel
 						break;
 
 					case "justifyLastLine"	:
-						if(xatt.Value=="1")
+						if(xatt.Value=="1" || xatt.Value=="true")
 						{
 							xf.JustLast=(byte)1;
 						}
@@ -273,7 +273,7 @@ namespace Docs.Excel
 					case "relativeIndent"	:break;
 
 					case "shrinkToFit"		:
-						if(xatt.Value=="1")
+						if(xatt.Value=="1" || xatt.Value=="true")
 						{
 							xf.ShrinkToFit=(byte)1;
 						}
@@ -296,7 +296,7 @@ namespace Docs.Excel
 						break;
 
 					case "wrapText"			:
-						if(xatt.Value=="1")
+						if(xatt.Value=="1" || xatt.Value=="true")
 						{
 							xf.Wrapped=(byte)1;
 						}

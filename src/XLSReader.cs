@@ -347,6 +347,7 @@ namespace Docs.Excel
 								case 0x01B8://RecordType.HLink+SpecialRecords.HLinkBase:
 									
 									HyperlinkRecord hyperlink = new HyperlinkRecord(biff);
+									Worksheet.HyperlinkList.Add(hyperlink);
 									break;
 
 									//HyperLink ToolTip
@@ -539,7 +540,7 @@ namespace Docs.Excel
 										new ExcelCellAddress(mergeRef[iteration].FirstRow,mergeRef[iteration].FirstColumn,Worksheet.WorksheetNumber);
 										new ExcelCellAddress(mergeRef[iteration].LastRow,mergeRef[iteration].LastColumn,Worksheet.WorksheetNumber);
 
-										Worksheet.Rows[mergeRef[iteration].FirstRow][mergeRef[iteration].FirstColumn].MergedCells=mergeRef[iteration];
+										Worksheet.Cells[mergeRef[iteration].FirstRow,mergeRef[iteration].FirstColumn,mergeRef[iteration].LastRow,mergeRef[iteration].LastColumn].IsMerged=true;
 										
 									}
 

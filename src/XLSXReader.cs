@@ -789,6 +789,8 @@ namespace Docs.Excel
 		// Read some information about hyperlinks.
 		private void ReadHyperlinks(XmlNode node, ExcelWorksheet worksheet, PackagePart worksheetPart)
 		{
+			// The hyperlinks read are kept on the worksheet as well as applied to their cells.
+			worksheet.XmlHyperlinkList = new List<XmlHyperlink>();
 			while (!node.EndData)
 			{
 				XmlNode hlinkNode = node.Next();
@@ -804,6 +806,7 @@ namespace Docs.Excel
 		{		
 			// Create new hyperlink.
 			XmlHyperlink hyperlink = new XmlHyperlink(node, worksheetPart);
+			worksheet.XmlHyperlinkList.Add(hyperlink);
 			// Fill worksheet's information.
 			if (hyperlink.IsExternal)
 			{

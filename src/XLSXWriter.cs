@@ -60,9 +60,8 @@ namespace Docs.Excel {
             // The package is saved before encryption, because encryption reads the finished zipped
             // bytes from stm.
             packageFile.Save();
-
-            //一時的に増やしたワークシートを消す
-            workbook._Worksheets.Remove(workbook._Worksheets.Count - 1);
+            // Rewound so the stream is read from its start, as WriteXLS returns it.
+            stm.Position = 0;
 
             // The encrypted result is a compound file holding the streams EncryptedPackage and
             // EncryptionInfo, in place of the zip.
@@ -92,7 +91,7 @@ namespace Docs.Excel {
         /// </summary>
         internal void CreateWorkbookPart(BoundSheetCollection BoundSheets, Package package) {
             Uri uri = new Uri("/xl/workbook.xml", UriKind.Relative); //ワークブックパートを示すURI
-            PackagePart part = package.CreatePart(uri, @"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml"); //ワークブックパート
+            PackagePart part = package.CreatePart(uri, @"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml", workbook._Options.GetCompressionXLSX()); //ワークブックパート
             //w:workbook
 
             MemoryStream packageputstream = new MemoryStream();
@@ -167,7 +166,7 @@ namespace Docs.Excel {
         /// </summary>
         private void CreateXmlStyleDocument(Package package, Uri WBookUri, ExcelCellFontCollection FontList, FormatCollection FormatList, XFCollection XfList) {
             Uri uri = new Uri("/xl/styles.xml", UriKind.Relative); //スタイルパートを示すURI
-            PackagePart part = package.CreatePart(uri, @"application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml"); //スタイルパート
+            PackagePart part = package.CreatePart(uri, @"application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml", workbook._Options.GetCompressionXLSX()); //スタイルパート
             //w:styleSheet
 
             MemoryStream packageputstream = new MemoryStream();

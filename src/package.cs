@@ -93,6 +93,20 @@ namespace Docs.Excel
         }
 
         /// <summary>
+        /// パートを作成。Save stores the part uncompressed when compressionOption is NotCompressed.
+        /// </summary>
+        /// <param name="partUri">新しいパートのパス</param>
+        /// <param name="contentType">新しいパートのコンテントタイプ</param>
+        /// <param name="compressionOption">パートの圧縮方法</param>
+        /// <returns>作成したパート</returns>
+        public PackagePart CreatePart(Uri partUri, string contentType, CompressionOption compressionOption)
+        {
+            PackagePart part = CreatePart(partUri, contentType);
+            part.CompressionOption = compressionOption;
+            return part;
+        }
+
+        /// <summary>
         /// パートを取得。
         /// </summary>
         /// <param name="partUri">探したいパートのパス</param>
@@ -185,6 +199,10 @@ namespace Docs.Excel
                 // "/xl/workbook.xml" becomes "xl/workbook.xml". PartData must be set first, since
                 // Write reads its Length.
                 entry = new ZipEntry(part.Uri.OriginalString.Substring(1));
+                if (part.CompressionOption == CompressionOption.NotCompressed)
+                {
+                    entry.CompressionMethod = CompressionMethod.Stored;
+                }
                 // パートデータのエントリを追加。
                 zos.PutNextEntry(entry);
                 zos.Write(part.PartData, 0, part.PartData.Length);
@@ -540,6 +558,10 @@ namespace Docs.Excel
         /// パートのコンテントタイプ
         /// </summary>
         private string contentType;
+        /// <summary>
+        /// パートの圧縮方法。Parts are deflated unless this is NotCompressed.
+        /// </summary>
+        private CompressionOption compressionOption = CompressionOption.SuperFast;
 
         /// <summary>
         /// Packageクラス内からのみ使用可。PackagePartクラスの新しいインスタンスを初期化。
@@ -652,6 +674,21 @@ namespace Docs.Excel
             set
             {
                 partData = value;
+            }
+        }
+
+        /// <summary>
+        /// パートの圧縮方法を取得または設定。
+        /// </summary>
+        public CompressionOption CompressionOption
+        {
+            get
+            {
+                return compressionOption;
+            }
+            set
+            {
+                compressionOption = value;
             }
         }
 

@@ -97,7 +97,7 @@ namespace Docs.Services
         {
             bool isColor;
             Color newColor = ColorConverter.GetColor(value, out isColor);
-            if (isColor)
+            if (!isColor)
             {
                 if (value.Contains("px") || value.Contains("pt"))
                     Width = GetBorderWidth(value);

@@ -139,15 +139,14 @@ namespace Docs.Services
                     // font-size
                     case "font-size":
                         // pt and px are taken as the same number with no conversion, so 12pt and
-                        // 12px both give size 12. Convert.ToInt32 on a string accepts only whole
-                        // numbers; a value like 10.5 throws FormatException.
+                        // 12px both give size 12. A fraction such as 10.5 is rounded.
                         if (declaration.Expression.Terms[0].Unit == Unit.PT || declaration.Expression.Terms[0].Unit == Unit.PX)
                         {
-                            GridFont.Size = Convert.ToInt32(declaration.Expression.Terms[0].Value);
+                            GridFont.Size = Convert.ToInt32(Convert.ToDouble(declaration.Expression.Terms[0].Value, System.Globalization.CultureInfo.InvariantCulture));
                         }
                         else
                         {
-                            GridFont.SetSize(declaration.Expression.Terms[0].Value);
+                            GridFont.SetSize(declaration.Expression.Terms[0].ToString());
                         }
                         break;
 

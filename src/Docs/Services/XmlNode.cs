@@ -54,7 +54,11 @@ namespace Docs.Services
             // '>' is at 8 and tagEnd is 7.
             int tagEnd = GetTag(startPos, endPos);
             if (data[tagEnd] == '/') tagEnd--;
-            string[] mas = Split(startPos + 1, tagEnd);
+            // A space before '>' or "/>" (<a x="1" />) belongs to no attribute, so the split stops
+            // before it.
+            int lastTagChar = tagEnd;
+            while (data[lastTagChar] == ' ') lastTagChar--;
+            string[] mas = Split(startPos + 1, lastTagChar);
             Name = mas[0];
             ReadAttrubutes(mas);
             // For a normal tag, adding 2 moves past the last tag character and the '>'.

@@ -1,0 +1,204 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Docs.Excel.Tests
+{
+    public class FormulaTests
+    {
+        private static ExcelWorksheet NewSheet(out ExcelWorkbook book)
+        {
+            book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Sheet1");
+            ws.Cells[0, 0].Value = 2.0;   // A1
+            ws.Cells[1, 0].Value = 3.0;   // A2
+            ws.Cells[3, 0].Value = 7.0;   // A4, A3 stays blank
+            return ws;
+        }
+
+        private static object Calc(string formula)
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            ws.Cells[9, 9].Value = formula;
+            return ws.Cells[9, 9].Value;
+        }
+
+        [Fact]
+        public void FormulaStringIsParsedAndCalculated()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            ExcelWorksheet other = book.Worksheets.Add("Sheet2");
+            other.Cells[0, 0].Value = 10.0;
+
+            ws.Cells[0, 2].Value = "=SUM(A1:A4)+AVERAGE(A1:A4)*IF(A1<A2;2;0)";
+            ws.Cells[1, 2].Value = "=Sheet2!A1*A1&\" units\"";
+
+            Assert.Equal("=SUM(A1:A4)+AVERAGE(A1:A4)*IF(A1<A2;2;0)", ws.Cells[0, 2].FormulaString);
+            Assert.Equal(12.0 + 4.0 * 2, ws.Cells[0, 2].Value);
+            Assert.Equal("20 units", ws.Cells[1, 2].Value);
+
+            ExcelCell[] precedents = ws.Cells[0, 2].GetTracePrecedents();
+            Assert.Equal(4, precedents.Length);
+            Assert.Equal(2.0, precedents[0].Value);
+        }
+
+        [Theory]
+        [InlineData("=1+2*3", 7.0)]
+        [InlineData("=(1+2)*3", 9.0)]
+        [InlineData("=2*3^2", 18.0)]
+        [InlineData("=10-4-3", 3.0)]
+        [InlineData("=1+10/4*2", 6.0)]
+        [InlineData("=-A1^2", 4.0)]
+        [InlineData("=2*-3", -6.0)]
+        [InlineData("=2*--A1", 4.0)]
+        [InlineData("=2*(-3+1)", -4.0)]
+        [InlineData("=2*(1*2+3)", 10.0)]
+        [InlineData("=SUM(1;-2)", -1.0)]
+        [InlineData("=+A1*2", 4.0)]
+        [InlineData("=50%*4", 2.0)]
+        [InlineData("=(A1+A2)%", 0.05)]
+        public void OperatorsFollowPriority(string formula, double expected)
+        {
+            Assert.Equal(expected, (double)Calc(formula), 10);
+        }
+
+        [Theory]
+        [InlineData("=A1<A2", true)]
+        [InlineData("=A1>=A2", false)]
+        [InlineData("=A1<>A2", true)]
+        [InlineData("=A1=2", true)]
+        [InlineData("=false", false)]
+        [InlineData("=NOT(A1>A2)", true)]
+        [InlineData("=AND(A1<A2;A2>A1)", true)]
+        [InlineData("=OR(A1>A2;FALSE())", false)]
+        public void ComparisonsAndLogicalValues(string formula, bool expected)
+        {
+            Assert.Equal(expected.ToString().ToLower(), Calc(formula).ToString().ToLower());
+        }
+
+        [Theory]
+        [InlineData("=\"a\"&\"b\"&A1", "ab2")]
+        [InlineData("=IF(A1>A2;\"big\";\"small\")", "small")]
+        [InlineData("=IF(A1<A2;\"yes\")", "yes")]
+        [InlineData("=CONCATENATE(\"x\";LEFT(\"abc\";2))", "xab")]
+        [InlineData("=LEFT(\"abc\";A1)", "ab")]
+        [InlineData("=1/0", "#DIV/0!")]
+        [InlineData("=REPT(\"a\";-1)", "#VALUE!")]
+        [InlineData("=\"a\"+1", "#VALUE!")]
+        public void TextResultsAndErrorValues(string formula, string expected)
+        {
+            Assert.Equal(expected, Calc(formula));
+        }
+
+        [Theory]
+        [InlineData("=SUM(A1:A4)", 12.0)]          // tAttrSum over a range with a blank
+        [InlineData("=SUM(A1:A2;A4;1)", 13.0)]     // tFuncVar, the range flattened
+        [InlineData("=AVERAGE(A1:A4)", 4.0)]       // the blank is left out
+        [InlineData("=MAX(A1:A4)-MIN(A1:A4)", 5.0)]
+        [InlineData("=SUBTOTAL(9;A1:A2)", 5.0)]
+        [InlineData("=COUNT(A1:A4)", 3.0)]
+        public void RangesPassTheirCellValues(string formula, double expected)
+        {
+            Assert.Equal(expected, Calc(formula));
+        }
+
+        [Fact]
+        public void ReferencesToAnotherSheetReadThatSheet()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            ExcelWorksheet other = book.Worksheets.Add("Data 2");
+            other.Cells[0, 0].Value = 4.0;
+            other.Cells[1, 0].Value = 6.0;
+
+            ws.Cells[5, 0].Value = "='Data 2'!A2-A1";
+            ws.Cells[6, 0].Value = "=SUM('Data 2'!A1:A2)";
+            Assert.Equal(4.0, ws.Cells[5, 0].Value);
+            Assert.Equal(10.0, ws.Cells[6, 0].Value);
+        }
+
+        [Theory]
+        [InlineData("1=>2")]
+        [InlineData("1<<2")]
+        public void WrongOperatorThrowsFormulaException(string formula)
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            Assert.Throws<FormulaException>(() => FormulaParser.StringToRPN(formula, ws));
+
+            // Set on a cell, the wrong formula leaves the cell blank without a formula.
+            ws.Cells[5, 5].Value = "=" + formula;
+            Assert.True(ws.Cells[5, 5].IsEmpty);
+            Assert.Equal(string.Empty, ws.Cells[5, 5].FormulaString);
+        }
+
+        [Fact]
+        public void RegistryIsIndexedByBiffId()
+        {
+            new ExcelWorkbook();
+            Assert.True(Functions.IsInitialized);
+            Assert.Equal("IF", Functions.GetFunction((short)1).Name);
+            Assert.Equal("SUM", Functions.GetFunction((short)4).Name);
+            Assert.Equal("FALSE", Functions.FunctionsList[35].Name);
+            Assert.Equal((short)4, Functions.GetFunction("sum").ID);
+            for (int id = 0; id < Functions.FunctionsList.Length; id++)
+                if (Functions.FunctionsList[id] != null)
+                    Assert.Equal(id, Functions.FunctionsList[id].ID);
+            Assert.Throws<IdOfFunctionException>(() => Functions.GetFunction((short)2));
+            // tInt 1, then tFunc with the unknown id 2.
+            Assert.Equal("#NAME?", FormulaParser.Calculate(new byte[] { 0x1E, 1, 0, 0x41, 2, 0 }, null));
+        }
+
+        [Fact]
+        public void SumTakesNumbersOnly()
+        {
+            new ExcelWorkbook();
+            Assert.Equal(6.0, Functions.Calculate(4, new object[] { 1.0, "2", string.Empty, "x", true, 3 }));
+        }
+
+        [Theory]
+        [InlineData("true")]
+        [InlineData("FALSE")]
+        [InlineData("#DIV/0!")]
+        [InlineData("#N/A")]
+        [InlineData("text")]
+        public void FormulaResultFieldDecodesBack(string value)
+        {
+            double field = Functions.ValidValueOfFormula(value);
+            byte[] bytes = BitConverter.GetBytes(field);
+            Assert.Equal(0xFFFF, BitConverter.ToUInt16(bytes, 6));
+            if (value == "text")
+                Assert.Equal(0, bytes[0]);
+            else
+                Assert.Equal(value.ToLower(), default(FORMULA).ValidValue(field, null).ToString().ToLower());
+        }
+
+        [Fact]
+        public void DatesConvertBothWays()
+        {
+            // Serial 61 is 1 March 1900: serial 60 is the nonexistent 29 February.
+            Assert.Equal(new DateTime(1900, 3, 1, 12, 0, 0), Functions.ExcelDateToCSharp(new object[] { 61.5 }));
+            Assert.Equal(new DateTime(1900, 2, 28), Functions.ExcelDateToCSharp(new object[] { 59.0 }));
+            Assert.Equal(new[] { 61.5 }, Functions.ObjectToDouble(new object[] { new DateTime(1900, 3, 1, 12, 0, 0) }));
+        }
+
+        [Fact]
+        public void FormulasSurviveXls()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            ws.Cells[0, 1].Value = "=SUM(A1:A4)*2";
+            ws.Cells[1, 1].Value = "=A1<A2";
+            ws.Cells[2, 1].Value = "=\"n=\"&A1";
+
+            ExcelWorkbook back = ExcelWorkbook.ReadXLS(book.WriteXLS());
+            ExcelWorksheet rs = back.Worksheets[0];
+            Assert.Equal(24.0, rs.Cells[0, 1].Value);
+            Assert.Equal("true", rs.Cells[1, 1].Value.ToString().ToLower());
+            Assert.Equal("n=2", rs.Cells[2, 1].Value);
+            Assert.Equal("SUM(A1:A4)*2", FormulaParser.RPNToString(rs.Cells[0, 1].RPN, back));
+        }
+    }
+}

@@ -1,0 +1,248 @@
+using System;
+using System.Drawing;
+using System.IO;
+using Xunit;
+
+namespace Docs.Excel.Tests
+{
+    public class WorkbookModelTests
+    {
+        private static ExcelWorkbook RoundTrip(ExcelWorkbook workbook, bool xls)
+        {
+            MemoryStream stream = xls ? workbook.WriteXLS() : workbook.WriteXLSX();
+            MemoryStream copy = new MemoryStream(stream.ToArray());
+            return xls ? ExcelWorkbook.ReadXLS(copy) : ExcelWorkbook.ReadXLSX(copy);
+        }
+
+        [Fact]
+        public void SheetsAreAddedInsertedRenamedAndRemoved()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            workbook.Worksheets.Add("A").Cells[0, 0].Value = "a";
+            workbook.Worksheets.Add("B").Cells[0, 0].Value = "b";
+            workbook.Worksheets.Insert(0, "C");
+            workbook.Worksheets["C"].Cells[0, 0].Value = "c";
+            workbook.Worksheets["B"].Name = "Renamed";
+            workbook.Worksheets.Remove("A");
+
+            ExcelWorkbook read = RoundTrip(workbook, true);
+
+            Assert.Equal(new[] { "C", "Renamed" }, read.Worksheets.Names);
+            Assert.Equal("c", read.Worksheets[0].Cells[0, 0].Value);
+            Assert.Equal("b", read.Worksheets[1].Cells[0, 0].Value);
+        }
+
+        [Fact]
+        public void FourthSheetHitsTheTrialCap()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            workbook.Worksheets.Add("1");
+            workbook.Worksheets.Add("2");
+            workbook.Worksheets.Add("3");
+            Assert.Throws<ExcelTrialException>(() => workbook.Worksheets.Add("4"));
+            Assert.Equal(3, workbook.Worksheets.Count);
+        }
+
+        [Fact]
+        public void SameNameGetsACounter()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            workbook.Worksheets.Add("S");
+            workbook.Worksheets.Add("S");
+            workbook.Worksheets.Add("S");
+            Assert.Equal(new[] { "S", "S(1)", "S(2)" }, workbook.Worksheets.Names);
+        }
+
+        [Fact]
+        public void ValuesOfEachKindSurviveXlsRoundTrip()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("Values");
+            sheet.Cells[0, 0].Value = 12.5;
+            sheet.Cells[0, 1].Value = 7;
+            sheet.Cells[0, 2].Value = "text";
+            sheet.Cells[0, 3].Value = true;
+            sheet.Cells[0, 4].Value = new DateTime(2021, 3, 4, 12, 0, 0);
+            sheet.Rows[1][0].ParseValue("42.25");
+            sheet.Rows[1][1].ParseValue("abc");
+
+            ExcelWorksheet read = RoundTrip(workbook, true).Worksheets[0];
+
+            Assert.Equal(12.5, read.Cells[0, 0].Value);
+            Assert.Equal(7.0, read.Cells[0, 1].Value);
+            Assert.Equal("text", read.Cells[0, 2].Value);
+            // A boolean read from BOOLERR comes back as its text.
+            Assert.Equal("true", read.Cells[0, 3].Value);
+            Assert.Equal(new DateTime(2021, 3, 4, 12, 0, 0), read.Cells[0, 4].Value);
+            Assert.Equal(42.25, read.Cells[1, 0].Value);
+            Assert.Equal("abc", read.Cells[1, 1].Value);
+        }
+
+        [Fact]
+        public void NumberFormatDrivesValueWithFormat()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelCell cell = workbook.Worksheets.Add("F").Cells[0, 0];
+            cell.Value = 1234.5;
+            cell.Style.StringFormat = "0.00";
+            cell.Style.Font.Bold = true;
+            cell.Style.HorizontalAlignment = TypeOfHAlignment.Right;
+            cell.SetFillColorOfCell(Color.Yellow, Color.Yellow, TypeOfFillPattern.Solid);
+
+            Assert.Equal("1234.50", cell.ValueWithFormat());
+            ExcelCell read = RoundTrip(workbook, true).Worksheets[0].Cells[0, 0];
+            Assert.Equal("1234.50", read.ValueWithFormat());
+            Assert.True(read.Style.Font.Bold);
+            Assert.Equal(TypeOfHAlignment.Right, read.Style.HorizontalAlignment);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void MergedRangeWithOutsideBordersSurvivesRoundTrip(bool xls)
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("M");
+            sheet.Cells["B2:C3"].IsMerged = true;
+            sheet.Cells[1, 1].Value = "merged";
+            // The indexer gives the whole merged area, so Outside becomes All on its shared style.
+            sheet.Cells[1, 1].SetBordersStyles(TypeOfMultipleBorders.Outside, TypeOfBorderLine.Thick, Color.Red);
+
+            ExcelWorksheet read = RoundTrip(workbook, xls).Worksheets[0];
+
+            Assert.True(read.Cells[1, 1].IsMerged);
+            Assert.Equal("merged", read.Cells[1, 1].Value);
+            Assert.Equal(2, read.Cells[1, 1].Height + read.Cells[1, 1].Width);
+            ExcelCellBorder corner = read.Rows[2][2].Style.Borders;
+            Assert.Equal(TypeOfBorderLine.Thick, corner.BottomLineStyle);
+            Assert.Equal(TypeOfBorderLine.Thick, corner.RightLineStyle);
+            Assert.Equal(Color.Red.ToArgb(), corner.RightLineColor.ToArgb());
+        }
+
+        [Fact]
+        public void BorderChangeOnAReadMergedCellReachesTheEdgeCells()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("M");
+            sheet.Cells["A1:B3"].IsMerged = true;
+            sheet.Cells[0, 0].Value = "m";
+            ExcelWorksheet read = RoundTrip(workbook, true).Worksheets[0];
+
+            // A cell read from a file carries a style of its own that passes border changes to
+            // the matching edge of its merged area.
+            ExcelCellBorder topLeft = read.Rows[0][0].Style.Borders;
+            topLeft.BottomLineStyle = TypeOfBorderLine.Double;
+            topLeft.RightLineStyle = TypeOfBorderLine.Dotted;
+
+            Assert.Equal(TypeOfBorderLine.Double, read.Rows[2][0].Style.Borders.BottomLineStyle);
+            Assert.Equal(TypeOfBorderLine.Double, read.Rows[2][1].Style.Borders.BottomLineStyle);
+            Assert.Equal(TypeOfBorderLine.None, read.Rows[1][0].Style.Borders.BottomLineStyle);
+            Assert.Equal(TypeOfBorderLine.Dotted, read.Rows[1][1].Style.Borders.RightLineStyle);
+            Assert.Equal(TypeOfBorderLine.None, read.Rows[1][0].Style.Borders.RightLineStyle);
+        }
+
+        [Fact]
+        public void UnmergingAnyCellClearsTheWholeArea()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("M");
+            sheet.Cells["A1:B2"].IsMerged = true;
+            sheet.Rows[1][1].IsMerged = false;
+            Assert.False(sheet.Rows[0][0].IsMerged);
+            Assert.False(sheet.Rows[1][1].IsMerged);
+        }
+
+        [Fact]
+        public void InsertingARowShiftsEachMergedCellOnce()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("M");
+            sheet.Cells["A2:B4"].IsMerged = true;
+            sheet.Rows.Insert(0);
+            foreach (BasicExcelCell cell in new[] { sheet.Rows[2][0], sheet.Rows[4][1] })
+            {
+                Assert.Equal(2, cell.MergedCells.FirstRow);
+                Assert.Equal(4, cell.MergedCells.LastRow);
+            }
+        }
+
+        [Fact]
+        public void RowAndColumnStylesReachTheirCells()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("S");
+            sheet.Cells[0, 0].Value = 1;
+            sheet.Cells[0, 3].Value = 2;
+            sheet.Cells[5, 2].Value = 3;
+            sheet.Rows[0].Style.Borders.TopLineStyle = TypeOfBorderLine.Medium;
+            sheet.Columns[2].Style.Borders.LeftLineColor = Color.Green;
+
+            Assert.Equal(TypeOfBorderLine.Medium, sheet.Rows[0][3].Style.Borders.TopLineStyle);
+            Assert.Equal(Color.Green, sheet.Rows[5][2].Style.Borders.LeftLineColor);
+            Assert.Equal(TypeOfBorderLine.None, sheet.Rows[5][2].Style.Borders.TopLineStyle);
+        }
+
+        [Fact]
+        public void ColumnWidthsAndRowHeightsSurviveXlsRoundTrip()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("W");
+            sheet.Cells[3, 2].Value = "x";
+            sheet.Columns[2].Width = 120;
+            sheet.Rows[3].Height = 40;
+
+            ExcelWorksheet read = RoundTrip(workbook, true).Worksheets[0];
+
+            Assert.Equal(120, read.Columns[2].Width);
+            Assert.Equal(40, read.Rows[3].Height);
+        }
+
+        [Fact]
+        public void SheetCopiesAndMovesIntoAnotherWorkbook()
+        {
+            ExcelWorkbook source = new ExcelWorkbook();
+            ExcelWorksheet first = source.Worksheets.Add("First");
+            first.Cells[0, 0].Value = "one";
+            ExcelWorksheet second = source.Worksheets.Add("Second");
+            second.Cells[1, 1].Value = 2.5;
+            ExcelWorkbook target = new ExcelWorkbook();
+
+            first.CopyTo(target, "Copy");
+            first.Cells[0, 0].Value = "changed";
+            second.MoveTo(target);
+
+            Assert.Equal(new[] { "First" }, source.Worksheets.Names);
+            ExcelWorkbook read = RoundTrip(target, true);
+            Assert.Equal(new[] { "Copy", "Second" }, read.Worksheets.Names);
+            Assert.Equal("one", read.Worksheets[0].Cells[0, 0].Value);
+            Assert.Equal(2.5, read.Worksheets[1].Cells[1, 1].Value);
+        }
+
+        [Fact]
+        public void AddressTextAndEquality()
+        {
+            ExcelCellAddress address = new ExcelCellAddress(9, 27, 0);
+            Assert.Equal("AB10", address.ToString());
+            Assert.Equal("A1", new ExcelCellAddress().ToString());
+            Assert.True(address == new ExcelCellAddress(9, 27, 0));
+            Assert.True(address != new ExcelCellAddress(9, 27, 1));
+            Assert.Equal(address.GetHashCode(), new ExcelCellAddress(9, 27, 0).GetHashCode());
+            Assert.Equal(6, new ExcelWorkbook().Worksheets.Add("R").Cells[address + ":" + new ExcelCellAddress(11, 28, 0)].cells.Count);
+        }
+
+        [Fact]
+        public void HeaderTextSurvivesXlsRoundTrip()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("H");
+            sheet.Header.DefaultString = "&CReport";
+            sheet.Header.FirstPageString = "&LFirst";
+
+            ExcelWorksheet read = RoundTrip(workbook, true).Worksheets[0];
+
+            Assert.Equal("&CReport", read.Header.FirstPage);
+            Assert.True(read.Header.IsHeader);
+            Assert.False(read.Footer.HasHeaderFooter);
+        }
+    }
+}

@@ -1,0 +1,198 @@
+using System.Drawing;
+using System.IO;
+using System.Text;
+using Xunit;
+
+namespace Docs.Excel.Tests
+{
+    public class XlsStylesTests
+    {
+        private static ExcelWorkbook RoundTrip(ExcelWorkbook workbook, bool xls)
+        {
+            MemoryStream stream = xls ? workbook.WriteXLS() : workbook.WriteXLSX();
+            MemoryStream copy = new MemoryStream(stream.ToArray());
+            return xls ? ExcelWorkbook.ReadXLS(copy) : ExcelWorkbook.ReadXLSX(copy);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void FontsBordersFillsAlignmentAndFormatsSurviveRoundTrip(bool xls)
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("Styles");
+            ExcelCell font = sheet.Cells[0, 0];
+            font.Value = "font";
+            font.Style.Font.Bold = true;
+            font.Style.Font.Italic = true;
+            font.Style.Font.Size = 14;
+            font.Style.Font.Color = Color.Red;
+            font.Style.Font.Underline = TypeOfUnderline.Single;
+            ExcelCell border = sheet.Cells[1, 0];
+            border.Value = "border";
+            border.SetBordersStyles(TypeOfMultipleBorders.All, TypeOfBorderLine.Thick, Color.Blue);
+            ExcelCell fill = sheet.Cells[2, 0];
+            fill.Value = "fill";
+            fill.SetFillColorOfCell(Color.Yellow, Color.Yellow, TypeOfFillPattern.Solid);
+            ExcelCell align = sheet.Cells[3, 0];
+            align.Value = "align";
+            align.Style.HorizontalAlignment = TypeOfHAlignment.Center;
+            align.Style.VerticalAlignment = TypeOfVAlignment.Top;
+            align.Style.WrapText = true;
+            ExcelCell builtIn = sheet.Cells[4, 0];
+            builtIn.Value = 1234.5;
+            builtIn.Style.StringFormat = "0.00";
+            ExcelCell custom = sheet.Cells[5, 0];
+            custom.Value = 2.25;
+            custom.Style.StringFormat = "#,##0.000\" kg\"";
+
+            ExcelWorksheet read = RoundTrip(workbook, xls).Worksheets[0];
+
+            ExcelCellFont readFont = read.Cells[0, 0].Style.Font;
+            Assert.True(readFont.Bold);
+            Assert.True(readFont.Italic);
+            Assert.Equal(14, readFont.Size);
+            Assert.Equal(Color.Red.ToArgb(), readFont.Color.ToArgb());
+            Assert.Equal(TypeOfUnderline.Single, readFont.Underline);
+            Assert.False(read.Cells[1, 0].Style.Font.Bold);
+            ExcelCellBorder readBorder = read.Cells[1, 0].Style.Borders;
+            Assert.Equal(TypeOfBorderLine.Thick, readBorder.LeftLineStyle);
+            Assert.Equal(TypeOfBorderLine.Thick, readBorder.BottomLineStyle);
+            Assert.Equal(Color.Blue.ToArgb(), readBorder.TopLineColor.ToArgb());
+            Assert.Equal(TypeOfFillPattern.Solid, read.Cells[2, 0].Style.PatternFillStyle);
+            Assert.Equal(Color.Yellow.ToArgb(), read.Cells[2, 0].Style.PatternForeColor.ToArgb());
+            Assert.Equal(TypeOfHAlignment.Center, read.Cells[3, 0].Style.HorizontalAlignment);
+            Assert.Equal(TypeOfVAlignment.Top, read.Cells[3, 0].Style.VerticalAlignment);
+            Assert.True(read.Cells[3, 0].Style.WrapText);
+            Assert.Equal("0.00", read.Cells[4, 0].Style.StringFormat);
+            Assert.Equal(1234.5, read.Cells[4, 0].Value);
+            Assert.Equal("#,##0.000\" kg\"", read.Cells[5, 0].Style.StringFormat);
+        }
+
+        [Fact]
+        public void DefaultStyleStaysDefaultAfterXlsRoundTrip()
+        {
+            // The default XF keeps Color.Black borders and the system window colours only if the
+            // writer gives each colour back the palette index it was read from.
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            workbook.Worksheets.Add("Plain").Cells[0, 0].Value = "plain";
+
+            ExcelWorksheet read = RoundTrip(workbook, true).Worksheets[0];
+
+            Assert.Equal("plain", read.Cells[0, 0].Value);
+            Assert.True(read.Cells[0, 0].Style.IsDefaultStyle);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void RichTextKeepsItsRunsAndFonts(bool xls)
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelCell cell = workbook.Worksheets.Add("Rich").Cells[0, 0];
+            cell.RichString.Add("plain ", new ExcelCellFont("Arial", 10, Color.Black));
+            cell.RichString.Add("bold", new ExcelCellFont("Arial", 12, Color.Green, true, false, false, TypeOfScript.None, TypeOfUnderline.None));
+
+            RichTextString read = RoundTrip(workbook, xls).Worksheets[0].Cells[0, 0].RichString;
+
+            Assert.Equal("plain bold", read.ToString());
+            RichTextStruct last = read[read.Count - 1];
+            Assert.Equal("bold", last.RichString);
+            Assert.True(last.UsingFont.Bold);
+            Assert.Equal(12, last.UsingFont.Size);
+            Assert.False(read[read.Count - 2].UsingFont.Bold);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void SharedStringsKeepRepeatsAndALongStringAcrossContinue(bool xls)
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("Strings");
+            string[] words = { "alpha", "beta", "gamma", "\u0434\u0435\u043b\u044c\u0442\u0430" };
+            for (int row = 0; row < 60; row++)
+            {
+                sheet.Cells[row, 0].Value = words[row % words.Length];
+            }
+            // 6000 characters are 12000 bytes, more than one record holds.
+            string longText = new string('x', 3000) + new string('\u044f', 3000);
+            sheet.Cells[0, 1].Value = longText;
+            sheet.Cells[1, 1].Value = "after";
+
+            ExcelWorksheet read = RoundTrip(workbook, xls).Worksheets[0];
+
+            for (int row = 0; row < 60; row++)
+            {
+                Assert.Equal(words[row % words.Length], read.Cells[row, 0].Value);
+            }
+            Assert.Equal(longText, read.Cells[0, 1].Value);
+            Assert.Equal("after", read.Cells[1, 1].Value);
+        }
+
+        [Fact]
+        public void PreparingToWriteSharesEqualStylesAndStrings()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("Shared");
+            for (int row = 0; row < 3; row++)
+            {
+                sheet.Cells[row, 0].Value = "same";
+                sheet.Cells[row, 0].Style.Font.Bold = true;
+                sheet.Cells[row, 0].Style.StringFormat = "0.0000";
+            }
+            sheet.Cells[3, 0].Value = "other";
+
+            ExcelCellFontCollection fonts;
+            FormatCollection formats;
+            XFCollection xfs;
+            BoundSheetCollection boundSheets;
+            SST sst;
+            WriterHelper.PreparingToWrite(workbook, out fonts, out formats, out xfs, out boundSheets, out sst, true);
+
+            ExcelRow[] rows = sheet.Rows.GetRows();
+            BasicExcelCell bold = rows[0].GetCells()[0];
+            Assert.Equal(bold._CellStyle.indXF, rows[2].GetCells()[0]._CellStyle.indXF);
+            Assert.Equal(15, rows[3].GetCells()[0]._CellStyle.indXF);
+            Assert.True(fonts[bold._CellStyle.indFont].Bold);
+            Assert.Equal((short)164, bold._CellStyle.indFormat);
+            Assert.Equal(bold._CellStyle.indFont, xfs[bold._CellStyle.indXF].IndFont);
+            Assert.Equal(0, bold.IndSst);
+            Assert.Equal(1, rows[3].GetCells()[0].IndSst);
+            Assert.Equal(4u, sst.TotalStrings);
+            Assert.Equal(2u, sst.TotalUniqueStrings);
+            Assert.Equal(1, sheet.DBCells.Count);
+            Assert.Equal("Shared", boundSheets[0].Name);
+        }
+
+        [Theory]
+        [InlineData(new byte[] { 0x00, 0x41, 0xE9 }, "A\u00e9")]
+        [InlineData(new byte[] { 0x01, 0x41, 0x00, 0x2F, 0x04 }, "A\u042f")]
+        public void ReadComplexStringReadsCompressedAndUnicodeCharacters(byte[] data, string expected)
+        {
+            BinaryReader reader = new BinaryReader(new MemoryStream(data));
+            Assert.Equal(expected, StringFactory.ReadComplexString(reader, 2));
+        }
+
+        [Fact]
+        public void HyperlinkStringLayoutsCountWhatTheRecordExpects()
+        {
+            // Description counts characters with the null; Link counts the bytes of the rest of the
+            // URL moniker, including the 24 bytes written after the url.
+            Assert.Equal(new byte[] { 2, 0, 0, 0, 0x41, 0, 0, 0 },
+                StringFactory.GetUnicodeBytes("A", TypeOfInputString.Description));
+            Assert.Equal(new byte[] { 28, 0, 0, 0, 0x41, 0, 0, 0 },
+                StringFactory.GetUnicodeBytes("A", TypeOfInputString.Link));
+            Assert.Equal(new byte[] { 0x41, 0, 0, 0 },
+                StringFactory.GetUnicodeBytes("A", TypeOfInputString.NullTerminated));
+            Assert.Equal(new byte[] { 1, 0, 1, 0x41, 0 },
+                StringFactory.GetUnicodeBytes("A", TypeOfInputString.FormulaOrSST));
+        }
+
+        [Fact]
+        public void XmlValidateStringEscapesMarkup()
+        {
+            Assert.Equal("a&amp;b&lt;c&gt;&quot;", WriterHelper.XmlValidateString("a&b<c>\""));
+        }
+    }
+}

@@ -1,0 +1,214 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+namespace Docs.Excel.Tests
+{
+    public class XlsTests
+    {
+        private static ExcelWorkbook RoundTrip(ExcelWorkbook book)
+        {
+            return ExcelWorkbook.ReadXLS(new MemoryStream(book.WriteXLS().ToArray()));
+        }
+
+        [Fact]
+        public void WriteXlsToFileReadsBackWithProgressReaching100()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            book.Worksheets.Add("First").Cells[0, 0].Value = "one";
+            book.Worksheets.Add("Second").Cells[2, 1].Value = 2.5;
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls");
+            try
+            {
+                book.WriteXLS(path);
+                float fromFile = 0, fromStream = 0;
+                ExcelWorkbook read = ExcelWorkbook.ReadXLS(path, (s, e) => fromFile += e.Percent);
+                ExcelWorkbook again = ExcelWorkbook.ReadXLS(File.OpenRead(path), (s, e) => fromStream += e.Percent);
+
+                Assert.Equal(100f, fromFile, 3);
+                Assert.Equal(100f, fromStream, 3);
+                Assert.Equal(new[] { "First", "Second" }, new[] { read.Worksheets[0].Name, read.Worksheets[1].Name });
+                Assert.Equal("one", ExcelWorkbook.ReadXLS(path).Worksheets[0].Cells[0, 0].Value);
+                Assert.Equal(2.5, again.Worksheets[1].Cells[2, 1].Value);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void RoundTripKeepsValuesAndFormulas()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Values");
+            ws.Cells[0, 0].Value = 42;
+            ws.Cells[0, 1].Value = -0.125;
+            ws.Cells[1, 0].Value = "text";
+            ws.Cells[2, 0].Value = true;
+            ws.Cells[2, 1].Value = false;
+            ws.Cells[3, 0].Value = "=1/0";
+            ws.Cells[4, 0].Value = new DateTime(2020, 2, 29);
+            ws.Cells[5, 0].Value = "=A1*2";
+            ws.Cells[5, 1].Value = "=A2&\"!\"";
+
+            ExcelWorksheet read = RoundTrip(book).Worksheets[0];
+
+            Assert.Equal(42.0, read.Cells[0, 0].Value);
+            Assert.Equal(-0.125, read.Cells[0, 1].Value);
+            Assert.Equal("text", read.Cells[1, 0].Value);
+            Assert.Equal("true", read.Cells[2, 0].Value.ToString(), true);
+            Assert.Equal("false", read.Cells[2, 1].Value.ToString(), true);
+            Assert.Equal("#DIV/0!", read.Cells[3, 0].Value);
+            Assert.Equal(new DateTime(2020, 2, 29), read.Cells[4, 0].Value);
+            Assert.Equal("=A1*2", read.Cells[5, 0].FormulaString);
+            Assert.Equal(84.0, read.Cells[5, 0].Value);
+            Assert.Equal("text!", read.Cells[5, 1].Value);
+        }
+
+        [Fact]
+        public void RoundTripKeepsLayoutAndSheetOptions()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Layout");
+            ws.Cells[0, 0].Value = "merged";
+            ws.Cells[0, 0, 1, 2].IsMerged = true;
+            ws.Columns[1].Width = 150;
+            ws.Rows[3].Height = 40;
+            ws.HorizontalPageBreaks.Add(10);
+            ws.HorizontalPageBreaks.Add(5);
+            ws.VerticalPageBreaks.Add(3);
+            ws.Header.DefaultString = "Head";
+            ws.Footer.DefaultString = "Foot";
+            ws.ViewOptions.Orientation = WorksheetOrientation.Landscape;
+            ws.ViewOptions.Panes.FrozenRow = 2;
+            ws.Protection.IsProtected = true;
+            ExcelWorksheet hidden = book.Worksheets.Add("Hidden");
+            hidden.Cells[0, 0].Value = 1;
+            hidden._ViewOptions.isHidden = true;
+
+            ExcelWorkbook read = RoundTrip(book);
+            ExcelWorksheet rs = read.Worksheets[0];
+
+            Assert.True(rs.Cells[1, 2].IsMerged);
+            Assert.False(rs.Cells[0, 3].IsMerged);
+            Assert.Equal(150, rs.Columns[1].Width);
+            Assert.Equal(rs.DefaultColumnWidth, rs.Columns[0].Width);
+            Assert.Equal(40, rs.Rows[3].Height);
+            Assert.Equal(new[] { 5, 10 }, new[] { rs.HorizontalPageBreaks[0].Row, rs.HorizontalPageBreaks[1].Row });
+            Assert.Equal(3, rs.VerticalPageBreaks[0].Column);
+            Assert.Equal("Head", rs.Header.DefaultString);
+            Assert.Equal("Foot", rs.Footer.DefaultString);
+            Assert.Equal(WorksheetOrientation.Landscape, rs.ViewOptions.Orientation);
+            Assert.Equal(2, rs.ViewOptions.Panes.FrozenRow);
+            Assert.True(rs.Protection.IsProtected);
+            Assert.False(rs.ViewOptions.IsHidden);
+            Assert.True(read.Worksheets[1].ViewOptions.IsHidden);
+        }
+
+        [Fact]
+        public void RoundTripKeepsDefinedNamesAndHyperlinks()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Links");
+            book.Worksheets.Add("Target").Cells[1, 1].Value = 7;
+            ws.Cells[0, 0].Value = 3;
+            ws.Cells[0, 0].DefinedName = "Three";
+            ws.Cells[5, 0, 6, 1].DefinedName = "Block";
+            ws.Cells[1, 0].Hyperlink.Link = "http://example.com/page";
+            ws.Cells[1, 0].Hyperlink.Tooltip = "Open the page";
+            ws.Cells[2, 0].Value = "Go";
+            ws.Cells[2, 0].Hyperlink.Link = "Target!B2";
+            ws.Cells[2, 0].Hyperlink.Tooltip = "Jump";
+
+            ExcelWorkbook read = RoundTrip(book);
+            ExcelWorksheet rs = read.Worksheets[0];
+
+            Assert.Equal(new[] { "Three", "Block" }, read.GetListNamesOfCells());
+            Assert.Equal(3.0, read.GetCellByName("Three").Value);
+            Assert.Equal(6, read.GetCellByName("Block").LastRowIndex);
+            ExcelCellHyperlink url = rs.Cells[1, 0].Hyperlink;
+            Assert.Equal("http://example.com/page", url.Link);
+            Assert.Equal("http://example.com/page", rs.Cells[1, 0].Value);
+            Assert.Equal("Open the page", url.Tooltip);
+            ExcelCellHyperlink mark = rs.Cells[2, 0].Hyperlink;
+            Assert.Equal("Target!B2", mark.Link);
+            Assert.Equal("Go", rs.Cells[2, 0].Value);
+            Assert.Equal("Jump", mark.Tooltip);
+        }
+
+        /// <summary>
+        /// LibreOfficeLinks.xls was made by LibreOffice Calc from a flat ODS: a bold cell on yellow,
+        /// a number, a URL link, a link to a cell of the workbook, an error, a boolean, a link to a
+        /// relative file, and two column widths.
+        /// </summary>
+        [Fact]
+        public void ReadXlsWrittenByLibreOffice()
+        {
+            ExcelWorksheet ws = ExcelWorkbook.ReadXLS(Path.Combine("Data", "LibreOfficeLinks.xls")).Worksheets[0];
+
+            Assert.Equal("Links", ws.Name);
+            Assert.Equal("Bold", ws.Cells[0, 0].Value);
+            Assert.True(ws.Cells[0, 0].Style.Font.Bold);
+            Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), ws.Cells[0, 0].Style.BackgroundColor.ToArgb());
+            Assert.False(ws.Cells[0, 1].Style.Font.Bold);
+            Assert.Equal(12.5, ws.Cells[0, 1].Value);
+            Assert.Equal("https://www.libreoffice.org/", ws.Cells[1, 0].Hyperlink.Link);
+            Assert.Equal("Site", ws.Cells[1, 0].Value);
+            Assert.Equal("Links!B1", ws.Cells[1, 1].Hyperlink.Link);
+            Assert.Equal("Jump", ws.Cells[1, 1].Value);
+            Assert.Equal("#DIV/0!", ws.Cells[2, 0].Value);
+            Assert.Equal("true", ws.Cells[2, 1].Value);
+            Assert.EndsWith(@"..\docs\other.xls", ws.Cells[3, 0].Hyperlink.Link);
+            Assert.Equal(90, ws.Columns[0].Width);
+            Assert.Equal(181, ws.Columns[1].Width);
+        }
+
+        [Fact]
+        public void ReadXlsFromUri()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            book.Worksheets.Add("Web").Cells[0, 0].Value = "served";
+            byte[] file = book.WriteXLS().ToArray();
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string prefix = "http://127.0.0.1:" + port + "/";
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                Thread server = new Thread(() =>
+                {
+                    for (int i = 0; i < 2; i++)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        context.Response.OutputStream.Write(file, 0, file.Length);
+                        context.Response.Close();
+                    }
+                });
+                server.Start();
+                float percent = 0;
+
+                ExcelWorkbook read = ExcelWorkbook.ReadXLS(new Uri(prefix + "book.xls"));
+                ExcelWorkbook withProgress = ExcelWorkbook.ReadXLS(new Uri(prefix + "book.xls"), (s, e) => percent += e.Percent);
+
+                server.Join();
+                Assert.Equal("served", read.Worksheets[0].Cells[0, 0].Value);
+                Assert.Equal("served", withProgress.Worksheets[0].Cells[0, 0].Value);
+                Assert.Equal(100f, percent, 3);
+            }
+        }
+
+        [Fact]
+        public void ReadXlsOfMissingFileThrowsArgumentException()
+        {
+            Assert.Throws<ArgumentException>(() => ExcelWorkbook.ReadXLS(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls")));
+            Assert.Throws<ArgumentException>(() => ExcelWorkbook.ReadXLS(" "));
+        }
+    }
+}
