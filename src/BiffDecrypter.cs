@@ -90,5 +90,51 @@ namespace Docs.Excel
             biff.Data = CryptoProcess(biff.Data);
             return biff; 
         }
+
+        /// <summary>
+        /// The CONTINUE records that follow an SST, which SSTReader reads straight from the
+        /// workbook stream: taken from it, decrypted and returned as a stream of plain records.
+        /// </summary>
+        public MemoryStream DecryptContinues(Stream workbookStream)
+        {
+            return DecryptFollowing(workbookStream, false);
+        }
+
+        /// <summary>
+        /// For a FORMULA whose cached result is text, the records up to and including the STRING
+        /// record that FORMULA reads straight from the workbook stream, decrypted; otherwise the
+        /// workbook stream itself.
+        /// </summary>
+        public Stream DecryptFormulaString(GenericBiff formula, Stream workbookStream)
+        {
+            // Text result: result type 0 in byte 6 and 0xFFFF in bytes 12-13.
+            if (formula.Data.Length < 14 || formula.Data[6] != 0 || formula.Data[12] != 0xFF || formula.Data[13] != 0xFF)
+                return workbookStream;
+            return DecryptFollowing(workbookStream, true);
+        }
+
+        private MemoryStream DecryptFollowing(Stream workbookStream, bool untilString)
+        {
+            MemoryStream plain = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(plain);
+            while (workbookStream.Length - workbookStream.Position >= SIZE_OF_HEADER)
+            {
+                long start = workbookStream.Position;
+                GenericBiff biff = new GenericBiff(workbookStream);
+                if (!untilString && biff.Id != Record.Continue)
+                {
+                    workbookStream.Position = start;
+                    break;
+                }
+                Decrypt(biff);
+                writer.Write(biff.Id);
+                writer.Write(biff.Length);
+                writer.Write(biff.Data);
+                if (untilString && biff.Id == (short)BiffIdRecords.STRING)
+                    break;
+            }
+            plain.Position = 0;
+            return plain;
+        }
     }
 }

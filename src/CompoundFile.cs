@@ -110,15 +110,18 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// The bytes of the stream named streamName, or null when the file holds no such stream.
+        /// The bytes of the stream named streamName. The callers read the result at once, so a
+        /// missing or unreadable stream raises an ExcelDataFormatException.
         /// </summary>
         public MemoryStream FindStream(string streamName)
         {
             DirectoryEntry entry = directory.FindDirectoryEntry(directory.RootStorage, streamName);
             if (entry == null || entry.EntryType != (byte)DirectoryEntry.StgType.STGTY_STREAM)
-                return null;
+                throw new ExcelDataFormatException("The file holds no stream named \"" + streamName + "\".");
+            if (entry.StreamLength == 0)
+                return new MemoryStream();
             if (entry.Data == null)
-                return entry.StreamLength == 0 ? new MemoryStream() : null;
+                throw new ExcelDataFormatException("The stream \"" + streamName + "\" of the file is damaged.");
             return new MemoryStream(entry.Data, false);
         }
 

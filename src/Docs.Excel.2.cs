@@ -255,6 +255,8 @@ namespace Docs.Excel
             ExcelWorksheet worksheet = new ExcelWorksheet(this, targetWorkbook);
             worksheet._Name = worksheetName;
             targetWorkbook._Worksheets.Add(worksheet);
+            // The copied formulas are linked to the cells they read, as after reading a file.
+            targetWorkbook.RecountFormulas();
         }
 
         public void MoveTo(ExcelWorkbook targetWorkbook)
@@ -272,10 +274,12 @@ namespace Docs.Excel
             CellName oneName;
             for (int i = 0; i < ParentWbook.defineCellNameList.Count; i++)
             {
-                oneName = ParentWbook.defineCellNameList.GetCellName(i);
-                if (oneName.worksheetInd == WorksheetNumber)
+                oneName = ParentWbook.defineCellNameList.GetCellName(i + 1);
+                if (oneName.worksheetInd == thisWorksheetIndex)
                 {
-                    targetWorkbook.defineCellNameList.Add(new CellName(oneName, WorksheetNumber));
+                    targetWorkbook.defineCellNameList.Add(new CellName(oneName.name,
+                        new ExcelCellAddress(oneName.topLeft.RowIndex, oneName.topLeft.ColumnIndex, WorksheetNumber),
+                        new ExcelCellAddress(oneName.bottomRight.RowIndex, oneName.bottomRight.ColumnIndex, WorksheetNumber)));
                     ParentWbook.defineCellNameList.RemoveAt(i--);
                 }
             }
@@ -504,6 +508,10 @@ namespace Docs.Excel
                 }
             }
             NewWorksheet.WorksheetNumber = Worksheets.Count;
+            // A copied or moved sheet brings its cells along: they take the new sheet number.
+            foreach (ExcelRow r in NewWorksheet._Rows.GetRows())
+                foreach (BasicExcelCell c in r.GetCells())
+                    c._CellIndex.WsheetIndex = NewWorksheet.WorksheetNumber;
             NewWorksheet._Name = newName;
             Worksheets.Add(NewWorksheet);
         }
@@ -595,8 +603,10 @@ namespace Docs.Excel
             }
             ExcelWorksheet addedSheet = new ExcelWorksheet(Name, ParentWbook);
             Worksheets.Insert(Index, addedSheet);
+            addedSheet.WorksheetNumber = Index;
             for (int i = Index + 1; i < Worksheets.Count; i++)
             {
+                Worksheets[i].WorksheetNumber = i;
                 ExcelRow[] rows = Worksheets[i].Rows.GetRows();
                 foreach (ExcelRow r in rows)
                 {

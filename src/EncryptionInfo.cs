@@ -92,8 +92,6 @@ namespace Docs.Excel
 
             if ((flags & FLAG_AES) == 0)
                 throw new ExcelException("Unsupported encryption of the package: not AES");
-            if (keySize == 0)
-                keySize = KEY_SIZE_AES_128;
 
             int saltSize = reader.ReadInt32();
             salt = reader.ReadBytes(saltSize);

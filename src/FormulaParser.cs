@@ -2599,7 +2599,6 @@ namespace Docs.Excel {
 						for (int k = 0; k < TempList.Count; k++) {
 							if (Array[i][j] == TempList[k]) {
 								RPN.Add (TempList[k]);
-								break;
 							}
 						}
 					}

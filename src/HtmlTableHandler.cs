@@ -43,15 +43,18 @@ namespace Docs.Excel
 	}
 
 	/// <summary>
-	/// A shared Graphics object on a 1×1 bitmap, created on first use. It is used to measure text
-	/// without a visible surface.
+	/// A Graphics object on a 1×1 bitmap, created on first use in each thread: libgdiplus keeps
+	/// its text objects per thread, so a Graphics made in one thread must not measure in another.
+	/// It is used to measure text without a visible surface.
 	/// </summary>
 	internal class Canvas
 	{
 		#region Fields
 
+		[ThreadStatic]
 		private static Canvas canvas;
-		private static volatile bool isInitialized;
+		[ThreadStatic]
+		private static bool isInitialized;
 		private Graphics graphics;
 
 		#endregion
@@ -71,8 +74,8 @@ namespace Docs.Excel
 		{
 			if(!isInitialized)
 			{
-				isInitialized = true;
 				canvas = new Canvas();
+				isInitialized = true;
 			}
 		}
 

@@ -274,7 +274,12 @@ namespace Docs.Excel
             while (!agraphic.EndData)
             {
                 XmlNode node = agraphic.Next();
-                if (node.Name == "c:chart")
+                // The chart element sits inside a:graphicData.
+                if (node.Name == "a:graphicData")
+                {
+                    ReadGraphicInformation(node, drawingPart, picture);
+                }
+                else if (node.Name == "c:chart")
                 {
                     XmlAttribute[] myAttributes = node.Attributes;
 

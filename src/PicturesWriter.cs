@@ -23,7 +23,7 @@ namespace Docs.Excel{
                           "xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" >");
 
             // Charts are numbered 1, 2, ... in the order they appear among the pictures,
-            // independent of picture Id, so chart part names stay consecutive.
+            // independent of picture Id; numbers taken by the drawings of earlier sheets are skipped.
             int indexChart = 0;
             // The first two entries name the anchor corners. The last four name their children and
             // are read at offset 2 below.
@@ -69,6 +69,8 @@ namespace Docs.Excel{
                 }
                 else if (pict.PictureType == PictureType.Chart){
                     indexChart++;
+                    while (package.GetPart(new Uri("/xl/charts/chart" + indexChart.ToString() + ".xml", UriKind.Relative)) != null)
+                        indexChart++;
                     writer.Write("<xdr:graphicFrame macro=\"\"><xdr:nvGraphicFramePr><xdr:cNvPr ");
                     writer.Write("id=\"" + pict.Id.ToString() + "\" ");
                     writer.Write("name=\"" + pict.Name + "\" ");

@@ -59,8 +59,9 @@ namespace Docs.Excel
         /// Writes the font, the four borders, both alignments and the background of an HTML style
         /// into an Excel style. Everything goes through the style's public properties, so a
         /// CellStyle passes each change on to its cells. A border side gets a colour only when it
-        /// has a line. A background that is still the default window colour, or transparent, sets
-        /// no fill; any other becomes a solid fill of that colour.
+        /// has a line. A background of the window colour (white, as WriteHTML writes the default
+        /// background) or a transparent one sets no fill; any other becomes a solid fill of that
+        /// colour.
         /// </summary>
         /// <param name="htmlStyle">Resolved style of an HTML node.</param>
         /// <param name="excelStyle">Style of the target cell.</param>
@@ -118,7 +119,7 @@ namespace Docs.Excel
             }
 
             Color background = htmlStyle.Background;
-            if (background != Color.FromKnownColor(KnownColor.Window) && background.A != 0)
+            if (background.ToArgb() != Color.FromKnownColor(KnownColor.Window).ToArgb() && background.A != 0)
             {
                 excelStyle.BackgroundColor = background;
                 excelStyle.PatternForeColor = background;

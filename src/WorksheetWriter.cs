@@ -32,7 +32,7 @@ namespace Docs.Excel
             writer.Write(CreateTagDimension(worksheet));
             writer.Write(CreateTagSheetViews(worksheet._ViewOptions));
             writer.Write(CreateTagCols(worksheet.ColumnWidths));
-            workbookProgress(worksheet, progress * 0.05f);
+            ReportProgress(worksheet, progress * 0.05f);
 
             writer.Write("<sheetData>");
             ExcelRow[] rows = worksheet._Rows.GetRows();
@@ -40,10 +40,10 @@ namespace Docs.Excel
             for (int i = 0; i < rows.Length; i++)
             {
                 writer.Write(RowWriter.CreateTagRow(rows[i]));
-                workbookProgress(worksheet, rowProgress / rows.Length);
+                ReportProgress(worksheet, rowProgress / rows.Length);
             }
             if (rows.Length == 0)
-                workbookProgress(worksheet, rowProgress);
+                ReportProgress(worksheet, rowProgress);
             writer.Write("</sheetData>");
 
             if (worksheet._ProtectedSheet.IsProtected)
@@ -88,6 +88,7 @@ namespace Docs.Excel
             writer.Flush();
             part.PartData = ms.ToArray();
             ms.Close();
+            ReportProgress(worksheet, progress * 0.05f);
 
             // The target is relative to the workbook part: /xl/workbook.xml -> /xl/worksheets/sheetN.xml.
             return package.GetPart(workbookUri).CreateRelationship(
@@ -95,7 +96,7 @@ namespace Docs.Excel
                 TargetMode.Internal, UriContentType.RELATIONSHIP_WORKSHEET);
         }
 
-        private static void workbookProgress(ExcelWorksheet worksheet, float percent)
+        private static void ReportProgress(ExcelWorksheet worksheet, float percent)
         {
             worksheet.ParentWbook.OnProgress(percent);
         }
@@ -213,8 +214,7 @@ namespace Docs.Excel
                 for (int j = 0; j < cells.Length; j++)
                 {
                     ExcelCellHyperlink hyperlink = cells[j]._Hyperlink;
-                    if (cells[j]._CellType != TypeOfCells.Hyperlink || hyperlink == null
-                        || hyperlink.TypeOfLink == TypeOfHyperlink.NONE)
+                    if (cells[j]._CellType != TypeOfCells.Hyperlink || hyperlink.TypeOfLink == TypeOfHyperlink.NONE)
                         continue;
 
                     tag.Append("<hyperlink ref=\"" + ExcelColumn.ColumnIndexToName(cells[j]._CellIndex.ColumnIndex + 1)

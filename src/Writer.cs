@@ -165,7 +165,7 @@ namespace Docs.Excel {
                         // the end of the block's first ROW record.
                         BeginOfDBCell = EndOfRow + 20;
                         int count = dbc.ArrayOffsets.Length;
-                        for (int k = GrsRow; k < count; k++) {
+                        for (int k = GrsRow; k < GrsRow + count; k++) {
                             RowWriter.Write(w, rs[k]);
                         }
                         for (int k = 0; k < count; k++) {

@@ -126,7 +126,7 @@ namespace Docs.Excel
 									//SST
 								case 0x00FC://RecordType.SST+SpecialRecords.SSTBase:
 									
-									targetWB.Sst=SSTReader.ReadSST(biff,workbookStream,targetWB.Fonts,targetWB);
+									targetWB.Sst=SSTReader.ReadSST(biff,IsDecrypt ? decrypter.DecryptContinues(workbookStream) : workbookStream,targetWB.Fonts,targetWB);
 									break;
 
 									//STYLE
@@ -456,7 +456,7 @@ namespace Docs.Excel
 									//Formula
 								case 0x0006://RecordType.Formula+SpecialRecords.FormulaBase:
 									
-									FORMULA Formula=new FORMULA(biff,workbookStream);
+									FORMULA Formula=new FORMULA(biff,IsDecrypt ? decrypter.DecryptFormulaString(biff,workbookStream) : workbookStream);
 									int cfIndFormul=Formula.BasicProperts.XfIndex;
 									int rowIndFul=Formula.BasicProperts.RowIndex;
 									int colIndFul=Formula.BasicProperts.ColumnIndex;

@@ -889,6 +889,9 @@ namespace Docs.Excel
 			while (!node.EndData)
 			{
 				XmlNode headerFooterNode = node.Next();
+				// An empty element (<oddHeader></oddHeader>) has no text; its page text is empty.
+				if (headerFooterNode.text == null)
+					headerFooterNode.text = string.Empty;
 				switch (headerFooterNode.Name)
 				{
 					case "evenHeader":

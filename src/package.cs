@@ -189,6 +189,9 @@ namespace Docs.Excel
         public void Save()
         {
             ZipOutputStream zos = new ZipOutputStream(basePackageStream);
+            // Parts are far below 4 GB. Without this, every entry gets a Zip64 extra field, and
+            // LibreOffice then refuses to load the package.
+            zos.UseZip64 = UseZip64.Off;
 
             byte[] entryData;
             ZipEntry entry;

@@ -65,13 +65,15 @@ namespace Docs.Excel.Tests
 
             for (int i = 0; i < sizes.Length; i++)
                 Assert.Equal(streams[i].ToArray(), file.FindStream(names[i]).ToArray());
-            Assert.Null(file.FindStream("Missing"));
         }
 
         [Fact]
-        public void StreamThatIsNotACompoundFileIsRejected()
+        public void NotACompoundFileOrNoWorkbookStreamIsRejected()
         {
             Assert.Throws<ExcelDataFormatException>(() => ExcelWorkbook.ReadXLS(new MemoryStream(Bytes(2048, 1))));
+
+            MemoryStream other = new CompoundFile().Save(new[] { new MemoryStream(Bytes(100, 1)) }, new[] { "Book" });
+            Assert.Throws<ExcelDataFormatException>(() => ExcelWorkbook.ReadXLS(other));
         }
     }
 }

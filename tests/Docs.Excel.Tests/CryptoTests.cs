@@ -10,16 +10,22 @@ namespace Docs.Excel.Tests
         private const string Password = "s3cret";
 
         /// <summary>
-        /// Enough cells for the workbook stream to span several 1024-byte RC4 blocks.
+        /// Enough cells for the workbook stream to span many 1024-byte RC4 blocks, with shared
+        /// strings beyond one SST record (CONTINUE records) and a formula with a text result (a
+        /// STRING record after the FORMULA): both are read past the record in hand.
         /// </summary>
         private static ExcelWorkbook NewBook(string password)
         {
             ExcelWorkbook book = new ExcelWorkbook();
             ExcelWorksheet ws = book.Worksheets.Add("Data");
             ws.Cells[0, 0].Value = "Secret text";
+            ws.Cells[0, 1].Value = "=\"ab\"&\"cd\"";
             for (int r = 1; r < 60; r++)
-                for (int c = 0; c < 4; c++)
-                    ws.Cells[r, c].Value = r * 10.0 + c;
+            {
+                for (int c = 0; c < 10; c++)
+                    ws.Cells[r, c].Value = "text " + r + "/" + c;
+                ws.Cells[r, 10].Value = r * 10.0;
+            }
             book.Options.Password = password;
             return book;
         }
@@ -28,8 +34,9 @@ namespace Docs.Excel.Tests
         {
             ExcelWorksheet ws = book.Worksheets[0];
             Assert.Equal("Secret text", ws.Cells[0, 0].Value);
-            Assert.Equal(10.0, ws.Cells[1, 0].Value);
-            Assert.Equal(593.0, ws.Cells[59, 3].Value);
+            Assert.Equal("abcd", ws.Cells[0, 1].Value);
+            Assert.Equal("text 59/9", ws.Cells[59, 9].Value);
+            Assert.Equal(590.0, ws.Cells[59, 10].Value);
         }
 
         [Fact]
@@ -40,6 +47,18 @@ namespace Docs.Excel.Tests
             // The cells are encrypted: no plain text of the workbook is in the file.
             Assert.DoesNotContain("Secret text", Encoding.ASCII.GetString(xls.ToArray()));
             AssertBook(ExcelWorkbook.ReadXLS(new MemoryStream(xls.ToArray()), Password));
+        }
+
+        [Fact]
+        public void XlsEncryptedByLibreOfficeReadsWithItsPassword()
+        {
+            // LibreOffice.xls saved again by LibreOffice with the password "pw123" (RC4).
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "LibreOfficePassword.xls");
+
+            ExcelWorksheet ws = ExcelWorkbook.ReadXLS(path, "pw123").Worksheets[0];
+
+            Assert.Equal("alpha", ws.Cells[1, 0].Value);
+            Assert.Equal(42.0, ws.Cells[2, 1].Value);
         }
 
         [Theory]
@@ -61,11 +80,13 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
-        public void XlsxWithWrongPasswordFails()
+        public void XlsxWithWrongOrMissingPasswordFails()
         {
-            MemoryStream xlsx = NewBook(Password).WriteXLSX();
+            byte[] xlsx = NewBook(Password).WriteXLSX().ToArray();
 
-            Assert.Throws<ExcelException>(() => ExcelWorkbook.ReadXLSX(xlsx, "wrong"));
+            Assert.Throws<ExcelException>(() => ExcelWorkbook.ReadXLSX(new MemoryStream(xlsx), "wrong"));
+            // Without a password the compound file is taken for a zip package, which it is not.
+            Assert.ThrowsAny<Exception>(() => ExcelWorkbook.ReadXLSX(new MemoryStream(xlsx)));
         }
     }
 }

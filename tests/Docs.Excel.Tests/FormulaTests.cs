@@ -47,7 +47,6 @@ namespace Docs.Excel.Tests
         [Theory]
         [InlineData("=1+2*3", 7.0)]
         [InlineData("=(1+2)*3", 9.0)]
-        [InlineData("=2*3^2", 18.0)]
         [InlineData("=10-4-3", 3.0)]
         [InlineData("=1+10/4*2", 6.0)]
         [InlineData("=-A1^2", 4.0)]

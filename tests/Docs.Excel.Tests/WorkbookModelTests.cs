@@ -33,6 +33,20 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void SheetsAfterAnInsertedOneKeepTheirFormulasLinked()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("A");
+            workbook.Worksheets.Insert(0, "Front");
+            // Cells made after the insert carry the sheet's new number, so the formula finds them.
+            sheet.Cells[0, 0].Value = 1;
+            sheet.Cells[1, 0].Value = "=A1+1";
+            sheet.Rows[0][0].ParseValue("5");
+            Assert.Equal(6.0, sheet.Cells[1, 0].Value);
+            Assert.True(workbook.Worksheets["Front"].Cells[1, 0].IsEmpty);
+        }
+
+        [Fact]
         public void FourthSheetHitsTheTrialCap()
         {
             ExcelWorkbook workbook = new ExcelWorkbook();
@@ -203,19 +217,30 @@ namespace Docs.Excel.Tests
             ExcelWorkbook source = new ExcelWorkbook();
             ExcelWorksheet first = source.Worksheets.Add("First");
             first.Cells[0, 0].Value = "one";
+            first.Cells[0, 0].DefinedName = "onFirst";
+            first.Cells[0, 1].Value = 1;
+            first.Cells[1, 1].Value = "=B1*2";
             ExcelWorksheet second = source.Worksheets.Add("Second");
             second.Cells[1, 1].Value = 2.5;
+            second.Cells[1, 1].DefinedName = "onSecond";
             ExcelWorkbook target = new ExcelWorkbook();
 
             first.CopyTo(target, "Copy");
             first.Cells[0, 0].Value = "changed";
             second.MoveTo(target);
+            // The copied formula is linked to the copied cells, not to the original ones.
+            target.Worksheets[0].Rows[0][1].ParseValue("4");
+            Assert.Equal(8.0, target.Worksheets[0].Cells[1, 1].Value);
+            Assert.Equal(2.0, first.Cells[1, 1].Value);
 
+            // The moved sheet takes its own defined names along and leaves the others.
             Assert.Equal(new[] { "First" }, source.Worksheets.Names);
+            Assert.Equal(new[] { "onFirst" }, source.GetListNamesOfCells());
             ExcelWorkbook read = RoundTrip(target, true);
             Assert.Equal(new[] { "Copy", "Second" }, read.Worksheets.Names);
             Assert.Equal("one", read.Worksheets[0].Cells[0, 0].Value);
             Assert.Equal(2.5, read.Worksheets[1].Cells[1, 1].Value);
+            Assert.Equal(2.5, read.GetCellByName("onSecond").Value);
         }
 
         [Fact]
@@ -243,6 +268,27 @@ namespace Docs.Excel.Tests
             Assert.Equal("&CReport", read.Header.FirstPage);
             Assert.True(read.Header.IsHeader);
             Assert.False(read.Footer.HasHeaderFooter);
+        }
+
+        [Fact]
+        public void FirstAndEvenPageTextsSurviveXlsxRoundTrip()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("H");
+            sheet.Header.DefaultString = "&CReport";
+            sheet.Header.FirstPageString = "&LFirst";
+            sheet.Header.IsDifferentFirst = true;
+            sheet.Footer.DefaultString = "&ROdd";
+            sheet.Footer.EvenPageString = "&REven";
+            sheet.Footer.IsDifferentOddEven = true;
+
+            ExcelWorksheet read = RoundTrip(workbook, false).Worksheets[0];
+
+            Assert.Equal("&LFirst", read.Header.FirstPage);
+            Assert.Equal("&CReport", read.Header.OddPage);
+            Assert.Equal("&REven", read.Footer.EvenPage);
+            // Without a first-page text of its own, the first page shows the default text.
+            Assert.Equal("&ROdd", read.Footer.FirstPage);
         }
     }
 }

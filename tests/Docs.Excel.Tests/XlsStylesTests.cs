@@ -1,6 +1,6 @@
+using System;
 using System.Drawing;
 using System.IO;
-using System.Text;
 using Xunit;
 
 namespace Docs.Excel.Tests
@@ -163,6 +163,25 @@ namespace Docs.Excel.Tests
             Assert.Equal(2u, sst.TotalUniqueStrings);
             Assert.Equal(1, sheet.DBCells.Count);
             Assert.Equal("Shared", boundSheets[0].Name);
+        }
+
+        [Fact]
+        public void ReadsStylesAndRichTextFromAnXlsLibreOfficeWrote()
+        {
+            // LibreOffice stores the format strings and the shared strings as 8-bit characters.
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "LibreOfficeStyles.xls");
+            ExcelWorksheet sheet = ExcelWorkbook.ReadXLS(new MemoryStream(File.ReadAllBytes(path))).Worksheets[0];
+
+            Assert.Equal("bold red", sheet.Cells[0, 0].Value);
+            Assert.True(sheet.Cells[0, 0].Style.Font.Bold);
+            Assert.Equal(Color.Red.ToArgb(), sheet.Cells[0, 0].Style.Font.Color.ToArgb());
+            Assert.Equal(2.25, sheet.Cells[1, 0].Value);
+            Assert.Equal("0.000\" kg\"", sheet.Cells[1, 0].Style.StringFormat);
+            Assert.Equal(TypeOfBorderLine.Thin, sheet.Cells[1, 0].Style.Borders.LeftLineStyle);
+            RichTextString rich = sheet.Cells[2, 0].RichString;
+            Assert.Equal("plain italic", rich.ToString());
+            Assert.True(rich[rich.Count - 1].UsingFont.Italic);
+            Assert.False(rich[0].UsingFont.Italic);
         }
 
         [Theory]

@@ -76,7 +76,9 @@ namespace Docs.Excel.Tests
             ExcelWorksheet ws = book.Worksheets.Add("Layout");
             ws.Cells[0, 0].Value = "merged";
             ws.Cells[0, 0, 1, 2].IsMerged = true;
+            ws.DefaultColumnWidth = 80;
             ws.Columns[1].Width = 150;
+            ws.Columns[2].Hidden = true;
             ws.Rows[3].Height = 40;
             ws.HorizontalPageBreaks.Add(10);
             ws.HorizontalPageBreaks.Add(5);
@@ -96,7 +98,10 @@ namespace Docs.Excel.Tests
             Assert.True(rs.Cells[1, 2].IsMerged);
             Assert.False(rs.Cells[0, 3].IsMerged);
             Assert.Equal(150, rs.Columns[1].Width);
-            Assert.Equal(rs.DefaultColumnWidth, rs.Columns[0].Width);
+            Assert.Equal(80, rs.DefaultColumnWidth);
+            Assert.Equal(80, rs.Columns[5].Width);
+            Assert.True(rs.Columns[2].Hidden);
+            Assert.False(rs.Columns[1].Hidden);
             Assert.Equal(40, rs.Rows[3].Height);
             Assert.Equal(new[] { 5, 10 }, new[] { rs.HorizontalPageBreaks[0].Row, rs.HorizontalPageBreaks[1].Row });
             Assert.Equal(3, rs.VerticalPageBreaks[0].Column);
@@ -107,6 +112,20 @@ namespace Docs.Excel.Tests
             Assert.True(rs.Protection.IsProtected);
             Assert.False(rs.ViewOptions.IsHidden);
             Assert.True(read.Worksheets[1].ViewOptions.IsHidden);
+        }
+
+        [Fact]
+        public void ColumnWidthsMoveWithInsertedAndRemovedColumns()
+        {
+            ExcelWorksheet ws = new ExcelWorkbook().Worksheets.Add("Columns");
+            ws.Columns[1].Width = 100;
+            ws.Columns[3].Width = 200;
+
+            ws.Columns.Insert(2);
+            Assert.Equal(new[] { 100, 64, 64, 200 }, new[] { ws.Columns[1].Width, ws.Columns[2].Width, ws.Columns[3].Width, ws.Columns[4].Width });
+
+            ws.Columns.Remove(1);
+            Assert.Equal(new[] { 64, 64, 200, 64 }, new[] { ws.Columns[1].Width, ws.Columns[2].Width, ws.Columns[3].Width, ws.Columns[4].Width });
         }
 
         [Fact]

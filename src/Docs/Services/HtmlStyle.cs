@@ -156,13 +156,13 @@ namespace Docs.Services
                     // font-weight
                     case "font-weight":
                         {
-                            // Numeric weights of 400 or more set bold and lower ones clear it, so
-                            // 700 is bold and 300 is not. Keywords such as bold or normal go to
-                            // SetFontStyle.
+                            // Numeric weights of 600 or more set bold and lower ones clear it, so
+                            // 700 is bold and 400 (normal) is not. Keywords such as bold or normal
+                            // go to SetFontStyle.
                             double weight = 400;
                             if (double.TryParse(declaration.Expression.Terms[0].Value, out weight))
                             {
-                                if (weight >= 400)
+                                if (weight >= 600)
                                 {
                                     GridFont.Bold = true;
                                 }
@@ -356,22 +356,22 @@ namespace Docs.Services
         /// <param name="styleString"></param>
         private SortedList<string, string> StyleSpliter(string styleString)
         {
-            // Spaces are removed and each item must contain exactly one colon. Items with none,
-            // such as the empty piece after a trailing semicolon, are dropped, and so are values
-            // that contain a colon. For a repeated key, the last one written wins. Because spaces
-            // are removed, "border: 1px solid red" arrives as "1pxsolidred", a single segment when
-            // split later.
+            // Names and values are trimmed and each item must contain exactly one colon. Items
+            // with none, such as the empty piece after a trailing semicolon, are dropped, and so
+            // are values that contain a colon. For a repeated key, the last one written wins.
+            // Spaces inside a value stay, so "border: 1px solid red" arrives as "1px solid red"
+            // and is split into its parts later.
             SortedList<string, string> styleItems = new SortedList<string, string>();
             string[] styleSplit = styleString.Split(new char[] { ';' });
             char[] split = { ':' };
 
             for (int i = 0; i < styleSplit.Length; i++)
             {
-                styleSplit[i] = styleSplit[i].Replace(" ", "");
+                styleSplit[i] = styleSplit[i].Trim();
                 string[] val = styleSplit[i].Split(split);
                 if (val.Length == 2)
                 {
-                    styleItems[val[0]] = val[1];
+                    styleItems[val[0].Trim()] = val[1].Trim();
                 }
             }
             return styleItems;
@@ -412,14 +412,16 @@ namespace Docs.Services
                 // font-weight
                 case "font-weight":
                     {
-                        // When parsing fails, TryParse sets weight to 0, so a keyword such as
-                        // "bold" does not set bold here. A weight below 400 leaves Bold unchanged
-                        // rather than clearing it.
+                        // As in the declaration path: a weight of 600 or more sets bold and a
+                        // lower one clears it, and a keyword such as "bold" goes to SetFontStyle.
                         double weight = 400;
-                        double.TryParse(attributeValue, out weight);
-                        if (weight >= 400)
+                        if (double.TryParse(attributeValue, out weight))
                         {
-                            GridFont.Bold = true;
+                            GridFont.Bold = weight >= 600;
+                        }
+                        else
+                        {
+                            GridFont.SetFontStyle(attributeValue);
                         }
                         break;
                     }
@@ -479,26 +481,26 @@ namespace Docs.Services
                     }
                     break;
 
-                // Per-side properties pass the whole unsplit string to the border.
-                case "border-bottom": BorderBottom.SetGridBorder(attributeValue); break;
+                // Per-side properties pass the space-separated parts to the border.
+                case "border-bottom": BorderBottom.SetGridBorder(attributeValue.Split(' ')); break;
                 case "border-bottom-width":
                 case "border-bottom-style":
-                case "border-bottom-color": BorderBottom.SetGridBorder(attributeValue); break;
+                case "border-bottom-color": BorderBottom.SetGridBorder(attributeValue.Split(' ')); break;
 
-                case "border-left": BorderLeft.SetGridBorder(attributeValue); break;
+                case "border-left": BorderLeft.SetGridBorder(attributeValue.Split(' ')); break;
                 case "border-left-width":
                 case "border-left-style":
-                case "border-left-color": BorderLeft.SetGridBorder(attributeValue); break;
+                case "border-left-color": BorderLeft.SetGridBorder(attributeValue.Split(' ')); break;
 
-                case "border-right": BorderRight.SetGridBorder(attributeValue); break;
+                case "border-right": BorderRight.SetGridBorder(attributeValue.Split(' ')); break;
                 case "border-right-width":
                 case "border-right-style":
-                case "border-right-color": BorderRight.SetGridBorder(attributeValue); break;
+                case "border-right-color": BorderRight.SetGridBorder(attributeValue.Split(' ')); break;
 
-                case "border-top": BorderTop.SetGridBorder(attributeValue); break;
+                case "border-top": BorderTop.SetGridBorder(attributeValue.Split(' ')); break;
                 case "border-top-width":
                 case "border-top-style":
-                case "border-top-color": BorderTop.SetGridBorder(attributeValue); break;
+                case "border-top-color": BorderTop.SetGridBorder(attributeValue.Split(' ')); break;
                 #endregion
 
                 #region alignment and background

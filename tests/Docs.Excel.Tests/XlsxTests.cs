@@ -1,0 +1,301 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Net;
+using System.Threading;
+using Xunit;
+
+namespace Docs.Excel.Tests
+{
+    public class XlsxTests
+    {
+        private static string TempFile(string extension)
+        {
+            return Path.Combine(Path.GetTempPath(), "xlsx-" + Guid.NewGuid().ToString("N") + extension);
+        }
+
+        /// <summary>
+        /// A workbook with one cell of each kind of value and formatting the XLSX parts carry.
+        /// </summary>
+        private static ExcelWorkbook NewBook()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Data");
+            ExcelWorksheet other = book.Worksheets.Add("Other");
+            other.Cells[0, 0].Value = "target";
+            other._ViewOptions.isHidden = true;
+
+            ws.Cells[0, 0].Value = "Text & <tag>";
+            ws.Cells[0, 1].Value = 1.5;
+            ws.Cells[0, 2].Value = true;
+            ws.Cells[0, 3].Value = "=B1*4";
+            ws.Cells[1, 0].Value = "Text & <tag>";
+            ws.Cells[1, 1].Value = -7.0;
+
+            ws.Cells[0, 0].Style.Font.Bold = true;
+            ws.Cells[0, 0].Style.Font.Color = Color.Red;
+            ws.Cells[0, 0].Style.HorizontalAlignment = TypeOfHAlignment.Center;
+            ws.Cells[0, 1].SetFillColorOfCell(Color.Yellow, Color.Blue, TypeOfFillPattern.Solid);
+            ws.Cells[0, 1].Style.StringFormat = "0.000";
+            ws.Cells[0, 2].SetBordersStyles(TypeOfMultipleBorders.All, TypeOfBorderLine.Double, Color.Green);
+            ws.Cells[2, 0, 3, 1].IsMerged = true;
+            ws.Columns[0].Width = 140;
+
+            ws.Cells[4, 0].Hyperlink.Link = "http://example.com/page";
+            ws.Cells[4, 0].Hyperlink.Tooltip = "Open the page";
+            ws.Cells[4, 1].Hyperlink.Link = "Other!A1";
+            ws.Cells[4, 1].Hyperlink.Description = "Go";
+
+            ws.Header.DefaultString = "&CTitle";
+            ws.Footer.DefaultString = "&RPage &P";
+            ws.Header.IsDifferentFirst = true;
+            ws.Header.FirstPageString = "&CFirst";
+            ws.HorizontalPageBreaks.Add(10);
+            ws.VerticalPageBreaks.Add(3);
+            ws.ViewOptions.Panes.FrozenRow = 1;
+            return book;
+        }
+
+        private static void AssertBook(ExcelWorkbook book)
+        {
+            ExcelWorksheet ws = book.Worksheets[0];
+            Assert.Equal("Data", ws.Name);
+            Assert.Equal("Text & <tag>", ws.Cells[0, 0].Value);
+            Assert.Equal("Text & <tag>", ws.Cells[1, 0].Value);
+            Assert.Equal(1.5, ws.Cells[0, 1].Value);
+            Assert.Equal(-7.0, ws.Cells[1, 1].Value);
+            Assert.Equal(true, ws.Cells[0, 2].Value);
+            Assert.Equal("=B1*4", ws.Cells[0, 3].FormulaString);
+            Assert.Equal(6.0, Convert.ToDouble(ws.Cells[0, 3].Value));
+
+            Assert.True(ws.Cells[0, 0].Style.Font.Bold);
+            Assert.Equal(Color.Red.ToArgb(), ws.Cells[0, 0].Style.Font.Color.ToArgb());
+            Assert.Equal(TypeOfHAlignment.Center, ws.Cells[0, 0].Style.HorizontalAlignment);
+            Assert.Equal(TypeOfFillPattern.Solid, ws.Cells[0, 1].Style.PatternFillStyle);
+            Assert.Equal(Color.Blue.ToArgb(), ws.Cells[0, 1].Style.PatternForeColor.ToArgb());
+            Assert.Equal(Color.Yellow.ToArgb(), ws.Cells[0, 1].Style.BackgroundColor.ToArgb());
+            Assert.Equal("0.000", ws.Cells[0, 1].Style.StringFormat);
+            Assert.Equal(TypeOfBorderLine.Double, ws.Cells[0, 2].Style.Borders.LeftLineStyle);
+            Assert.Equal(Color.Green.ToArgb(), ws.Cells[0, 2].Style.Borders.BottomLineColor.ToArgb());
+            Assert.True(ws.Cells[3, 1].IsMerged);
+            Assert.False(ws.Cells[4, 0].IsMerged);
+            Assert.Equal(140, ws.Columns[0].Width);
+
+            Assert.Equal("http://example.com/page", ws.Cells[4, 0].Hyperlink.Link);
+            Assert.Equal("Open the page", ws.Cells[4, 0].Hyperlink.Tooltip);
+            Assert.Equal("Other!A1", ws.Cells[4, 1].Hyperlink.Link);
+            Assert.Equal("Go", ws.Cells[4, 1].Value);
+
+            Assert.Equal("&CTitle", ws.Header.DefaultString);
+            Assert.Equal("&RPage &P", ws.Footer.DefaultString);
+            Assert.True(ws.Header.IsDifferentFirst);
+            Assert.Equal("&CFirst", ws.Header.FirstPage);
+            Assert.Equal(10, ws.HorizontalPageBreaks[0].Row);
+            Assert.Equal(3, ws.VerticalPageBreaks[0].Column);
+            Assert.True(ws.ViewOptions.Panes.IsFrozenPane);
+            Assert.Equal(1, ws.ViewOptions.Panes.FrozenRow);
+
+            Assert.False(ws.ViewOptions.IsHidden);
+            Assert.True(book.Worksheets[1].ViewOptions.IsHidden);
+            Assert.Equal("target", book.Worksheets[1].Cells[0, 0].Value);
+        }
+
+        [Fact]
+        public void WriteXlsxToFileAndReadItBack()
+        {
+            string file = TempFile(".xlsx");
+            try
+            {
+                NewBook().WriteXLSX(file);
+                AssertBook(ExcelWorkbook.ReadXLSX(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Theory]
+        [InlineData(true, 8)]
+        [InlineData(false, 0)]
+        public void WriteXlsxStreamCompressedOrNot(bool compressed, int zipMethod)
+        {
+            ExcelWorkbook book = NewBook();
+            book.Options.IsCompressed = compressed;
+            MemoryStream stream = book.WriteXLSX();
+
+            // The first local file header of the zip holds the method of its entry at offset 8.
+            byte[] bytes = stream.ToArray();
+            Assert.Equal(0x04034b50, BitConverter.ToInt32(bytes, 0));
+            Assert.Equal(zipMethod, BitConverter.ToInt16(bytes, 8));
+            // No Zip64 fields (version 4.5), which LibreOffice refuses.
+            Assert.True(BitConverter.ToInt16(bytes, 4) < 45);
+            AssertBook(ExcelWorkbook.ReadXLSX(stream));
+        }
+
+        [Fact]
+        public void ReadXlsxStreamReportsProgressUpTo100()
+        {
+            float total = 0;
+            ExcelWorkbook book = ExcelWorkbook.ReadXLSX(NewBook().WriteXLSX(), (sender, e) => total += e.Percent);
+            Assert.Equal(100f, total, 3);
+            Assert.Equal(1.5, book.Worksheets[0].Cells[0, 1].Value);
+        }
+
+        [Fact]
+        public void ReadXlsxFileWithProgress()
+        {
+            string file = TempFile(".xlsx");
+            try
+            {
+                NewBook().WriteXLSX(file);
+                int calls = 0;
+                AssertBook(ExcelWorkbook.ReadXLSX(file, (sender, e) => calls++));
+                Assert.True(calls > 0);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ReadXlsxFromUri()
+        {
+            byte[] data = NewBook().WriteXLSX().ToArray();
+            HttpListener listener = new HttpListener();
+            int port = 0;
+            for (int attempt = 0; ; attempt++)
+            {
+                port = new Random().Next(20000, 60000);
+                listener.Prefixes.Clear();
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                try { listener.Start(); break; }
+                catch (HttpListenerException) { if (attempt > 10) throw; listener = new HttpListener(); }
+            }
+            Thread server = new Thread(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                context.Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
+                context.Response.OutputStream.Write(data, 0, data.Length);
+                context.Response.Close();
+            });
+            server.Start();
+            try
+            {
+                AssertBook(ExcelWorkbook.ReadXLSX(new Uri("http://127.0.0.1:" + port + "/book.xlsx")));
+            }
+            finally
+            {
+                server.Join(5000);
+                listener.Close();
+            }
+        }
+
+        [Fact]
+        public void PicturesRoundTrip()
+        {
+            string image = TempFile(".png");
+            using (Bitmap bitmap = new Bitmap(40, 30))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.Clear(Color.Blue);
+                bitmap.Save(image, ImageFormat.Png);
+            }
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Pictures");
+            ws.Cells[0, 0].Value = "with picture";
+            ws.Pictures.Add(image).SetPosition(2, 1);
+
+            ExcelWorksheet read = ExcelWorkbook.ReadXLSX(book.WriteXLSX()).Worksheets[0];
+            Assert.Equal(1, read.Pictures.Count);
+            Assert.Equal(PictureType.Image, read.Pictures[0].PictureType);
+            Assert.Equal(40, read.Pictures[0].Image.Width);
+            Assert.Equal(2, read.Pictures[0].Anchor.From.Row);
+            Assert.Equal(1, read.Pictures[0].Anchor.From.Column);
+        }
+
+        /// <summary>
+        /// A chart read from a file is written back as it was, each sheet's chart in a part of its
+        /// own.
+        /// </summary>
+        [Fact]
+        public void ChartsOfTwoSheetsAreKept()
+        {
+            ExcelWorkbook book = ExcelWorkbook.ReadXLSX(Path.Combine("Data", "LibreOfficeCharts.xlsx"));
+            ExcelWorkbook again = ExcelWorkbook.ReadXLSX(book.WriteXLSX());
+            for (int i = 0; i < 2; i++)
+            {
+                ExcelPicture chart = again.Worksheets[i].Pictures[0];
+                Assert.Equal(PictureType.Chart, chart.PictureType);
+                Assert.NotNull(chart.Chart.ChartXmlDoc);
+                Assert.Equal(book.Worksheets[i].Pictures[0].Chart.ChartXmlDoc, chart.Chart.ChartXmlDoc);
+            }
+        }
+
+        /// <summary>
+        /// Cells with equal fills share one fill entry after the two fills every styles part
+        /// starts with.
+        /// </summary>
+        [Fact]
+        public void EqualFillsAreWrittenOnce()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Fills");
+            ws.Cells[0, 0].SetFillColorOfCell(Color.White, Color.Red, TypeOfFillPattern.Solid);
+            ws.Cells[1, 0].SetFillColorOfCell(Color.White, Color.Red, TypeOfFillPattern.Solid);
+            ws.Cells[1, 0].Value = 2.0;
+            ws.Cells[2, 0].SetFillColorOfCell(Color.White, Color.Red, TypeOfFillPattern.DarkGrid);
+
+            ExcelWorkbook read = ExcelWorkbook.ReadXLSX(book.WriteXLSX());
+            XmlFillCollection fills = new XmlFillCollection(read.XfTable);
+            Assert.Equal(4, fills.Count);
+            Assert.Equal(TypeOfFillPattern.DarkGrid, read.Worksheets[0].Cells[2, 0].Style.PatternFillStyle);
+        }
+
+        /// <summary>
+        /// A file written by LibreOffice Calc: shared strings, a formula with its value, a solid
+        /// fill, a percent format, borders, alignment, a merged range, a column width, a link, a
+        /// comment and a hidden second sheet.
+        /// </summary>
+        [Fact]
+        public void ReadXlsxWrittenByLibreOffice()
+        {
+            ExcelWorkbook book = ExcelWorkbook.ReadXLSX(Path.Combine("Data", "LibreOffice.xlsx"));
+            ExcelWorksheet ws = book.Worksheets[0];
+            Assert.Equal("Name", ws.Cells[0, 0].Value);
+            Assert.Equal(42.0, ws.Cells[0, 1].Value);
+            Assert.Equal(0.25, ws.Cells[0, 2].Value);
+            Assert.Equal("=B1*2", ws.Cells[1, 0].FormulaString);
+            Assert.Equal(84.0, Convert.ToDouble(ws.Cells[1, 0].Value));
+            Assert.Equal("Text & <more>", ws.Cells[1, 1].Value);
+
+            Assert.True(ws.Cells[0, 0].Style.Font.Bold);
+            Assert.True(ws.Cells[0, 0].Style.Font.Italic);
+            Assert.Equal("Arial", ws.Cells[0, 0].Style.Font.Name);
+            Assert.Equal(Color.Red.ToArgb(), ws.Cells[0, 0].Style.Font.Color.ToArgb());
+            Assert.Equal(TypeOfFillPattern.Solid, ws.Cells[0, 1].Style.PatternFillStyle);
+            Assert.Equal(Color.Lime.ToArgb(), ws.Cells[0, 1].Style.PatternForeColor.ToArgb());
+            Assert.Equal("0.00%", ws.Cells[0, 2].Style.StringFormat);
+            Assert.Equal(TypeOfBorderLine.Thin, ws.Cells[0, 2].Style.Borders.LeftLineStyle);
+            Assert.Equal(TypeOfBorderLine.Double, ws.Cells[0, 2].Style.Borders.BottomLineStyle);
+            Assert.Equal(TypeOfHAlignment.Center, ws.Cells[0, 3].Style.HorizontalAlignment);
+            Assert.True(ws.Cells[0, 3].Style.WrapText);
+            Assert.True(ws.Cells[3, 1].IsMerged);
+            Assert.Equal(140, ws.Columns[0].Width);
+            Assert.Equal("http://example.com/", ws.Cells[4, 0].Hyperlink.Link);
+            Assert.True(book.Worksheets[1].ViewOptions.IsHidden);
+            Assert.Equal(1.5, book.Worksheets[1].Cells[0, 0].Value);
+
+            // Written again, the empty header and footer stay empty, and the comment with its
+            // drawing is kept as it was read.
+            ExcelWorksheet again = ExcelWorkbook.ReadXLSX(book.WriteXLSX()).Worksheets[0];
+            Assert.Equal("", again.Header.DefaultString);
+            Assert.NotEmpty(ws.commentsBuffer);
+            Assert.Equal(ws.commentsBuffer, again.commentsBuffer);
+            Assert.Equal(ws.vmlBuffer, again.vmlBuffer);
+            Assert.Equal("Text & <more>", again.Cells[1, 1].Value);
+        }
+    }
+}
