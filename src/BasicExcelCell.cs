@@ -209,7 +209,7 @@ namespace Docs.Excel
 			TypeOfCellDataFormat	type = GetFormatType(format);
 
 			// Возвращаем строковое значение изначал.
-			if (format.ToUpper() == "" | format == "@" | format == "GENERAL")
+			if (format == "" | format == "@" | format.ToUpper() == "GENERAL")
 				return _Value.ToString();
 			string Outway ="";
 			

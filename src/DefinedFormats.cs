@@ -111,7 +111,7 @@ namespace Docs.Excel {
 
         public static string Date_Time {
             get {
-                return "MM.DD.YY h:mm";
+                return "MM.dd.yy h:mm";
             }
         }
 

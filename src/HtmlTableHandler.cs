@@ -43,18 +43,15 @@ namespace Docs.Excel
 	}
 
 	/// <summary>
-	/// A Graphics object on a 1×1 bitmap, created on first use in each thread: libgdiplus keeps
-	/// its text objects per thread, so a Graphics made in one thread must not measure in another.
-	/// It is used to measure text without a visible surface.
+	/// A shared Graphics object on a 1×1 bitmap, created on first use. It is used to measure text
+	/// without a visible surface.
 	/// </summary>
 	internal class Canvas
 	{
 		#region Fields
 
-		[ThreadStatic]
 		private static Canvas canvas;
-		[ThreadStatic]
-		private static bool isInitialized;
+		private static volatile bool isInitialized;
 		private Graphics graphics;
 
 		#endregion

@@ -131,10 +131,8 @@ namespace Docs.Excel
                     // is exactly "\n", starts a new line. The line width then restarts at that
                     // word, the word's height is added, and the leaf takes the full available
                     // width. With words of 60 and 50 in a width of 100, the second word wraps,
-                    // giving width 100 and two word heights. GDI+ (libgdiplus) must not measure
-                    // text in two threads at once, so reads in parallel take turns here.
-                    lock (typeof(Canvas))
-                        bounds = Canvas.Graphics.MeasureString(words[j] + " ", font);
+                    // giving width 100 and two word heights.
+                    bounds = Canvas.Graphics.MeasureString(words[j] + " ", font);
                     if (StringWidth + (int)bounds.Width > availableWidth ||
                         words[j] == "\n") 
                     {

@@ -63,6 +63,16 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void NumbersInTheGeneralFormatAreWrittenAsNumbers()
+        {
+            // LibreOffice stores the format name as "General", in that case.
+            string html = ExcelWorkbook.ReadXLS(Path.Combine("Data", "LibreOffice.xls")).WriteHTML();
+
+            Assert.Contains(">1.5</td>", html);
+            Assert.DoesNotContain("General", html);
+        }
+
+        [Fact]
         public void OneSheetToFileWithEncoding()
         {
             string file = Temp("sheet.html");
