@@ -1,10 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using Xunit;
 
 namespace Docs.Excel.Tests
@@ -81,34 +78,11 @@ namespace Docs.Excel.Tests
         [Fact]
         public void CsvReadsFromUri()
         {
-            int port;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            try
+            using (LocalServer server = new LocalServer(Encoding.UTF8.GetBytes("a;1\nb;2\n"), "data.csv"))
             {
-                Thread server = new Thread(() =>
-                {
-                    HttpListenerContext context = listener.GetContext();
-                    byte[] body = Encoding.UTF8.GetBytes("a;1\nb;2\n");
-                    context.Response.ContentLength64 = body.Length;
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                });
-                server.Start();
-                ExcelWorkbook book = ExcelWorkbook.ReadCSV(new Uri("http://127.0.0.1:" + port + "/data.csv"), ';', Encoding.UTF8);
-                server.Join();
+                ExcelWorkbook book = ExcelWorkbook.ReadCSV(server.Address, ';', Encoding.UTF8);
                 Assert.Equal("b", book.Worksheets[0].Cells[1, 0].Value);
                 Assert.Equal(2.0, book.Worksheets[0].Cells[1, 1].Value);
-            }
-            finally
-            {
-                listener.Close();
             }
         }
 

@@ -1,10 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using Docs.Services;
 using Xunit;
 
@@ -67,33 +64,12 @@ namespace Docs.Excel.Tests
         [Fact]
         public void UriIsDownloaded()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            try
+            byte[] page = Encoding.UTF8.GetBytes("<html><body><table><tr><td>web</td><td>7</td></tr></table></body></html>");
+            using (LocalServer server = new LocalServer(page, "page.html"))
             {
-                Thread server = new Thread(() =>
-                {
-                    HttpListenerContext context = listener.GetContext();
-                    byte[] body = Encoding.UTF8.GetBytes("<html><body><table><tr><td>web</td><td>7</td></tr></table></body></html>");
-                    context.Response.ContentLength64 = body.Length;
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                });
-                server.Start();
-                ExcelWorksheet ws = Sheet(ExcelWorkbook.ReadHTML(new Uri("http://127.0.0.1:" + port + "/page.html")));
-                server.Join();
+                ExcelWorksheet ws = Sheet(ExcelWorkbook.ReadHTML(server.Address));
                 Assert.Equal("web", ws.Cells[0, 0].Value);
                 Assert.Equal("7", ws.Cells[0, 1].Value);
-            }
-            finally
-            {
-                listener.Close();
             }
         }
 

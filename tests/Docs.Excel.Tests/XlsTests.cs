@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using Xunit;
 
 namespace Docs.Excel.Tests
@@ -191,32 +188,12 @@ namespace Docs.Excel.Tests
         {
             ExcelWorkbook book = new ExcelWorkbook();
             book.Worksheets.Add("Web").Cells[0, 0].Value = "served";
-            byte[] file = book.WriteXLS().ToArray();
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string prefix = "http://127.0.0.1:" + port + "/";
-            using (HttpListener listener = new HttpListener())
+            using (LocalServer server = new LocalServer(book.WriteXLS().ToArray(), "book.xls"))
             {
-                listener.Prefixes.Add(prefix);
-                listener.Start();
-                Thread server = new Thread(() =>
-                {
-                    for (int i = 0; i < 2; i++)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        context.Response.OutputStream.Write(file, 0, file.Length);
-                        context.Response.Close();
-                    }
-                });
-                server.Start();
                 float percent = 0;
+                ExcelWorkbook read = ExcelWorkbook.ReadXLS(server.Address);
+                ExcelWorkbook withProgress = ExcelWorkbook.ReadXLS(server.Address, (s, e) => percent += e.Percent);
 
-                ExcelWorkbook read = ExcelWorkbook.ReadXLS(new Uri(prefix + "book.xls"));
-                ExcelWorkbook withProgress = ExcelWorkbook.ReadXLS(new Uri(prefix + "book.xls"), (s, e) => percent += e.Percent);
-
-                server.Join();
                 Assert.Equal("served", read.Worksheets[0].Cells[0, 0].Value);
                 Assert.Equal("served", withProgress.Worksheets[0].Cells[0, 0].Value);
                 Assert.Equal(100f, percent, 3);

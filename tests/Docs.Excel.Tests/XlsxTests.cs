@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Net;
-using System.Threading;
 using Xunit;
 
 namespace Docs.Excel.Tests
@@ -163,33 +161,9 @@ namespace Docs.Excel.Tests
         [Fact]
         public void ReadXlsxFromUri()
         {
-            byte[] data = NewBook().WriteXLSX().ToArray();
-            HttpListener listener = new HttpListener();
-            int port = 0;
-            for (int attempt = 0; ; attempt++)
+            using (LocalServer server = new LocalServer(NewBook().WriteXLSX().ToArray(), "book.xlsx"))
             {
-                port = new Random().Next(20000, 60000);
-                listener.Prefixes.Clear();
-                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                try { listener.Start(); break; }
-                catch (HttpListenerException) { if (attempt > 10) throw; listener = new HttpListener(); }
-            }
-            Thread server = new Thread(() =>
-            {
-                HttpListenerContext context = listener.GetContext();
-                context.Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
-                context.Response.OutputStream.Write(data, 0, data.Length);
-                context.Response.Close();
-            });
-            server.Start();
-            try
-            {
-                AssertBook(ExcelWorkbook.ReadXLSX(new Uri("http://127.0.0.1:" + port + "/book.xlsx")));
-            }
-            finally
-            {
-                server.Join(5000);
-                listener.Close();
+                AssertBook(ExcelWorkbook.ReadXLSX(server.Address));
             }
         }
 
