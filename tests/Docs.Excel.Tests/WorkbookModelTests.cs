@@ -204,11 +204,16 @@ namespace Docs.Excel.Tests
             sheet.Cells[3, 2].Value = "x";
             sheet.Columns[2].Width = 120;
             sheet.Rows[3].Height = 40;
+            // With 41 rows, row 40 lies in the second 32-row block of ROW records.
+            for (int r = 0; r <= 40; r++)
+                sheet.Cells[r, 0].Value = r;
+            sheet.Rows[40].Height = 30;
 
             ExcelWorksheet read = RoundTrip(workbook, true).Worksheets[0];
 
             Assert.Equal(120, read.Columns[2].Width);
             Assert.Equal(40, read.Rows[3].Height);
+            Assert.Equal(30, read.Rows[40].Height);
         }
 
         [Fact]
