@@ -690,11 +690,10 @@ namespace Docs.Excel
 		#region Public methods
 		public ExcelCell[] GetTracePrecedents()
 		{
-			// Each cell this formula reads is looked up by row and column in this cell's own
-			// sheet.
+			// Each cell this formula reads is looked up by row and column in its own sheet.
 			ExcelCell[] ret = new ExcelCell[this.UsingCells.Count];
 			for (int i = 0; i < ret.Length; i++)
-				ret[i] = ParentWsheet._Rows[UsingCells[i]._CellIndex.RowIndex].Cells[UsingCells[i]._CellIndex.ColumnIndex];
+				ret[i] = ParentWsheet.ParentWbook._Worksheets[UsingCells[i]._CellIndex.WsheetIndex]._Rows[UsingCells[i]._CellIndex.RowIndex].Cells[UsingCells[i]._CellIndex.ColumnIndex];
 			return ret;
 		}
 		#endregion
@@ -944,6 +943,17 @@ namespace Docs.Excel
 					// With the text format "@", every value is stored as its ToString text.
 					this._Value = value.ToString();
 					_CellType = TypeOfCells.LabelSST;
+				}
+				// For a number, logical value, date or blank too, as the text branch above and
+				// ParseValue do, cells that read this one are recalculated, and this cell is
+				// unlinked from the cells its former formula read.
+				if (!(value is string))
+				{
+					foreach (BasicExcelCell cl in UsedInCells.ToArray())
+						ParentWsheet.ParentWbook._Worksheets[cl.CellIndex.WsheetIndex].Rows[cl.CellIndex.RowIndex][cl.CellIndex.ColumnIndex].ReCountFormula();
+					foreach (BasicExcelCell cl in UsingCells)
+						ParentWsheet.ParentWbook._Worksheets[cl.CellIndex.WsheetIndex].Rows[cl.CellIndex.RowIndex][cl.CellIndex.ColumnIndex].UsedInCells.Remove(this);
+					UsingCells.Clear();
 				}
 			}
 		}

@@ -67,7 +67,9 @@ namespace Docs.Excel
 		{
 			double[] dblValues = Functions.ObjectToDouble(Values);
 			// Arguments reach Calculate last-first, so index 1 holds the number and index 0 the
-			// base. LOG(100; 10) arrives as {10, 100} and gives 2.
+			// base. LOG(100; 10) arrives as {10, 100} and gives 2; without a base, LOG(100) is 2.
+			if (dblValues.Length == 1)
+				return Math.Log10(dblValues[0]);
 			return Math.Log(dblValues[1], dblValues[0]);
 		}
 	}
@@ -328,17 +330,11 @@ namespace Docs.Excel
 		public override object Calculate(object[] Values)
 		{
 			double[] dblValues = Functions.ObjectToDouble(Values);
-			// Index 1 is the number and index 0 the divisor. The number's own sign is dropped, and
-			// the result takes the divisor's sign.
-			dblValues[1] = Math.Abs(dblValues[1]);
-			int sign = Math.Sign(dblValues[0]);
-			// C# % keeps the sign of the left operand, which is non-negative here. For number 7
-			// and divisor -3, 7 % -3 is 1, and the negative divisor makes the result -1.
-			double mod = dblValues[1] % dblValues[0];
-			if (sign < 0)
-				return 0 - mod;
-			else
-				return mod;
+			// Index 1 is the number and index 0 the divisor. The result is number - divisor *
+			// INT(number / divisor), so it takes the divisor's sign: MOD(-7; 3) is 2, MOD(7; -3) is -2.
+			if (dblValues[0] == 0)
+				throw new DivideByZeroException();
+			return dblValues[1] - dblValues[0] * Math.Floor(dblValues[1] / dblValues[0]);
 		}
 	}
 	/// <summary>
@@ -494,11 +490,11 @@ namespace Docs.Excel
 		{
 			double[] dblValues = Functions.ObjectToDouble(Values);
 			int sign = Math.Sign(dblValues[0]);
-			// Ceiling is applied to the magnitude, with the original sign passed as the second
-			// argument. The sign is put back at the end, so results move away from zero.
+			// Ceiling to a whole number is applied to the magnitude, as EVEN does. The sign is put
+			// back at the end, so results move away from zero: ODD(-1.5) is -3.
 			double val1 = Math.Abs(dblValues[0]);
 			double tres = Convert.ToDouble(
-				new FunctionCEILING(this.locationId).Calculate(val1, Convert.ToDouble(sign)));
+				new FunctionCEILING(this.locationId).Calculate(val1, 1d));
 			// An even ceiling is bumped to the next odd value. A ceiling of 3 is kept, and a
 			// ceiling of 4 becomes 5.
 			if (tres % 2 == 0)
@@ -940,11 +936,11 @@ namespace Docs.Excel
 					factor*=0.1;
 				double s1 = value1 * factor;
 				double s2 = Math.Round(s1, MidpointRounding.AwayFromZero);
-				number = s2 / factor;
+				number = Math.Round(s2 / factor);
 			}
 			if (sign == 0)
 			{
-				number = Math.Truncate(value1);
+				number = Math.Round(value1, MidpointRounding.AwayFromZero);
 			}
 			if (sign > 0)
 			{
@@ -1069,12 +1065,13 @@ namespace Docs.Excel
 				for (byte i = 1; i < dblValues[0]; i++)
 					factor*=10;
 			}
-			// Any leftover fraction after truncation raises the scaled value by one. For 3.21 with
-			// 1 digit, 32.1 becomes 33, giving about 3.3. With zero digits, 2.1 gives 3.
+			// Any leftover fraction after truncation moves the scaled value one away from zero.
+			// For 3.21 with 1 digit, 32.1 becomes 33, giving about 3.3. With zero digits, 2.1
+			// gives 3 and -2.1 gives -3.
 			double s1 = dblValues[1] / factor;
 			double s2 = Math.Truncate(s1);
 			if (s1 - s2 != 0)
-				s2++;
+				s2 += Math.Sign(s1);
 			number = s2 * factor;
 			return number;
 		}

@@ -413,10 +413,10 @@ namespace Docs.Excel
                 switch (_Script)
                 {
                     case TypeOfScript.Subscript:
-                        resultado.Append("<vertAlign val=\"subscript\" /> ");
+                        resultado.Append("<vertAlign val=\"subscript\" />");
                         break;
                     case TypeOfScript.Superscript:
-                        resultado.Append("<vertAlign val=\"superscript\" /> ");
+                        resultado.Append("<vertAlign val=\"superscript\" />");
                         break;
                 }
             }

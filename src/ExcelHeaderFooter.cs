@@ -12,7 +12,6 @@ namespace Docs.Excel
     public class ExcelHeaderFooter
     {
         #region Internal fields
-        internal ExcelWorksheet worksheet;
         private bool isHeader;
         private string defaultString;
         private string evenPageString;
@@ -27,7 +26,6 @@ namespace Docs.Excel
         /// </summary>
         internal ExcelHeaderFooter(ExcelWorksheet worksheet, bool isHeader)
         {
-            this.worksheet = worksheet;
             this.isHeader = isHeader;
             defaultString = "";
             evenPageString = "";
@@ -41,7 +39,6 @@ namespace Docs.Excel
         /// </summary>
         internal ExcelHeaderFooter(ExcelWorksheet worksheet, ExcelHeaderFooter prototype)
         {
-            this.worksheet = worksheet;
             isHeader = prototype.isHeader;
             defaultString = prototype.defaultString;
             evenPageString = prototype.evenPageString;

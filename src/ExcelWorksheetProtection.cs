@@ -230,28 +230,28 @@ namespace Docs.Excel
             // CreateTagProtection.
             if (!scenarios)
             {
-                writer.Write(unchecked((short)(221)));
-                writer.Write((short)2);
+                writer.NotCryptedWrite(unchecked((short)(221)));
+                writer.NotCryptedWrite((short)2);
                 writer.Write(unchecked((short)1));
             }
             if (!objects)
             {
-                writer.Write(unchecked((short)(99)));
-                writer.Write((short)2);
+                writer.NotCryptedWrite(unchecked((short)(99)));
+                writer.NotCryptedWrite((short)2);
                 writer.Write(unchecked((short)1));
             }
             if (password.Length > 0)
             {
-                writer.Write(unchecked((short)(19)));
-                writer.Write((short)2);
+                writer.NotCryptedWrite(unchecked((short)(19)));
+                writer.NotCryptedWrite((short)2);
                 ushort tU;
                 // Hex parsing does not depend on culture. A failed parse leaves tU at 0.
                 ushort.TryParse(password, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out tU);
                 writer.Write(tU);
             }
             // The length 23 is the sum of the fields that follow: 2 + 8 + 1 + 8 + 2 (flags) + 2.
-            writer.Write(unchecked((short)(2151)));
-            writer.Write((short)23);
+            writer.NotCryptedWrite(unchecked((short)(2151)));
+            writer.NotCryptedWrite((short)23);
             writer.Write(unchecked((short)(867)));
             writer.Write(0L);
             writer.Write((byte)0x0);

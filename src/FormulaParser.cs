@@ -314,6 +314,8 @@ namespace Docs.Excel {
                                     }
                                 }
                             }                            
+                            if (Ranges.Count < FuncIF.NumOfArgMin || Ranges.Count > FuncIF.NumOfArgMax)
+                                throw new FormulaException ("Error in the formula string. Wrong number of arguments of " + Operand + ".");
                             byte[] RangeRPN1 = Parse (Ranges[0], WSheet, new FunctionIF
                                 (Functions.LocId), out FuncArgumentsCount);
                             byte[] RangeRPN2 = Parse (Ranges[1], WSheet, new FunctionIF
@@ -363,6 +365,11 @@ namespace Docs.Excel {
                                 Parse (Formula1, WSheet, 
                                 Functions.GetFunction(Operand), out FuncArgumentsCount)
                                 );
+                        // Parse counts a fixed function's arguments from 0 and a variable one's from 1.
+                        Function Called = Functions.GetFunction (Operand);
+                        int Given = Formula1.Trim ().Length == 0 ? 0 : (Called.IsFuncVar ? FuncArgumentsCount : FuncArgumentsCount + 1);
+                        if (Given < Called.NumOfArgMin || Given > Called.NumOfArgMax)
+                            throw new FormulaException ("Error in the formula string. Wrong number of arguments of " + Operand + ".");
 
                         
 
@@ -525,6 +532,10 @@ namespace Docs.Excel {
 
                                 Range2[j] = Range2[j].Replace ("$", "");                                
                                 CellAddress1[j] = ExcelCellCollection.GetSimpleIndex (Range2[j], (short)WSheet.WorksheetNumber);
+                                // A lone name without a row number or past column IV (one byte in
+                                // the RPN) is no cell: an unknown function, name or worksheet.
+                                if (Range2.Length == 1 && (CellAddress1[j].RowIndex < 0 || CellAddress1[j].ColumnIndex > 0xFF))
+                                    throw new NotFoundOperandException ("Error in the formula string. Unknown name " + Operand + ".");
                             }
                         }
 

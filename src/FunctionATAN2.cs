@@ -21,9 +21,9 @@ namespace Docs.Excel
        public override object Calculate(object[] Values)
         {
             double[] theValues=Functions.ObjectToDouble(Values);
-            // Values holds arguments last first, so theValues[1] is the formula's first argument;
-            // it goes in as Math.Atan2's first parameter.
-            return Math.Atan2(theValues[1], theValues[0]);
+            // Values holds arguments last first, so theValues[1] is x_num and theValues[0] is
+            // y_num; ATAN2(x_num; y_num) is the angle of the point (x, y), Math.Atan2(y, x).
+            return Math.Atan2(theValues[0], theValues[1]);
         }
     }
 }

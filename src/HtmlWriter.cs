@@ -333,7 +333,7 @@ namespace Docs.Excel
 					// writing a file.
 					System.IO.MemoryStream stream = new System.IO.MemoryStream();
 					pictures[i].image.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
-					string base64Image = System.Convert.ToBase64String(stream.GetBuffer());
+					string base64Image = System.Convert.ToBase64String(stream.ToArray());
 					pictTag.Append(@"src=""data:image/jpg;base64, " + base64Image);
 				}
 				else if (options.savePictureMode == SavePictureMode.ExternalFile && options.fileName != string.Empty)

@@ -19,7 +19,9 @@ namespace Docs.Excel
 		{
 			StreamReader reader = new StreamReader(new MemoryStream(data));
 			char[] charArray = new char[reader.BaseStream.Length];
-			reader.ReadBlock(charArray, 0, charArray.Length);
+			// A byte-order mark or a multi-byte character gives fewer chars than bytes; the
+			// unused tail would be read as more elements after the root one.
+			Array.Resize(ref charArray, reader.ReadBlock(charArray, 0, charArray.Length));
 			reader.Close();
 			return charArray;
 		}

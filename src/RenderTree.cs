@@ -278,23 +278,28 @@ namespace Docs.Excel
 
             //write in descriptor;
             //firstly, will work one row tag;
-            for (int i = 0; i < tableTag.Nodes.Count; i++)
-            {
-                if (tableTag.Nodes[i] is HtmlTag)
-                {
-                    var childTag = tableTag.Nodes[i] as HtmlTag;
-
-                    if (childTag.Name == "tbody")
-                    {
-                        tableTag = childTag;
-                        i = -1;
-                    }
-                    if (childTag.Name == "tr")
-                        CreateRowDescriptors(childTag, i, availableWidth, size);
-                }
-            }
+            int rowIndex = 0;
+            foreach (HtmlTag rowTag in GetRows(tableTag))
+                CreateRowDescriptors(rowTag, rowIndex++, availableWidth, size);
 
             return tableDescriptors;
+        }
+        /// <summary> The rows of a table: its own tr tags and those of its thead, tbody and tfoot, in
+        /// document order. Other children (caption, colgroup) give no row.</summary>
+        private static List<HtmlTag> GetRows(HtmlTag tableTag)
+        {
+            var rows = new List<HtmlTag>();
+            foreach (HtmlNode node in tableTag.Nodes)
+            {
+                var childTag = node as HtmlTag;
+                if (childTag == null)
+                    continue;
+                if (childTag.Name == "tr")
+                    rows.Add(childTag);
+                else if (childTag.Name == "thead" || childTag.Name == "tbody" || childTag.Name == "tfoot")
+                    rows.AddRange(GetRows(childTag));
+            }
+            return rows;
         }
         /// <summary> Calculate size for row and column in table.</summary>
         /// <param name="tableTag">Table tag.</param>	
@@ -305,19 +310,13 @@ namespace Docs.Excel
             int currWidth;
             int height = 0;
 
-            foreach (HtmlNode node in tableTag.Nodes)
+            foreach (HtmlTag node in GetRows(tableTag))
             {
-                // CreateTableDescriptors takes its rows from the first tbody, so the size does too.
-                if (node is HtmlTag && ((HtmlTag)node).Name == "tbody")
-                    return CalculateSizeTable((HtmlTag)node);
-                if (node is HtmlTag && ((HtmlTag)node).Name == "tr")
-                {
-                    currWidth = CalculateRowLength(node as HtmlTag);
+                currWidth = CalculateRowLength(node);
 
-                    width = currWidth > width ? currWidth : width;
+                width = currWidth > width ? currWidth : width;
 
-                    height++;
-                }
+                height++;
             }
             return new Size(width, height);
         }
@@ -376,6 +375,16 @@ namespace Docs.Excel
 
                         cellDescriptor[indexCurrentCell] = descriptor;
                     }
+                }
+            }
+            // A row with fewer cells than the widest row ends in empty cells, as a browser shows it.
+            for (int i = 0; i < cellDescriptor.Length; i++)
+            {
+                if (cellDescriptor[i] == null)
+                {
+                    var emptyCell = new HtmlTag("td");
+                    emptyCell.style = new HtmlStyle(emptyCell, tableRowTag.style);
+                    cellDescriptor[i] = CreateCellDescriptors(emptyCell, availableWidth);
                 }
             }
             return cellDescriptor;
@@ -804,7 +813,8 @@ namespace Docs.Excel
                             }
                             else
                             {
-                                string fileName = ConvertingOptions.basePath + Path.DirectorySeparatorChar + imageFile;
+                                // The name keeps its case: file names on Linux are case-sensitive.
+                                string fileName = ConvertingOptions.basePath + Path.DirectorySeparatorChar + attribute.Value;
 
                                 var ff = fileName.Split('/');
 

@@ -27,7 +27,7 @@ namespace Docs.Excel
         /// and XF, added when no equal one exists, and its indXF, indFont and indFormat. Every text
         /// cell gets its shared-string index IndSst, and every run of a rich string its font index.
         /// For XLS (isBiff) each worksheet also gets the DBCELL blocks and the INDEX record its rows
-        /// are written with.
+        /// are written with. The print area of each worksheet joins the defined names.
         /// </summary>
         public static void PreparingToWrite(ExcelWorkbook workbook, out ExcelCellFontCollection fonts,
             out FormatCollection formats, out XFCollection xfs, out BoundSheetCollection boundSheets,
@@ -67,6 +67,12 @@ namespace Docs.Excel
             {
                 ExcelWorksheet worksheet = workbook._Worksheets[i];
                 boundSheets.AddBoundSheet(new BoundSheet(worksheet._Name, (byte)(worksheet._ViewOptions.isHidden ? 1 : 0)));
+                // A print area is written as a "Print_Area" name; the writers remove these names
+                // again once the file is written.
+                if (worksheet._ViewOptions.printArea.HasPrintArea)
+                {
+                    workbook.defineCellNameList.Add(worksheet._ViewOptions.printArea.GetPrintArea());
+                }
 
                 ColumnInfoCollection columns = worksheet.ColumnWidths;
                 int[] columnIndexes = new int[columns.columnDescriptorList.Count];

@@ -92,9 +92,9 @@ namespace Docs.Excel {
 
             for (int Loop = 0; Loop < ExternSheetList.Count; Loop++) {
                 RefStructures RefStructure = ExternSheetList[Loop];
-                // Only refs whose first sheet is strictly after Index move. Example: Index 2 with
-                // IsAdd turns a ref 3..4 into 4..5, while a ref starting at 2 stays.
-                if (RefStructure.IndFirstSheet > Index) {
+                // An inserted sheet moves the refs from Index on: Index 2 with IsAdd turns a ref
+                // 2..3 into 3..4. A removed sheet moves only the refs after it.
+                if (RefStructure.IndFirstSheet > Index || (IsAdd && RefStructure.IndFirstSheet == Index)) {
                     RefStructure.IndFirstSheet += ReplasementValue;
                     RefStructure.IndLastSheet += ReplasementValue;
 

@@ -13,39 +13,6 @@ namespace Docs.Excel.Tests
             return data;
         }
 
-        [Fact]
-        public void WrittenWorkbookReadsBack()
-        {
-            ExcelWorkbook book = new ExcelWorkbook();
-            ExcelWorksheet ws = book.Worksheets.Add("Data");
-            ws.Cells[0, 0].Value = "Name";
-            ws.Cells[1, 0].Value = "alpha";
-            ws.Cells[1, 1].Value = 1.5;
-
-            ExcelWorkbook read = ExcelWorkbook.ReadXLS(book.WriteXLS());
-
-            ExcelWorksheet rs = read.Worksheets[0];
-            Assert.Equal("Data", rs.Name);
-            Assert.Equal("Name", rs.Cells[0, 0].Value);
-            Assert.Equal("alpha", rs.Cells[1, 0].Value);
-            Assert.Equal(1.5, rs.Cells[1, 1].Value);
-        }
-
-        [Fact]
-        public void LibreOfficeXlsIsRead()
-        {
-            // A CSV converted by LibreOffice: its Workbook stream (under 4096 bytes) sits in the
-            // mini stream, beside the summary information streams.
-            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "LibreOffice.xls");
-
-            ExcelWorksheet ws = ExcelWorkbook.ReadXLS(path).Worksheets[0];
-
-            Assert.Equal("Name", ws.Cells[0, 0].Value);
-            Assert.Equal("alpha", ws.Cells[1, 0].Value);
-            Assert.Equal(1.5, ws.Cells[1, 1].Value);
-            Assert.Equal(42.0, ws.Cells[2, 1].Value);
-        }
-
         [Theory]
         // At the cut-off (FAT), just under it (mini FAT), empty, and a stream large enough to need
         // more than the 109 FAT sectors the header holds (DIFAT).

@@ -12,7 +12,8 @@ namespace Docs.Excel.Tests
         /// <summary>
         /// Enough cells for the workbook stream to span many 1024-byte RC4 blocks, with shared
         /// strings beyond one SST record (CONTINUE records) and a formula with a text result (a
-        /// STRING record after the FORMULA): both are read past the record in hand.
+        /// STRING record after the FORMULA): both are read past the record in hand. The sheet
+        /// protection records follow one another, each with a plain header.
         /// </summary>
         private static ExcelWorkbook NewBook(string password)
         {
@@ -26,6 +27,7 @@ namespace Docs.Excel.Tests
                     ws.Cells[r, c].Value = "text " + r + "/" + c;
                 ws.Cells[r, 10].Value = r * 10.0;
             }
+            ws.Protection.IsProtected = true;
             book.Options.Password = password;
             return book;
         }
@@ -46,7 +48,9 @@ namespace Docs.Excel.Tests
 
             // The cells are encrypted: no plain text of the workbook is in the file.
             Assert.DoesNotContain("Secret text", Encoding.ASCII.GetString(xls.ToArray()));
-            AssertBook(ExcelWorkbook.ReadXLS(new MemoryStream(xls.ToArray()), Password));
+            ExcelWorkbook read = ExcelWorkbook.ReadXLS(new MemoryStream(xls.ToArray()), Password);
+            AssertBook(read);
+            Assert.True(read.Worksheets[0].Protection.IsProtected);
         }
 
         [Fact]
@@ -87,6 +91,18 @@ namespace Docs.Excel.Tests
             Assert.Throws<ExcelException>(() => ExcelWorkbook.ReadXLSX(new MemoryStream(xlsx), "wrong"));
             // Without a password the compound file is taken for a zip package, which it is not.
             Assert.ThrowsAny<Exception>(() => ExcelWorkbook.ReadXLSX(new MemoryStream(xlsx)));
+        }
+
+        [Fact]
+        public void XlsxEncryptedElsewhereReadsWithItsPassword()
+        {
+            // LibreOffice.xlsx encrypted with the password "pw123" by a separate script that follows
+            // [MS-OFFCRYPTO] standard encryption (version 4.2, AES-128, SHA-1); msoffcrypto-tool
+            // decrypts it back to LibreOffice.xlsx.
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "StandardEncryption.xlsx");
+
+            Assert.Equal("Name", ExcelWorkbook.ReadXLSX(path, "pw123").Worksheets[0].Cells[0, 0].Value);
+            Assert.Throws<ExcelException>(() => ExcelWorkbook.ReadXLSX(path, "pw124"));
         }
     }
 }

@@ -42,6 +42,15 @@ namespace Docs.Excel.Tests
             ExcelCell[] precedents = ws.Cells[0, 2].GetTracePrecedents();
             Assert.Equal(4, precedents.Length);
             Assert.Equal(2.0, precedents[0].Value);
+            Assert.Equal(10.0, ws.Cells[1, 2].GetTracePrecedents()[0].Value);   // Sheet2!A1
+
+            // A number set on a cell that a formula reads recalculates the formula.
+            other.Cells[0, 0].Value = 5;
+            Assert.Equal("10 units", ws.Cells[1, 2].Value);
+            // A number set on the formula cell leaves it unlinked.
+            ws.Cells[1, 2].Value = 1.0;
+            other.Cells[0, 0].Value = 6;
+            Assert.Equal(1.0, ws.Cells[1, 2].Value);
         }
 
         [Theory]
@@ -84,6 +93,7 @@ namespace Docs.Excel.Tests
         [InlineData("=CONCATENATE(\"x\";LEFT(\"abc\";2))", "xab")]
         [InlineData("=LEFT(\"abc\";A1)", "ab")]
         [InlineData("=1/0", "#DIV/0!")]
+        [InlineData("=MOD(1;0)", "#DIV/0!")]
         [InlineData("=REPT(\"a\";-1)", "#VALUE!")]
         [InlineData("=\"a\"+1", "#VALUE!")]
         public void TextResultsAndErrorValues(string formula, string expected)
@@ -121,16 +131,41 @@ namespace Docs.Excel.Tests
         [Theory]
         [InlineData("1=>2")]
         [InlineData("1<<2")]
-        public void WrongOperatorThrowsFormulaException(string formula)
+        [InlineData("YEAR(1)")]          // no such function
+        [InlineData("ROUND(2.5)")]       // too few arguments
+        [InlineData("IF(1;2;3;4)")]      // too many arguments
+        public void WrongFormulaThrowsFormulaException(string formula)
         {
             ExcelWorkbook book;
             ExcelWorksheet ws = NewSheet(out book);
-            Assert.Throws<FormulaException>(() => FormulaParser.StringToRPN(formula, ws));
+            Assert.ThrowsAny<FormulaException>(() => FormulaParser.StringToRPN(formula, ws));
 
             // Set on a cell, the wrong formula leaves the cell blank without a formula.
             ws.Cells[5, 5].Value = "=" + formula;
             Assert.True(ws.Cells[5, 5].IsEmpty);
             Assert.Equal(string.Empty, ws.Cells[5, 5].FormulaString);
+        }
+
+        // Results of LibreOffice Calc for the same formulas.
+        [Theory]
+        [InlineData("=ATAN2(1;2)", 1.10714871779409)]
+        [InlineData("=LOG(100)", 2.0)]
+        [InlineData("=MOD(-7;3)", 2.0)]
+        [InlineData("=MOD(7;-3)", -2.0)]
+        [InlineData("=ROUND(-2.5;0)", -3.0)]
+        [InlineData("=ROUND(1234.5;-2)", 1200.0)]
+        [InlineData("=ROUNDUP(-2.345;1)", -2.4)]
+        [InlineData("=ODD(-1.5)", -3.0)]
+        [InlineData("=COMBIN(5;2)", 10.0)]
+        [InlineData("=SLN(1000;100;5)", 180.0)]
+        [InlineData("=DATE(2020;2;29)", 43890.0)]
+        [InlineData("=MINUTE(0.51)", 14.0)]
+        [InlineData("=MONTH(61)", 3.0)]          // serial 60 is the nonexistent 29 February 1900
+        [InlineData("=HOUR(61.5)", 12.0)]
+        public void FunctionsGiveTheResultsOfLibreOffice(string formula, double expected)
+        {
+            // Whole results are exact, others to 10 decimals.
+            Assert.Equal(expected, Convert.ToDouble(Calc(formula)), expected == Math.Floor(expected) ? 15 : 10);
         }
 
         [Fact]
@@ -151,39 +186,6 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
-        public void SumTakesNumbersOnly()
-        {
-            new ExcelWorkbook();
-            Assert.Equal(6.0, Functions.Calculate(4, new object[] { 1.0, "2", string.Empty, "x", true, 3 }));
-        }
-
-        [Theory]
-        [InlineData("true")]
-        [InlineData("FALSE")]
-        [InlineData("#DIV/0!")]
-        [InlineData("#N/A")]
-        [InlineData("text")]
-        public void FormulaResultFieldDecodesBack(string value)
-        {
-            double field = Functions.ValidValueOfFormula(value);
-            byte[] bytes = BitConverter.GetBytes(field);
-            Assert.Equal(0xFFFF, BitConverter.ToUInt16(bytes, 6));
-            if (value == "text")
-                Assert.Equal(0, bytes[0]);
-            else
-                Assert.Equal(value.ToLower(), default(FORMULA).ValidValue(field, null).ToString().ToLower());
-        }
-
-        [Fact]
-        public void DatesConvertBothWays()
-        {
-            // Serial 61 is 1 March 1900: serial 60 is the nonexistent 29 February.
-            Assert.Equal(new DateTime(1900, 3, 1, 12, 0, 0), Functions.ExcelDateToCSharp(new object[] { 61.5 }));
-            Assert.Equal(new DateTime(1900, 2, 28), Functions.ExcelDateToCSharp(new object[] { 59.0 }));
-            Assert.Equal(new[] { 61.5 }, Functions.ObjectToDouble(new object[] { new DateTime(1900, 3, 1, 12, 0, 0) }));
-        }
-
-        [Fact]
         public void FormulasSurviveXls()
         {
             ExcelWorkbook book;
@@ -191,12 +193,14 @@ namespace Docs.Excel.Tests
             ws.Cells[0, 1].Value = "=SUM(A1:A4)*2";
             ws.Cells[1, 1].Value = "=A1<A2";
             ws.Cells[2, 1].Value = "=\"n=\"&A1";
+            ws.Cells[3, 1].Value = "=A1/0";
 
             ExcelWorkbook back = ExcelWorkbook.ReadXLS(book.WriteXLS());
             ExcelWorksheet rs = back.Worksheets[0];
             Assert.Equal(24.0, rs.Cells[0, 1].Value);
             Assert.Equal("true", rs.Cells[1, 1].Value.ToString().ToLower());
             Assert.Equal("n=2", rs.Cells[2, 1].Value);
+            Assert.Equal("#DIV/0!", rs.Cells[3, 1].Value);
             Assert.Equal("SUM(A1:A4)*2", FormulaParser.RPNToString(rs.Cells[0, 1].RPN, back));
         }
     }

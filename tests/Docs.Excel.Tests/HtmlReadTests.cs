@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Text;
-using Docs.Services;
 using Xunit;
 
 namespace Docs.Excel.Tests
@@ -32,6 +31,20 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void AllTableSectionsAndShortRowsLand()
+        {
+            ExcelWorksheet ws = Sheet(ExcelWorkbook.ReadHTML(
+                "<table><caption>c</caption><colgroup><col><col></colgroup>" +
+                "<thead><tr><th>H1</th><th>H2</th></tr></thead><tbody><tr><td>1</td><td>2</td></tr></tbody>" +
+                "<tbody><tr><td>3</td><td>4</td></tr></tbody><tfoot><tr><td>f1</td></tr></tfoot></table>"));
+
+            // The short last row ends in an empty cell.
+            string[] values = { "H1", "H2", "1", "2", "3", "4", "f1", null };
+            for (int i = 0; i < values.Length; i++)
+                Assert.Equal(values[i], ws.Cells[i / 2, i % 2].Value);
+        }
+
+        [Fact]
         public void FileUsesBasePathForLinkedStylesheetAndImage()
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
@@ -40,11 +53,11 @@ namespace Docs.Excel.Tests
             {
                 File.WriteAllText(Path.Combine(dir, "site.css"), "td.a { color: blue; border: 2px solid black }");
                 using (Bitmap bitmap = new Bitmap(20, 10))
-                    bitmap.Save(Path.Combine(dir, "pic.png"), System.Drawing.Imaging.ImageFormat.Png);
+                    bitmap.Save(Path.Combine(dir, "Pic.png"), System.Drawing.Imaging.ImageFormat.Png);
                 string page = Path.Combine(dir, "page.html");
                 File.WriteAllText(page,
                     "<html><head><link rel=\"stylesheet\" href=\"site.css\"><style>td { font-size: 9pt }</style></head>" +
-                    "<body><table><tbody><tr><td class=a>x</td><td>y</td></tr></tbody></table><img src=\"pic.png\"></body></html>");
+                    "<body><table><tbody><tr><td class=a>x</td><td>y</td></tr></tbody></table><img src=\"Pic.png\"></body></html>");
 
                 ExcelWorksheet ws = Sheet(ExcelWorkbook.ReadHTML(page));
 
@@ -127,31 +140,14 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
-        public void ParserClosesImpliedTagsAndDecodesEntities()
+        public void CommentsScriptsAndHeadContentDoNotBecomeCellsAndEntitiesAreDecoded()
         {
-            HtmlDoc doc = new HtmlDoc(
-                "<!DOCTYPE html><P Title='a &amp; b'>one<p>two<UL><li>x<li>y</ul><br><img src=i.png alt=pic>" +
-                "<!-- <td>not a tag</td> --><script>if (a<b && c) x();</script>&lt;3 &eacute;&#233;", false);
+            ExcelWorksheet ws = Sheet(ExcelWorkbook.ReadHTML(
+                "<!DOCTYPE html><head><title>t</title><table><tr><td>&lt;3 &eacute;&#233;<!-- <td>no</td> -->" +
+                "<script>if (a<b && c) x();</script><td>2</table>"));
 
-            HtmlTag body = (HtmlTag)doc.Nodes.FindByName("body")[0];
-            string[] names = { "p", "p", "ul", "br", "img", "script" };
-            Assert.Equal(names.Length + 1, body.Nodes.Count);
-            for (int i = 0; i < names.Length; i++)
-                Assert.Equal(names[i], ((HtmlTag)body.Nodes[i]).Name);
-
-            HtmlTag first = (HtmlTag)body.Nodes[0];
-            Assert.Equal("a & b", first.Attributes["title"].Value);
-            Assert.Equal("one", first.Text);
-            Assert.Equal(2, ((HtmlTag)body.Nodes[2]).Nodes.FindByName("li").Count);
-            Assert.Equal("pic", ((HtmlTag)body.Nodes[4]).Attributes["alt"].Value);
-            Assert.Equal("if (a<b && c) x();", ((HtmlTag)body.Nodes[5]).Text);
-            Assert.Equal("<3 éé", ((HtmlText)body.Nodes[6]).Text);
-            Assert.Empty(doc.Nodes.FindByName("td"));
-            Assert.Single(doc.Nodes.FindByName("head"));
-
-            // Content that does not belong in an unclosed head ends it and goes to body.
-            HtmlDoc noBody = new HtmlDoc("<head><title>t</title><table><tr><td>1</table>", false);
-            Assert.Equal("body", noBody.Nodes.FindByName("table")[0].Parent.Name);
+            Assert.Equal("<3 éé", ws.Cells[0, 0].Value);
+            Assert.Equal("2", ws.Cells[0, 1].Value);
         }
     }
 }

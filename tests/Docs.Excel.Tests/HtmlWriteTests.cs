@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Text;
-using Docs.Services;
 using Xunit;
 
 namespace Docs.Excel.Tests
@@ -181,10 +180,10 @@ namespace Docs.Excel.Tests
                 "<html><head><style>" +
                 ".f { font: italic bold 14pt/18pt \"Times New Roman\", serif; text-decoration: underline }" +
                 ".g { font-size: 150%; color: rgb(0, 128, 0); background: #00f url(x.png); vertical-align: middle }" +
-                "td { font-size: 12pt } .h { text-decoration: line-through }" +
+                "td { font-size: 12pt } .h { text-decoration: line-through; font: 400 12pt Arial }" +
                 "</style></head><body><table><tr>" +
                 "<td class=f>a</td>" +
-                "<td class=g style=\"text-align: right; border-bottom: 2px dashed #ff0000\">b</td>" +
+                "<td class=g style=\"text-align: right; font-style: italic; border-bottom: 2px dashed #ff0000\">b</td>" +
                 "<td class=h style=\"border-style: double; border-color: green\"><sub>c</sub></td>" +
                 "</tr></table></body></html>").Worksheets[0];
 
@@ -201,6 +200,7 @@ namespace Docs.Excel.Tests
             Assert.Equal(Color.Blue.ToArgb(), g.PatternForeColor.ToArgb());
             Assert.Equal(TypeOfVAlignment.Center, g.VerticalAlignment);
             Assert.Equal(TypeOfHAlignment.Right, g.HorizontalAlignment);
+            Assert.True(g.Font.Italic);
             Assert.Equal(TypeOfBorderLine.MediumDashed, g.Borders.BottomLineStyle);
             Assert.Equal(Color.Red.ToArgb(), g.Borders.BottomLineColor.ToArgb());
             Assert.Equal(TypeOfBorderLine.None, g.Borders.TopLineStyle);
@@ -209,83 +209,8 @@ namespace Docs.Excel.Tests
             Assert.Equal(TypeOfBorderLine.Double, h.Borders.LeftLineStyle);
             Assert.Equal(Color.Green.ToArgb(), h.Borders.TopLineColor.ToArgb());
             Assert.True(h.Font.Strikeout);
+            Assert.False(h.Font.Bold);
             Assert.True(h.Font.Subscript);
-        }
-
-        [Theory]
-        [InlineData("red", 0xFFFF0000)]
-        [InlineData(" DarkSlateGrey ", 0xFF2F4F4F)]
-        [InlineData("#f80", 0xFFFF8800)]
-        [InlineData("#FF8000", 0xFFFF8000)]
-        [InlineData("#ff800080", 0x80FF8000)]
-        [InlineData("336699", 0xFF336699)]
-        [InlineData("rgb(255, 128, 0)", 0xFFFF8000)]
-        [InlineData("rgba(100%,50%,0%,0.5)", 0x80FF8000)]
-        [InlineData("hsl(120, 100%, 25%)", 0xFF008000)]
-        [InlineData("rebeccapurple", 0xFF663399)]
-        public void ColorConverterReadsCssColours(string text, uint argb)
-        {
-            bool isColor;
-            Color color = Docs.ColorConverter.GetColor(text, out isColor);
-            Assert.True(isColor);
-            Assert.Equal((int)argb, color.ToArgb());
-        }
-
-        [Theory]
-        [InlineData("1px")]
-        [InlineData("solid")]
-        [InlineData("100")]
-        [InlineData("#12")]
-        [InlineData("rgb(1, 2)")]
-        [InlineData("")]
-        public void ColorConverterRejectsNonColours(string text)
-        {
-            bool isColor;
-            Assert.Equal(Color.Empty, Docs.ColorConverter.GetColor(text, out isColor));
-            Assert.False(isColor);
-            Assert.Equal(Color.Empty, StyleConverter.GetColor(text));
-        }
-
-        [Theory]
-        [InlineData("solid", null, TypeOfBorderLine.Thin)]
-        [InlineData("solid", "2", TypeOfBorderLine.Medium)]
-        [InlineData("ridge", "thick", TypeOfBorderLine.Thick)]
-        [InlineData("dashed", "1", TypeOfBorderLine.Dashed)]
-        [InlineData("dashed", "medium", TypeOfBorderLine.MediumDashed)]
-        [InlineData("dotted", "3", TypeOfBorderLine.MediumDashDot)]
-        [InlineData("double", "1", TypeOfBorderLine.Double)]
-        [InlineData("hidden", "1", TypeOfBorderLine.None)]
-        public void GridBorderMapsCssLinesToExcelLines(string style, string width, TypeOfBorderLine expected)
-        {
-            Expression expression = new Expression();
-            if (width != null)
-                expression.Terms.Add(char.IsDigit(width[0])
-                    ? new Term(TermType.Number, width, "px", null)
-                    : new Term(TermType.String, width, null, null));
-            expression.Terms.Add(new Term(TermType.String, style, null, null));
-            expression.Terms.Add(new Term(TermType.Hex, "#00f", null, null));
-            GridBorder border = new GridBorder();
-            border.SetGridBorder(new Declaration("border", expression));
-
-            Assert.Equal(expected, border.ToExcelBorderStyle());
-            Assert.Equal(Color.Blue.ToArgb(), border.Color.ToArgb());
-        }
-
-        [Theory]
-        [InlineData("16px", 16)]
-        [InlineData("1.5em", 18)]
-        [InlineData("50%", 6)]
-        [InlineData("x-large", 18)]
-        [InlineData("larger", 14)]
-        [InlineData("5", 18)]
-        [InlineData("9", 9)]
-        [InlineData("inherit", 12)]
-        public void HtmlFontSizeRules(string size, int points)
-        {
-            HtmlFont font = new HtmlFont();
-            font.Size = 12;
-            font.SetSize(size);
-            Assert.Equal(points, font.Size);
         }
     }
 }

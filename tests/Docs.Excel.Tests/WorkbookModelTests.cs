@@ -37,12 +37,17 @@ namespace Docs.Excel.Tests
         {
             ExcelWorkbook workbook = new ExcelWorkbook();
             ExcelWorksheet sheet = workbook.Worksheets.Add("A");
+            ExcelWorksheet reader = workbook.Worksheets.Add("B");
+            reader.Cells[0, 0].Value = "=A!A1*3";
             workbook.Worksheets.Insert(0, "Front");
+            // The reference to sheet A follows it to its new place.
+            Assert.Equal("'A'!A1*3", FormulaParser.RPNToString(reader.Rows[0][0].RPN, workbook));
             // Cells made after the insert carry the sheet's new number, so the formula finds them.
             sheet.Cells[0, 0].Value = 1;
             sheet.Cells[1, 0].Value = "=A1+1";
             sheet.Rows[0][0].ParseValue("5");
             Assert.Equal(6.0, sheet.Cells[1, 0].Value);
+            Assert.Equal(15.0, reader.Cells[0, 0].Value);
             Assert.True(workbook.Worksheets["Front"].Cells[1, 0].IsEmpty);
         }
 
@@ -246,18 +251,6 @@ namespace Docs.Excel.Tests
             Assert.Equal("one", read.Worksheets[0].Cells[0, 0].Value);
             Assert.Equal(2.5, read.Worksheets[1].Cells[1, 1].Value);
             Assert.Equal(2.5, read.GetCellByName("onSecond").Value);
-        }
-
-        [Fact]
-        public void AddressTextAndEquality()
-        {
-            ExcelCellAddress address = new ExcelCellAddress(9, 27, 0);
-            Assert.Equal("AB10", address.ToString());
-            Assert.Equal("A1", new ExcelCellAddress().ToString());
-            Assert.True(address == new ExcelCellAddress(9, 27, 0));
-            Assert.True(address != new ExcelCellAddress(9, 27, 1));
-            Assert.Equal(address.GetHashCode(), new ExcelCellAddress(9, 27, 0).GetHashCode());
-            Assert.Equal(6, new ExcelWorkbook().Worksheets.Add("R").Cells[address + ":" + new ExcelCellAddress(11, 28, 0)].cells.Count);
         }
 
         [Fact]

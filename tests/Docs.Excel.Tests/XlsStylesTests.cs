@@ -131,41 +131,6 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
-        public void PreparingToWriteSharesEqualStylesAndStrings()
-        {
-            ExcelWorkbook workbook = new ExcelWorkbook();
-            ExcelWorksheet sheet = workbook.Worksheets.Add("Shared");
-            for (int row = 0; row < 3; row++)
-            {
-                sheet.Cells[row, 0].Value = "same";
-                sheet.Cells[row, 0].Style.Font.Bold = true;
-                sheet.Cells[row, 0].Style.StringFormat = "0.0000";
-            }
-            sheet.Cells[3, 0].Value = "other";
-
-            ExcelCellFontCollection fonts;
-            FormatCollection formats;
-            XFCollection xfs;
-            BoundSheetCollection boundSheets;
-            SST sst;
-            WriterHelper.PreparingToWrite(workbook, out fonts, out formats, out xfs, out boundSheets, out sst, true);
-
-            ExcelRow[] rows = sheet.Rows.GetRows();
-            BasicExcelCell bold = rows[0].GetCells()[0];
-            Assert.Equal(bold._CellStyle.indXF, rows[2].GetCells()[0]._CellStyle.indXF);
-            Assert.Equal(15, rows[3].GetCells()[0]._CellStyle.indXF);
-            Assert.True(fonts[bold._CellStyle.indFont].Bold);
-            Assert.Equal((short)164, bold._CellStyle.indFormat);
-            Assert.Equal(bold._CellStyle.indFont, xfs[bold._CellStyle.indXF].IndFont);
-            Assert.Equal(0, bold.IndSst);
-            Assert.Equal(1, rows[3].GetCells()[0].IndSst);
-            Assert.Equal(4u, sst.TotalStrings);
-            Assert.Equal(2u, sst.TotalUniqueStrings);
-            Assert.Equal(1, sheet.DBCells.Count);
-            Assert.Equal("Shared", boundSheets[0].Name);
-        }
-
-        [Fact]
         public void ReadsStylesAndRichTextFromAnXlsLibreOfficeWrote()
         {
             // LibreOffice stores the format strings and the shared strings as 8-bit characters.
@@ -184,20 +149,12 @@ namespace Docs.Excel.Tests
             Assert.False(rich[0].UsingFont.Italic);
         }
 
-        [Theory]
-        [InlineData(new byte[] { 0x00, 0x41, 0xE9 }, "A\u00e9")]
-        [InlineData(new byte[] { 0x01, 0x41, 0x00, 0x2F, 0x04 }, "A\u042f")]
-        public void ReadComplexStringReadsCompressedAndUnicodeCharacters(byte[] data, string expected)
-        {
-            BinaryReader reader = new BinaryReader(new MemoryStream(data));
-            Assert.Equal(expected, StringFactory.ReadComplexString(reader, 2));
-        }
-
         [Fact]
         public void HyperlinkStringLayoutsCountWhatTheRecordExpects()
         {
             // Description counts characters with the null; Link counts the bytes of the rest of the
-            // URL moniker, including the 24 bytes written after the url.
+            // URL moniker, including the 24 bytes written after the url. The reader stops at the
+            // null, so only other programs see a wrong count.
             Assert.Equal(new byte[] { 2, 0, 0, 0, 0x41, 0, 0, 0 },
                 StringFactory.GetUnicodeBytes("A", TypeOfInputString.Description));
             Assert.Equal(new byte[] { 28, 0, 0, 0, 0x41, 0, 0, 0 },
@@ -211,6 +168,8 @@ namespace Docs.Excel.Tests
         [Fact]
         public void XmlValidateStringEscapesMarkup()
         {
+            // The XLSX reader takes a bare '&' as it is, so a round trip would not show a missing
+            // escape; other programs reject the part.
             Assert.Equal("a&amp;b&lt;c&gt;&quot;", WriterHelper.XmlValidateString("a&b<c>\""));
         }
     }

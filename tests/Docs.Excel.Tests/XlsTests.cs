@@ -85,6 +85,7 @@ namespace Docs.Excel.Tests
             ws.ViewOptions.Orientation = WorksheetOrientation.Landscape;
             ws.ViewOptions.Panes.FrozenRow = 2;
             ws.Protection.IsProtected = true;
+            ws.ViewOptions.PrintArea.SetPrintArea(0, 0, 3, 2);
             ExcelWorksheet hidden = book.Worksheets.Add("Hidden");
             hidden.Cells[0, 0].Value = 1;
             hidden._ViewOptions.isHidden = true;
@@ -107,6 +108,9 @@ namespace Docs.Excel.Tests
             Assert.Equal(WorksheetOrientation.Landscape, rs.ViewOptions.Orientation);
             Assert.Equal(2, rs.ViewOptions.Panes.FrozenRow);
             Assert.True(rs.Protection.IsProtected);
+            int top, left, bottom, right;
+            rs.ViewOptions.PrintArea.GetPrintArea(out top, out left, out bottom, out right);
+            Assert.Equal(new[] { 0, 0, 3, 2 }, new[] { top, left, bottom, right });
             Assert.False(rs.ViewOptions.IsHidden);
             Assert.True(read.Worksheets[1].ViewOptions.IsHidden);
         }

@@ -30,6 +30,9 @@ namespace Docs.Excel.Tests
             ws.Cells[0, 3].Value = "=B1*4";
             ws.Cells[1, 0].Value = "Text & <tag>";
             ws.Cells[1, 1].Value = -7.0;
+            // An entity written as text stays text.
+            ws.Cells[1, 2].Value = "&lt; is not <";
+            ws.Cells[1, 2].Style.Font.Superscript = true;
 
             ws.Cells[0, 0].Style.Font.Bold = true;
             ws.Cells[0, 0].Style.Font.Color = Color.Red;
@@ -45,7 +48,8 @@ namespace Docs.Excel.Tests
             ws.Cells[4, 1].Hyperlink.Link = "Other!A1";
             ws.Cells[4, 1].Hyperlink.Description = "Go";
 
-            ws.Header.DefaultString = "&CTitle";
+            // Characters of more than one UTF-8 byte in the worksheet part.
+            ws.Header.DefaultString = "&CОтчёт за месяц";
             ws.Footer.DefaultString = "&RPage &P";
             ws.Header.IsDifferentFirst = true;
             ws.Header.FirstPageString = "&CFirst";
@@ -63,6 +67,8 @@ namespace Docs.Excel.Tests
             Assert.Equal("Text & <tag>", ws.Cells[1, 0].Value);
             Assert.Equal(1.5, ws.Cells[0, 1].Value);
             Assert.Equal(-7.0, ws.Cells[1, 1].Value);
+            Assert.Equal("&lt; is not <", ws.Cells[1, 2].Value);
+            Assert.True(ws.Cells[1, 2].Style.Font.Superscript);
             Assert.Equal(true, ws.Cells[0, 2].Value);
             Assert.Equal("=B1*4", ws.Cells[0, 3].FormulaString);
             Assert.Equal(6.0, Convert.ToDouble(ws.Cells[0, 3].Value));
@@ -85,7 +91,7 @@ namespace Docs.Excel.Tests
             Assert.Equal("Other!A1", ws.Cells[4, 1].Hyperlink.Link);
             Assert.Equal("Go", ws.Cells[4, 1].Value);
 
-            Assert.Equal("&CTitle", ws.Header.DefaultString);
+            Assert.Equal("&CОтчёт за месяц", ws.Header.DefaultString);
             Assert.Equal("&RPage &P", ws.Footer.DefaultString);
             Assert.True(ws.Header.IsDifferentFirst);
             Assert.Equal("&CFirst", ws.Header.FirstPage);

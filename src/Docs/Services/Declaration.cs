@@ -34,13 +34,5 @@ namespace Docs.Services
         {
             get { return expression; }
         }
-
-        /// <summary>
-        /// Returns the declaration as CSS text.
-        /// </summary>
-        public override string ToString()
-        {
-            return name + ": " + expression.ToString();
-        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 
 namespace Docs.Services
 {
@@ -16,23 +15,6 @@ namespace Docs.Services
         public List<Term> Terms
         {
             get { return terms; }
-        }
-
-        /// <summary>
-        /// Returns the value as CSS text.
-        /// </summary>
-        public override string ToString()
-        {
-            StringBuilder result = new StringBuilder();
-            for (int i = 0; i < terms.Count; i++)
-            {
-                if (terms[i].Seperator.HasValue)
-                    result.Append(terms[i].Seperator.Value);
-                else if (i > 0)
-                    result.Append(' ');
-                result.Append(terms[i].ToString());
-            }
-            return result.ToString();
         }
     }
 }

@@ -81,7 +81,7 @@ namespace Docs.Services
         /// Reads the CSS font shorthand: [style] [weight] size[/line-height] family. As in CSS,
         /// the shorthand first resets bold and italic, so "12pt Arial" gives a regular font. Words
         /// before the size set italic or bold, and a bare number from 100 to 900 in steps of 100
-        /// is a weight (400 or more is bold, as for font-weight). The size is read like
+        /// is a weight (600 or more is bold, as for font-weight). The size is read like
         /// font-size, a term after "/" is the line height and is skipped, and the family is the
         /// first name after the size (the words of an unquoted name are joined with spaces).
         /// </summary>
@@ -100,7 +100,7 @@ namespace Docs.Services
                     double weight;
                     if (term.Type == TermType.Number && term.Unit == Unit.None && IsWeight(value, out weight))
                     {
-                        Bold = weight >= 400;
+                        Bold = weight >= 600;
                     }
                     else if (term.Type == TermType.Number)
                     {

@@ -430,7 +430,10 @@ namespace Docs.Services
                     bool colorName;
                     GridFont.Color = ColorConverter.GetColor(attributeValue, out colorName);
                     break;
-
+                // font-style (snippet cells of WriteHTML carry it inline) and text-decoration, as in
+                // the declaration path
+                case "font-style": GridFont.SetFontStyle(attributeValue); break;
+                case "text-decoration": GridFont.SetDecoration(attributeValue); break;
 
                 #endregion
 

@@ -1,6 +1,3 @@
-using System.Drawing;
-using System.Text.RegularExpressions;
-
 namespace Docs.Services
 {
     /// <summary>
@@ -37,16 +34,8 @@ namespace Docs.Services
         {
             switch (text.ToLower())
             {
-                case "%": return Unit.Percent;
-                case "em": return Unit.EM;
-                case "ex": return Unit.EX;
-                case "rem": return Unit.REM;
                 case "px": return Unit.PX;
                 case "pt": return Unit.PT;
-                case "pc": return Unit.PC;
-                case "in": return Unit.IN;
-                case "cm": return Unit.CM;
-                case "mm": return Unit.MM;
                 default: return Unit.None;
             }
         }
@@ -60,7 +49,7 @@ namespace Docs.Services
         }
 
         /// <summary>
-        /// The unit of a number term; None for other terms and for units not listed in Unit.
+        /// The unit of a number term when it is px or pt; None otherwise.
         /// </summary>
         public Unit Unit
         {
@@ -85,30 +74,22 @@ namespace Docs.Services
         }
 
         /// <summary>
-        /// True for a hexadecimal colour of 3, 4, 6 or 8 digits, for the functions rgb, rgba, hsl
-        /// and hsla, and for a keyword that names a known colour (red, transparent).
+        /// True for the colour forms ColorConverter reads: a colour name (red), #rgb, #rrggbb
+        /// and rgb().
         /// </summary>
         public bool IsColor
         {
             get
             {
-                switch (type)
-                {
-                    case TermType.Hex:
-                        return Regex.IsMatch(value, "^#([0-9a-fA-F]{3,4}|[0-9a-fA-F]{6}|[0-9a-fA-F]{8})$");
-                    case TermType.Function:
-                        return Regex.IsMatch(value, @"^(rgb|rgba|hsl|hsla)\(", RegexOptions.IgnoreCase);
-                    case TermType.String:
-                        return Color.FromName(value).IsKnownColor;
-                    default:
-                        return false;
-                }
+                bool isColor;
+                ColorConverter.GetColor(ToString(), out isColor);
+                return isColor;
             }
         }
 
         /// <summary>
-        /// Returns the term as CSS text: 12px, 50%, bold, "Times New Roman", #ff0000,
-        /// url(a.png), rgb(255,0,0). The separator is not included.
+        /// Returns the term as CSS text: 12px, 50%, bold, #ff0000, url(a.png), rgb(255,0,0);
+        /// a quoted string without its quotes. The separator is not included.
         /// </summary>
         public override string ToString()
         {
@@ -118,11 +99,6 @@ namespace Docs.Services
                     return value + unitText;
                 case TermType.Url:
                     return "url(" + value + ")";
-                case TermType.String:
-                    // A string that is not a plain keyword is written back with quotes.
-                    if (Regex.IsMatch(value, @"^-?[A-Za-z_][A-Za-z0-9_-]*$"))
-                        return value;
-                    return "\"" + value.Replace("\"", "\\\"") + "\"";
                 default:
                     return value;
             }

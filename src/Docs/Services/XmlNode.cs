@@ -183,13 +183,14 @@ namespace Docs.Services
 
         /// <summary>
         /// Only these four entities are decoded. Any other entity stays in the text unchanged.
+        /// &amp;amp; goes last, so "&amp;amp;lt;" gives the text "&amp;lt;", not "&lt;".
         /// </summary>
         private string XmlValidateString(string inputString)
         {
-            string outputString = inputString.Replace("&amp;", "&");
-            outputString = outputString.Replace("&quot;","\"");
+            string outputString = inputString.Replace("&quot;","\"");
             outputString = outputString.Replace("&lt;", "<");
             outputString = outputString.Replace("&gt;", ">");
+            outputString = outputString.Replace("&amp;", "&");
             return outputString; 
         }
 
