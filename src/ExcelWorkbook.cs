@@ -791,7 +791,7 @@ namespace Docs.Excel
                 // basePath is a static member of ConvertingOptions, so this value stays for every
                 // later HTML read in the process until it is set again. It is set before the
                 // stream is read.
-                ConvertingOptions.basePath = Path.GetDirectoryName(html);
+                ConvertingOptions.basePath = Path.GetDirectoryName(Path.GetFullPath(html));
                 return ExcelWorkbook.ReadHTML(fs);
             }
             // Reached when the string is neither a URL nor an existing file path, so the text is
