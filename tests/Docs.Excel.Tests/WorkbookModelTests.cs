@@ -2,18 +2,12 @@ using System;
 using System.Drawing;
 using System.IO;
 using Xunit;
+using static Docs.Excel.Tests.Workbooks;
 
 namespace Docs.Excel.Tests
 {
     public class WorkbookModelTests
     {
-        private static ExcelWorkbook RoundTrip(ExcelWorkbook workbook, bool xls)
-        {
-            MemoryStream stream = xls ? workbook.WriteXLS() : workbook.WriteXLSX();
-            MemoryStream copy = new MemoryStream(stream.ToArray());
-            return xls ? ExcelWorkbook.ReadXLS(copy) : ExcelWorkbook.ReadXLSX(copy);
-        }
-
         [Fact]
         public void SheetsAreAddedInsertedRenamedAndRemoved()
         {

@@ -1,16 +1,12 @@
 using System;
 using System.IO;
 using Xunit;
+using static Docs.Excel.Tests.Workbooks;
 
 namespace Docs.Excel.Tests
 {
     public class XlsTests
     {
-        private static ExcelWorkbook RoundTrip(ExcelWorkbook book)
-        {
-            return ExcelWorkbook.ReadXLS(new MemoryStream(book.WriteXLS().ToArray()));
-        }
-
         [Fact]
         public void WriteXlsToFileReadsBackWithProgressReaching100()
         {
