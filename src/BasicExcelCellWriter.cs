@@ -293,7 +293,7 @@ namespace Docs.Excel
                             else
                                 cellStr.Append("<v>0</v>");
                         else
-                            cellStr.Append("<v>" + cell._Value.ToString() + "</v>");
+                            cellStr.Append("<v>" + WriterHelper.XmlValidateString(cell._Value.ToString()) + "</v>");
                 }
                 if (cell._CellType == TypeOfCells.LabelSST || cell._CellType == TypeOfCells.Hyperlink)
                     cellStr.Append("<v>" + cell.IndSst.ToString() + "</v>");

@@ -193,7 +193,7 @@ namespace Docs.Excel
                 {
                     if (Link.Length >= 7)
                     {
-                        if (Link.Substring(0, 7) == "http://")
+                        if (Link.Substring(0, 7) == "http://" || Link.StartsWith("https://") || Link.StartsWith("ftp://"))
                             return TypeOfHyperlink.URL;
                         else
                             if (Link.Substring(0, 7) == "mailto:")

@@ -252,10 +252,10 @@ namespace Docs.Excel
             // The length 23 is the sum of the fields that follow: 2 + 8 + 1 + 8 + 2 (flags) + 2.
             writer.NotCryptedWrite(unchecked((short)(2151)));
             writer.NotCryptedWrite((short)23);
-            writer.Write(unchecked((short)(867)));
+            writer.Write(unchecked((short)(0x0867)));
             writer.Write(0L);
             writer.Write((byte)0x0);
-            writer.Write(16777728L);
+            writer.Write(unchecked((long)0xFFFFFFFF01000200));
             writer.Write(CreateFlags());
             writer.Write((short)0);
         }

@@ -14,10 +14,10 @@ namespace Docs.Excel
             {
                 writer.NotCryptedWrite((short)TypeofRecord.Footer);
             }            
-            // Length is 3 bytes plus 2 per character. Only the first-page text goes into this
-            // record.
-            writer.NotCryptedWrite((short)(headerFooter.FirstPage.Length * 2 + 3));
-            writer.Write((StringFactory.GetUnicodeBytes(headerFooter.FirstPage, TypeOfInputString.FormulaOrSST)));
+            // Length is 3 bytes plus 2 per character. Only the default (odd-page) text goes into
+            // this record.
+            writer.NotCryptedWrite((short)(headerFooter.OddPage.Length * 2 + 3));
+            writer.Write((StringFactory.GetUnicodeBytes(headerFooter.OddPage, TypeOfInputString.FormulaOrSST)));
         }
 
         public static string Write(string type, ExcelHeaderFooter headerFooter)

@@ -271,6 +271,15 @@ namespace Docs.Excel
 									}
 									break;
 
+									//Feature Header: sheet protection options
+								case 0x0867:
+
+									if(biff.Data[12]==(byte)2)
+									{
+										Worksheet._ProtectedSheet.SetProtection(biff);
+									}
+									break;
+
 									//Default Ccol Width
 								case 0x0055://RecordType.DefaultColWidth+SpecialRecords.DefaultColWidthBase:
 									
@@ -551,7 +560,7 @@ namespace Docs.Excel
 									
 									Window2 window2=new Window2(biff);
 									Worksheet._ViewOptions.SetViewOptions(window2);
-									if(((window2.option&0x0200)>>10)==1)
+									if(((window2.option&0x0200)>>9)==1)
 									{
 										targetWB._Options.ActiveWorksheet=targetWB._Worksheets.Count-1;
 									}

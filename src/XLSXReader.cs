@@ -990,7 +990,7 @@ namespace Docs.Excel
 						if (curAttributes[i].Value == "1")
 							worksheet._ProtectedSheet.SelectLockedCells = false;
 						break;
-					case "selectUnlockedCell":
+					case "selectUnlockedCells":
 						if (curAttributes[i].Value == "1")
 							worksheet._ProtectedSheet.SelectUnlockedCells = false;
 						break;

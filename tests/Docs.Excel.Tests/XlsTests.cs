@@ -112,6 +112,33 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void RoundTripKeepsProtectionOptionsHeaderTextAndActiveSheet()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            book.Worksheets.Add("First").Cells[0, 0].Value = 1;
+            ExcelWorksheet ws = book.Worksheets.Add("Second");
+            ws.Protection.IsProtected = true;
+            ws.Protection.FormatCells = true;
+            ws.Protection.InsertRows = true;
+            ws.Header.DefaultString = "&Cdefault";
+            ws.Header.IsDifferentFirst = true;
+            ws.Header.FirstPageString = "&Cfirst";
+            book.Options.ActiveWorksheet = 1;
+
+            byte[] bytes = book.WriteXLS().ToArray();
+            ExcelWorkbook read = ExcelWorkbook.ReadXLS(new MemoryStream(bytes));
+            ExcelWorksheet rs = read.Worksheets[1];
+
+            // FEATHEADR: record type 0x0867 repeated in its header, sheet protection (2), header size -1.
+            Assert.Contains("67-08-17-00-67-08-00-00-00-00-00-00-00-00-00-00-02-00-01-FF-FF-FF-FF", BitConverter.ToString(bytes));
+            Assert.True(rs.Protection.FormatCells);
+            Assert.True(rs.Protection.InsertRows);
+            Assert.False(rs.Protection.DeleteRows);
+            Assert.Equal("&Cdefault", rs.Header.DefaultString);
+            Assert.Equal(1, read.Options.ActiveWorksheet);
+        }
+
+        [Fact]
         public void ColumnWidthsMoveWithInsertedAndRemovedColumns()
         {
             ExcelWorksheet ws = new ExcelWorkbook().Worksheets.Add("Columns");
@@ -134,7 +161,7 @@ namespace Docs.Excel.Tests
             ws.Cells[0, 0].Value = 3;
             ws.Cells[0, 0].DefinedName = "Three";
             ws.Cells[5, 0, 6, 1].DefinedName = "Block";
-            ws.Cells[1, 0].Hyperlink.Link = "http://example.com/page";
+            ws.Cells[1, 0].Hyperlink.Link = "https://example.org/docs/page.html";
             ws.Cells[1, 0].Hyperlink.Tooltip = "Open the page";
             ws.Cells[2, 0].Value = "Go";
             ws.Cells[2, 0].Hyperlink.Link = "Target!B2";
@@ -147,8 +174,8 @@ namespace Docs.Excel.Tests
             Assert.Equal(3.0, read.GetCellByName("Three").Value);
             Assert.Equal(6, read.GetCellByName("Block").LastRowIndex);
             ExcelCellHyperlink url = rs.Cells[1, 0].Hyperlink;
-            Assert.Equal("http://example.com/page", url.Link);
-            Assert.Equal("http://example.com/page", rs.Cells[1, 0].Value);
+            Assert.Equal("https://example.org/docs/page.html", url.Link);
+            Assert.Equal("https://example.org/docs/page.html", rs.Cells[1, 0].Value);
             Assert.Equal("Open the page", url.Tooltip);
             ExcelCellHyperlink mark = rs.Cells[2, 0].Hyperlink;
             Assert.Equal("Target!B2", mark.Link);

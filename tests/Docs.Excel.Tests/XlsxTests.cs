@@ -43,6 +43,10 @@ namespace Docs.Excel.Tests
             ws.Cells[2, 0, 3, 1].IsMerged = true;
             ws.Columns[0].Width = 140;
 
+            ws.Cells[0, 4].Value = "=CONCATENATE(A1,\" & \",B2)";
+            ws.Protection.IsProtected = true;
+            ws.Protection.SelectUnlockedCells = false;
+
             ws.Cells[4, 0].Hyperlink.Link = "http://example.com/page";
             ws.Cells[4, 0].Hyperlink.Tooltip = "Open the page";
             ws.Cells[4, 1].Hyperlink.Link = "Other!A1";
@@ -72,6 +76,9 @@ namespace Docs.Excel.Tests
             Assert.Equal(true, ws.Cells[0, 2].Value);
             Assert.Equal("=B1*4", ws.Cells[0, 3].FormulaString);
             Assert.Equal(6.0, Convert.ToDouble(ws.Cells[0, 3].Value));
+            Assert.Equal("Text & <tag> & -7", ws.Cells[0, 4].Value);
+            Assert.True(ws.Protection.IsProtected);
+            Assert.False(ws.Protection.SelectUnlockedCells);
 
             Assert.True(ws.Cells[0, 0].Style.Font.Bold);
             Assert.Equal(Color.Red.ToArgb(), ws.Cells[0, 0].Style.Font.Color.ToArgb());
@@ -135,6 +142,8 @@ namespace Docs.Excel.Tests
             Assert.Equal(zipMethod, BitConverter.ToInt16(bytes, 8));
             // No Zip64 fields (version 4.5), which LibreOffice refuses.
             Assert.True(BitConverter.ToInt16(bytes, 4) < 45);
+            // The cached text result of a formula is escaped like any other text.
+            Assert.Equal(!compressed, System.Text.Encoding.UTF8.GetString(bytes).Contains("<v>Text &amp; &lt;tag&gt; &amp; -7</v>"));
             AssertBook(ExcelWorkbook.ReadXLSX(stream));
         }
 
