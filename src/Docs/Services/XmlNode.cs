@@ -142,6 +142,9 @@ namespace Docs.Services
             {
                 XmlNode node = new XmlNode(data, position, FindCloseTag());
                 position = node.length + 1;
+                // Whitespace between elements is stepped over, so the next tag or the close tag
+                // starts at position.
+                while (position < length && char.IsWhiteSpace(data[position])) position++;
                 return node;
             }
         }
