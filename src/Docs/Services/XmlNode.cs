@@ -31,7 +31,11 @@ namespace Docs.Services
 
         public XmlNode(char[] data)
             : this(data, 0, data.Length)
-        { }
+        {
+            // A part without the <?xml?> declaration starts with its root element, so Next
+            // returns that element first.
+            if (Name[0] != '?') position = 0;
+        }
 
         /// <summary>
         /// start is the index of '&lt;'. length is passed to ReadTag and ReadText as an end bound,
