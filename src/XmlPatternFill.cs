@@ -10,8 +10,8 @@ namespace Docs.Excel
         #region Конструкторы
 
         /// <summary>
-        /// Reads a patternFill element. patternType must be its first attribute; children other
-        /// than fgColor and bgColor are ignored.
+        /// Reads a patternFill element. patternType, when present, must be its first attribute;
+        /// without it the fill is none. Children other than fgColor and bgColor are ignored.
         /// </summary>
         public XmlPatternFill(XmlNode fillNode)
         {
@@ -21,7 +21,8 @@ namespace Docs.Excel
             // These defaults are kept when no fgColor or bgColor child is present.
             ForegroundColor = ColorPalette.KnownColor_ActiveBorder;
             BackgroundColor = ColorPalette.KnownColor_Window;
-            FillType = SetFillPattern(fillNode.Attributes[0]);
+            if (fillNode.Attributes.Length > 0)
+                FillType = SetFillPattern(fillNode.Attributes[0]);
 
             while (!fillNode.EndData)
             {
