@@ -268,10 +268,11 @@ namespace Docs.Excel
 			for (int i = 0; i < sheetRelationships.Count; i++)
 			{				
 				//get uri
-				worksheetSimpleUri = new Uri("/xl/" + sheetRelationships[i].TargetUri.OriginalString,
-					UriKind.Relative);
-				// A target such as "worksheets/sheet1.xml" becomes "/xl/worksheets/sheet1.xml". A
-				// missing part aborts the whole load.
+				worksheetSimpleUri = new Uri((sheetRelationships[i].TargetUri.OriginalString.StartsWith("/")
+					? "" : "/xl/") + sheetRelationships[i].TargetUri.OriginalString, UriKind.Relative);
+				// A target such as "worksheets/sheet1.xml" becomes "/xl/worksheets/sheet1.xml"; an
+				// absolute one such as "/xl/worksheets/sheet1.xml" is kept. A missing part aborts
+				// the whole load.
 				if (!workbookPart.Package.HasPackagePart(worksheetSimpleUri))
 					throw new ExcelException("Not found" + worksheetSimpleUri + " part.");
 				//read worksheet xml document
