@@ -77,8 +77,9 @@ namespace Docs.Excel
                     case "v": //Value
                         SetCellValue(CellChild, Wsheet.ParentWbook.Sst, Cell);
                         break;
-                    // Inline strings are skipped, so such a cell gets no value.
+                    // An inline string is read as text from its "t" child.
                     case "is": //Value Inline String
+                        Cell._Value = CellChild.Next().text;
                         break;
                     default:
                         throw new ExcelDataFormatException("Unknown name of child node of \"c\" - tag. Name of child - " + CellChild.Name + ".");
@@ -186,6 +187,7 @@ namespace Docs.Excel
                 case "e": return TypeOfCells.Error;
                 case "n": return TypeOfCells.Number;
                 case "str": return TypeOfCells.Str;
+                case "inlineStr": return TypeOfCells.LabelSST;
                 default: throw new Exception("Unknown type of t_attribute of Cell.");
             }
         }
