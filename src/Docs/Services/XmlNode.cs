@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace Docs.Services
 {
@@ -189,15 +190,17 @@ namespace Docs.Services
         }
 
         /// <summary>
-        /// Only these four entities are decoded. Any other entity stays in the text unchanged.
-        /// &amp;amp; goes last, so "&amp;amp;lt;" gives the text "&amp;lt;", not "&lt;".
+        /// These four entities and the character references (&amp;#252; or &amp;#xFC;) are decoded.
+        /// Any other entity stays in the text unchanged. &amp;amp; and the references go last, in
+        /// one pass, so "&amp;amp;lt;" gives the text "&amp;lt;", not "&lt;".
         /// </summary>
         private string XmlValidateString(string inputString)
         {
             string outputString = inputString.Replace("&quot;","\"");
             outputString = outputString.Replace("&lt;", "<");
             outputString = outputString.Replace("&gt;", ">");
-            outputString = outputString.Replace("&amp;", "&");
+            outputString = Regex.Replace(outputString, "&(amp|#([0-9]+)|#x([0-9a-fA-F]+));", m => m.Groups[1].Value == "amp" ? "&"
+                : char.ConvertFromUtf32(m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : Convert.ToInt32(m.Groups[3].Value, 16)));
             return outputString; 
         }
 
