@@ -277,5 +277,29 @@ namespace Docs.Excel.Tests
             Assert.Equal(ws.vmlBuffer, again.vmlBuffer);
             Assert.Equal("Text & <more>", again.Cells[1, 1].Value);
         }
+
+        /// <summary>
+        /// A file written by openpyxl (one cached formula value and one hexadecimal character
+        /// reference added by hand): parts without an XML declaration, an indented theme, a fill
+        /// without patternType, absolute sheet targets, inline strings and character references.
+        /// </summary>
+        [Fact]
+        public void ReadXlsxWrittenByOpenPyxl()
+        {
+            ExcelWorkbook book = ExcelWorkbook.ReadXLSX(Path.Combine("Data", "OpenPyxl.xlsx"));
+            ExcelWorksheet ws = book.Worksheets[0];
+            Assert.Equal("Name", ws.Cells[0, 0].Value);
+            Assert.True(ws.Cells[0, 0].Style.Font.Bold);
+            Assert.Equal("Größe", ws.Cells[0, 1].Value);
+            Assert.Equal(1.5, ws.Cells[1, 0].Value);
+            Assert.Equal("=A2+B2", ws.Cells[1, 2].FormulaString);
+            Assert.Equal(3.5, Convert.ToDouble(ws.Cells[1, 2].Value));
+            Assert.Equal(new DateTime(2024, 3, 15), ws.Cells[2, 0].Value);
+            Assert.Equal("yyyy-mm-dd", ws.Cells[2, 0].Style.StringFormat);
+            Assert.True(ws.Cells[3, 1].IsMerged);
+            Assert.Equal("Zweite", book.Worksheets[1].Name);
+            Assert.Equal("Straße", book.Worksheets[1].Cells[0, 0].Value);
+            Assert.Equal(84.0, Convert.ToDouble(book.Worksheets[1].Cells[1, 0].Value));
+        }
     }
 }
