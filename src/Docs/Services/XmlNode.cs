@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace Docs.Services
 {
@@ -31,7 +32,11 @@ namespace Docs.Services
 
         public XmlNode(char[] data)
             : this(data, 0, data.Length)
-        { }
+        {
+            // A part without the <?xml?> declaration starts with its root element, so Next
+            // returns that element first.
+            if (Name[0] != '?') position = 0;
+        }
 
         /// <summary>
         /// start is the index of '&lt;'. length is passed to ReadTag and ReadText as an end bound,
@@ -142,6 +147,9 @@ namespace Docs.Services
             {
                 XmlNode node = new XmlNode(data, position, FindCloseTag());
                 position = node.length + 1;
+                // Whitespace between elements is stepped over, so the next tag or the close tag
+                // starts at position.
+                while (position < length && char.IsWhiteSpace(data[position])) position++;
                 return node;
             }
         }
@@ -182,15 +190,17 @@ namespace Docs.Services
         }
 
         /// <summary>
-        /// Only these four entities are decoded. Any other entity stays in the text unchanged.
-        /// &amp;amp; goes last, so "&amp;amp;lt;" gives the text "&amp;lt;", not "&lt;".
+        /// These four entities and the character references (&amp;#252; or &amp;#xFC;) are decoded.
+        /// Any other entity stays in the text unchanged. &amp;amp; and the references go last, in
+        /// one pass, so "&amp;amp;lt;" gives the text "&amp;lt;", not "&lt;".
         /// </summary>
         private string XmlValidateString(string inputString)
         {
             string outputString = inputString.Replace("&quot;","\"");
             outputString = outputString.Replace("&lt;", "<");
             outputString = outputString.Replace("&gt;", ">");
-            outputString = outputString.Replace("&amp;", "&");
+            outputString = Regex.Replace(outputString, "&(amp|#([0-9]+)|#x([0-9a-fA-F]+));", m => m.Groups[1].Value == "amp" ? "&"
+                : char.ConvertFromUtf32(m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : Convert.ToInt32(m.Groups[3].Value, 16)));
             return outputString; 
         }
 
