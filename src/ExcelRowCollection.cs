@@ -161,6 +161,8 @@ namespace Docs.Excel
 			{
 				if(row.RowIndex >= RowIndex) 
 				{
+					// Ascending snapshot: the old key is dropped unless the row above has moved into it.
+					if(Rows[row.RowIndex] == row) Rows.Remove(row.RowIndex);
 					row.RowIndex++;
 					Rows[row.RowIndex] = row;
 					BasicExcelCell[] new_row = row.GetCells();

@@ -46,6 +46,20 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void InsertingARowAboveEmptyRowsMovesTheRowsBelow()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("G");
+            sheet.Cells[0, 0].Value = "Title";
+            sheet.Cells[4, 0].Value = 5.0;
+            sheet.Rows.Insert(1);
+
+            ExcelWorksheet read = RoundTrip(workbook, false).Worksheets[0];
+            Assert.True(read.Cells[4, 0].IsEmpty);
+            Assert.Equal(5.0, read.Cells[5, 0].Value);
+        }
+
+        [Fact]
         public void FourthSheetHitsTheTrialCap()
         {
             ExcelWorkbook workbook = new ExcelWorkbook();
