@@ -2128,6 +2128,8 @@ namespace Docs.Excel {
                 if (IsAdd) ColChange++;
                 else ColChange--;
             }
+            // An insert moves the references at Index as well, a removal only those past it.
+            if (IsAdd) Index--;
 
             for (int i = 0; i < RPN.Length; i++) {
                 switch (RPN[i]) {

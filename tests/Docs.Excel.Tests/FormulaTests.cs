@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Xunit;
+using static Docs.Excel.Tests.Workbooks;
 
 namespace Docs.Excel.Tests
 {
@@ -183,6 +184,18 @@ namespace Docs.Excel.Tests
             Assert.Throws<IdOfFunctionException>(() => Functions.GetFunction((short)2));
             // tInt 1, then tFunc with the unknown id 2.
             Assert.Equal("#NAME?", FormulaParser.Calculate(new byte[] { 0x1E, 1, 0, 0x41, 2, 0 }, null));
+        }
+
+        [Fact]
+        public void ReferencesAtTheInsertedRowAndColumnMove()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("I");
+            ws.Cells[0, 0].Value = 11.0;
+            ws.Cells[0, 1].Value = "=A1*2";
+            ws.Rows.Insert(0);
+            ws.Columns.Insert(0);
+            Assert.Equal(22.0, RoundTrip(book, false).Worksheets[0].Cells[1, 2].Value);
         }
 
         [Fact]
