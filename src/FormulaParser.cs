@@ -2186,7 +2186,14 @@ namespace Docs.Excel {
                         i = i + 8;
 						break;
 					#endregion 
+					#region Skip 1
+					case 0x1C://tErr.
+					case 0x1D://tBool.
+						i = i + 1;
+						break;
+					#endregion
 					#region Skip 2
+					case 0x1E://tInt.
                     case 0x21://tFunc.
 					case 0x41://tFunc.
 					case 0x61://tFunc.
@@ -2194,10 +2201,26 @@ namespace Docs.Excel {
 						break;
 					#endregion
 					#region Skip 3
+					case 0x19://tAttr.
 					case 0x22://tFuncVar.
 					case 0x42://tFuncVar.
 					case 0x62://tFuncVar.
 						i = i + 3;
+						break;
+					#endregion
+					#region Skip 6, 8, 10
+					case 0x3A://tRef3d.
+					case 0x5A://tRef3d.
+					case 0x7A://tRef3d.
+						i = i + 6;
+						break;
+					case 0x1F://tNum.
+						i = i + 8;
+						break;
+					case 0x3B://tArea3d.
+					case 0x5B://tArea3d.
+					case 0x7B://tArea3d.
+						i = i + 10;
 						break;
 					#endregion
 					#region tStr

@@ -199,6 +199,18 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void NumbersInAFormulaSurviveAnInsert()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("N");
+            ws.Cells[0, 0].Value = "=A3+36";   // 36 is the byte of a cell reference token
+            ws.Cells[1, 0].Value = 1.0;
+            ws.Cells[2, 0].Value = 2.0;
+            ws.Rows.Insert(1);
+            Assert.Equal(38.0, RoundTrip(book).Worksheets[0].Cells[0, 0].Value);
+        }
+
+        [Fact]
         public void FormulasSurviveXls()
         {
             ExcelWorkbook book;
