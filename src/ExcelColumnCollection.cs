@@ -142,6 +142,7 @@ namespace Docs.Excel
 					if(cell.IsFormula)
 					{
 						FormulaParser.ReplaceRef(ref cell._RPN, Index, false, true);
+						cell._FormulaString = "=" + FormulaParser.RPNToString(cell._RPN, worksheet.ParentWbook);
 					}
 				}
 			}

@@ -178,7 +178,11 @@ namespace Docs.Excel
 				foreach(BasicExcelCell cell in cellMass)
 				{
 					// References are shifted only after all rows are renumbered.
-					if(cell.IsFormula) FormulaParser.ReplaceRef(ref cell._RPN,RowIndex, true, true);
+					if(cell.IsFormula)
+					{
+						FormulaParser.ReplaceRef(ref cell._RPN,RowIndex, true, true);
+						cell._FormulaString = "=" + FormulaParser.RPNToString(cell._RPN, ParentWsheet.ParentWbook);
+					}
 				}
 			}
 		}

@@ -211,6 +211,17 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void FormulaStringFollowsAnInsert()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("F");
+            ws.Cells[0, 0].Value = "=SUM(C1:C5)";
+            ws.Rows.Insert(2);
+            ws.Columns.Insert(1);
+            Assert.Equal("=SUM(D1:D6)", ws.Cells[0, 0].FormulaString);
+        }
+
+        [Fact]
         public void FormulasSurviveXls()
         {
             ExcelWorkbook book;
