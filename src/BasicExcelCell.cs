@@ -862,7 +862,7 @@ namespace Docs.Excel
 							{
 								// The type is set to Formula before parsing. Any failure while
 								// parsing, linking or calculating clears the formula string and
-								// leaves the cell Blank.
+								// the value and leaves the cell Blank.
 								_CellType = TypeOfCells.Formula;
 								try
 								{
@@ -876,7 +876,7 @@ namespace Docs.Excel
 								}
 								catch
 								{
-									this._FormulaString	= String.Empty; _CellType = TypeOfCells.Blank;
+									this._FormulaString	= String.Empty; _Value = String.Empty; _CellType = TypeOfCells.Blank;
 								}
 							}
 							// Иначе - ячейка с числовыми или текстовыми данными

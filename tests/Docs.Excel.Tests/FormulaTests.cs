@@ -141,10 +141,13 @@ namespace Docs.Excel.Tests
             ExcelWorksheet ws = NewSheet(out book);
             Assert.ThrowsAny<FormulaException>(() => FormulaParser.StringToRPN(formula, ws));
 
-            // Set on a cell, the wrong formula leaves the cell blank without a formula.
+            // Set on a cell, the wrong formula leaves the cell blank without a formula or value.
+            ws.Cells[5, 5].Value = 123.0;
             ws.Cells[5, 5].Value = "=" + formula;
             Assert.True(ws.Cells[5, 5].IsEmpty);
             Assert.Equal(string.Empty, ws.Cells[5, 5].FormulaString);
+            Assert.Equal(string.Empty, ws.Cells[5, 5].Value);
+            Assert.DoesNotContain(">123<", book.WriteHTML());
         }
 
         // Results of LibreOffice Calc for the same formulas.
