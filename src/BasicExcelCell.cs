@@ -41,6 +41,7 @@ namespace Docs.Excel
 		//usedInCells - cells, that use value of this cell to calculate thier value
 		internal ArrayList			UsedInCells; 
 		internal int				IndSst				 ;
+		private bool				_Recounting			= false;
 		#endregion
 
 		#region Constructors
@@ -991,8 +992,34 @@ namespace Docs.Excel
 				this._FormulaString = String.Empty;
 				Value = this._Value;
 			}
+			// A changed value is passed on: each cell that reads this one, directly or through
+			// other cells, is recalculated once, after the cells it reads.
+			bool changed = !Equals(value, this._Value);
 			this._Value = value;
+			if (changed && !_Recounting)
+			{
+				_Recounting = true;
+				List<BasicExcelCell> readers = new List<BasicExcelCell>();
+				AddReaders(readers);
+				for (int i = readers.Count - 1; i >= 0; i--)
+					readers[i].ReCountFormula();
+				foreach (BasicExcelCell cl in readers)
+					cl._Recounting = false;
+				_Recounting = false;
+			}
 		}//ReCount
+		private void AddReaders(List<BasicExcelCell> readers)
+		{
+			// Depth first, so a cell comes after every cell that reads it. A marked cell is not
+			// walked again, which also ends a loop of references.
+			foreach (BasicExcelCell cl in UsedInCells)
+				if (!cl._Recounting)
+				{
+					cl._Recounting = true;
+					cl.AddReaders(readers);
+					readers.Add(cl);
+				}
+		}
 		private bool IsReversibleReferens()
 		{
 			// The check compares the two lists directly, so it finds only two-cell loops.

@@ -225,6 +225,18 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void ChainsRecalculate()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("C");
+            ws.Cells[0, 0].Value = 1.0;
+            ws.Cells[0, 1].Value = "=A1*2";
+            ws.Cells[0, 2].Value = "=B1+1";
+            ws.Cells[0, 0].Value = 5.0;
+            Assert.Equal(11.0, ws.Cells[0, 2].Value);
+        }
+
+        [Fact]
         public void FormulasSurviveXls()
         {
             ExcelWorkbook book;
