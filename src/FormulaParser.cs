@@ -1621,7 +1621,7 @@ namespace Docs.Excel {
 								int NameNumber = 0;
 								for (int r = DefinedName.topLeft.RowIndex; r <= DefinedName.bottomRight.RowIndex; r++) {
 									for (int col = DefinedName.topLeft.ColumnIndex; col <= DefinedName.bottomRight.ColumnIndex; col++) {
-										_2DRefName [NameNumber] = Wsheet.Cells[r, col].Value;
+										_2DRefName [NameNumber] = Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[r, col].Value;
 										NameNumber++;
 									}
 								}
@@ -1957,12 +1957,12 @@ namespace Docs.Excel {
                     case 0x23://tName.
                     case 0x43://tName.
                     case 0x63://tName.
-                        ExcelCellAddress NameToCell = 
-							Wsheet.ParentWbook.defineCellNameList.GetCellName(BitConverter.ToInt16(RPN, i + 1)).topLeft;
-                        UsedCells.Add(Wsheet.ParentWbook._Worksheets[
-                            NameToCell.WsheetIndex].Rows[
-							    NameToCell.RowIndex][
-							    NameToCell.ColumnIndex]);
+                        CellName NameToCells = 
+							Wsheet.ParentWbook.defineCellNameList.GetCellName(BitConverter.ToInt16(RPN, i + 1));
+                        for (int r = NameToCells.topLeft.RowIndex; r <= NameToCells.bottomRight.RowIndex; r++)
+                            for (int c = NameToCells.topLeft.ColumnIndex; c <= NameToCells.bottomRight.ColumnIndex; c++)
+                                UsedCells.Add(Wsheet.ParentWbook._Worksheets[
+                                    NameToCells.topLeft.WsheetIndex].Rows[r][c]);
                         i = i + 4;
 						break;
                     #endregion 

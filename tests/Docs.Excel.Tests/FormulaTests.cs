@@ -237,6 +237,21 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void RangeNameOnAnotherSheetIsReadAndLinked()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet data = book.Worksheets.Add("Data");
+            data.Cells[0, 0].Value = 1.0;
+            data.Cells[1, 0].Value = 2.0;
+            data.Cells["A1:A2"].DefinedName = "Prices";
+            ExcelWorksheet ws = book.Worksheets.Add("Sum");
+            ws.Cells[0, 0].Value = "=SUM(Prices)";
+            data.Cells[1, 0].Value = 5.0;
+            Assert.Equal(6.0, ws.Cells[0, 0].Value);
+            Assert.Equal(6.0, RoundTrip(book).Worksheets[1].Cells[0, 0].Value);
+        }
+
+        [Fact]
         public void FormulasSurviveXls()
         {
             ExcelWorkbook book;
