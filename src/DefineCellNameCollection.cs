@@ -115,6 +115,24 @@ namespace Docs.Excel
             return -1;
         }
 
+        /// <summary>
+        /// After a sheet is removed, the names on the sheets past it move back one sheet.
+        /// </summary>
+        internal void ReplaceIndOfSheet(int index)
+        {
+            for (int i = 0; i < cellNameList.Count; ++i)
+            {
+                CellName n = cellNameList[i];
+                if (n.worksheetInd > index)
+                {
+                    CellName moved = new CellName(n.name, new ExcelCellAddress(n.topLeft.RowIndex, n.topLeft.ColumnIndex, n.worksheetInd - 1),
+                        new ExcelCellAddress(n.bottomRight.RowIndex, n.bottomRight.ColumnIndex, n.worksheetInd - 1));
+                    moved.hidden = n.hidden;
+                    cellNameList[i] = moved;
+                }
+            }
+        }
+
         internal void RemovePrintArea()
         {
             for (int i = 0; i < cellNameList.Count; ++i)

@@ -294,8 +294,6 @@ namespace Docs.Excel
                     targetWorkbook._3DRefs.Add(oneNode);
                 }
             }
-            //replase referencies
-            ParentWbook._3DRefs.ReplaseIndOfSheet(WorksheetNumber, false);
             for (int i = 0; i < _ExcelPictureList.Count; i++)
                 _ExcelPictureList[i]._ImageIndex = targetWorkbook.imageList.AddImage(_ExcelPictureList[i].Image);
             ParentWbook._Worksheets.Remove(thisWorksheetIndex);
@@ -564,17 +562,25 @@ namespace Docs.Excel
                 throw new ExcelWorksheetIndexException("Incorrect index of worksheet.");
             }
             Worksheets.RemoveAt(Index);
-            for (int i = 0; i < Worksheets.Count; i++)
+            // References to the removed sheet are marked deleted, and the later sheets and their
+            // cells and names take their new numbers, before the test below.
+            ParentWbook._3DRefs.ReplaseIndOfSheet(Index, false);
+            ParentWbook.defineCellNameList.ReplaceIndOfSheet(Index);
+            for (int i = Index; i < Worksheets.Count; i++)
             {
                 Worksheets[i].WorksheetNumber = i;
+                foreach (ExcelRow r in Worksheets[i].Rows.GetRows())
+                    foreach (BasicExcelCell c in r.GetCells())
+                        c._CellIndex.WsheetIndex = i;
+            }
+            for (int i = 0; i < Worksheets.Count; i++)
+            {
                 ExcelRow[] rows = Worksheets[i].Rows.GetRows();
                 foreach (ExcelRow r in rows)
                 {
                     BasicExcelCell[] cells = r.GetCells();
                     foreach (BasicExcelCell c in cells)
                     {
-                        if (i >= Index)
-                            c._CellIndex.WsheetIndex = i;
                         if (c.CellType == TypeOfCells.Formula && FormulaParser.IsRefOnMissingSpreadsheet(c._RPN, Worksheets[i]))
                         {
                             c._RPN = null;//сброс RPN и вывод результата его вычислений
@@ -583,7 +589,6 @@ namespace Docs.Excel
                     }
                 }
             }
-            ParentWbook._3DRefs.ReplaseIndOfSheet(Index, false);
         }
 
         public void Remove(string Name)

@@ -2429,7 +2429,8 @@ namespace Docs.Excel {
 					case 0x5A://tRef3d.
 					case 0x7A://tRef3d.
 						try {
-							Wsheet.ParentWbook._3DRefs.GetExternSheet(BitConverter.ToInt16(RPN, i + 1));
+							if (Wsheet.ParentWbook._3DRefs.GetExternSheet(BitConverter.ToInt16(RPN, i + 1)).IndFirstSheet < 0)
+								IsMissingSheet = true;
                         }
                         catch(ExcelIndexException) {
                             IsMissingSheet = true;
@@ -2444,7 +2445,8 @@ namespace Docs.Excel {
 					case 0x5B://tArea3d.
 					case 0x7B://tArea3d.
 						try {
-							Wsheet.ParentWbook._3DRefs.GetExternSheet(BitConverter.ToInt16(RPN, i + 1));
+							if (Wsheet.ParentWbook._3DRefs.GetExternSheet(BitConverter.ToInt16(RPN, i + 1)).IndFirstSheet < 0)
+								IsMissingSheet = true;
                         }
                         catch(ExcelIndexException) {
                             IsMissingSheet = true;

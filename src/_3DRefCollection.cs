@@ -93,8 +93,13 @@ namespace Docs.Excel {
             for (int Loop = 0; Loop < ExternSheetList.Count; Loop++) {
                 RefStructures RefStructure = ExternSheetList[Loop];
                 // An inserted sheet moves the refs from Index on: Index 2 with IsAdd turns a ref
-                // 2..3 into 3..4. A removed sheet moves only the refs after it.
-                if (RefStructure.IndFirstSheet > Index || (IsAdd && RefStructure.IndFirstSheet == Index)) {
+                // 2..3 into 3..4. A removed sheet moves the refs after it, and its own refs are
+                // marked deleted (-1).
+                if (!IsAdd && RefStructure.IndFirstSheet == Index) {
+                    RefStructure.IndFirstSheet = -1;
+                    ExternSheetList[Loop] = RefStructure;
+                }
+                else if (RefStructure.IndFirstSheet > Index || (IsAdd && RefStructure.IndFirstSheet == Index)) {
                     RefStructure.IndFirstSheet += ReplasementValue;
                     RefStructure.IndLastSheet += ReplasementValue;
 

@@ -45,6 +45,30 @@ namespace Docs.Excel.Tests
             Assert.True(workbook.Worksheets["Front"].Cells[1, 0].IsEmpty);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FormulasReadingARemovedOrMovedSheetKeepTheirValues(bool move)
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            workbook.Worksheets.Add("First").Cells[0, 0].Value = 10.0;
+            ExcelWorksheet second = workbook.Worksheets.Add("Second");
+            second.Cells[0, 0].Value = "=First!A1*2";
+            second.Cells[1, 0].Value = 3.0;
+            second.Cells[1, 0].DefinedName = "onSecond";
+            workbook.Worksheets.Add("Third").Cells[0, 0].Value = "=Second!A1+1";
+            if (move)
+                workbook.Worksheets[0].MoveTo(new ExcelWorkbook());
+            else
+                workbook.Worksheets.Remove("First");
+
+            Assert.Equal(3.0, workbook.GetCellByName("onSecond").Value);
+            ExcelWorkbook read = RoundTrip(workbook, false);
+            Assert.Equal(20.0, read.Worksheets[0].Cells[0, 0].Value);
+            Assert.Equal(21.0, read.Worksheets[1].Cells[0, 0].Value);
+            Assert.Equal("='Second'!A1+1", read.Worksheets[1].Cells[0, 0].FormulaString);
+        }
+
         [Fact]
         public void InsertingARowAboveEmptyRowsMovesTheRowsBelow()
         {
