@@ -161,6 +161,8 @@ namespace Docs.Excel
 			{
 				if(row.RowIndex >= RowIndex) 
 				{
+					// Ascending snapshot: the old key is dropped unless the row above has moved into it.
+					if(Rows[row.RowIndex] == row) Rows.Remove(row.RowIndex);
 					row.RowIndex++;
 					Rows[row.RowIndex] = row;
 					BasicExcelCell[] new_row = row.GetCells();
@@ -176,7 +178,11 @@ namespace Docs.Excel
 				foreach(BasicExcelCell cell in cellMass)
 				{
 					// References are shifted only after all rows are renumbered.
-					if(cell.IsFormula) FormulaParser.ReplaceRef(ref cell._RPN,RowIndex, true, true);
+					if(cell.IsFormula)
+					{
+						FormulaParser.ReplaceRef(ref cell._RPN,RowIndex, true, true);
+						cell._FormulaString = "=" + FormulaParser.RPNToString(cell._RPN, ParentWsheet.ParentWbook);
+					}
 				}
 			}
 		}

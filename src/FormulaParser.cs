@@ -1621,7 +1621,7 @@ namespace Docs.Excel {
 								int NameNumber = 0;
 								for (int r = DefinedName.topLeft.RowIndex; r <= DefinedName.bottomRight.RowIndex; r++) {
 									for (int col = DefinedName.topLeft.ColumnIndex; col <= DefinedName.bottomRight.ColumnIndex; col++) {
-										_2DRefName [NameNumber] = Wsheet.Cells[r, col].Value;
+										_2DRefName [NameNumber] = Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[r, col].Value;
 										NameNumber++;
 									}
 								}
@@ -1957,12 +1957,12 @@ namespace Docs.Excel {
                     case 0x23://tName.
                     case 0x43://tName.
                     case 0x63://tName.
-                        ExcelCellAddress NameToCell = 
-							Wsheet.ParentWbook.defineCellNameList.GetCellName(BitConverter.ToInt16(RPN, i + 1)).topLeft;
-                        UsedCells.Add(Wsheet.ParentWbook._Worksheets[
-                            NameToCell.WsheetIndex].Rows[
-							    NameToCell.RowIndex][
-							    NameToCell.ColumnIndex]);
+                        CellName NameToCells = 
+							Wsheet.ParentWbook.defineCellNameList.GetCellName(BitConverter.ToInt16(RPN, i + 1));
+                        for (int r = NameToCells.topLeft.RowIndex; r <= NameToCells.bottomRight.RowIndex; r++)
+                            for (int c = NameToCells.topLeft.ColumnIndex; c <= NameToCells.bottomRight.ColumnIndex; c++)
+                                UsedCells.Add(Wsheet.ParentWbook._Worksheets[
+                                    NameToCells.topLeft.WsheetIndex].Rows[r][c]);
                         i = i + 4;
 						break;
                     #endregion 
@@ -2128,6 +2128,8 @@ namespace Docs.Excel {
                 if (IsAdd) ColChange++;
                 else ColChange--;
             }
+            // An insert moves the references at Index as well, a removal only those past it.
+            if (IsAdd) Index--;
 
             for (int i = 0; i < RPN.Length; i++) {
                 switch (RPN[i]) {
@@ -2184,7 +2186,14 @@ namespace Docs.Excel {
                         i = i + 8;
 						break;
 					#endregion 
+					#region Skip 1
+					case 0x1C://tErr.
+					case 0x1D://tBool.
+						i = i + 1;
+						break;
+					#endregion
 					#region Skip 2
+					case 0x1E://tInt.
                     case 0x21://tFunc.
 					case 0x41://tFunc.
 					case 0x61://tFunc.
@@ -2192,10 +2201,26 @@ namespace Docs.Excel {
 						break;
 					#endregion
 					#region Skip 3
+					case 0x19://tAttr.
 					case 0x22://tFuncVar.
 					case 0x42://tFuncVar.
 					case 0x62://tFuncVar.
 						i = i + 3;
+						break;
+					#endregion
+					#region Skip 6, 8, 10
+					case 0x3A://tRef3d.
+					case 0x5A://tRef3d.
+					case 0x7A://tRef3d.
+						i = i + 6;
+						break;
+					case 0x1F://tNum.
+						i = i + 8;
+						break;
+					case 0x3B://tArea3d.
+					case 0x5B://tArea3d.
+					case 0x7B://tArea3d.
+						i = i + 10;
 						break;
 					#endregion
 					#region tStr
@@ -2404,7 +2429,8 @@ namespace Docs.Excel {
 					case 0x5A://tRef3d.
 					case 0x7A://tRef3d.
 						try {
-							Wsheet.ParentWbook._3DRefs.GetExternSheet(BitConverter.ToInt16(RPN, i + 1));
+							if (Wsheet.ParentWbook._3DRefs.GetExternSheet(BitConverter.ToInt16(RPN, i + 1)).IndFirstSheet < 0)
+								IsMissingSheet = true;
                         }
                         catch(ExcelIndexException) {
                             IsMissingSheet = true;
@@ -2419,7 +2445,8 @@ namespace Docs.Excel {
 					case 0x5B://tArea3d.
 					case 0x7B://tArea3d.
 						try {
-							Wsheet.ParentWbook._3DRefs.GetExternSheet(BitConverter.ToInt16(RPN, i + 1));
+							if (Wsheet.ParentWbook._3DRefs.GetExternSheet(BitConverter.ToInt16(RPN, i + 1)).IndFirstSheet < 0)
+								IsMissingSheet = true;
                         }
                         catch(ExcelIndexException) {
                             IsMissingSheet = true;

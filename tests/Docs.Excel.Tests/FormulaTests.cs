@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Xunit;
+using static Docs.Excel.Tests.Workbooks;
 
 namespace Docs.Excel.Tests
 {
@@ -140,10 +141,13 @@ namespace Docs.Excel.Tests
             ExcelWorksheet ws = NewSheet(out book);
             Assert.ThrowsAny<FormulaException>(() => FormulaParser.StringToRPN(formula, ws));
 
-            // Set on a cell, the wrong formula leaves the cell blank without a formula.
+            // Set on a cell, the wrong formula leaves the cell blank without a formula or value.
+            ws.Cells[5, 5].Value = 123.0;
             ws.Cells[5, 5].Value = "=" + formula;
             Assert.True(ws.Cells[5, 5].IsEmpty);
             Assert.Equal(string.Empty, ws.Cells[5, 5].FormulaString);
+            Assert.Equal(string.Empty, ws.Cells[5, 5].Value);
+            Assert.DoesNotContain(">123<", book.WriteHTML());
         }
 
         // Results of LibreOffice Calc for the same formulas.
@@ -183,6 +187,68 @@ namespace Docs.Excel.Tests
             Assert.Throws<IdOfFunctionException>(() => Functions.GetFunction((short)2));
             // tInt 1, then tFunc with the unknown id 2.
             Assert.Equal("#NAME?", FormulaParser.Calculate(new byte[] { 0x1E, 1, 0, 0x41, 2, 0 }, null));
+        }
+
+        [Fact]
+        public void ReferencesAtTheInsertedRowAndColumnMove()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("I");
+            ws.Cells[0, 0].Value = 11.0;
+            ws.Cells[0, 1].Value = "=A1*2";
+            ws.Rows.Insert(0);
+            ws.Columns.Insert(0);
+            Assert.Equal(22.0, RoundTrip(book, false).Worksheets[0].Cells[1, 2].Value);
+        }
+
+        [Fact]
+        public void NumbersInAFormulaSurviveAnInsert()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("N");
+            ws.Cells[0, 0].Value = "=A3+36";   // 36 is the byte of a cell reference token
+            ws.Cells[1, 0].Value = 1.0;
+            ws.Cells[2, 0].Value = 2.0;
+            ws.Rows.Insert(1);
+            Assert.Equal(38.0, RoundTrip(book).Worksheets[0].Cells[0, 0].Value);
+        }
+
+        [Fact]
+        public void FormulaStringFollowsAnInsert()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("F");
+            ws.Cells[0, 0].Value = "=SUM(C1:C5)";
+            ws.Rows.Insert(2);
+            ws.Columns.Insert(1);
+            Assert.Equal("=SUM(D1:D6)", ws.Cells[0, 0].FormulaString);
+        }
+
+        [Fact]
+        public void ChainsRecalculate()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("C");
+            ws.Cells[0, 0].Value = 1.0;
+            ws.Cells[0, 1].Value = "=A1*2";
+            ws.Cells[0, 2].Value = "=B1+1";
+            ws.Cells[0, 0].Value = 5.0;
+            Assert.Equal(11.0, ws.Cells[0, 2].Value);
+        }
+
+        [Fact]
+        public void RangeNameOnAnotherSheetIsReadAndLinked()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet data = book.Worksheets.Add("Data");
+            data.Cells[0, 0].Value = 1.0;
+            data.Cells[1, 0].Value = 2.0;
+            data.Cells["A1:A2"].DefinedName = "Prices";
+            ExcelWorksheet ws = book.Worksheets.Add("Sum");
+            ws.Cells[0, 0].Value = "=SUM(Prices)";
+            data.Cells[1, 0].Value = 5.0;
+            Assert.Equal(6.0, ws.Cells[0, 0].Value);
+            Assert.Equal(6.0, RoundTrip(book).Worksheets[1].Cells[0, 0].Value);
         }
 
         [Fact]
