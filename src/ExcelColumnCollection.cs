@@ -79,6 +79,7 @@ namespace Docs.Excel
 					if(cell.IsFormula)
 					{
 						FormulaParser.ReplaceRef(ref cell._RPN, Index, false, false);
+						cell._FormulaString = "=" + FormulaParser.RPNToString(cell._RPN, worksheet.ParentWbook);
 					}
 				}
 			}
@@ -143,6 +144,8 @@ namespace Docs.Excel
 					{
 						FormulaParser.ReplaceRef(ref cell._RPN, Index, false, true);
 						cell._FormulaString = "=" + FormulaParser.RPNToString(cell._RPN, worksheet.ParentWbook);
+						// Cells the insert makes inside a range are linked too.
+						cell.FindConnection();
 					}
 				}
 			}

@@ -91,7 +91,11 @@ namespace Docs.Excel
 				BasicExcelCell[] cellMass = row.GetCells();
 				foreach(BasicExcelCell cell in cellMass)
 					{
-					if(cell.IsFormula) FormulaParser.ReplaceRef(ref cell._RPN,RowIndex, true,false);
+					if(cell.IsFormula)
+					{
+						FormulaParser.ReplaceRef(ref cell._RPN,RowIndex, true,false);
+						cell._FormulaString = "=" + FormulaParser.RPNToString(cell._RPN, ParentWsheet.ParentWbook);
+					}
 					}
 			}
 		}
@@ -182,6 +186,8 @@ namespace Docs.Excel
 					{
 						FormulaParser.ReplaceRef(ref cell._RPN,RowIndex, true, true);
 						cell._FormulaString = "=" + FormulaParser.RPNToString(cell._RPN, ParentWsheet.ParentWbook);
+						// Cells the insert makes inside a range are linked too.
+						cell.FindConnection();
 					}
 				}
 			}

@@ -214,7 +214,7 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
-        public void FormulaStringFollowsAnInsert()
+        public void FormulaStringFollowsAnInsertAndARemoval()
         {
             ExcelWorkbook book = new ExcelWorkbook();
             ExcelWorksheet ws = book.Worksheets.Add("F");
@@ -222,6 +222,26 @@ namespace Docs.Excel.Tests
             ws.Rows.Insert(2);
             ws.Columns.Insert(1);
             Assert.Equal("=SUM(D1:D6)", ws.Cells[0, 0].FormulaString);
+            ws.Rows.Remove(2);
+            Assert.Equal("=SUM(D1:D5)", ws.Cells[0, 0].FormulaString);
+            ws.Columns.Remove(1);
+            Assert.Equal("=SUM(C1:C5)", ws.Cells[0, 0].FormulaString);
+        }
+
+        [Fact]
+        public void CellsAnInsertMakesInsideARangeAreLinked()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("L");
+            ws.Cells[0, 0].Value = 10.0;
+            ws.Cells[1, 0].Value = 20.0;
+            ws.Cells[0, 2].Value = "=SUM(A1:B2)";
+            ws.Rows.Insert(1);
+            ws.Cells[1, 0].Value = 5.0;
+            Assert.Equal(35.0, ws.Cells[0, 2].Value);
+            ws.Columns.Insert(1);
+            ws.Cells[0, 1].Value = 4.0;
+            Assert.Equal(39.0, ws.Cells[0, 3].Value);
         }
 
         [Fact]
