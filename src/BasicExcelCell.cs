@@ -896,22 +896,12 @@ namespace Docs.Excel
 									if (UsedInCells.Count > 0)
 									{
 										foreach (BasicExcelCell cl in UsedInCells)
-										{
-											int r = cl.CellIndex.RowIndex;
-											int c = cl.CellIndex.ColumnIndex;
-											int wsI = cl.CellIndex.WsheetIndex;
-											ParentWsheet.ParentWbook._Worksheets[wsI].Rows[r][c].ReCountFormula();
-										}
+											cl.ReCountFormula();
 									}
 									if (UsingCells.Count > 0)
 									{
 										foreach (BasicExcelCell cl in UsingCells)
-										{
-											int r = cl.CellIndex.RowIndex;
-											int c = cl.CellIndex.ColumnIndex;
-											int wsI = cl.CellIndex.WsheetIndex;
-											ParentWsheet.ParentWbook._Worksheets[wsI].Rows[r][c].UsedInCells.Remove(this);
-										}
+											cl.UsedInCells.Remove(this);
 										UsingCells.Clear();
 									}
 								}
@@ -947,13 +937,15 @@ namespace Docs.Excel
 				}
 				// For a number, logical value, date or blank too, as the text branch above and
 				// ParseValue do, cells that read this one are recalculated, and this cell is
-				// unlinked from the cells its former formula read.
+				// unlinked from the cells its former formula read. The linked cells are used
+				// themselves here and above, as one of them may be on a sheet that was removed
+				// or moved.
 				if (!(value is string))
 				{
 					foreach (BasicExcelCell cl in UsedInCells.ToArray())
-						ParentWsheet.ParentWbook._Worksheets[cl.CellIndex.WsheetIndex].Rows[cl.CellIndex.RowIndex][cl.CellIndex.ColumnIndex].ReCountFormula();
+						cl.ReCountFormula();
 					foreach (BasicExcelCell cl in UsingCells)
-						ParentWsheet.ParentWbook._Worksheets[cl.CellIndex.WsheetIndex].Rows[cl.CellIndex.RowIndex][cl.CellIndex.ColumnIndex].UsedInCells.Remove(this);
+						cl.UsedInCells.Remove(this);
 					UsingCells.Clear();
 				}
 			}

@@ -69,6 +69,34 @@ namespace Docs.Excel.Tests
             Assert.Equal("='Second'!A1+1", read.Worksheets[1].Cells[0, 0].FormulaString);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FormulasReadingALaterSheetKeepTheirValuesWhenItIsRemovedOrMoved(bool move)
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet notes = workbook.Worksheets.Add("Notes");
+            ExcelWorksheet budget = workbook.Worksheets.Add("Budget");
+            budget.Cells[1, 1].Value = 900.0;
+            budget.Cells[2, 1].Value = 350.5;
+            budget.Cells[3, 1].Value = "=B2+B3";
+            budget.Cells[0, 0].Value = "text";
+            notes.Cells[2, 0].Value = "=Budget!B4*2";
+            notes.Cells[3, 0].Value = "=Budget!A1";
+            if (move)
+            {
+                ExcelWorkbook other = new ExcelWorkbook();
+                other.Worksheets.Add("Other");
+                budget.MoveTo(other, "Moved");
+            }
+            else
+                workbook.Worksheets.Remove("Budget");
+
+            Assert.Equal(2501.0, notes.Cells[2, 0].Value);
+            Assert.Equal("text", notes.Cells[3, 0].Value);
+            Assert.Equal(2501.0, RoundTrip(workbook).Worksheets[0].Cells[2, 0].Value);
+        }
+
         [Fact]
         public void InsertingARowAboveEmptyRowsMovesTheRowsBelow()
         {
