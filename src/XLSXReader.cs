@@ -1041,11 +1041,13 @@ namespace Docs.Excel
 			string targetPath = relationship.TargetUri.OriginalString;
 			partsOfSourcePath = targetPath.Split(new char[] { '/', '\\' });
 			// The target's first segment is skipped, so "../comments1.xml" gives
-			// "/xl/comments1.xml".
+			// "/xl/comments1.xml". An absolute target such as "/xl/comments/comment1.xml" is kept.
 			for (int i = 1; i < partsOfSourcePath.Length; i++)
 			{
 				path = path + "/" + partsOfSourcePath[i];
 			}
+			if (targetPath.StartsWith("/"))
+				path = targetPath;
 			// get part of comments document
 			worksheet.commentsBuffer = relationship.Package.GetPart(new Uri(path, UriKind.Relative)).PartData;
 		}
@@ -1067,7 +1069,8 @@ namespace Docs.Excel
 					//find a common part of path
 					string sourcePath = relationship.SourceUri.OriginalString;
 					// Same path building as for comments. "/xl/worksheets/sheet1.xml" with target
-					// "../drawings/vmlDrawing1.vml" gives "/xl/drawings/vmlDrawing1.vml".
+					// "../drawings/vmlDrawing1.vml" gives "/xl/drawings/vmlDrawing1.vml", and an
+					// absolute target is kept.
 					string[] partsOfSourcePath = sourcePath.Split(new char[] { '/', '\\' });
 					string path = string.Empty;
 					for (int j = 1; j < partsOfSourcePath.Length - 2; j++)
@@ -1081,6 +1084,8 @@ namespace Docs.Excel
 					{
 						path = path + "/" + partsOfSourcePath[j];
 					}
+					if (targetPath.StartsWith("/"))
+						path = targetPath;
 					//read vml document's bytes
 					worksheet.vmlBuffer = relationship.Package.GetPart(new Uri(path, UriKind.Relative)).PartData;
 					// Only the first "r:id" is used, and the VML part is stored as raw bytes.

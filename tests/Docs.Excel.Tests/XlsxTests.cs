@@ -310,5 +310,16 @@ namespace Docs.Excel.Tests
             Assert.Equal("Straße", book.Worksheets[1].Cells[0, 0].Value);
             Assert.Equal(84.0, Convert.ToDouble(book.Worksheets[1].Cells[1, 0].Value));
         }
+
+        [Fact]
+        public void CommentsWithAbsoluteTargetsAreReadAndWrittenOn()
+        {
+            ExcelWorkbook book = ExcelWorkbook.ReadXLSX(Path.Combine("Data", "OpenPyxlComment.xlsx"));
+            Assert.Equal(42.0, Convert.ToDouble(book.Worksheets[0].Cells[0, 1].Value));
+            book.Options.IsCompressed = false;
+            string written = System.Text.Encoding.UTF8.GetString(book.WriteXLSX().ToArray());
+            Assert.Contains("check this", written);
+            Assert.Contains("ObjectType=\"Note\"", written);
+        }
     }
 }
