@@ -44,7 +44,9 @@ namespace Docs.Excel
 
             Layout(bodyTag, pageWidth, true);
 
-            currentLeaf.Position.X = GetXPosition(currentLeaf);
+            // A body with no content creates no leaf.
+            if (currentLeaf != null)
+                currentLeaf.Position.X = GetXPosition(currentLeaf);
 
 
             ClearEmpty();		//second where is line empty yes is it delete.
@@ -309,12 +311,30 @@ namespace Docs.Excel
             int width = 0;
             int currWidth;
             int height = 0;
+            // spanned[k]: the slots of row k that cells of earlier rows take by their rowspan.
+            var spanned = new List<int>();
 
             foreach (HtmlTag node in GetRows(tableTag))
             {
-                currWidth = CalculateRowLength(node);
+                while (spanned.Count <= height)
+                    spanned.Add(0);
+                currWidth = CalculateRowLength(node) + spanned[height];
 
                 width = currWidth > width ? currWidth : width;
+
+                foreach (HtmlNode cellNode in node.Nodes)
+                {
+                    var cellTag = cellNode as HtmlTag;
+                    if (cellTag == null || (cellTag.Name != "td" && cellTag.Name != "th"))
+                        continue;
+                    HtmlCellDescriptor cell = ReadAttributes(cellTag, new HtmlCellDescriptor());
+                    for (int k = 1; k < cell.RowSpan; k++)
+                    {
+                        while (spanned.Count <= height + k)
+                            spanned.Add(0);
+                        spanned[height + k] += Math.Max(cell.ColSpan, 1);
+                    }
+                }
 
                 height++;
             }
@@ -816,7 +836,8 @@ namespace Docs.Excel
                                 // The name keeps its case: file names on Linux are case-sensitive.
                                 string fileName = ConvertingOptions.basePath + Path.DirectorySeparatorChar + attribute.Value;
 
-                                var ff = fileName.Split('/');
+                                // The protocol is read from the address as written, not from it joined to the base path.
+                                var ff = attribute.Value.Split('/');
 
                                 if (ff.Length > 1)
                                 {
@@ -827,7 +848,7 @@ namespace Docs.Excel
                                         {
                                             var wc = new WebClient();
 
-                                            currentLeaf.Picture = Image.FromStream(new MemoryStream(wc.DownloadData(fileName)));
+                                            currentLeaf.Picture = Image.FromStream(new MemoryStream(wc.DownloadData(attribute.Value)));
                                         }
                                         catch
                                         {
