@@ -211,8 +211,12 @@ namespace Docs.Excel
                         workbook._Worksheets[0]._Rows[k - 1 + i].Height = maxRowHeight;
 
                     }
-                    heightList.Insert(k + addRow, startOfRow + (addRow) * maxRowHeight + (size % maxRowHeight));
-                    workbook._Worksheets[0]._Rows[k - 1 + addRow].Height = (size % maxRowHeight);
+                    // A gap of a whole number of rows already ends at the last boundary inserted.
+                    if (size % maxRowHeight > 0)
+                    {
+                        heightList.Insert(k + addRow, startOfRow + (addRow) * maxRowHeight + (size % maxRowHeight));
+                        workbook._Worksheets[0]._Rows[k - 1 + addRow].Height = (size % maxRowHeight);
+                    }
                 }
                 else
                 {
