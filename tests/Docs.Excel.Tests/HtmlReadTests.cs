@@ -28,6 +28,36 @@ namespace Docs.Excel.Tests
             Assert.Equal("2", ws.Cells[1, 2].Value);
             Assert.False(ws.Cells[1, 1].IsMerged);
             Assert.Equal("after bold text", ws.Cells[2, 0].Value);
+
+            // The rowspan leaves the second row two free slots of three, not one of two.
+            ws = Sheet(ExcelWorkbook.ReadHTML("<table><tr><td rowspan=2>a</td><td>b</td></tr><tr><td>c</td><td>d</td></tr></table>"));
+            Assert.True(ws.Cells[1, 0].IsMerged);
+            Assert.Equal("c", ws.Cells[1, 1].Value);
+            Assert.Equal("d", ws.Cells[1, 2].Value);
+        }
+
+        [Fact]
+        public void BodyWithoutContentGivesAnEmptySheet()
+        {
+            Assert.True(Sheet(ExcelWorkbook.ReadHTML("<html><body></body></html>")).Cells[0, 0].IsEmpty);
+        }
+
+        [Fact]
+        public void RowOfTwiceTheMostHeightBecomesTwoFullRows()
+        {
+            string png;
+            using (Bitmap bitmap = new Bitmap(4, 200))
+            using (MemoryStream stream = new MemoryStream())
+            {
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                png = Convert.ToBase64String(stream.ToArray());
+            }
+            ExcelWorksheet ws = Sheet(ExcelWorkbook.ReadHTML(
+                "<table><tr><td><img src=\"data:image/png;base64," + png + "\"></td><td>a</td></tr><tr><td>b</td></tr></table>"));
+
+            Assert.Equal(100, ws.Rows[0].Height);
+            Assert.Equal(100, ws.Rows[1].Height);
+            Assert.Equal("b", ws.Cells[2, 0].Value);
         }
 
         [Fact]
@@ -83,6 +113,23 @@ namespace Docs.Excel.Tests
                 ExcelWorksheet ws = Sheet(ExcelWorkbook.ReadHTML(server.Address));
                 Assert.Equal("web", ws.Cells[0, 0].Value);
                 Assert.Equal("7", ws.Cells[0, 1].Value);
+            }
+        }
+
+        [Fact]
+        public void RemoteImageIsDownloaded()
+        {
+            byte[] png;
+            using (Bitmap bitmap = new Bitmap(20, 10))
+            using (MemoryStream stream = new MemoryStream())
+            {
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                png = stream.ToArray();
+            }
+            using (LocalServer server = new LocalServer(png, "pic.png"))
+            {
+                ExcelWorksheet ws = Sheet(ExcelWorkbook.ReadHTML("<p>x</p><img src=\"" + server.Address + "\">"));
+                Assert.Equal(1, ws.Pictures.Count);
             }
         }
 
