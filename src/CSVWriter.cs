@@ -13,6 +13,8 @@ namespace Docs.Excel
         public static void Write(Stream csvStream, ExcelWorkbook workbook)
         {
             object cellValue;
+            // As in the XLS and XLSX writers, progress counts from zero for each write.
+            workbook.progressing = 0;
             BinaryWriter csvWriter = new BinaryWriter(csvStream, workbook._Options.CsvCharacterEncoding);
 
             string contentString = "";
@@ -38,11 +40,11 @@ namespace Docs.Excel
                         cellValue = workbook._Worksheets[0]._Rows[row][column].Value;
                         if (cellValue != null)
                         {
-                            // Values containing the delimiter or a newline are wrapped in quotes
-                            // so they stay one field.
-                            if ((cellValue.ToString()).Contains(workbook._Options.CsvDelimiter.ToString()) || (cellValue.ToString()).Contains("\n"))
+                            // Values containing the delimiter, a newline or a quote are wrapped in
+                            // quotes so they stay one field, and their quotes are doubled.
+                            if ((cellValue.ToString()).Contains(workbook._Options.CsvDelimiter.ToString()) || (cellValue.ToString()).Contains("\n") || (cellValue.ToString()).Contains("\""))
                             {
-                                contentString += '"' + cellValue.ToString() + '"';
+                                contentString += '"' + cellValue.ToString().Replace("\"", "\"\"") + '"';
                             }
                             else
                             {
@@ -57,11 +59,11 @@ namespace Docs.Excel
                         {
                             contentString += workbook._Options.CsvDelimiter;
                         }
-
-                        if ((row + 1) % 10 == 0)
-                        {
-                            workbook.OnProgress(count);
-                        }                        
+                    }
+                    // Progress is reported once for every tenth row.
+                    if ((row + 1) % 10 == 0)
+                    {
+                        workbook.OnProgress(count);
                     }
                     csvWriter.Write(contentString.ToCharArray());
                     csvWriter.Write('\n');                    

@@ -64,6 +64,29 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void CsvWriteDoublesQuotesAndReportsProgressByRow()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Sheet1");
+            for (int row = 0; row < 20; row++)
+                for (int column = 0; column < 3; column++)
+                    ws.Cells[row, column].Value = row;
+            ws.Cells[0, 0].Value = "say \"hi\"";
+            ws.Cells[0, 1].Value = "a;\"b\"";
+            float total = 0, least = 0;
+            book.Progress += (sender, e) => { total += e.Percent; least = Math.Min(least, e.Percent); };
+
+            for (int write = 0; write < 2; write++)
+            {
+                string text = new StreamReader(book.WriteCSV()).ReadToEnd();
+                Assert.StartsWith("\"say \"\"hi\"\"\";\"a;\"\"b\"\"\";0\n", text);
+            }
+            // Each write reports 100 in all, and no report is negative.
+            Assert.Equal(200, total, 3);
+            Assert.Equal(0, least);
+        }
+
+        [Fact]
         public void CsvQuotedFieldsKeepDelimitersAndLineBreaks()
         {
             byte[] text = Encoding.UTF8.GetBytes("x,\"a,b\",\"c\"\n\"multi\nline\",2,\n");
