@@ -110,7 +110,8 @@ namespace Docs.Services
             Attributes = new XmlAttribute[attrStrings.Length - 1];
             for (int i = 0; i < Attributes.Length; i++)
             {
-                attr = attrStrings[i + 1].Split(spl);
+                // Only the first '=' ends the name; the value may hold more.
+                attr = attrStrings[i + 1].Split(spl, 2);
                 if (attr.Length == 1)
                     Attributes[i] = new XmlAttribute(attr[0],"");
                 else
