@@ -102,7 +102,7 @@ namespace Docs.Services
                 if (mValue == null)
                     return mName.ToLower();
                 else
-                    return mName + "=\"" + HtmlEncoder.EncodeValue(mValue.ToLower()) + "\"";
+                    return mName.ToLower() + "=\"" + HtmlEncoder.EncodeValue(mValue) + "\"";
             }
         }
 
