@@ -94,11 +94,12 @@ namespace Docs.Excel
                         break;
                     case "font-weight":
                         {
-                            // A weight of 400 or more switches Bold on; any other result switches
-                            // it off.
+                            // A weight of 600 or more switches Bold on; any other result switches
+                            // it off. The keywords bold and bolder count as 700, others as 400.
                             double size = 400;
-                            Double.TryParse(declaration.Expression.Terms[0].Value, out size);
-                            if (size >= 400) GridFont.Bold = true;
+                            if (!Double.TryParse(declaration.Expression.Terms[0].Value, out size))
+                                size = declaration.Expression.Terms[0].Value.StartsWith("bold") ? 700 : 400;
+                            if (size >= 600) GridFont.Bold = true;
                             else GridFont.Bold = false;
                         } break;
                     case "color":
