@@ -39,15 +39,18 @@ namespace Docs.Services
             {
                 // A 1x1 bitmap supplies a Graphics object for measuring only; nothing is drawn. A
                 // non-tag owner must be an HtmlText, or the cast throws InvalidCastException.
-                Bitmap bitMap = new Bitmap(1, 1);
-                Graphics graphics = Graphics.FromImage(bitMap);
-                System.Drawing.SizeF sizef =
-                    graphics.MeasureString(((HtmlText)OwnerNode).Text, OwnerNode.style.GridFont.ToDrawingFont());
+                using (Bitmap bitMap = new Bitmap(1, 1))
+                using (Graphics graphics = Graphics.FromImage(bitMap))
+                using (Font font = OwnerNode.style.GridFont.ToDrawingFont())
+                {
+                    System.Drawing.SizeF sizef =
+                        graphics.MeasureString(((HtmlText)OwnerNode).Text, font);
 
-                // Each dimension is rounded up, so 10.2 by 15.7 becomes 11 by 16, giving an area
-                // of 176.
-                size = Size.Ceiling(sizef);
-                area = size.Height * size.Width;
+                    // Each dimension is rounded up, so 10.2 by 15.7 becomes 11 by 16, giving an area
+                    // of 176.
+                    size = Size.Ceiling(sizef);
+                    area = size.Height * size.Width;
+                }
             }
         }
     }
