@@ -171,6 +171,13 @@ namespace Docs.Excel.Tests
             Assert.Equal("a <b> & c", ws.Cells[1, 0].Value);
             Assert.Equal(TypeOfBorderLine.Medium, ws.Cells[1, 0].Style.Borders.LeftLineStyle);
             Assert.Equal(Color.Blue.ToArgb(), ws.Cells[1, 0].Style.Borders.LeftLineColor.ToArgb());
+            Assert.False(ws.Cells[0, 1].Style.Font.Bold);
+
+            // The same through the inline styles of a snippet: font-weight 900 and 400.
+            book.ConvertingOptions.Snippet = true;
+            ws = ExcelWorkbook.ReadHTML(book.WriteHTML()).Worksheets[0];
+            Assert.True(ws.Cells[0, 0].Style.Font.Bold);
+            Assert.False(ws.Cells[0, 1].Style.Font.Bold);
         }
 
         [Fact]
@@ -180,11 +187,12 @@ namespace Docs.Excel.Tests
                 "<html><head><style>" +
                 ".f { font: italic bold 14pt/18pt \"Times New Roman\", serif; text-decoration: underline }" +
                 ".g { font-size: 150%; color: rgb(0, 128, 0); background: #00f url(x.png); vertical-align: middle }" +
-                "td { font-size: 12pt } .h { text-decoration: line-through; font: 400 12pt Arial }" +
+                "td { font-size: 12pt } .h { text-decoration: line-through; font: 400 12pt Arial } .n { font-weight: normal }" +
                 "</style></head><body><table><tr>" +
                 "<td class=f>a</td>" +
                 "<td class=g style=\"text-align: right; font-style: italic; border-bottom: 2px dashed #ff0000\">b</td>" +
                 "<td class=h style=\"border-style: double; border-color: green\"><sub>c</sub></td>" +
+                "</tr><tr style=\"font-weight: bold\"><td class=n>d</td><td style=\"font-weight: normal\">e</td><td>f</td>" +
                 "</tr></table></body></html>").Worksheets[0];
 
             ExcelStyle f = ws.Cells[0, 0].Style;
@@ -211,6 +219,11 @@ namespace Docs.Excel.Tests
             Assert.True(h.Font.Strikeout);
             Assert.False(h.Font.Bold);
             Assert.True(h.Font.Subscript);
+
+            // font-weight: normal clears the bold of the row, from a rule or inline.
+            Assert.False(ws.Cells[1, 0].Style.Font.Bold);
+            Assert.False(ws.Cells[1, 1].Style.Font.Bold);
+            Assert.True(ws.Cells[1, 2].Style.Font.Bold);
         }
     }
 }

@@ -157,10 +157,10 @@ namespace Docs.Services
                     case "font-weight":
                         {
                             // Numeric weights of 600 or more set bold and lower ones clear it, so
-                            // 700 is bold and 400 (normal) is not. Keywords such as bold or normal
-                            // go to SetFontStyle.
+                            // 700 is bold and 400 is not. The keyword normal clears it too (a failed
+                            // parse leaves weight 0); other keywords such as bold go to SetFontStyle.
                             double weight = 400;
-                            if (double.TryParse(declaration.Expression.Terms[0].Value, out weight))
+                            if (double.TryParse(declaration.Expression.Terms[0].Value, out weight) || declaration.Expression.Terms[0].Value == "normal")
                             {
                                 if (weight >= 600)
                                 {
@@ -413,9 +413,10 @@ namespace Docs.Services
                 case "font-weight":
                     {
                         // As in the declaration path: a weight of 600 or more sets bold and a
-                        // lower one clears it, and a keyword such as "bold" goes to SetFontStyle.
+                        // lower one or normal clears it, and a keyword such as "bold" goes to
+                        // SetFontStyle.
                         double weight = 400;
-                        if (double.TryParse(attributeValue, out weight))
+                        if (double.TryParse(attributeValue, out weight) || attributeValue == "normal")
                         {
                             GridFont.Bold = weight >= 600;
                         }
