@@ -387,6 +387,9 @@ namespace Docs.Excel
                     if (columnTag.Name == "td" || columnTag.Name == "th")
                     {
                         HtmlCellDescriptor descriptor = CreateCellDescriptors(columnTag, availableWidth);
+                        // A row span past the last row ends at the last row, as a browser shows it.
+                        if (descriptor.RowSpan > size.Height - rowIndex)
+                            descriptor.RowSpan = size.Height - rowIndex;
 
                         int indexCurrentCell = getCellIndex(rowIndex);
 

@@ -29,8 +29,9 @@ namespace Docs.Excel.Tests
             Assert.False(ws.Cells[1, 1].IsMerged);
             Assert.Equal("after bold text", ws.Cells[2, 0].Value);
 
-            // The rowspan leaves the second row two free slots of three, not one of two.
-            ws = Sheet(ExcelWorkbook.ReadHTML("<table><tr><td rowspan=2>a</td><td>b</td></tr><tr><td>c</td><td>d</td></tr></table>"));
+            // The rowspan leaves the second row two free slots of three, not one of two, and ends
+            // at the last row.
+            ws = Sheet(ExcelWorkbook.ReadHTML("<table><tr><td rowspan=3>a</td><td>b</td></tr><tr><td>c</td><td>d</td></tr></table>"));
             Assert.True(ws.Cells[1, 0].IsMerged);
             Assert.Equal("c", ws.Cells[1, 1].Value);
             Assert.Equal("d", ws.Cells[1, 2].Value);
