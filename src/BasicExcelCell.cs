@@ -356,7 +356,7 @@ namespace Docs.Excel
 				}
 				// For "[<100]" the comparison match is "<" and the compared value is "100". For
 				// "[$X-1]#,##0" the accounting match is "$X-", and the section becomes "X#,##0".
-				regComparison = Regex.Match(specificor, @"\[=|<>|<=|>=|<|>\]");
+				regComparison = Regex.Match(specificor, @"(?<=\[)(=|<>|<=|>=|<|>)");
 				regAccounting = Regex.Match(specificor, @"\$.+-");
 				cellValue = 0;
 
@@ -390,6 +390,9 @@ namespace Docs.Excel
 						default:
 							break;
 					}
+					// As with the other brackets below, the condition is removed from the section used.
+					if (isFoundFormat)
+						correctFormat = correctFormat.Replace(specificor, "");
 				}
 				if (!isFoundFormat && regAccounting.Length > 0)
 				{
@@ -507,8 +510,8 @@ namespace Docs.Excel
 			// converted with the current culture.
 			string Chaterezit = Convert.ToString(num);
 			string[] cheld=Chaterezit.Split(new Char[] {'.',','});
-			double ost = Convert.ToDouble(cheld[1]);
-			for (int i=0;i<cheld[1].Length;i++)Znamenatel*=10;
+			double ost = cheld.Length > 1 ? Convert.ToDouble(cheld[1]) : 0;
+			for (int i=0;cheld.Length > 1 && i<cheld[1].Length;i++)Znamenatel*=10;
 			//---------
 			// ищем позицию дроби
 			for (int number = 0; number < format.Length; number++)
@@ -519,6 +522,8 @@ namespace Docs.Excel
 					break;
 				}
 			}
+			// A whole number has no fraction to show: 0 gives "0", as below, and others nothing.
+			if (ost == 0) return num == 0 ? "0" : "";
 			// The denominator is read from the digits after '/'. '2', '4' and '8' are fixed, "16"
 			// gives 16, and '1' followed by zeros gives a power of ten. '?' moves on to the next
 			// character, and any other character stops the scan.
@@ -643,14 +648,15 @@ namespace Docs.Excel
 				}
 			}
 			// A run of 'm' is turned into 'M' (month) when a 'y' or 'd' sits one separator away:
-			// before the run, or after it when the run starts the format. Other runs stay minutes.
+			// before the run, or after it when the run starts the format, or when the run starts
+			// the format with nothing one separator after it, as "mmm". Other runs stay minutes.
 			MatchCollection regExp = Regex.Matches(format, @"m+");
 			for (int index = 0; index < regExp.Count; index++)
 			{
 				int startIndex = regExp[index].Index;
 				if (startIndex == 0)
 				{
-					if (format[regExp[index].Length + 1] == 'y' || format[regExp[index].Length + 1] == 'd')
+					if (format.Length <= regExp[index].Length + 1 || format[regExp[index].Length + 1] == 'y' || format[regExp[index].Length + 1] == 'd')
 					{
 						format = format.Remove(startIndex, regExp[index].Length);
 						for (int n = 0; n < regExp[index].Length; n++)
@@ -931,9 +937,10 @@ namespace Docs.Excel
 				}
 				else
 				{
-					// With the text format "@", every value is stored as its ToString text.
-					this._Value = value.ToString();
-					_CellType = TypeOfCells.LabelSST;
+					// With the text format "@", every value is stored as its ToString text, and null
+					// makes the cell Blank.
+					this._Value = Convert.ToString(value);
+					_CellType = value == null ? TypeOfCells.Blank : TypeOfCells.LabelSST;
 				}
 				// For a number, logical value, date or blank too, as the text branch above and
 				// ParseValue do, cells that read this one are recalculated, and this cell is

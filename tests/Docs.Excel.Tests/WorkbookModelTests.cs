@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using Xunit;
 using static Docs.Excel.Tests.Workbooks;
@@ -173,6 +174,39 @@ namespace Docs.Excel.Tests
             Assert.Equal("1234.50", read.ValueWithFormat());
             Assert.True(read.Style.Font.Bold);
             Assert.Equal(TypeOfHAlignment.Right, read.Style.HorizontalAlignment);
+        }
+
+        [Fact]
+        public void ValueWithFormatTakesFractionsMonthNamesAndConditions()
+        {
+            ExcelCell cell = new ExcelWorkbook().Worksheets.Add("F").Cells[0, 0];
+            cell.Value = 2;
+            cell.Style.StringFormat = "# ?/2";
+            Assert.Equal("2", cell.ValueWithFormat().TrimEnd());
+            cell.Value = 50;
+            cell.Style.StringFormat = "[>100]0.0;0.000";
+            Assert.Equal("50.000", cell.ValueWithFormat());
+            cell.Value = 5;
+            cell.Style.StringFormat = "[=5]0.0;0.000";
+            Assert.Equal("5.0", cell.ValueWithFormat());
+            cell.Value = new DateTime(2021, 3, 4);
+            cell.Style.StringFormat = "mmmm";
+            Assert.Equal(CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(3), cell.ValueWithFormat());
+        }
+
+        [Fact]
+        public void NullInATextFormattedCellLeavesItBlank()
+        {
+            ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Text");
+            sheet.Cells[0, 0].Value = "a";
+            sheet.Cells[0, 0].Style.StringFormat = "@";
+            sheet.Cells[0, 0].Value = null;
+            Assert.True(sheet.Cells[0, 0].IsEmpty);
+            // A column inserted into a sheet of text format makes its cells with a null value.
+            sheet.Style.StringFormat = "@";
+            sheet.Cells[1, 0].Value = "b";
+            sheet.Columns.Insert(0);
+            Assert.Equal("b", sheet.Cells[1, 1].Value);
         }
 
         [Theory]
