@@ -893,7 +893,7 @@ namespace Docs.Excel
 								// one are recalculated, and this cell is unlinked from the cells
 								// it used to read.
 								this._Value = _FormulaString;
-								_RichString.Clear();
+								_RichString.RichString.Clear();
 								if (_CellType == TypeOfCells.Hyperlink)
 									Hyperlink.Description = _Value.ToString();
 								// Если ячейка содержала связи, то следует обновить значение, для зависимых ячеек
@@ -1074,7 +1074,7 @@ namespace Docs.Excel
 					// Иначе - ячейка с числовыми или текстовыми данными
 					else
 					{
-						_RichString.Clear();
+						_RichString.RichString.Clear();
 						if(_CellType == TypeOfCells.Hyperlink)
 							Hyperlink.Description = value;
 						// Если введена строка, превращающаяся в число, то это число

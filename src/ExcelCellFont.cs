@@ -541,7 +541,8 @@ namespace Docs.Excel
 
         public override int GetHashCode()
         {
-            return base.GetHashCode ();
+            // Built from the fields that == compares, so equal fonts hash alike.
+            return _Atributes ^ (_BoldStyle << 8) ^ _Color.GetHashCode() ^ (_Height << 16) ^ (_Name == null ? 0 : _Name.GetHashCode()) ^ ((int)_Script << 4) ^ ((int)_Underline << 12);
         }
 
         #endregion

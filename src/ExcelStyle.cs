@@ -586,6 +586,7 @@ namespace Docs.Excel
                 this.vAlignment = TypeOfVAlignment.Bottom;
                 this.locked = 1;
                 this.stringFormat = "";
+                this.cellDataFormat = TypeOfCellDataFormat.General;
                 this.rotation = 0;
                 this.hidden = 0;
                 this.wrapText = 0;

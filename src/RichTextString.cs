@@ -193,7 +193,10 @@ namespace Docs.Excel
 
         public void Clear()
         {
+            // As when RemoveAt takes the last piece, the cell is left empty and Blank.
             RichString.Clear();
+            ParentCell._Value = ToString();
+            ParentCell.CellType = TypeOfCells.Blank;
         }
 
 
@@ -319,10 +322,12 @@ namespace Docs.Excel
 
         /// <summary>
         /// Equal only when the lists have the same length and every pair of pieces is equal, in
-        /// order.
+        /// order. A null string equals only null.
         /// </summary>
         public static bool operator ==(RichTextString lhs, RichTextString rhs)
         {
+            if (ReferenceEquals(lhs, rhs)) return true;
+            if ((object)lhs == null || (object)rhs == null) return false;
             if (lhs.RichString.Count == rhs.RichString.Count)
             {
                 for (int i = 0; i < lhs.RichString.Count; i++)
@@ -366,7 +371,11 @@ namespace Docs.Excel
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the pieces in order, as == compares them, so equal strings hash alike.
+            int hash = RichString.Count;
+            foreach (RichTextStruct RichStr in RichString)
+                hash = hash * 31 + (RichStr == null ? 0 : RichStr.GetHashCode());
+            return hash;
         }
     }
 }

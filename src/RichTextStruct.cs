@@ -34,10 +34,12 @@ namespace Docs.Excel
 
         /// <summary>
         /// Text is compared with ordinal string equality, and fonts with ExcelCellFont's ==
-        /// operator.
+        /// operator. A null piece equals only null.
         /// </summary>
         public static bool operator ==(RichTextStruct lhs, RichTextStruct rhs)
         {
+            if (ReferenceEquals(lhs, rhs)) return true;
+            if ((object)lhs == null || (object)rhs == null) return false;
             if (lhs._RichString == rhs._RichString && lhs._UsingFont == rhs._UsingFont)
                 return true;
             return false;
@@ -71,7 +73,8 @@ namespace Docs.Excel
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from what == compares, so equal pieces hash alike.
+            return (_RichString == null ? 0 : _RichString.GetHashCode()) ^ (_UsingFont == null ? 0 : _UsingFont.GetHashCode());
         }
     }
 }

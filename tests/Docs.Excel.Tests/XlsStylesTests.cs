@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using Xunit;
@@ -77,6 +78,15 @@ namespace Docs.Excel.Tests
             Assert.True(read.Cells[0, 0].Style.IsDefaultStyle);
         }
 
+        [Fact]
+        public void ResettingAStyleResetsItsDataFormat()
+        {
+            ExcelStyle style = new ExcelWorkbook().Worksheets.Add("Plain").Cells[0, 0].Style;
+            style.StringFormat = "0.00";
+            style.IsDefaultStyle = true;
+            Assert.Equal(new ExcelStyle().CellDataFormat, style.CellDataFormat);
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -95,6 +105,35 @@ namespace Docs.Excel.Tests
             Assert.True(last.UsingFont.Bold);
             Assert.Equal(12, last.UsingFont.Size);
             Assert.False(read[read.Count - 2].UsingFont.Bold);
+        }
+
+        [Fact]
+        public void ClearingARichStringEmptiesItsCell()
+        {
+            ExcelCell cell = new ExcelWorkbook().Worksheets.Add("Rich").Cells[0, 0];
+            cell.RichString.Add("plain ", new ExcelCellFont("Arial", 10, Color.Black));
+            cell.RichString.Clear();
+            Assert.True(cell.IsEmpty);
+            Assert.Equal("", cell.Value);
+        }
+
+        [Fact]
+        public void EqualFontsAndRichTextsHashAlikeAndDifferFromNull()
+        {
+            ExcelCellFont font = new ExcelCellFont("Arial", 10, Color.Black);
+            ExcelCellFont same = new ExcelCellFont("Arial", 10, Color.Black);
+            Assert.Single(new HashSet<ExcelCellFont> { font, same });
+            RichTextStruct piece = new RichTextStruct("a", font);
+            Assert.Single(new HashSet<RichTextStruct> { piece, new RichTextStruct("a", same) });
+            Assert.False(piece == null);
+            Assert.False(piece.Equals(null));
+            ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Rich");
+            sheet.Cells[0, 0].RichString.Add("a", font);
+            sheet.Cells[1, 0].RichString.Add("a", same);
+            RichTextString text = sheet.Cells[0, 0].RichString;
+            Assert.Single(new HashSet<RichTextString> { text, sheet.Cells[1, 0].RichString });
+            Assert.False(text == null);
+            Assert.True(text != null);
         }
 
         [Theory]
