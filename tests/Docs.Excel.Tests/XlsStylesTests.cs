@@ -120,6 +120,7 @@ namespace Docs.Excel.Tests
         [Fact]
         public void EqualFontsAndRichTextsHashAlikeAndDifferFromNull()
         {
+            ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Rich");
             ExcelCellFont font = new ExcelCellFont("Arial", 10, Color.Black);
             ExcelCellFont same = new ExcelCellFont("Arial", 10, Color.Black);
             Assert.Single(new HashSet<ExcelCellFont> { font, same });
@@ -127,7 +128,6 @@ namespace Docs.Excel.Tests
             Assert.Single(new HashSet<RichTextStruct> { piece, new RichTextStruct("a", same) });
             Assert.False(piece == null);
             Assert.False(piece.Equals(null));
-            ExcelWorksheet sheet = new ExcelWorkbook().Worksheets.Add("Rich");
             sheet.Cells[0, 0].RichString.Add("a", font);
             sheet.Cells[1, 0].RichString.Add("a", same);
             RichTextString text = sheet.Cells[0, 0].RichString;
