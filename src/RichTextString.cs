@@ -146,6 +146,7 @@ namespace Docs.Excel
             } 
             RichString.Insert(Position, new RichTextStruct(UserString, new ExcelCellFont(UsingFont)));            
             ParentCell._Value = ToString();
+            ParentCell.CellType = TypeOfCells.LabelSST;
             return true;
         }
 

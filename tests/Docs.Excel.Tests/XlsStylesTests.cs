@@ -108,10 +108,12 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
-        public void ClearingARichStringEmptiesItsCell()
+        public void RichStringInsertAndClearReachItsCell()
         {
-            ExcelCell cell = new ExcelWorkbook().Worksheets.Add("Rich").Cells[0, 0];
-            cell.RichString.Add("plain ", new ExcelCellFont("Arial", 10, Color.Black));
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelCell cell = workbook.Worksheets.Add("Rich").Cells[0, 0];
+            cell.RichString.Insert(0, "plain", new ExcelCellFont("Arial", 10, Color.Black));
+            Assert.Equal("plain", RoundTrip(workbook).Worksheets[0].Cells[0, 0].Value);
             cell.RichString.Clear();
             Assert.True(cell.IsEmpty);
             Assert.Equal("", cell.Value);
