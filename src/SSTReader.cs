@@ -94,6 +94,13 @@ namespace Docs.Excel
                     format = new RichTextFormat(RichRunsCount);
                     for (int k = 0; k < RichRunsCount; k++)
                     {
+                        if (dataStream.Position >= dataStream.Length)
+                        {
+                            GenericBiff continueBiff = new GenericBiff(DataStream);
+                            ContinueRecord record = new ContinueRecord(continueBiff);
+                            dataStream = record.GetDataStream();
+                            reader = new BinaryReader(dataStream);
+                        }
                         format.CharIndexes.Add(reader.ReadUInt16());
                         format.FontIndexes.Add(reader.ReadUInt16());
                     }
@@ -105,6 +112,13 @@ namespace Docs.Excel
                     long sizeOfInformation = extRuns;
                     while (sizeOfInformation > 0)
                     {
+                        if (dataStream.Position >= dataStream.Length)
+                        {
+                            GenericBiff continueBiff = new GenericBiff(DataStream);
+                            ContinueRecord record = new ContinueRecord(continueBiff);
+                            dataStream = record.GetDataStream();
+                            reader = new BinaryReader(dataStream);
+                        }
                         long currentPosition = dataStream.Position;
                         long streamLength = dataStream.Length;
                         long diffsize = Math.Min(dataStream.Length - dataStream.Position, sizeOfInformation);
