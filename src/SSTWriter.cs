@@ -62,7 +62,7 @@ namespace Docs.Excel{
                     alreadyWrite += 2;
 
                     //a continue Record is neccesary when Already Write reach near 8224
-                    if (alreadyWrite >= 8219){
+                    if (alreadyWrite >= 8218){
                         if (i == str.Length - 1)
                             pending = true;
 
@@ -76,7 +76,7 @@ namespace Docs.Excel{
                     RichTextFormat nRTF = new RichTextFormat(sharedStrings[n]);
 
                     //check for need insert the continue Record
-                    if (alreadyWrite + (nRTF.Count * 4) >= 8219){
+                    if (alreadyWrite + (nRTF.Count * 4) >= 8218){
                         alreadyWrite = AddContinueRecord(writer, alreadyWrite, true);
                     }
 
