@@ -156,6 +156,10 @@ namespace Docs.Excel
                 temp[0] = (byte)value;
                return temp;
             }
+            else if (value is sbyte)
+            {
+                return new byte[] { (byte)(sbyte)value };
+            }
             else if(value is bool)
             {
                 return BitConverter.GetBytes((bool)value);
