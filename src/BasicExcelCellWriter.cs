@@ -190,7 +190,7 @@ namespace Docs.Excel
 
                         writer.Write(2);
 
-                        writer.Write(28); // length szDesc
+                        writer.Write(cell._Hyperlink.Description != null ? 28 : 0x08); // flags: location, description if any
 
                         if (cell._Hyperlink.Description != null)
                         writer.Write(StringFactory.GetUnicodeBytes(cell._Hyperlink.Description, TypeOfInputString.Description));
