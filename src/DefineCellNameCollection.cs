@@ -188,7 +188,7 @@ namespace Docs.Excel
                 }
                 if (!sBCreated)
                 {
-                    supBookRec = (short)_3DRefs.Add(new Supbook(parentWorkbook._Worksheets.Count - 1));
+                    supBookRec = (short)_3DRefs.Add(new Supbook(parentWorkbook._Worksheets.Count));
                 }
             }
 
