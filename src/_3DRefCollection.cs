@@ -93,8 +93,8 @@ namespace Docs.Excel {
             for (int Loop = 0; Loop < ExternSheetList.Count; Loop++) {
                 RefStructures RefStructure = ExternSheetList[Loop];
                 // An inserted sheet moves the refs from Index on: Index 2 with IsAdd turns a ref
-                // 2..3 into 3..4. A removed sheet moves the refs after it, and its own refs are
-                // marked deleted (-1).
+                // 2..3 into 3..4, and a ref 1..2 into 1..3. A removed sheet moves the refs after
+                // it, and its own refs are marked deleted (-1).
                 if (!IsAdd && RefStructure.IndFirstSheet == Index) {
                     RefStructure.IndFirstSheet = -1;
                     ExternSheetList[Loop] = RefStructure;
@@ -102,16 +102,23 @@ namespace Docs.Excel {
                 else if (RefStructure.IndFirstSheet > Index || (IsAdd && RefStructure.IndFirstSheet == Index)) {
                     RefStructure.IndFirstSheet += ReplasementValue;
                     RefStructure.IndLastSheet += ReplasementValue;
-
-                    // The supbook's sheet count changes once per shifted ref, so a supbook used by
-                    // two shifted refs changes by 2.
-                    Supbook Supbook = GetSupBook (RefStructure.IndSupBookRec);
-                    Supbook.NumberOfSheets += ReplasementValue;
-                    // The changed values are stored back at the same positions in both lists.
-                    SupBookList[RefStructure.IndSupBookRec] = Supbook;
+                    // The changed value is stored back at the same position.
+                    ExternSheetList[Loop] = RefStructure;
+                }
+                else if (RefStructure.IndLastSheet >= Index) {
+                    RefStructure.IndLastSheet += ReplasementValue;
                     ExternSheetList[Loop] = RefStructure;
                 }
 
+            }
+
+            // The sheet count of the workbook's own supbook changes once, whatever the refs.
+            for (int Loop = 0; Loop < SupBookList.Count; Loop++) {
+                Supbook Supbook = SupBookList[Loop];
+                if (Supbook.OwnWorkbook == 0x0401) {
+                    Supbook.NumberOfSheets += ReplasementValue;
+                    SupBookList[Loop] = Supbook;
+                }
             }
 
         }
