@@ -21,6 +21,7 @@ namespace Docs.Excel.Tests
             ExcelWorksheet ws = book.Worksheets.Add("Data");
             ws.Cells[0, 0].Value = "Secret text";
             ws.Cells[0, 1].Value = "=\"ab\"&\"cd\"";
+            ws.Cells[0, 2].Value = true;
             for (int r = 1; r < 60; r++)
             {
                 for (int c = 0; c < 10; c++)
@@ -37,6 +38,7 @@ namespace Docs.Excel.Tests
             ExcelWorksheet ws = book.Worksheets[0];
             Assert.Equal("Secret text", ws.Cells[0, 0].Value);
             Assert.Equal("abcd", ws.Cells[0, 1].Value);
+            Assert.Equal("true", ws.Cells[0, 2].Value.ToString(), true);
             Assert.Equal("text 59/9", ws.Cells[59, 9].Value);
             Assert.Equal(590.0, ws.Cells[59, 10].Value);
         }
@@ -51,6 +53,22 @@ namespace Docs.Excel.Tests
             ExcelWorkbook read = ExcelWorkbook.ReadXLS(new MemoryStream(xls.ToArray()), Password);
             AssertBook(read);
             Assert.True(read.Worksheets[0].Protection.IsProtected);
+        }
+
+        [Fact]
+        public void EncryptingWriterWritesASignedByte()
+        {
+            BiffEncrypter encrypter = new BiffEncrypter();
+            encrypter.CreateFilePassRecord(Password);
+            encrypter.InitRC4(0);
+            MemoryStream stream = new MemoryStream();
+            CryptoWriter writer = new CryptoWriter(stream, encrypter);
+
+            writer.Write((sbyte)-2);
+            writer.Write((short)7);
+            writer.Flush();
+
+            Assert.Equal(3, stream.Length);
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 using static Docs.Excel.Tests.Workbooks;
 
@@ -166,6 +168,8 @@ namespace Docs.Excel.Tests
             ws.Cells[2, 0].Value = "Go";
             ws.Cells[2, 0].Hyperlink.Link = "Target!B2";
             ws.Cells[2, 0].Hyperlink.Tooltip = "Jump";
+            ws.Cells[3, 0].Hyperlink.Link = "Target!A1";
+            ws.Cells[3, 0].Hyperlink.Description = null;
 
             ExcelWorkbook read = RoundTrip(book);
             ExcelWorksheet rs = read.Worksheets[0];
@@ -181,6 +185,75 @@ namespace Docs.Excel.Tests
             Assert.Equal("Target!B2", mark.Link);
             Assert.Equal("Go", rs.Cells[2, 0].Value);
             Assert.Equal("Jump", mark.Tooltip);
+            Assert.Equal("Target!A1", rs.Cells[3, 0].Hyperlink.Link);
+        }
+
+        [Fact]
+        public void InsertedSheetWidensA3DRangeAndCountsOnceInTheSupbook()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet first = book.Worksheets.Add("A");
+            book.Worksheets.Add("B").Cells[0, 0].Value = 2;
+            first.Cells[0, 0].Value = 1;
+            first.Cells[0, 1].Value = "=SUM('A:B'!A1:A2)";
+
+            book.Worksheets.Insert(1, "Mid");
+            book.Worksheets[1].Cells[0, 0].Value = 4;
+            byte[] bytes = book.WriteXLS().ToArray();
+
+            // The range A:B now spans Mid too, and the SUPBOOK of the workbook counts 3 sheets.
+            Assert.Equal(7.0, ExcelWorkbook.ReadXLS(new MemoryStream(bytes)).Worksheets[0].Cells[0, 1].Value);
+            Assert.Contains("AE-01-04-00-03-00-01-04", BitConverter.ToString(bytes));
+        }
+
+        [Fact]
+        public void NamesWrittenAfterASheetIsAddedUseASupbookOfAllSheets()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            book.Worksheets.Add("A").Cells[0, 0].DefinedName = "OnA";
+            book.WriteXLS();
+            book.Worksheets.Add("B").Cells[0, 0].DefinedName = "OnB";
+
+            // SUPBOOK of the workbook itself: 2 sheets.
+            Assert.Contains("AE-01-04-00-02-00-01-04", BitConverter.ToString(book.WriteXLS().ToArray()));
+        }
+
+        [Fact]
+        public void StringTableReadsRunsAndPhoneticDataThatGoOnInAContinueRecord()
+        {
+            // "ab" with two formatting runs, the second in the first CONTINUE; "cd" with 6 bytes of
+            // phonetic data, 4 of them in the second CONTINUE.
+            byte[] records = {
+                0xFC, 0, 19, 0, 2, 0, 0, 0, 2, 0, 0, 0, 2, 0, 0x08, 2, 0, (byte)'a', (byte)'b', 0, 0, 0, 0,
+                0x3C, 0, 15, 0, 1, 0, 0, 0, 2, 0, 0x04, 6, 0, 0, 0, (byte)'c', (byte)'d', 0, 0,
+                0x3C, 0, 4, 0, 0, 0, 0, 0 };
+            MemoryStream stream = new MemoryStream(records);
+            GenericBiff biff = new GenericBiff(stream);
+            ExcelWorkbook book = new ExcelWorkbook();
+
+            Task<SST> read = Task.Run(() => SSTReader.ReadSST(biff, stream, book.Fonts, book));
+
+            Assert.True(read.Wait(10000), "the string table is read to its end");
+            Assert.Equal(new[] { "ab", "cd" }, new[] { read.Result.RichStringList[0].ToString(), read.Result.RichStringList[1].ToString() });
+            Assert.Equal(records.Length, stream.Position);
+        }
+
+        [Fact]
+        public void StringTableRecordsHoldAtMost8224BytesBeforeARichString()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Strings");
+            // The totals (8 bytes) and two strings of 3 + 4102 bytes fill the SST record to 8218.
+            ws.Cells[0, 0].Value = new string('a', 2051);
+            ws.Cells[1, 0].Value = new string('b', 2051);
+            ws.Cells[2, 0].RichString.Add("plain ", new ExcelCellFont("Arial", 10, Color.Black));
+            ws.Cells[2, 0].RichString.Add("bold", new ExcelCellFont("Arial", 10, Color.Black, true, false, false, TypeOfScript.None, TypeOfUnderline.None));
+            byte[] bytes = book.WriteXLS().ToArray();
+
+            MemoryStream stream = new CompoundFile(new MemoryStream(bytes)).FindStream("Workbook");
+            while (stream.Length - stream.Position >= 4)
+                Assert.InRange(new GenericBiff(stream).Length, 0, 8224);
+            Assert.Equal("plain bold", ExcelWorkbook.ReadXLS(new MemoryStream(bytes)).Worksheets[0].Cells[2, 0].Value);
         }
 
         /// <summary>
