@@ -181,8 +181,8 @@ namespace Docs.Excel{
                 }
                 else{
                     writer.Write("<t");
-                    // A plain string's text is held in its first run.
-                    string innerString = sharedStrings[n].RichString[0]._RichString;
+                    // A plain string may still be held in several runs of one font.
+                    string innerString = sharedStrings[n].ToString();
 
                     if (innerString.Length > 0)
                         //some XML read need it to preserve the space

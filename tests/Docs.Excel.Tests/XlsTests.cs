@@ -256,6 +256,17 @@ namespace Docs.Excel.Tests
             Assert.Equal("plain bold", ExcelWorkbook.ReadXLS(new MemoryStream(bytes)).Worksheets[0].Cells[2, 0].Value);
         }
 
+        [Fact]
+        public void TextAddedInPiecesOfOneFontKeepsAllItsTextInXlsx()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelCell cell = book.Worksheets.Add("Pieces").Cells[0, 0];
+            cell.RichString.Add("Hello ", new ExcelCellFont("Arial", 10, Color.Black));
+            cell.RichString.Add("World", new ExcelCellFont("Arial", 10, Color.Black));
+
+            Assert.Equal("Hello World", RoundTrip(book, false).Worksheets[0].Cells[0, 0].Value);
+        }
+
         /// <summary>
         /// LibreOfficeLinks.xls was made by LibreOffice Calc from a flat ODS: a bold cell on yellow,
         /// a number, a URL link, a link to a cell of the workbook, an error, a boolean, a link to a
