@@ -237,6 +237,21 @@ namespace Docs.Excel
 
 							switch(biff.Id)
 							{
+									//BOF of a chart in the sheet: its records, up to its own EOF, are the chart's; the sheet goes on after them.
+								case 0x0809:
+
+									do
+									{
+										biff=new GenericBiff(workbookStream);
+										if(IsDecrypt==true)
+										{
+											biff=decrypter.Decrypt(biff);
+										}
+									}
+									while(biff.Id!=0x000A);
+									biff.Id=0;
+									break;
+
 									//Protect
 								case 0x0012://RecordType.Protect+SpecialRecords.ProtectBase:
 									

@@ -294,6 +294,19 @@ namespace Docs.Excel.Tests
             Assert.Equal(181, ws.Columns[1].Width);
         }
 
+        /// <summary>
+        /// LibreOfficeChart.xls was made by LibreOffice Calc from an openpyxl workbook: a bar chart
+        /// on the first sheet, whose records sit inside the sheet's, before its WINDOW2 and HLINK.
+        /// </summary>
+        [Fact]
+        public void ReadXlsReadsTheSheetRecordsAfterAChart()
+        {
+            ExcelWorkbook book = ExcelWorkbook.ReadXLS(Path.Combine("Data", "LibreOfficeChart.xls"));
+
+            Assert.Equal("https://example.org/", book.Worksheets[0].Cells[0, 3].Hyperlink.Link);
+            Assert.Equal("next", book.Worksheets[1].Cells[0, 0].Value);
+        }
+
         [Fact]
         public void ReadXlsFromUri()
         {
