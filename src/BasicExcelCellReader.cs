@@ -39,6 +39,8 @@ namespace Docs.Excel
                         break;
                     case "vm":      //Ссылка на метаданные(ALL).
                         break;
+                    case "cm":      //Cell metadata (dynamic array formulas).
+                        break;
                     case "ph":      //Ячейке показывать фонетику(East_Asian).
                         break;
                     default:

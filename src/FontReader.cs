@@ -204,7 +204,7 @@ namespace Docs.Excel
                     case "shadow":
                     case "outline":
                     case "extend":
-                    case "condence":
+                    case "condense":
                     case "scheme":
                         break;
                     default:

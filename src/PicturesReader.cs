@@ -159,6 +159,7 @@ namespace Docs.Excel
                         switch (myAttributes[i].Name)
                         {
                             case "hidden":
+                            case "title":
                                 break;
                             case "descr":
                                 picture.Descriptor = myAttributes[i].Value;

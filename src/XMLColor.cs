@@ -62,6 +62,8 @@ namespace Docs.Excel
                             }
                             else if (currentAttribute.Value.Length == 4)
                             {
+                                // Four digits are ARGB, in the order of the eight-digit form: the
+                                // values named R, G, B and A below are passed on as A, R, G and B.
                                 int R = (int)Convert.ToByte(currentAttribute.Value.Substring(0, 1), 16);
                                 R = (byte)(255 * ((R * 100) / 15) / 100);
 
