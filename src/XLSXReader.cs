@@ -386,9 +386,9 @@ namespace Docs.Excel
 		
 			// Parse defined name at array of ExcelCellAddress
 			string[] address = definedNameText.Split('!');
-			// For "'Sheet 1'!$A$1:$B$5" this gives sheet "Sheet 1" and range "A1:B5". Text without
-			// '!' throws here, and the caller catches it.
-			address[0] = address[0].Replace("'", "");
+			// For "'Sheet 1'!$A$1:$B$5" this gives sheet "Sheet 1" and range "A1:B5", and
+			// "'Bob''s'" gives "Bob's". Text without '!' throws here, and the caller catches it.
+			address[0] = address[0].Trim('\'').Replace("''", "'");
 			string sheetName = address[1].Replace("$", "");
 			
 			string[] cellRange = sheetName.Split(':');
@@ -477,40 +477,36 @@ namespace Docs.Excel
 			while (!clrSchemeNode.EndData)
 			{
 				innerNode = clrSchemeNode.Next();
-				if (innerNode.Name == "a:srgbClr")
+				// Each entry of the scheme holds its colour as a child, read by ReadAccent.
+				switch (innerNode.Name)
 				{
-					// This switch tests the name just matched as "a:srgbClr", so none of its
-					// accent cases match it.
-					switch (innerNode.Name)
-					{
-						case "a:dk2":
-							ReadAccent(3, innerNode);
-							break;
-						case "a:lt2":
-							ReadAccent(2, innerNode);
-							break;
-						case "a:accent1":
-							ReadAccent(4, innerNode);
-							break;
-						case "a:accent2":
-							ReadAccent(5, innerNode);
-							break;
-						case "a:accent3":
-							ReadAccent(6, innerNode);
-							break;
-						case "a:accent4":
-							ReadAccent(7, innerNode);
-							break;
-						case "a:accent5":
-							ReadAccent(8, innerNode);
-							break;
-						case "a:accent6":
-							ReadAccent(9, innerNode);
-							break;
-						default:
-							break;
-					}	
-				}
+					case "a:dk2":
+						ReadAccent(3, innerNode);
+						break;
+					case "a:lt2":
+						ReadAccent(2, innerNode);
+						break;
+					case "a:accent1":
+						ReadAccent(4, innerNode);
+						break;
+					case "a:accent2":
+						ReadAccent(5, innerNode);
+						break;
+					case "a:accent3":
+						ReadAccent(6, innerNode);
+						break;
+					case "a:accent4":
+						ReadAccent(7, innerNode);
+						break;
+					case "a:accent5":
+						ReadAccent(8, innerNode);
+						break;
+					case "a:accent6":
+						ReadAccent(9, innerNode);
+						break;
+					default:
+						break;
+				}	
 				
 			}		
 
@@ -528,10 +524,9 @@ namespace Docs.Excel
 				if (innerNode.Name == "a:srgbClr")
 				{
 					// Only the first attribute is read, whatever its name, and it is parsed as a
-					// hexadecimal number. For example "1F497D" becomes 0x1F497D. FromArgb takes
-					// alpha from the top byte of that int.
-					Color color = System.Drawing.Color.FromArgb(
-						System.Convert.ToInt32(innerNode.Attributes[0].Value, 16));
+					// hexadecimal number. For example "1F497D" becomes 0x1F497D, made opaque.
+					Color color = System.Drawing.Color.FromArgb(255, System.Drawing.Color.FromArgb(
+						System.Convert.ToInt32(innerNode.Attributes[0].Value, 16)));
 					// This replaces the colour in ColorPalette itself, not in targetWB.
 					ColorPalette.ReplaceThemeColor(colorIndex, color);
 				}

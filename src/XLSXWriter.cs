@@ -137,10 +137,10 @@ namespace Docs.Excel {
                     } else {
                         writer.Write("<definedName name=\"" + WriterHelper.XmlValidateString(cn.name) + "\">");
                     }
-                    // The sheet name is wrapped in apostrophes before escaping, so names
-                    // containing spaces still form a valid reference.
+                    // The sheet name is wrapped in apostrophes, with its own apostrophes doubled,
+                    // before escaping, so names containing spaces still form a valid reference.
                     writer.Write(cn.GetAreaString(WriterHelper.XmlValidateString("'"
-                        + workbook._Worksheets[cn.topLeft.WsheetIndex].Name + "'")));
+                        + workbook._Worksheets[cn.topLeft.WsheetIndex].Name.Replace("'", "''") + "'")));
                     writer.Write("</definedName>");
                 }
                 writer.Write("</definedNames>");
