@@ -269,7 +269,8 @@ namespace Docs.Excel
                 {
                     string formula = ""; 
                     // If conversion fails for any reason, the formula is written as NA(). The
-                    // cell's stored value is also overwritten with "#N/A".
+                    // cell's stored value is also overwritten with "#N/A", and the t attribute
+                    // already written for the old value becomes e.
                     try
                    {
                     formula = FormulaParser.RPNToString(cell._RPN, cell.ParentWsheet.ParentWbook);
@@ -277,6 +278,7 @@ namespace Docs.Excel
                     catch
                    {
                        formula = "NA()";
+                       cellStr.Replace(GetCellType(cell) + ">", "t=\"e\" >");
                        cell._Value = "#N/A";
                    }
 

@@ -51,8 +51,8 @@ namespace Docs.Excel{
                     writer.Write("<xdr:pic><xdr:nvPicPr><xdr:cNvPr ");
 
                     writer.Write("id=\"" + pict.Id.ToString() + "\" ");
-                    writer.Write("name=\"" + pict.Name + "\" ");
-                    writer.Write("descr=\"" + pict.Descriptor + "\" />");
+                    writer.Write("name=\"" + WriterHelper.XmlValidateString(pict.Name ?? "") + "\" ");
+                    writer.Write("descr=\"" + WriterHelper.XmlValidateString(pict.Descriptor ?? "") + "\" />");
 
                     writer.Write("<xdr:cNvPicPr><a:picLocks noChangeAspect=\"1\" /></xdr:cNvPicPr></xdr:nvPicPr>");
 
@@ -73,8 +73,8 @@ namespace Docs.Excel{
                         indexChart++;
                     writer.Write("<xdr:graphicFrame macro=\"\"><xdr:nvGraphicFramePr><xdr:cNvPr ");
                     writer.Write("id=\"" + pict.Id.ToString() + "\" ");
-                    writer.Write("name=\"" + pict.Name + "\" ");
-                    writer.Write("descr=\"" + pict.Descriptor + "\" />");
+                    writer.Write("name=\"" + WriterHelper.XmlValidateString(pict.Name ?? "") + "\" ");
+                    writer.Write("descr=\"" + WriterHelper.XmlValidateString(pict.Descriptor ?? "") + "\" />");
 
                     writer.Write("<xdr:cNvGraphicFramePr><a:graphicFrameLocks /></xdr:cNvGraphicFramePr></xdr:nvGraphicFramePr>");
                     // Offset and extent stay at zero, and the frame's placement comes from the

@@ -442,14 +442,6 @@ namespace Docs.Excel
         /// <param name="relationshipData">リレーションシップデータ</param>
         private void ReadRelationship(PackagePart part, byte[] relationshipData)
         {
-            // These values are declared outside the loop, so a Relationship element missing an
-            // attribute, TargetMode included, takes the value from the previous element.
-            string id = string.Empty;
-            string relType = string.Empty;
-            string target = string.Empty;
-            TargetMode targetMode = TargetMode.Internal;
-            
-
             XmlDocument xmlDocument = new XmlDocument();
             xmlDocument.XmlResolver = null;
             xmlDocument.Load(new MemoryStream(relationshipData));
@@ -457,6 +449,12 @@ namespace Docs.Excel
 
             foreach (XmlNode relation in relationshipNode.ChildNodes)
             {
+                // Each Relationship element starts from the defaults, so one without TargetMode
+                // is Internal whatever the element before it said.
+                string id = string.Empty;
+                string relType = string.Empty;
+                string target = string.Empty;
+                TargetMode targetMode = TargetMode.Internal;
                 foreach (XmlAttribute attr in relation.Attributes) {
                     if (attr.Name == "Id")
                     {
