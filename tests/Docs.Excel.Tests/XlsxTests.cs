@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace Docs.Excel.Tests
@@ -11,6 +13,35 @@ namespace Docs.Excel.Tests
         private static string TempFile(string extension)
         {
             return Path.Combine(Path.GetTempPath(), "xlsx-" + Guid.NewGuid().ToString("N") + extension);
+        }
+
+        /// <summary>
+        /// The package with the text <paramref name="from"/> of one entry replaced by <paramref name="to"/>.
+        /// </summary>
+        private static MemoryStream Edit(byte[] xlsx, string entryName, string from, string to)
+        {
+            MemoryStream result = new MemoryStream();
+            using (ZipInputStream input = new ZipInputStream(new MemoryStream(xlsx)))
+            using (ZipOutputStream output = new ZipOutputStream(result) { IsStreamOwner = false })
+            {
+                ZipEntry entry;
+                while ((entry = input.GetNextEntry()) != null)
+                {
+                    MemoryStream data = new MemoryStream();
+                    input.CopyTo(data);
+                    byte[] bytes = data.ToArray();
+                    if (entry.Name == entryName)
+                    {
+                        string text = Encoding.UTF8.GetString(bytes);
+                        Assert.Contains(from, text);
+                        bytes = Encoding.UTF8.GetBytes(text.Replace(from, to));
+                    }
+                    output.PutNextEntry(new ZipEntry(entry.Name));
+                    output.Write(bytes, 0, bytes.Length);
+                }
+            }
+            result.Position = 0;
+            return result;
         }
 
         /// <summary>
@@ -127,6 +158,42 @@ namespace Docs.Excel.Tests
             }
         }
 
+        [Fact]
+        public void PrintAreaOfSheetWithApostropheInItsName()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("Bob's");
+            ws.Cells[0, 0].Value = 1.0;
+            ws.ViewOptions.PrintArea.SetPrintArea(0, 0, 3, 2);
+            book.Options.IsCompressed = false;
+            byte[] written = book.WriteXLSX().ToArray();
+            Assert.Contains("'Bob''s'!$A$1:$C$4", Encoding.UTF8.GetString(written));
+
+            int top, left, bottom, right;
+            ExcelWorkbook.ReadXLSX(new MemoryStream(written)).Worksheets[0].ViewOptions.PrintArea.GetPrintArea(out top, out left, out bottom, out right);
+            Assert.Equal(new[] { 0, 0, 3, 2 }, new[] { top, left, bottom, right });
+        }
+
+        /// <summary>
+        /// A formula reading a name whose sheet has moved to another workbook cannot be written as
+        /// text: it is written as NA(), and its cached #N/A is marked as an error value.
+        /// </summary>
+        [Fact]
+        public void FormulaThatCannotBeWrittenIsAnError()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet data = book.Worksheets.Add("Data");
+            ExcelWorksheet prices = book.Worksheets.Add("Prices");
+            prices.Cells[0, 0].Value = 5.0;
+            prices.Cells[0, 0].DefinedName = "Price";
+            data.Cells[0, 0].Value = "=Price*2";
+            prices.MoveTo(new ExcelWorkbook());
+
+            book.Options.IsCompressed = false;
+            string written = Encoding.UTF8.GetString(book.WriteXLSX().ToArray());
+            Assert.Contains("t=\"e\" ><f>NA()</f><v>#N/A</v>", written);
+        }
+
         [Theory]
         [InlineData(true, 8)]
         [InlineData(false, 0)]
@@ -182,8 +249,10 @@ namespace Docs.Excel.Tests
             }
         }
 
-        [Fact]
-        public void PicturesRoundTrip()
+        /// <summary>
+        /// A workbook with a link in A1 and a picture at B3.
+        /// </summary>
+        private static ExcelWorkbook PictureBook()
         {
             string image = TempFile(".png");
             using (Bitmap bitmap = new Bitmap(40, 30))
@@ -195,25 +264,64 @@ namespace Docs.Excel.Tests
             ExcelWorkbook book = new ExcelWorkbook();
             ExcelWorksheet ws = book.Worksheets.Add("Pictures");
             ws.Cells[0, 0].Value = "with picture";
+            ws.Cells[0, 0].Hyperlink.Link = "http://example.com/";
             ws.Pictures.Add(image).SetPosition(2, 1);
+            return book;
+        }
 
-            ExcelWorksheet read = ExcelWorkbook.ReadXLSX(book.WriteXLSX()).Worksheets[0];
+        [Fact]
+        public void PicturesRoundTrip()
+        {
+            ExcelWorkbook book = PictureBook();
+            book.Worksheets[0].Pictures[0].Name = "Logo & <1>";
+            book.Worksheets[0].Pictures[0].Descriptor = "\"Blue\" box";
+            byte[] written = book.WriteXLSX().ToArray();
+
+            ExcelWorksheet read = ExcelWorkbook.ReadXLSX(new MemoryStream(written)).Worksheets[0];
             Assert.Equal(1, read.Pictures.Count);
             Assert.Equal(PictureType.Image, read.Pictures[0].PictureType);
             Assert.Equal(40, read.Pictures[0].Image.Width);
             Assert.Equal(2, read.Pictures[0].Anchor.From.Row);
             Assert.Equal(1, read.Pictures[0].Anchor.From.Column);
+            Assert.Equal("Logo & <1>", read.Pictures[0].Name);
+            Assert.Equal("\"Blue\" box", read.Pictures[0].Descriptor);
+
+            // The drawing's relationship follows the link's and, written without TargetMode, is
+            // read as internal.
+            Package package = new Package(new MemoryStream(written));
+            package.Extract();
+            var relationships = package.GetPart(new Uri("/xl/worksheets/sheet1.xml", UriKind.Relative)).GetRelationshipList();
+            Assert.Equal(2, relationships.Count);
+            Assert.Equal(TargetMode.External, relationships[0].TargetMode);
+            Assert.Equal(TargetMode.Internal, relationships[1].TargetMode);
+        }
+
+        /// <summary>
+        /// Attributes and elements the schema allows, which the library itself does not write: a
+        /// cell's metadata index, a font's condense flag, a picture's title.
+        /// </summary>
+        [Theory]
+        [InlineData("xl/worksheets/sheet1.xml", "<c r=\"A1\" ", "<c r=\"A1\" cm=\"1\" ")]
+        [InlineData("xl/styles.xml", "<font>", "<font><condense val=\"0\"/>")]
+        [InlineData("xl/drawings/drawing1.xml", "<xdr:cNvPr ", "<xdr:cNvPr title=\"Logo\" ")]
+        public void ReadXlsxWithOptionalMarkup(string entryName, string from, string to)
+        {
+            ExcelWorkbook book = ExcelWorkbook.ReadXLSX(Edit(PictureBook().WriteXLSX().ToArray(), entryName, from, to));
+            Assert.Equal("with picture", book.Worksheets[0].Cells[0, 0].Value);
+            Assert.Equal(1, book.Worksheets[0].Pictures.Count);
         }
 
         /// <summary>
         /// A chart read from a file is written back as it was, each sheet's chart in a part of its
-        /// own.
+        /// own, with its name.
         /// </summary>
         [Fact]
         public void ChartsOfTwoSheetsAreKept()
         {
             ExcelWorkbook book = ExcelWorkbook.ReadXLSX(Path.Combine("Data", "LibreOfficeCharts.xlsx"));
+            book.Worksheets[1].Pictures[0].Name = "Sales & <costs>";
             ExcelWorkbook again = ExcelWorkbook.ReadXLSX(book.WriteXLSX());
+            Assert.Equal("Sales & <costs>", again.Worksheets[1].Pictures[0].Name);
             for (int i = 0; i < 2; i++)
             {
                 ExcelPicture chart = again.Worksheets[i].Pictures[0];
@@ -309,6 +417,22 @@ namespace Docs.Excel.Tests
             Assert.Equal("Zweite", book.Worksheets[1].Name);
             Assert.Equal("Straße", book.Worksheets[1].Cells[0, 0].Value);
             Assert.Equal(84.0, Convert.ToDouble(book.Worksheets[1].Cells[1, 0].Value));
+        }
+
+        /// <summary>
+        /// Theme colours come from the workbook's own theme, opaque: openpyxl's default font set to
+        /// accent 6 (theme index 9), first with a green accent 6 and then with the theme as written.
+        /// </summary>
+        [Fact]
+        public void ThemeColoursAreReadFromTheWorkbook()
+        {
+            byte[] accent6 = Edit(File.ReadAllBytes(Path.Combine("Data", "OpenPyxl.xlsx")), "xl/styles.xml",
+                "<color theme=\"1\"/>", "<color theme=\"9\"/>").ToArray();
+            MemoryStream green = Edit(accent6, "xl/theme/theme1.xml", "val=\"F79646\"", "val=\"00B050\"");
+            Assert.Equal(Color.FromArgb(0x00, 0xB0, 0x50).ToArgb(),
+                ExcelWorkbook.ReadXLSX(green).Worksheets[0].Cells[2, 0].Style.Font.Color.ToArgb());
+            Assert.Equal(Color.FromArgb(0xF7, 0x96, 0x46).ToArgb(),
+                ExcelWorkbook.ReadXLSX(new MemoryStream(accent6)).Worksheets[0].Cells[2, 0].Style.Font.Color.ToArgb());
         }
 
         [Fact]
