@@ -258,7 +258,9 @@ namespace Docs.Excel
             do
             {
                 entryData = ReadEntryData(zis);
-                data.Add(entry.Name, entryData);
+                // A directory entry, such as "xl/" in a package zipped by hand, is no part.
+                if (!entry.IsDirectory)
+                    data.Add(entry.Name, entryData);
                 //次のエントリを取得
                 entry = zis.GetNextEntry();
             }

@@ -420,6 +420,28 @@ namespace Docs.Excel.Tests
         }
 
         /// <summary>
+        /// A package zipped again by hand holds directory entries such as "xl/", which are no parts.
+        /// </summary>
+        [Fact]
+        public void ReadXlsxWithDirectoryEntries()
+        {
+            MemoryStream zipped = new MemoryStream();
+            using (ZipInputStream input = new ZipInputStream(File.OpenRead(Path.Combine("Data", "OpenPyxl.xlsx"))))
+            using (ZipOutputStream output = new ZipOutputStream(zipped) { IsStreamOwner = false })
+            {
+                output.PutNextEntry(new ZipEntry("xl/"));
+                ZipEntry entry;
+                while ((entry = input.GetNextEntry()) != null)
+                {
+                    output.PutNextEntry(new ZipEntry(entry.Name));
+                    input.CopyTo(output);
+                }
+            }
+            zipped.Position = 0;
+            Assert.Equal("Name", ExcelWorkbook.ReadXLSX(zipped).Worksheets[0].Cells[0, 0].Value);
+        }
+
+        /// <summary>
         /// Theme colours come from the workbook's own theme, opaque: openpyxl's default font set to
         /// accent 6 (theme index 9), first with a green accent 6 and then with the theme as written.
         /// </summary>
