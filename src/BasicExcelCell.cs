@@ -983,6 +983,7 @@ namespace Docs.Excel
 			{
 				this._FormulaString = String.Empty;
 				Value = this._Value;
+				value = this._Value;
 			}
 			// A changed value is passed on: each cell that reads this one, directly or through
 			// other cells, is recalculated once, after the cells it reads.

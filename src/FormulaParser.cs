@@ -175,7 +175,7 @@ namespace Docs.Excel {
                     }
                    
                     RPN.Add (23);
-                    AddBytes (ref RPN, (short)Operand.Length);
+                    AddBytes (ref RPN, (short)Encoding.UTF8.GetByteCount (Operand));
                     
                     Encoding enc = Encoding.UTF8;
                     byte[] bytes = enc.GetBytes (Operand);
@@ -760,9 +760,7 @@ namespace Docs.Excel {
                             throw new FormulaException ("Formula expression contains unrecognized codes.");
                         }
                         Formula += '"';
-                        for (int j = 0; j < NumOfChars; j++) {
-                            Formula = Formula + (char)InfRPN [i + 3 + j];
-                        }
+                        Formula += Encoding.UTF8.GetString (InfRPN, i + 3, NumOfChars);
                         Formula += '"';
                         i = i + NumOfChars + 2;
                         break;
@@ -1105,6 +1103,9 @@ namespace Docs.Excel {
 						break;
                     case 0x1F://tNum Double type.
                         i = i + SetOperandInStack (list, i, 9, stack);
+						break;
+                    case 0x1D://tBool.
+                        i = i + SetOperandInStack (list, i, 2, stack);
 						break;
                     
                     #region FunctionID
@@ -1621,14 +1622,14 @@ namespace Docs.Excel {
 								int NameNumber = 0;
 								for (int r = DefinedName.topLeft.RowIndex; r <= DefinedName.bottomRight.RowIndex; r++) {
 									for (int col = DefinedName.topLeft.ColumnIndex; col <= DefinedName.bottomRight.ColumnIndex; col++) {
-										_2DRefName [NameNumber] = Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[r, col].Value;
+										_2DRefName [NameNumber] = Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[r, col].Value ?? string.Empty;
 										NameNumber++;
 									}
 								}
 								ResultStack.Push ((object)_2DRefName);
 							}
 							else {
-								ResultStack.Push (Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[DefinedName.topLeft.RowIndex, DefinedName.topLeft.ColumnIndex].Value);
+								ResultStack.Push (Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[DefinedName.topLeft.RowIndex, DefinedName.topLeft.ColumnIndex].Value ?? string.Empty);
 							}
 							
 							i = i + 4;
@@ -2108,6 +2109,36 @@ namespace Docs.Excel {
 
                     j = j + 4;
                 }
+                // Every other token is stepped over with its payload, so a constant or an index
+                // whose byte equals a tRefN id is not rewritten.
+                else if (NewRPN [j] == 0x17) {
+                    j = j + BitConverter.ToInt16 (NewRPN, j + 1) + 2;
+                }
+                else if (NewRPN [j] == 0x1C || NewRPN [j] == 0x1D) {
+                    j = j + 1;
+                }
+                else if (NewRPN [j] == 0x1E || NewRPN [j] == 0x21 || NewRPN [j] == 0x41 || NewRPN [j] == 0x61) {
+                    j = j + 2;
+                }
+                else if (NewRPN [j] == 0x19 || NewRPN [j] == 0x22 || NewRPN [j] == 0x42 || NewRPN [j] == 0x62) {
+                    j = j + 3;
+                }
+                else if (NewRPN [j] == 0x23 || NewRPN [j] == 0x43 || NewRPN [j] == 0x63 ||
+                    NewRPN [j] == 0x24 || NewRPN [j] == 0x44 || NewRPN [j] == 0x64 ||
+                    NewRPN [j] == 0x2A || NewRPN [j] == 0x4A || NewRPN [j] == 0x6A) {
+                    j = j + 4;//tName, tRef, tRefErr.
+                }
+                else if (NewRPN [j] == 0x3A || NewRPN [j] == 0x5A || NewRPN [j] == 0x7A) {
+                    j = j + 6;//tRef3d.
+                }
+                else if (NewRPN [j] == 0x1F || NewRPN [j] == 0x25 || NewRPN [j] == 0x45 || NewRPN [j] == 0x65 ||
+                    NewRPN [j] == 0x2B || NewRPN [j] == 0x4B || NewRPN [j] == 0x6B ||
+                    NewRPN [j] == 0x2D || NewRPN [j] == 0x4D || NewRPN [j] == 0x6D) {
+                    j = j + 8;//tNum, tArea, tAreaErr, tAreaN.
+                }
+                else if (NewRPN [j] == 0x3B || NewRPN [j] == 0x5B || NewRPN [j] == 0x7B) {
+                    j = j + 10;//tArea3d.
+                }
             }
             return NewRPN;
         } 
@@ -2208,7 +2239,12 @@ namespace Docs.Excel {
 						i = i + 3;
 						break;
 					#endregion
-					#region Skip 6, 8, 10
+					#region Skip 4, 6, 8, 10
+					case 0x23://tName.
+					case 0x43://tName.
+					case 0x63://tName.
+						i = i + 4;
+						break;
 					case 0x3A://tRef3d.
 					case 0x5A://tRef3d.
 					case 0x7A://tRef3d.

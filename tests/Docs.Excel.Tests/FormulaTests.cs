@@ -91,6 +91,7 @@ namespace Docs.Excel.Tests
         [InlineData("=\"a\"&\"b\"&A1", "ab2")]
         [InlineData("=IF(A1>A2;\"big\";\"small\")", "small")]
         [InlineData("=IF(A1<A2;\"yes\")", "yes")]
+        [InlineData("=\"é\"&A1", "é2")]
         [InlineData("=CONCATENATE(\"x\";LEFT(\"abc\";2))", "xab")]
         [InlineData("=LEFT(\"abc\";A1)", "ab")]
         [InlineData("=1/0", "#DIV/0!")]
@@ -269,6 +270,61 @@ namespace Docs.Excel.Tests
             data.Cells[1, 0].Value = 5.0;
             Assert.Equal(6.0, ws.Cells[0, 0].Value);
             Assert.Equal(6.0, RoundTrip(book).Worksheets[1].Cells[0, 0].Value);
+        }
+
+        [Fact]
+        public void NamesOfEmptyCellsReadAsBlank()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            ws.Cells["B1"].DefinedName = "Rate";
+            ws.Cells["A3:A4"].DefinedName = "Some";   // A3 is blank
+            ws.Cells[0, 2].Value = "=Rate*2";
+            ws.Cells[1, 2].Value = "=AND(Some)";
+            Assert.Equal(0.0, ws.Cells[0, 2].Value);
+            Assert.Equal("true", ws.Cells[1, 2].Value.ToString().ToLower());
+        }
+
+        [Fact]
+        public void FormulaThatCannotBeCalculatedKeepsTheCellValue()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            ws.Cells[0, 2].Value = "=SUM('Sheet1'!A:A)";   // a whole column of another sheet
+            Assert.Equal(string.Empty, ws.Cells[0, 2].Value);
+            Assert.Equal(string.Empty, ws.Cells[0, 2].FormulaString);
+        }
+
+        [Fact]
+        public void FormulaTextIsRebuiltFromItsTokens()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            string formula = "IF(A1=TRUE;\"é\";\"b\")&\"c\"";
+            Assert.Equal(formula, FormulaParser.RPNToString(FormulaParser.StringToRPN(formula, ws), book));
+        }
+
+        [Fact]
+        public void SharedFormulaOfAnXlsKeepsItsNumbers()
+        {
+            // B1:B4 hold the shared formula =A1+44, and 44 is the byte of a relative reference token.
+            ExcelWorkbook book = ExcelWorkbook.ReadXLS(Path.Combine("Data", "LibreOfficeSharedFormula.xls"));
+            ExcelWorksheet ws = book.Worksheets[0];
+            Assert.Equal("=A3+44", ws.Cells[2, 1].FormulaString);
+            ws.Cells[2, 0].Value = 10.0;
+            Assert.Equal(54.0, ws.Cells[2, 1].Value);
+        }
+
+        [Fact]
+        public void NameInAFormulaSurvivesAnInsert()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("N");
+            for (int i = 0; i < 36; i++)
+                ws.Cells[i, 3].DefinedName = "N" + i;   // the 36th name has the index 0x24, a reference token
+            ws.Cells[0, 0].Value = "=N35+A3";
+            ws.Rows.Insert(1);
+            Assert.Equal("=N35+A4", ws.Cells[0, 0].FormulaString);
         }
 
         [Fact]
