@@ -403,6 +403,9 @@ namespace Docs.Excel
 		public override object Calculate(object[] Values)
 		{
 			string s = Values[0].ToString();
+			// A number is false when it is zero.
+			if (Functions.IsDouble(Values[0]))
+				return Convert.ToDouble(Values[0]) == 0;
 			return !Convert.ToBoolean(s);
 		}
 	}
@@ -534,9 +537,10 @@ namespace Docs.Excel
 		{
 			foreach(object obj in Values)
 			{
-				// Only the exact texts "true" and "TRUE" count as true. Any other value, including
-				// numbers, is skipped.
-				if ((obj.ToString() == "true") || (obj.ToString() == "TRUE"))
+				// The texts "true" and "TRUE" and any number other than zero count as true. Any
+				// other value is skipped.
+				if ((obj.ToString() == "true") || (obj.ToString() == "TRUE") ||
+					(Functions.IsDouble(obj) && Convert.ToDouble(obj) != 0))
 					return true;
 			}
 			return false;
@@ -662,19 +666,18 @@ namespace Docs.Excel
 			this._ParamClass[0] = 'V';
 		}
 		/// <summary>
-		/// Capitalizes the first letter of a text value and lowers the rest.
+		/// Capitalizes the first letter of each word of a text value and lowers the rest.
 		/// </summary>
 		public override object Calculate(object[] Values)
 		{
 			string s = Convert.ToString(Values[0]);
-			// Only the first character of the whole text is capitalised, not each word. An empty
-			// string makes Substring throw.
-			s = s.ToLower();
-			string c = s.Substring(0, 1);
-			c = c.ToUpper();
-			s = s.Remove(0, 1);
-			string rs = c + s;
-			return rs;
+			// Each letter that follows a character other than a letter is capitalised, so
+			// "hello world" gives "Hello World"; an empty text stays empty.
+			char[] rs = s.ToLower().ToCharArray();
+			for (int i = 0; i < rs.Length; i++)
+				if (i == 0 || !char.IsLetter(rs[i - 1]))
+					rs[i] = char.ToUpper(rs[i]);
+			return new string(rs);
 		}
 	}
 	/// <summary>
@@ -778,14 +781,13 @@ namespace Docs.Excel
 			int CountSymbols = Convert.ToInt32(Values[1]);
 			string NewText = Convert.ToString(Values[0]);
 			// The one-based start is checked before being made zero-based, so 1 is the lowest
-			// accepted value.
+			// accepted value; a start past the end appends the new text.
 			if ((StartPos < 1) | (CountSymbols < 0))
 				throw new Exception("Incorrect value.");
-			StartPos--;
-			// Remove throws ArgumentOutOfRangeException when start plus count runs past the end of
-			// the text. For "abcdef" with start 2, count 3 and new text "X", removal gives "aef"
-			// and insertion gives "aXef".
-			OldText = OldText.Remove(StartPos, CountSymbols);
+			StartPos = Math.Min(StartPos - 1, OldText.Length);
+			// A count past the end of the text removes up to the end. For "abcdef" with start 2,
+			// count 3 and new text "X", removal gives "aef" and insertion gives "aXef".
+			OldText = OldText.Remove(StartPos, Math.Min(CountSymbols, OldText.Length - StartPos));
 			OldText = OldText.Insert(StartPos, NewText);
 			return OldText;
 		}

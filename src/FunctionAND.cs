@@ -21,9 +21,10 @@ namespace Docs.Excel
         {
             foreach (object val in Values)
             {
-                // Only the exact strings "false" or "FALSE" make the result false, so an empty
-                // list gives true; a null value makes ToString throw.
-                if ( (val.ToString() == "false") || (val.ToString()=="FALSE") )
+                // The strings "false" or "FALSE" and the number zero make the result false, so an
+                // empty list gives true; a null value makes ToString throw.
+                if ( (val.ToString() == "false") || (val.ToString()=="FALSE") ||
+                    (Functions.IsDouble(val) && System.Convert.ToDouble(val) == 0) )
                 {
                    return false;
                 }

@@ -28,14 +28,15 @@ namespace Docs.Excel
         }
         /// <summary>
         /// Rounds value1 up to a multiple of value2 when the quotient has a fraction: 7 and 3 give
-        /// 9, -7 and 3 give -3.
+        /// 9, -7 and 3 give -6, -7 and -3 give -9.
         /// </summary>
         public object Calculate(double value1, double value2)
         {
             // A zero value2 makes the result NaN.
             double valueAfter = value1 / value2;
             double valueIntegerPart = Math.Truncate(valueAfter);
-            if (valueAfter-valueIntegerPart!=0)
+            // Truncation already rounds a negative quotient up; a positive one goes one further.
+            if (valueAfter-valueIntegerPart>0)
             {
                 valueIntegerPart++;
             }

@@ -45,10 +45,9 @@ namespace Docs.Excel
 			}
             ci = System.Globalization.CultureInfo.CurrentCulture;
             double result=Convert.ToDouble((new FunctionROUND(locationId).Calculate(value, numberOfDigits)), ci);
-            resultString = Convert.ToString(result, ci);
-            // The current culture's currency symbol is appended after the number, which is
-            // formatted with that culture's decimal separator.
-            resultString += ci.NumberFormat.CurrencySymbol;
+            // The number is written in the current culture's currency format, with its symbol,
+            // group separator and the digit count's decimals (none for a negative count).
+            resultString = result.ToString("C" + Math.Max(Convert.ToInt32(numberOfDigits), 0), ci);
 			return resultString;
         }
     }

@@ -57,13 +57,13 @@ namespace Docs.Excel
             value = Convert.ToDouble(new FunctionROUND(locationId).Calculate(Convert.ToDouble(value), Convert.ToDouble(numberOfDecimals)),ci);
             if(!noCommas)
             {
-                // The custom pattern prints a literal space in the integer part and at most three
-                // decimals, using the current culture's separator, not en-US.
-                resultString = value.ToString("# ###.###");
+                // Thousands are grouped with commas, and exactly numberOfDecimals decimals are
+                // shown (none for a negative count), in en-US form: 1234.567 with 2 gives 1,234.57.
+                resultString = value.ToString("N" + Math.Max(numberOfDecimals, 0), ci);
             }
             else
             {
-                resultString = value.ToString();
+                resultString = value.ToString("F" + Math.Max(numberOfDecimals, 0), ci);
             }
             return resultString;
         }

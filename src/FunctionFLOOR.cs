@@ -22,10 +22,11 @@ namespace Docs.Excel
         public override object Calculate(object[] Values)
         {
             double[] theValues=Functions.ObjectToDouble(Values);
-            // theValues[1] is the number and theValues[0] the significance; the quotient truncates
-            // toward zero, so 7 and 3 give 6, -7 and 3 give -6, and zero significance gives NaN.
+            // theValues[1] is the number and theValues[0] the significance; the quotient is rounded
+            // down, so 7 and 3 give 6, -7 and 3 give -9, -7 and -3 give -6, and zero significance
+            // gives NaN.
             double valueAfter = theValues[1] / theValues[0];
-            double valueIntegerPart = Math.Truncate(valueAfter);
+            double valueIntegerPart = Math.Floor(valueAfter);
             double result = valueIntegerPart * theValues[0];
             return result;
             

@@ -24,15 +24,17 @@ namespace Docs.Excel
             // the false value.
             if(values.Length==3)
             {
-                if (Convert.ToString(values[2]) == "true")
+                if (Convert.ToString(values[2]) == "true" ||
+                    (Functions.IsDouble(values[2]) && Convert.ToDouble(values[2]) != 0))
                 {
                     return values[1];
                 }
                 return values[0];
             }
-            // With two arguments a false condition gives false; only the exact string "true"
-            // selects the value.
-            if (Convert.ToString(values[1]) == "true")
+            // With two arguments a false condition gives false; the string "true" or a number
+            // other than zero selects the value.
+            if (Convert.ToString(values[1]) == "true" ||
+                (Functions.IsDouble(values[1]) && Convert.ToDouble(values[1]) != 0))
             {
                 return values[0];
             }

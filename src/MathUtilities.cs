@@ -17,8 +17,9 @@ namespace Docs.Excel
 				throw new ArgumentException("Precision out of range [0,9]", "decimal_places");
 
 			int pwr = powers[decimal_places];
-			// Adds 0.5 and truncates: round(1.25, 1) gives 12.5 + 0.5 = 13, then 1.3.
-			int val = (int)(number * pwr + 0.5);
+			// Adds 0.5 and rounds down: round(1.25, 1) gives 12.5 + 0.5 = 13, then 1.3, and
+			// round(-1.26, 1) gives -12.6 + 0.5 = -12.1, down to -13, then -1.3.
+			double val = Math.Floor(number * pwr + 0.5);
 			return (double)val / (double)pwr;
 			}
 

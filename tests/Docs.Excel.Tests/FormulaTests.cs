@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Xunit;
 using static Docs.Excel.Tests.Workbooks;
@@ -82,6 +83,9 @@ namespace Docs.Excel.Tests
         [InlineData("=NOT(A1>A2)", true)]
         [InlineData("=AND(A1<A2;A2>A1)", true)]
         [InlineData("=OR(A1>A2;FALSE())", false)]
+        [InlineData("=AND(A1;0)", false)]          // a number is false only when it is zero
+        [InlineData("=OR(0;A1)", true)]
+        [InlineData("=NOT(0)", true)]
         public void ComparisonsAndLogicalValues(string formula, bool expected)
         {
             Assert.Equal(expected.ToString().ToLower(), Calc(formula).ToString().ToLower());
@@ -91,7 +95,12 @@ namespace Docs.Excel.Tests
         [InlineData("=\"a\"&\"b\"&A1", "ab2")]
         [InlineData("=IF(A1>A2;\"big\";\"small\")", "small")]
         [InlineData("=IF(A1<A2;\"yes\")", "yes")]
+        [InlineData("=IF(A1;\"yes\";\"no\")", "yes")]
         [InlineData("=\"é\"&A1", "é2")]
+        [InlineData("=REPLACE(\"abc\";2;5;\"X\")", "aX")]
+        [InlineData("=PROPER(\"hello wORLD\")", "Hello World")]
+        [InlineData("=PROPER(A3)", "")]
+        [InlineData("=FIXED(1234.5;2)", "1,234.50")]
         [InlineData("=CONCATENATE(\"x\";LEFT(\"abc\";2))", "xab")]
         [InlineData("=LEFT(\"abc\";A1)", "ab")]
         [InlineData("=1/0", "#DIV/0!")]
@@ -161,6 +170,8 @@ namespace Docs.Excel.Tests
         [InlineData("=ROUND(1234.5;-2)", 1200.0)]
         [InlineData("=ROUNDUP(-2.345;1)", -2.4)]
         [InlineData("=ODD(-1.5)", -3.0)]
+        [InlineData("=CEILING(-7;3)", -6.0)]
+        [InlineData("=FLOOR(-7;3)", -9.0)]
         [InlineData("=COMBIN(5;2)", 10.0)]
         [InlineData("=SLN(1000;100;5)", 180.0)]
         [InlineData("=DATE(2020;2;29)", 43890.0)]
@@ -171,6 +182,28 @@ namespace Docs.Excel.Tests
         {
             // Whole results are exact, others to 10 decimals.
             Assert.Equal(expected, Convert.ToDouble(Calc(formula)), expected == Math.Floor(expected) ? 15 : 10);
+        }
+
+        [Fact]
+        public void DollarUsesTheCurrencyFormatOfTheCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                Assert.Equal("$1,234.50", Calc("=DOLLAR(1234.5)"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void MathRoundingOfNegativeAndLargeValues()
+        {
+            Assert.Equal(-1.235, MathUtilities.round(-1.2346, 3));
+            Assert.Equal(3000000000.5, MathUtilities.round(3000000000.5, 1));
         }
 
         [Fact]
