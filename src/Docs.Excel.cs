@@ -946,10 +946,13 @@ namespace Docs.Excel
 			}
 			if (sign > 0)
 			{
-				// Math.Round accepts only 0 to 15 decimals and throws above that. Convert.ToInt32
-				// rounds a fractional digit count to the nearest integer, with ties going to even.
-				number = Math.Round(
-					value1, Convert.ToInt32(value2), MidpointRounding.AwayFromZero);
+				// The scaled value and the result are taken to 15 significant digits, as a
+				// spreadsheet holds them, so 1.005 with 2 digits, scaled to 100.49999999999999,
+				// rounds as 100.5 to 101 and gives 1.01. Convert.ToInt32 rounds a fractional digit
+				// count to the nearest integer, with ties going to even.
+				double scale = Math.Pow(10, Convert.ToInt32(value2));
+				number = Convert.ToDouble((Math.Round(Convert.ToDouble((value1 * scale).ToString("G15")),
+					MidpointRounding.AwayFromZero) / scale).ToString("G15"));
 			}
 			return number;
 		}
@@ -1008,10 +1011,12 @@ namespace Docs.Excel
 					factor*=10;
 			}
 			// For 3.789 with 2 digits, 378.9 truncates to 378, giving 3.78. For -1234 with -2,
-			// -12.34 truncates to -12, giving -1200.
-			double s1 = dblValues[1] * factor;
+			// -12.34 truncates to -12, giving -1200. The scaled value and the result are taken to
+			// 15 significant digits, as a spreadsheet holds them, so 0.29 * 100, which is
+			// 28.999999999999996, truncates as 29.
+			double s1 = Convert.ToDouble((dblValues[1] * factor).ToString("G15"));
 			double s2 = Math.Truncate(s1);
-			number = s2 / factor;
+			number = Convert.ToDouble((s2 / factor).ToString("G15"));
 			return number;
 		}
 	}
@@ -1068,13 +1073,14 @@ namespace Docs.Excel
 					factor*=10;
 			}
 			// Any leftover fraction after truncation moves the scaled value one away from zero.
-			// For 3.21 with 1 digit, 32.1 becomes 33, giving about 3.3. With zero digits, 2.1
-			// gives 3 and -2.1 gives -3.
-			double s1 = dblValues[1] / factor;
+			// For 3.21 with 1 digit, 32.1 becomes 33, giving 3.3. With zero digits, 2.1
+			// gives 3 and -2.1 gives -3. The scaled value and the result are taken to 15
+			// significant digits, as in ROUNDDOWN, so 3.3 is not 3.3000000000000003.
+			double s1 = Convert.ToDouble((dblValues[1] / factor).ToString("G15"));
 			double s2 = Math.Truncate(s1);
 			if (s1 - s2 != 0)
 				s2 += Math.Sign(s1);
-			number = s2 * factor;
+			number = Convert.ToDouble((s2 * factor).ToString("G15"));
 			return number;
 		}
 	}

@@ -168,7 +168,10 @@ namespace Docs.Excel.Tests
         [InlineData("=MOD(7;-3)", -2.0)]
         [InlineData("=ROUND(-2.5;0)", -3.0)]
         [InlineData("=ROUND(1234.5;-2)", 1200.0)]
+        [InlineData("=ROUND(1.005;2)", 1.01)]        // 1.005 * 100 is 100.49999999999999
         [InlineData("=ROUNDUP(-2.345;1)", -2.4)]
+        [InlineData("=ROUNDDOWN(0.29;2)", 0.29)]
+        [InlineData("=ROUNDDOWN(-1234;-2)", -1200.0)]
         [InlineData("=ODD(-1.5)", -3.0)]
         [InlineData("=CEILING(-7;3)", -6.0)]
         [InlineData("=FLOOR(-7;3)", -9.0)]
