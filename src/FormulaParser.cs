@@ -174,10 +174,20 @@ namespace Docs.Excel {
                         }
                     }
                    
+                    // tStr as BIFF8 holds it: the character count, then 0 for one byte a character
+                    // (Latin-1) or 1 for two (UTF-16), then the characters; at most 255 of them.
+                    if (Operand.Length > 255) {
+                        throw new FormulaException ("Error in the formula string. Text longer than 255 characters.");
+                    }
+                    bool Wide = false;
+                    foreach (char c in Operand) {
+                        if (c > 0xFF) Wide = true;
+                    }
                     RPN.Add (23);
-                    AddBytes (ref RPN, (short)Encoding.UTF8.GetByteCount (Operand));
+                    RPN.Add ((byte)Operand.Length);
+                    RPN.Add ((byte)(Wide ? 1 : 0));
                     
-                    Encoding enc = Encoding.UTF8;
+                    Encoding enc = Wide ? Encoding.Unicode : Encoding.GetEncoding (28591);
                     byte[] bytes = enc.GetBytes (Operand);
                     for (int j = 0; j < bytes.Length; j++) {
                         RPN.Add (bytes [j]);
@@ -636,7 +646,7 @@ namespace Docs.Excel {
                 
                 switch (BufRPN[j]) {
                     case 0x17://tStr.
-                        j = j +  BitConverter.ToInt16 (BufRPN.GetRange (j + 1, 2).ToArray (), 0) + 2;
+                        j = j + (BufRPN [j + 1] << (BufRPN [j + 2] & 1)) + 2;
                         break;
                     case 0x19://tAttr.
                     case 0x22:
@@ -755,12 +765,12 @@ namespace Docs.Excel {
                         Formula = Formula + ')';
                         break;
                     case 0x17:
-                        Int16 NumOfChars = BitConverter.ToInt16 (InfRPN, i + 1);
+                        Int16 NumOfChars = (Int16)(InfRPN [i + 1] << (InfRPN [i + 2] & 1));
                         if (NumOfChars < 0 || i + 3 + NumOfChars > InfRPN.Length) {
                             throw new FormulaException ("Formula expression contains unrecognized codes.");
                         }
                         Formula += '"';
-                        Formula += Encoding.UTF8.GetString (InfRPN, i + 3, NumOfChars);
+                        Formula += ((InfRPN [i + 2] & 1) == 0 ? Encoding.GetEncoding (28591) : Encoding.Unicode).GetString (InfRPN, i + 3, NumOfChars);
                         Formula += '"';
                         i = i + NumOfChars + 2;
                         break;
@@ -1085,7 +1095,7 @@ namespace Docs.Excel {
 
                     #region TextOperand
                     case 0x17://tStr, ConstantString.
-                        int CountByteOfString = BitConverter.ToInt16 (list.ToArray (), i + 1);
+                        int CountByteOfString = list [i + 1] << (list [i + 2] & 1);
                         i = i + 
                         SetOperandInStack (list, i, CountByteOfString + 3, stack);
                         break;
@@ -1481,8 +1491,8 @@ namespace Docs.Excel {
 						#region TextOperand
 						case 0x17://tStr, ConstantString.
 							
-							Int16 NumOfChars = BitConverter.ToInt16 (RPN, i + 1);							
-							Encoding enc = Encoding.UTF8;
+							Int16 NumOfChars = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
+							Encoding enc = (RPN [i + 2] & 1) == 0 ? Encoding.GetEncoding (28591) : Encoding.Unicode;
 							if (NumOfChars < 0 || i + 3 + NumOfChars > RPN.Length) {
 								throw new FormulaException ("Formula expression contains unrecognized codes.");
 							}
@@ -1911,7 +1921,7 @@ namespace Docs.Excel {
                     #region Skip cases
                     #region 1
                     case 0x17://tStr.
-                        Int16 u = BitConverter.ToInt16 (RPN, i + 1);
+                        Int16 u = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
                         i = i + u + 2;
                         break;
                     case 0x19://tAttr.												
@@ -2112,7 +2122,7 @@ namespace Docs.Excel {
                 // Every other token is stepped over with its payload, so a constant or an index
                 // whose byte equals a tRefN id is not rewritten.
                 else if (NewRPN [j] == 0x17) {
-                    j = j + BitConverter.ToInt16 (NewRPN, j + 1) + 2;
+                    j = j + (NewRPN [j + 1] << (NewRPN [j + 2] & 1)) + 2;
                 }
                 else if (NewRPN [j] == 0x1C || NewRPN [j] == 0x1D) {
                     j = j + 1;
@@ -2261,7 +2271,7 @@ namespace Docs.Excel {
 					#endregion
 					#region tStr
 					case 0x17:
-						short l = BitConverter.ToInt16 (RPN, i + 1);
+						short l = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
 						i = i + l + 2;
 						break;
 					#endregion
@@ -2276,7 +2286,7 @@ namespace Docs.Excel {
             for(int i = 0; i< OriginalRPN.Length;i++){
                 byte ID = OriginalRPN[i];
                 if(ID == 0x17){
-                    i = i + BitConverter.ToInt16(OriginalRPN, i + 1) + 2;
+                    i = i + (OriginalRPN [i + 1] << (OriginalRPN [i + 2] & 1)) + 2;
                 }
                 else if(ID == 0x19 || ID == 0x22 || ID == 0x42 || ID == 0x62){
                     i = i+3;
@@ -2394,7 +2404,7 @@ namespace Docs.Excel {
 
                     #region tStr
                     case 0x17://tStr.
-						Int16 k = BitConverter.ToInt16 (RPN, i + 1);
+						Int16 k = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
 						i = i + k +2;						 
 						break;
 					#endregion
@@ -2417,7 +2427,7 @@ namespace Docs.Excel {
                     #region Skip cases
                     #region tStr
                     case 0x17://tStr.
-                        short l = BitConverter.ToInt16 (RPN, i + 1);
+                        short l = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
                         i = i + l + 2;
                         break;
                     #endregion
@@ -2777,7 +2787,7 @@ namespace Docs.Excel {
 				switch (RPN[i]) {
 					#region tStr
 					case 0x17:
-						Int16 l = BitConverter.ToInt16 (RPN, i + 1);
+						Int16 l = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
 						i = i + l + 2;
 						break;
 					#endregion

@@ -336,19 +336,24 @@ namespace Docs.Excel.Tests
         {
             ExcelWorkbook book;
             ExcelWorksheet ws = NewSheet(out book);
-            string formula = "IF(A1=TRUE;\"é\";\"b\")&\"c\"";
+            string formula = "IF(A1=TRUE;\"é\";\"€\")&\"c\"";
             Assert.Equal(formula, FormulaParser.RPNToString(FormulaParser.StringToRPN(formula, ws), book));
         }
 
         [Fact]
-        public void SharedFormulaOfAnXlsKeepsItsNumbers()
+        public void FormulasOfAnXlsKeepTheirConstants()
         {
             // B1:B4 hold the shared formula =A1+44, and 44 is the byte of a relative reference token.
-            ExcelWorkbook book = ExcelWorkbook.ReadXLS(Path.Combine("Data", "LibreOfficeSharedFormula.xls"));
+            ExcelWorkbook book = ExcelWorkbook.ReadXLS(Path.Combine("Data", "LibreOfficeFormulas.xls"));
             ExcelWorksheet ws = book.Worksheets[0];
             Assert.Equal("=A3+44", ws.Cells[2, 1].FormulaString);
             ws.Cells[2, 0].Value = 10.0;
             Assert.Equal(54.0, ws.Cells[2, 1].Value);
+            // Text of one byte (Latin-1) and of two bytes (UTF-16) a character.
+            Assert.Equal("=\"Café \"&A1", ws.Cells[0, 2].FormulaString);
+            Assert.Equal("€ 2", ws.Cells[1, 2].Value);
+            // The tokens are written to an XLS as they are, so they take BIFF8's form too.
+            Assert.Equal(new byte[] { 0x17, 1, 0, 0xE9 }, FormulaParser.StringToRPN("\"é\"", ws));
         }
 
         [Fact]
