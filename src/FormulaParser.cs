@@ -1927,6 +1927,10 @@ namespace Docs.Excel {
                     case 0x19://tAttr.												
 							i = i + 3;
 							break;
+                    case 0x1C://tErr.
+                    case 0x1D://tBool.
+                        i = i + 1;
+						break;
                     case 0x1E://tInt.
                         i = i + 2;
 						break;
@@ -2288,13 +2292,16 @@ namespace Docs.Excel {
                 if(ID == 0x17){
                     i = i + (OriginalRPN [i + 1] << (OriginalRPN [i + 2] & 1)) + 2;
                 }
+                else if(ID == 0x1C || ID == 0x1D){
+                    i = i + 1;
+                }
                 else if(ID == 0x19 || ID == 0x22 || ID == 0x42 || ID == 0x62){
                     i = i+3;
                 }
                 else if (ID == 0x1E || ID == 0x21 || ID == 0x41 || ID == 0x61) {
                     i = i + 2;
                 }
-                else if (ID == 0x24 || ID == 0x44 || ID == 0x64) {
+                else if (ID == 0x23 || ID == 0x43 || ID == 0x63 || ID == 0x24 || ID == 0x44 || ID == 0x64) {
                     i = i + 4;
                 }
                 else if (ID == 0x1F || ID == 0x25 || ID == 0x65 || ID == 0x45) {
@@ -2455,6 +2462,9 @@ namespace Docs.Excel {
                     #endregion
                     #endregion 
                     #region TRefA
+                    case 0x23://tName.
+                    case 0x43://tName.
+                    case 0x63://tName.
                     case 0x24://tRef.
                     case 0x44://tRef.
                     case 0x64://tRef.

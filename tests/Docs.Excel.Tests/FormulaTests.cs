@@ -361,11 +361,14 @@ namespace Docs.Excel.Tests
         {
             ExcelWorkbook book = new ExcelWorkbook();
             ExcelWorksheet ws = book.Worksheets.Add("N");
-            for (int i = 0; i < 36; i++)
-                ws.Cells[i, 3].DefinedName = "N" + i;   // the 36th name has the index 0x24, a reference token
+            for (int i = 0; i < 45; i++)
+                ws.Cells[i, 3].DefinedName = "N" + i;   // names 36 and 45 have the indexes 0x24 and 0x2D, token ids
             ws.Cells[0, 0].Value = "=N35+A3";
             ws.Rows.Insert(1);
             Assert.Equal("=N35+A4", ws.Cells[0, 0].FormulaString);
+            // Reading an XLS rewrites the relative areas of its formulas.
+            ws.Cells[0, 1].Value = "=N44+A3";
+            Assert.Equal("=N44+A3", RoundTrip(book).Worksheets[0].Cells[0, 1].FormulaString);
         }
 
         [Fact]
