@@ -32,15 +32,17 @@ namespace Docs.Excel
         /// </summary>
         public object Calculate(double value1, double value2)
         {
-            // A zero value2 makes the result NaN.
-            double valueAfter = value1 / value2;
+            // A zero value2 makes the result NaN. The quotient and the result are taken to 15
+            // significant digits, as a spreadsheet holds them, so 1.1 and 0.1 give 11, not
+            // 11.000000000000002.
+            double valueAfter = Convert.ToDouble((value1 / value2).ToString("G15"));
             double valueIntegerPart = Math.Truncate(valueAfter);
             // Truncation already rounds a negative quotient up; a positive one goes one further.
             if (valueAfter-valueIntegerPart>0)
             {
                 valueIntegerPart++;
             }
-            double Result = valueIntegerPart*value2;
+            double Result = Convert.ToDouble((valueIntegerPart*value2).ToString("G15"));
             return Result;
             
         }

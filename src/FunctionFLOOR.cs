@@ -24,10 +24,11 @@ namespace Docs.Excel
             double[] theValues=Functions.ObjectToDouble(Values);
             // theValues[1] is the number and theValues[0] the significance; the quotient is rounded
             // down, so 7 and 3 give 6, -7 and 3 give -9, -7 and -3 give -6, and zero significance
-            // gives NaN.
-            double valueAfter = theValues[1] / theValues[0];
+            // gives NaN. The quotient and the result are taken to 15 significant digits, as a
+            // spreadsheet holds them, so 0.3 and 0.1 give 3, not 2.9999999999999996.
+            double valueAfter = Convert.ToDouble((theValues[1] / theValues[0]).ToString("G15"));
             double valueIntegerPart = Math.Floor(valueAfter);
-            double result = valueIntegerPart * theValues[0];
+            double result = Convert.ToDouble((valueIntegerPart * theValues[0]).ToString("G15"));
             return result;
             
         }

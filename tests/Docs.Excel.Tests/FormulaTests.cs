@@ -175,6 +175,7 @@ namespace Docs.Excel.Tests
         [InlineData("=ODD(-1.5)", -3.0)]
         [InlineData("=CEILING(-7;3)", -6.0)]
         [InlineData("=FLOOR(-7;3)", -9.0)]
+        [InlineData("=FLOOR(0.3;0.1)", 0.3)]     // 0.3 / 0.1 is 2.9999999999999996
         [InlineData("=COMBIN(5;2)", 10.0)]
         [InlineData("=SLN(1000;100;5)", 180.0)]
         [InlineData("=DATE(2020;2;29)", 43890.0)]
