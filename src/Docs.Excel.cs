@@ -403,6 +403,9 @@ namespace Docs.Excel
 		public override object Calculate(object[] Values)
 		{
 			string s = Values[0].ToString();
+			// A number is false when it is zero.
+			if (Functions.IsDouble(Values[0]))
+				return Convert.ToDouble(Values[0]) == 0;
 			return !Convert.ToBoolean(s);
 		}
 	}
@@ -534,9 +537,10 @@ namespace Docs.Excel
 		{
 			foreach(object obj in Values)
 			{
-				// Only the exact texts "true" and "TRUE" count as true. Any other value, including
-				// numbers, is skipped.
-				if ((obj.ToString() == "true") || (obj.ToString() == "TRUE"))
+				// The texts "true" and "TRUE" and any number other than zero count as true. Any
+				// other value is skipped.
+				if ((obj.ToString() == "true") || (obj.ToString() == "TRUE") ||
+					(Functions.IsDouble(obj) && Convert.ToDouble(obj) != 0))
 					return true;
 			}
 			return false;
@@ -662,19 +666,18 @@ namespace Docs.Excel
 			this._ParamClass[0] = 'V';
 		}
 		/// <summary>
-		/// Capitalizes the first letter of a text value and lowers the rest.
+		/// Capitalizes the first letter of each word of a text value and lowers the rest.
 		/// </summary>
 		public override object Calculate(object[] Values)
 		{
 			string s = Convert.ToString(Values[0]);
-			// Only the first character of the whole text is capitalised, not each word. An empty
-			// string makes Substring throw.
-			s = s.ToLower();
-			string c = s.Substring(0, 1);
-			c = c.ToUpper();
-			s = s.Remove(0, 1);
-			string rs = c + s;
-			return rs;
+			// Each letter that follows a character other than a letter is capitalised, so
+			// "hello world" gives "Hello World"; an empty text stays empty.
+			char[] rs = s.ToLower().ToCharArray();
+			for (int i = 0; i < rs.Length; i++)
+				if (i == 0 || !char.IsLetter(rs[i - 1]))
+					rs[i] = char.ToUpper(rs[i]);
+			return new string(rs);
 		}
 	}
 	/// <summary>
@@ -778,14 +781,13 @@ namespace Docs.Excel
 			int CountSymbols = Convert.ToInt32(Values[1]);
 			string NewText = Convert.ToString(Values[0]);
 			// The one-based start is checked before being made zero-based, so 1 is the lowest
-			// accepted value.
+			// accepted value; a start past the end appends the new text.
 			if ((StartPos < 1) | (CountSymbols < 0))
 				throw new Exception("Incorrect value.");
-			StartPos--;
-			// Remove throws ArgumentOutOfRangeException when start plus count runs past the end of
-			// the text. For "abcdef" with start 2, count 3 and new text "X", removal gives "aef"
-			// and insertion gives "aXef".
-			OldText = OldText.Remove(StartPos, CountSymbols);
+			StartPos = Math.Min(StartPos - 1, OldText.Length);
+			// A count past the end of the text removes up to the end. For "abcdef" with start 2,
+			// count 3 and new text "X", removal gives "aef" and insertion gives "aXef".
+			OldText = OldText.Remove(StartPos, Math.Min(CountSymbols, OldText.Length - StartPos));
 			OldText = OldText.Insert(StartPos, NewText);
 			return OldText;
 		}
@@ -944,10 +946,13 @@ namespace Docs.Excel
 			}
 			if (sign > 0)
 			{
-				// Math.Round accepts only 0 to 15 decimals and throws above that. Convert.ToInt32
-				// rounds a fractional digit count to the nearest integer, with ties going to even.
-				number = Math.Round(
-					value1, Convert.ToInt32(value2), MidpointRounding.AwayFromZero);
+				// The scaled value and the result are taken to 15 significant digits, as a
+				// spreadsheet holds them, so 1.005 with 2 digits, scaled to 100.49999999999999,
+				// rounds as 100.5 to 101 and gives 1.01. Convert.ToInt32 rounds a fractional digit
+				// count to the nearest integer, with ties going to even.
+				double scale = Math.Pow(10, Convert.ToInt32(value2));
+				number = Convert.ToDouble((Math.Round(Convert.ToDouble((value1 * scale).ToString("G15")),
+					MidpointRounding.AwayFromZero) / scale).ToString("G15"));
 			}
 			return number;
 		}
@@ -1006,10 +1011,12 @@ namespace Docs.Excel
 					factor*=10;
 			}
 			// For 3.789 with 2 digits, 378.9 truncates to 378, giving 3.78. For -1234 with -2,
-			// -12.34 truncates to -12, giving -1200.
-			double s1 = dblValues[1] * factor;
+			// -12.34 truncates to -12, giving -1200. The scaled value and the result are taken to
+			// 15 significant digits, as a spreadsheet holds them, so 0.29 * 100, which is
+			// 28.999999999999996, truncates as 29.
+			double s1 = Convert.ToDouble((dblValues[1] * factor).ToString("G15"));
 			double s2 = Math.Truncate(s1);
-			number = s2 / factor;
+			number = Convert.ToDouble((s2 / factor).ToString("G15"));
 			return number;
 		}
 	}
@@ -1066,13 +1073,14 @@ namespace Docs.Excel
 					factor*=10;
 			}
 			// Any leftover fraction after truncation moves the scaled value one away from zero.
-			// For 3.21 with 1 digit, 32.1 becomes 33, giving about 3.3. With zero digits, 2.1
-			// gives 3 and -2.1 gives -3.
-			double s1 = dblValues[1] / factor;
+			// For 3.21 with 1 digit, 32.1 becomes 33, giving 3.3. With zero digits, 2.1
+			// gives 3 and -2.1 gives -3. The scaled value and the result are taken to 15
+			// significant digits, as in ROUNDDOWN, so 3.3 is not 3.3000000000000003.
+			double s1 = Convert.ToDouble((dblValues[1] / factor).ToString("G15"));
 			double s2 = Math.Truncate(s1);
 			if (s1 - s2 != 0)
 				s2 += Math.Sign(s1);
-			number = s2 * factor;
+			number = Convert.ToDouble((s2 * factor).ToString("G15"));
 			return number;
 		}
 	}

@@ -174,10 +174,20 @@ namespace Docs.Excel {
                         }
                     }
                    
+                    // tStr as BIFF8 holds it: the character count, then 0 for one byte a character
+                    // (Latin-1) or 1 for two (UTF-16), then the characters; at most 255 of them.
+                    if (Operand.Length > 255) {
+                        throw new FormulaException ("Error in the formula string. Text longer than 255 characters.");
+                    }
+                    bool Wide = false;
+                    foreach (char c in Operand) {
+                        if (c > 0xFF) Wide = true;
+                    }
                     RPN.Add (23);
-                    AddBytes (ref RPN, (short)Operand.Length);
+                    RPN.Add ((byte)Operand.Length);
+                    RPN.Add ((byte)(Wide ? 1 : 0));
                     
-                    Encoding enc = Encoding.UTF8;
+                    Encoding enc = Wide ? Encoding.Unicode : Encoding.GetEncoding (28591);
                     byte[] bytes = enc.GetBytes (Operand);
                     for (int j = 0; j < bytes.Length; j++) {
                         RPN.Add (bytes [j]);
@@ -636,7 +646,7 @@ namespace Docs.Excel {
                 
                 switch (BufRPN[j]) {
                     case 0x17://tStr.
-                        j = j +  BitConverter.ToInt16 (BufRPN.GetRange (j + 1, 2).ToArray (), 0) + 2;
+                        j = j + (BufRPN [j + 1] << (BufRPN [j + 2] & 1)) + 2;
                         break;
                     case 0x19://tAttr.
                     case 0x22:
@@ -755,14 +765,12 @@ namespace Docs.Excel {
                         Formula = Formula + ')';
                         break;
                     case 0x17:
-                        Int16 NumOfChars = BitConverter.ToInt16 (InfRPN, i + 1);
+                        Int16 NumOfChars = (Int16)(InfRPN [i + 1] << (InfRPN [i + 2] & 1));
                         if (NumOfChars < 0 || i + 3 + NumOfChars > InfRPN.Length) {
                             throw new FormulaException ("Formula expression contains unrecognized codes.");
                         }
                         Formula += '"';
-                        for (int j = 0; j < NumOfChars; j++) {
-                            Formula = Formula + (char)InfRPN [i + 3 + j];
-                        }
+                        Formula += ((InfRPN [i + 2] & 1) == 0 ? Encoding.GetEncoding (28591) : Encoding.Unicode).GetString (InfRPN, i + 3, NumOfChars);
                         Formula += '"';
                         i = i + NumOfChars + 2;
                         break;
@@ -1087,7 +1095,7 @@ namespace Docs.Excel {
 
                     #region TextOperand
                     case 0x17://tStr, ConstantString.
-                        int CountByteOfString = BitConverter.ToInt16 (list.ToArray (), i + 1);
+                        int CountByteOfString = list [i + 1] << (list [i + 2] & 1);
                         i = i + 
                         SetOperandInStack (list, i, CountByteOfString + 3, stack);
                         break;
@@ -1105,6 +1113,9 @@ namespace Docs.Excel {
 						break;
                     case 0x1F://tNum Double type.
                         i = i + SetOperandInStack (list, i, 9, stack);
+						break;
+                    case 0x1D://tBool.
+                        i = i + SetOperandInStack (list, i, 2, stack);
 						break;
                     
                     #region FunctionID
@@ -1480,8 +1491,8 @@ namespace Docs.Excel {
 						#region TextOperand
 						case 0x17://tStr, ConstantString.
 							
-							Int16 NumOfChars = BitConverter.ToInt16 (RPN, i + 1);							
-							Encoding enc = Encoding.UTF8;
+							Int16 NumOfChars = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
+							Encoding enc = (RPN [i + 2] & 1) == 0 ? Encoding.GetEncoding (28591) : Encoding.Unicode;
 							if (NumOfChars < 0 || i + 3 + NumOfChars > RPN.Length) {
 								throw new FormulaException ("Formula expression contains unrecognized codes.");
 							}
@@ -1621,14 +1632,14 @@ namespace Docs.Excel {
 								int NameNumber = 0;
 								for (int r = DefinedName.topLeft.RowIndex; r <= DefinedName.bottomRight.RowIndex; r++) {
 									for (int col = DefinedName.topLeft.ColumnIndex; col <= DefinedName.bottomRight.ColumnIndex; col++) {
-										_2DRefName [NameNumber] = Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[r, col].Value;
+										_2DRefName [NameNumber] = Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[r, col].Value ?? string.Empty;
 										NameNumber++;
 									}
 								}
 								ResultStack.Push ((object)_2DRefName);
 							}
 							else {
-								ResultStack.Push (Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[DefinedName.topLeft.RowIndex, DefinedName.topLeft.ColumnIndex].Value);
+								ResultStack.Push (Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[DefinedName.topLeft.RowIndex, DefinedName.topLeft.ColumnIndex].Value ?? string.Empty);
 							}
 							
 							i = i + 4;
@@ -1910,12 +1921,16 @@ namespace Docs.Excel {
                     #region Skip cases
                     #region 1
                     case 0x17://tStr.
-                        Int16 u = BitConverter.ToInt16 (RPN, i + 1);
+                        Int16 u = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
                         i = i + u + 2;
                         break;
                     case 0x19://tAttr.												
 							i = i + 3;
 							break;
+                    case 0x1C://tErr.
+                    case 0x1D://tBool.
+                        i = i + 1;
+						break;
                     case 0x1E://tInt.
                         i = i + 2;
 						break;
@@ -2108,6 +2123,36 @@ namespace Docs.Excel {
 
                     j = j + 4;
                 }
+                // Every other token is stepped over with its payload, so a constant or an index
+                // whose byte equals a tRefN id is not rewritten.
+                else if (NewRPN [j] == 0x17) {
+                    j = j + (NewRPN [j + 1] << (NewRPN [j + 2] & 1)) + 2;
+                }
+                else if (NewRPN [j] == 0x1C || NewRPN [j] == 0x1D) {
+                    j = j + 1;
+                }
+                else if (NewRPN [j] == 0x1E || NewRPN [j] == 0x21 || NewRPN [j] == 0x41 || NewRPN [j] == 0x61) {
+                    j = j + 2;
+                }
+                else if (NewRPN [j] == 0x19 || NewRPN [j] == 0x22 || NewRPN [j] == 0x42 || NewRPN [j] == 0x62) {
+                    j = j + 3;
+                }
+                else if (NewRPN [j] == 0x23 || NewRPN [j] == 0x43 || NewRPN [j] == 0x63 ||
+                    NewRPN [j] == 0x24 || NewRPN [j] == 0x44 || NewRPN [j] == 0x64 ||
+                    NewRPN [j] == 0x2A || NewRPN [j] == 0x4A || NewRPN [j] == 0x6A) {
+                    j = j + 4;//tName, tRef, tRefErr.
+                }
+                else if (NewRPN [j] == 0x3A || NewRPN [j] == 0x5A || NewRPN [j] == 0x7A) {
+                    j = j + 6;//tRef3d.
+                }
+                else if (NewRPN [j] == 0x1F || NewRPN [j] == 0x25 || NewRPN [j] == 0x45 || NewRPN [j] == 0x65 ||
+                    NewRPN [j] == 0x2B || NewRPN [j] == 0x4B || NewRPN [j] == 0x6B ||
+                    NewRPN [j] == 0x2D || NewRPN [j] == 0x4D || NewRPN [j] == 0x6D) {
+                    j = j + 8;//tNum, tArea, tAreaErr, tAreaN.
+                }
+                else if (NewRPN [j] == 0x3B || NewRPN [j] == 0x5B || NewRPN [j] == 0x7B) {
+                    j = j + 10;//tArea3d.
+                }
             }
             return NewRPN;
         } 
@@ -2208,7 +2253,12 @@ namespace Docs.Excel {
 						i = i + 3;
 						break;
 					#endregion
-					#region Skip 6, 8, 10
+					#region Skip 4, 6, 8, 10
+					case 0x23://tName.
+					case 0x43://tName.
+					case 0x63://tName.
+						i = i + 4;
+						break;
 					case 0x3A://tRef3d.
 					case 0x5A://tRef3d.
 					case 0x7A://tRef3d.
@@ -2225,7 +2275,7 @@ namespace Docs.Excel {
 					#endregion
 					#region tStr
 					case 0x17:
-						short l = BitConverter.ToInt16 (RPN, i + 1);
+						short l = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
 						i = i + l + 2;
 						break;
 					#endregion
@@ -2240,7 +2290,10 @@ namespace Docs.Excel {
             for(int i = 0; i< OriginalRPN.Length;i++){
                 byte ID = OriginalRPN[i];
                 if(ID == 0x17){
-                    i = i + BitConverter.ToInt16(OriginalRPN, i + 1) + 2;
+                    i = i + (OriginalRPN [i + 1] << (OriginalRPN [i + 2] & 1)) + 2;
+                }
+                else if(ID == 0x1C || ID == 0x1D){
+                    i = i + 1;
                 }
                 else if(ID == 0x19 || ID == 0x22 || ID == 0x42 || ID == 0x62){
                     i = i+3;
@@ -2248,7 +2301,7 @@ namespace Docs.Excel {
                 else if (ID == 0x1E || ID == 0x21 || ID == 0x41 || ID == 0x61) {
                     i = i + 2;
                 }
-                else if (ID == 0x24 || ID == 0x44 || ID == 0x64) {
+                else if (ID == 0x23 || ID == 0x43 || ID == 0x63 || ID == 0x24 || ID == 0x44 || ID == 0x64) {
                     i = i + 4;
                 }
                 else if (ID == 0x1F || ID == 0x25 || ID == 0x65 || ID == 0x45) {
@@ -2358,7 +2411,7 @@ namespace Docs.Excel {
 
                     #region tStr
                     case 0x17://tStr.
-						Int16 k = BitConverter.ToInt16 (RPN, i + 1);
+						Int16 k = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
 						i = i + k +2;						 
 						break;
 					#endregion
@@ -2381,7 +2434,7 @@ namespace Docs.Excel {
                     #region Skip cases
                     #region tStr
                     case 0x17://tStr.
-                        short l = BitConverter.ToInt16 (RPN, i + 1);
+                        short l = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
                         i = i + l + 2;
                         break;
                     #endregion
@@ -2409,6 +2462,9 @@ namespace Docs.Excel {
                     #endregion
                     #endregion 
                     #region TRefA
+                    case 0x23://tName.
+                    case 0x43://tName.
+                    case 0x63://tName.
                     case 0x24://tRef.
                     case 0x44://tRef.
                     case 0x64://tRef.
@@ -2741,7 +2797,7 @@ namespace Docs.Excel {
 				switch (RPN[i]) {
 					#region tStr
 					case 0x17:
-						Int16 l = BitConverter.ToInt16 (RPN, i + 1);
+						Int16 l = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
 						i = i + l + 2;
 						break;
 					#endregion

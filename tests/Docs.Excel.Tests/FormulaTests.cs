@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Xunit;
 using static Docs.Excel.Tests.Workbooks;
@@ -82,6 +83,9 @@ namespace Docs.Excel.Tests
         [InlineData("=NOT(A1>A2)", true)]
         [InlineData("=AND(A1<A2;A2>A1)", true)]
         [InlineData("=OR(A1>A2;FALSE())", false)]
+        [InlineData("=AND(A1;0)", false)]          // a number is false only when it is zero
+        [InlineData("=OR(0;A1)", true)]
+        [InlineData("=NOT(0)", true)]
         public void ComparisonsAndLogicalValues(string formula, bool expected)
         {
             Assert.Equal(expected.ToString().ToLower(), Calc(formula).ToString().ToLower());
@@ -91,6 +95,12 @@ namespace Docs.Excel.Tests
         [InlineData("=\"a\"&\"b\"&A1", "ab2")]
         [InlineData("=IF(A1>A2;\"big\";\"small\")", "small")]
         [InlineData("=IF(A1<A2;\"yes\")", "yes")]
+        [InlineData("=IF(A1;\"yes\";\"no\")", "yes")]
+        [InlineData("=\"é\"&A1", "é2")]
+        [InlineData("=REPLACE(\"abc\";2;5;\"X\")", "aX")]
+        [InlineData("=PROPER(\"hello wORLD\")", "Hello World")]
+        [InlineData("=PROPER(A3)", "")]
+        [InlineData("=FIXED(1234.5;2)", "1,234.50")]
         [InlineData("=CONCATENATE(\"x\";LEFT(\"abc\";2))", "xab")]
         [InlineData("=LEFT(\"abc\";A1)", "ab")]
         [InlineData("=1/0", "#DIV/0!")]
@@ -158,8 +168,14 @@ namespace Docs.Excel.Tests
         [InlineData("=MOD(7;-3)", -2.0)]
         [InlineData("=ROUND(-2.5;0)", -3.0)]
         [InlineData("=ROUND(1234.5;-2)", 1200.0)]
+        [InlineData("=ROUND(1.005;2)", 1.01)]        // 1.005 * 100 is 100.49999999999999
         [InlineData("=ROUNDUP(-2.345;1)", -2.4)]
+        [InlineData("=ROUNDDOWN(0.29;2)", 0.29)]
+        [InlineData("=ROUNDDOWN(-1234;-2)", -1200.0)]
         [InlineData("=ODD(-1.5)", -3.0)]
+        [InlineData("=CEILING(-7;3)", -6.0)]
+        [InlineData("=FLOOR(-7;3)", -9.0)]
+        [InlineData("=FLOOR(0.3;0.1)", 0.3)]     // 0.3 / 0.1 is 2.9999999999999996
         [InlineData("=COMBIN(5;2)", 10.0)]
         [InlineData("=SLN(1000;100;5)", 180.0)]
         [InlineData("=DATE(2020;2;29)", 43890.0)]
@@ -170,6 +186,28 @@ namespace Docs.Excel.Tests
         {
             // Whole results are exact, others to 10 decimals.
             Assert.Equal(expected, Convert.ToDouble(Calc(formula)), expected == Math.Floor(expected) ? 15 : 10);
+        }
+
+        [Fact]
+        public void DollarUsesTheCurrencyFormatOfTheCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                Assert.Equal("$1,234.50", Calc("=DOLLAR(1234.5)"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void MathRoundingOfNegativeAndLargeValues()
+        {
+            Assert.Equal(-1.235, MathUtilities.round(-1.2346, 3));
+            Assert.Equal(3000000000.5, MathUtilities.round(3000000000.5, 1));
         }
 
         [Fact]
@@ -269,6 +307,69 @@ namespace Docs.Excel.Tests
             data.Cells[1, 0].Value = 5.0;
             Assert.Equal(6.0, ws.Cells[0, 0].Value);
             Assert.Equal(6.0, RoundTrip(book).Worksheets[1].Cells[0, 0].Value);
+        }
+
+        [Fact]
+        public void NamesOfEmptyCellsReadAsBlank()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            ws.Cells["B1"].DefinedName = "Rate";
+            ws.Cells["A3:A4"].DefinedName = "Some";   // A3 is blank
+            ws.Cells[0, 2].Value = "=Rate*2";
+            ws.Cells[1, 2].Value = "=AND(Some)";
+            Assert.Equal(0.0, ws.Cells[0, 2].Value);
+            Assert.Equal("true", ws.Cells[1, 2].Value.ToString().ToLower());
+        }
+
+        [Fact]
+        public void FormulaThatCannotBeCalculatedKeepsTheCellValue()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            ws.Cells[0, 2].Value = "=SUM('Sheet1'!A:A)";   // a whole column of another sheet
+            Assert.Equal(string.Empty, ws.Cells[0, 2].Value);
+            Assert.Equal(string.Empty, ws.Cells[0, 2].FormulaString);
+        }
+
+        [Fact]
+        public void FormulaTextIsRebuiltFromItsTokens()
+        {
+            ExcelWorkbook book;
+            ExcelWorksheet ws = NewSheet(out book);
+            string formula = "IF(A1=TRUE;\"é\";\"€\")&\"c\"";
+            Assert.Equal(formula, FormulaParser.RPNToString(FormulaParser.StringToRPN(formula, ws), book));
+        }
+
+        [Fact]
+        public void FormulasOfAnXlsKeepTheirConstants()
+        {
+            // B1:B4 hold the shared formula =A1+44, and 44 is the byte of a relative reference token.
+            ExcelWorkbook book = ExcelWorkbook.ReadXLS(Path.Combine("Data", "LibreOfficeFormulas.xls"));
+            ExcelWorksheet ws = book.Worksheets[0];
+            Assert.Equal("=A3+44", ws.Cells[2, 1].FormulaString);
+            ws.Cells[2, 0].Value = 10.0;
+            Assert.Equal(54.0, ws.Cells[2, 1].Value);
+            // Text of one byte (Latin-1) and of two bytes (UTF-16) a character.
+            Assert.Equal("=\"Café \"&A1", ws.Cells[0, 2].FormulaString);
+            Assert.Equal("€ 2", ws.Cells[1, 2].Value);
+            // The tokens are written to an XLS as they are, so they take BIFF8's form too.
+            Assert.Equal(new byte[] { 0x17, 1, 0, 0xE9 }, FormulaParser.StringToRPN("\"é\"", ws));
+        }
+
+        [Fact]
+        public void NameInAFormulaSurvivesAnInsert()
+        {
+            ExcelWorkbook book = new ExcelWorkbook();
+            ExcelWorksheet ws = book.Worksheets.Add("N");
+            for (int i = 0; i < 45; i++)
+                ws.Cells[i, 3].DefinedName = "N" + i;   // names 36 and 45 have the indexes 0x24 and 0x2D, token ids
+            ws.Cells[0, 0].Value = "=N35+A3";
+            ws.Rows.Insert(1);
+            Assert.Equal("=N35+A4", ws.Cells[0, 0].FormulaString);
+            // Reading an XLS rewrites the relative areas of its formulas.
+            ws.Cells[0, 1].Value = "=N44+A3";
+            Assert.Equal("=N44+A3", RoundTrip(book).Worksheets[0].Cells[0, 1].FormulaString);
         }
 
         [Fact]
