@@ -87,9 +87,12 @@ namespace Docs.Excel
 
 		public void MoveColumn(int ColumnIndex, int ColumnPosition)
 		{
-			// The new column goes one past ColumnPosition, and cells are moved into it before the
-			// source is removed. Formulas are recounted before that removal.
-			Insert(++ColumnPosition);
+			// The new column goes at ColumnPosition for a move to the left and one past it for a
+			// move to the right, so the moved column ends at ColumnPosition. Cells are moved into
+			// it before the source is removed; a source to the right of the insert has shifted
+			// one column right. Formulas are recounted before that removal.
+			Insert(ColumnIndex > ColumnPosition ? ColumnPosition : ++ColumnPosition);
+			if(ColumnIndex >= ColumnPosition) ColumnIndex++;
 			ExcelRow[] insertedColumn = rows.GetRows();
 
 			for(int i = 0; i < insertedColumn.Length; i++)
