@@ -142,8 +142,9 @@ namespace Docs.Excel {
         /// </summary>
         public ExcelCell this [int Index] {
             get {
-                // Bounds are 0-based: 1048575 = 2^20 - 1 and 16383 = 2^14 - 1.
-                if (IsRow) {
+                // Bounds are 0-based: 1048575 = 2^20 - 1 and 16383 = 2^14 - 1. A row's indexer
+                // takes a column and a column's indexer takes a row.
+                if (!IsRow) {
                     /*First checks to see the row's index validity.*/
                     if (Index < 0 || Index > 1048575) {
                         throw new ExcelRowIndexException ("Incorrect index of ExcelRow.");
@@ -190,7 +191,7 @@ namespace Docs.Excel {
                 }
                 else {
                     cell = new BasicExcelCell (Style, worksheet, Index, RowIndex);
-                    MergedStyle (cell._CellStyle, worksheet._Rows[RowIndex].style);
+                    MergedStyle (cell._CellStyle, worksheet._Rows[Index].style);
                     worksheet.Rows[Index][RowIndex] = cell;
                 }
                 Value.Add (cell);
@@ -200,7 +201,8 @@ namespace Docs.Excel {
             }
 
             set {
-                worksheet.Rows[RowIndex].Cells[Index] = value;
+                // The assigned cell's value is written to the cell at Index in this row or column.
+                this[Index].Value = value.Value;
             }
         }
 

@@ -246,6 +246,20 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void AColumnMovedLeftLandsAtTheGivenPosition()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("C");
+            for (int c = 0; c < 5; c++)
+                sheet.Cells[0, c].Value = "c" + c;
+            sheet.Columns.MoveColumn(3, 1);
+            string[] row = new string[5];
+            for (int c = 0; c < 5; c++)
+                row[c] = (string)sheet.Cells[0, c].Value;
+            Assert.Equal(new[] { "c0", "c3", "c1", "c2", "c4" }, row);
+        }
+
+        [Fact]
         public void RowAndColumnStylesReachTheirCells()
         {
             ExcelWorkbook workbook = new ExcelWorkbook();
@@ -259,6 +273,27 @@ namespace Docs.Excel.Tests
             Assert.Equal(TypeOfBorderLine.Medium, sheet.Rows[0][3].Style.Borders.TopLineStyle);
             Assert.Equal(Color.Green, sheet.Rows[5][2].Style.Borders.LeftLineColor);
             Assert.Equal(TypeOfBorderLine.None, sheet.Rows[5][2].Style.Borders.TopLineStyle);
+            // A cell first reached through its column takes its own row's style.
+            sheet.Rows[7].Style.Borders.BottomLineStyle = TypeOfBorderLine.Thin;
+            Assert.Equal(TypeOfBorderLine.Thin, sheet.Columns[1].Cells[7].Style.Borders.BottomLineStyle);
+        }
+
+        [Fact]
+        public void RowsAndColumnsReachTheCellsAcrossThem()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("S");
+            sheet.Cells[0, 0].Value = "a";
+            // A column's cells run to the last row, a row's to the last column.
+            sheet.Columns[1].Cells[20000].Value = 2.0;
+            Assert.Equal(2.0, sheet.Cells[20000, 1].Value);
+            Assert.Throws<ExcelColumnIndexException>(() => sheet.Rows[0].Cells[16384]);
+            // A cell assigned through a row or a column lands at that row and column.
+            sheet.Rows[1].Cells[3] = sheet.Cells[0, 0];
+            sheet.Columns[4].Cells[5] = sheet.Cells[0, 0];
+            Assert.Equal("a", sheet.Cells[1, 3].Value);
+            Assert.Equal("a", sheet.Cells[5, 4].Value);
+            Assert.True(sheet.Cells[4, 5].IsEmpty);
         }
 
         [Fact]
