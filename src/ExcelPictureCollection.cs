@@ -136,16 +136,20 @@ namespace Docs.Excel
             { 
                 return false;
             }
-            // Several pictures can share one entry in the book's image list through _ImageIndex.
-            // The book entry is removed only when this picture is its last user. A negative index
-            // passes this check and is rejected by the list itself.
+            // Several pictures, on any sheet of the book, can share one entry in the book's image
+            // list through _ImageIndex. The book entry is removed only when this picture is its
+            // last user. A negative index passes this check and is rejected by the list itself.
             int ImageIndex = ExcelPictureList[PictureIndex]._ImageIndex;
             int ImageInstanceCount = 0;
-            foreach (ExcelPicture ExcelPictures in ExcelPictureList)//①
+            ExcelWorksheetCollection sheets = ParentWorksheet.ParentWbook.Worksheets;
+            for (int s = 0; s < sheets.Count; s++)
             {
-                if (ExcelPictures._ImageIndex == ImageIndex)//②
+                foreach (ExcelPicture ExcelPictures in sheets[s].Pictures.ExcelPictureList)//①
                 {
-                    ImageInstanceCount++;
+                    if (ExcelPictures._ImageIndex == ImageIndex)//②
+                    {
+                        ImageInstanceCount++;
+                    }
                 }
             }
             if (ImageInstanceCount > 1)//③
@@ -168,6 +172,15 @@ namespace Docs.Excel
 
                 //indexもIDももう一つ小さくする
                 ExcelPictureList.RemoveAt(PictureIndex);
+                // Pictures before PictureIndex and those of the other sheets that point past the
+                // removed entry shift down as well; the loop below takes the later ones.
+                for (int s = 0; s < sheets.Count; s++)
+                {
+                    ExcelPictureCollection pictures = sheets[s].Pictures;
+                    for (int i = 0; i < (pictures == this ? PictureIndex : pictures.Count); i++)
+                        if (pictures[i]._ImageIndex > ImageIndex)
+                            pictures[i]._ImageIndex -= 1;
+                }
                 for (int i = PictureIndex; i < ExcelPictureList.Count; i++)
                 {
                     // Book entries after the removed one shift down by one, so pictures from

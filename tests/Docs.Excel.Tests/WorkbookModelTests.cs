@@ -316,11 +316,47 @@ namespace Docs.Excel.Tests
             Assert.Equal(30, read.Rows[40].Height);
         }
 
+        private static string ImageFile(Color color, int width)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "picture-" + Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap bitmap = new Bitmap(width, 10))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.Clear(color);
+                bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return file;
+        }
+
+        [Fact]
+        public void RemovingAPictureLeavesTheOthersOnTheirImages()
+        {
+            string red = ImageFile(Color.Red, 10), blue = ImageFile(Color.Blue, 20);
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet first = workbook.Worksheets.Add("A");
+            ExcelWorksheet second = workbook.Worksheets.Add("B");
+            first.Pictures.Add(red);
+            first.Pictures.Add(blue);
+            first.Pictures.Add(red);
+            second.Pictures.Add(blue);
+            first.Pictures.RemoveAt(0);
+            // The last picture is now the only user of the red image, which goes from the book.
+            first.Pictures.RemoveAt(1);
+            Assert.Equal(20, first.Pictures[0].Image.Width);
+            Assert.Equal(20, second.Pictures[0].Image.Width);
+            // An image that another sheet still shows stays in the book.
+            second.Pictures.Add(red);
+            first.Pictures.Add(red);
+            first.Pictures.RemoveAt(1);
+            Assert.Equal(10, second.Pictures[1].Image.Width);
+        }
+
         [Fact]
         public void SheetCopiesAndMovesIntoAnotherWorkbook()
         {
             ExcelWorkbook source = new ExcelWorkbook();
             ExcelWorksheet first = source.Worksheets.Add("First");
+            first.Pictures.Add(ImageFile(Color.Red, 10)).SetPosition(2, 1);
             first.Cells[0, 0].Value = "one";
             first.Cells[0, 0].DefinedName = "onFirst";
             first.Cells[0, 1].Value = 1;
@@ -332,6 +368,10 @@ namespace Docs.Excel.Tests
 
             first.CopyTo(target, "Copy");
             first.Cells[0, 0].Value = "changed";
+            // The copy's picture has a place of its own.
+            target.Worksheets[0].Pictures[0].SetPosition(5, 3, 6, 4);
+            Assert.Equal(2, first.Pictures[0].Anchor.From.Row);
+            Assert.Equal(2, first.Pictures[0].Anchor.To.Row);
             second.MoveTo(target);
             // The copied formula is linked to the copied cells, not to the original ones.
             target.Worksheets[0].Rows[0][1].ParseValue("4");
