@@ -31,8 +31,8 @@ namespace Docs.Excel
         internal ExcelPictureAnchor(ExcelPictureAnchor prototip)
         {
             _EditAs = prototip._EditAs;
-            _From = prototip._From;
-            _To = prototip._To;
+            _From = new ExcelPictureAnchorAddress(prototip._From);
+            _To = new ExcelPictureAnchorAddress(prototip._To);
         }
 
         /// <summary>
