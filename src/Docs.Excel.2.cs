@@ -283,15 +283,15 @@ namespace Docs.Excel
                     ParentWbook.defineCellNameList.RemoveAt(i--);
                 }
             }
-            //move 3D
+            //move 3D: the references to this sheet, found by its number here, take its number there
             RefStructures oneNode;
             for (short i = 0; i < ParentWbook._3DRefs.CountOfExternSheetRec; i++)
             {
                 oneNode = ParentWbook._3DRefs.GetExternSheet(i);
-                if (oneNode.IndFirstSheet >= WorksheetNumber &&
-                   oneNode.IndLastSheet <= WorksheetNumber)
+                if (oneNode.IndFirstSheet >= thisWorksheetIndex &&
+                   oneNode.IndLastSheet <= thisWorksheetIndex)
                 {
-                    targetWorkbook._3DRefs.Add(oneNode);
+                    targetWorkbook._3DRefs.Add(new RefStructures(oneNode.IndSupBookRec, (short)WorksheetNumber, (short)WorksheetNumber));
                 }
             }
             for (int i = 0; i < _ExcelPictureList.Count; i++)

@@ -98,6 +98,23 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void ASheetMovedToAnotherNumberKeepsTheFormulasNamingIt()
+        {
+            ExcelWorkbook source = new ExcelWorkbook();
+            source.Worksheets.Add("Front");
+            ExcelWorksheet data = source.Worksheets.Add("Data");
+            data.Cells[0, 0].Value = 4.0;
+            data.Cells[1, 0].Value = "=Data!A1*2";
+            ExcelWorkbook target = new ExcelWorkbook();
+            target.Worksheets.Add("One");
+            target.Worksheets.Add("Two");
+            data.MoveTo(target);
+            data.Rows[0][0].ParseValue("5");
+            Assert.Equal(10.0, data.Cells[1, 0].Value);
+            Assert.Equal("'Data'!A1*2", FormulaParser.RPNToString(data.Rows[1][0].RPN, target));
+        }
+
+        [Fact]
         public void InsertingARowAboveEmptyRowsMovesTheRowsBelow()
         {
             ExcelWorkbook workbook = new ExcelWorkbook();
