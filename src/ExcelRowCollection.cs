@@ -106,19 +106,30 @@ namespace Docs.Excel
 		/// <param name="positionIndex">Possition for going moved row.</param>
 		public void MoveRow(int RowIndex, int positionIndex)
 		{
-			// Only moves downward. Rows RowIndex+1..positionIndex each move up one, and every one
-			// of them must exist in Rows. Example: moving 2 to 5 makes 3, 4, 5 into 2, 3, 4, and
-			// row 2 becomes 5.
+			// Moving down, rows RowIndex+1..positionIndex each move up one; moving up, rows
+			// positionIndex..RowIndex-1 each move down one. Missing rows between are made empty.
+			// Example: moving 2 to 5 makes 3, 4, 5 into 2, 3, 4, and row 2 becomes 5.
 			ExcelRow sentRow = Rows[RowIndex];
 			for(int i=RowIndex+1; i<=positionIndex; i++)
 			{
-				BasicExcelCell[] cellMass = Rows[i].GetCells();
+				BasicExcelCell[] cellMass = this[i].GetCells();
 				for(int j=0; j<cellMass.Length; j++)
 				{
 					cellMass[j]._CellIndex.RowIndex -= 1;
 					cellMass[j].ResetReference();
 				}
 				Rows[i].RowIndex--;
+				Rows[Rows[i].RowIndex] = Rows[i];
+			}
+			for(int i=RowIndex-1; i>=positionIndex; i--)
+			{
+				BasicExcelCell[] cellMass = this[i].GetCells();
+				for(int j=0; j<cellMass.Length; j++)
+				{
+					cellMass[j]._CellIndex.RowIndex += 1;
+					cellMass[j].ResetReference();
+				}
+				Rows[i].RowIndex++;
 				Rows[Rows[i].RowIndex] = Rows[i];
 			}
 			BasicExcelCell[] cellMass1 = sentRow.GetCells();

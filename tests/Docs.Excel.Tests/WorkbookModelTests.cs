@@ -129,6 +129,21 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void MovingARowUpOrDownPastEmptyRowsKeepsEveryRow()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("R");
+            for (int r = 0; r < 5; r += 2)
+                sheet.Cells[r, 0].Value = "r" + r;
+            sheet.Rows.MoveRow(4, 1);
+            sheet.Rows.MoveRow(0, 3);
+            string[] column = new string[5];
+            for (int r = 0; r < 5; r++)
+                column[r] = sheet.Cells[r, 0].Value as string;
+            Assert.Equal(new[] { "r4", null, "r2", "r0", null }, column);
+        }
+
+        [Fact]
         public void FourthSheetHitsTheTrialCap()
         {
             ExcelWorkbook workbook = new ExcelWorkbook();
