@@ -99,6 +99,23 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void ASheetMovedToAnotherNumberKeepsTheFormulasNamingIt()
+        {
+            ExcelWorkbook source = new ExcelWorkbook();
+            source.Worksheets.Add("Front");
+            ExcelWorksheet data = source.Worksheets.Add("Data");
+            data.Cells[0, 0].Value = 4.0;
+            data.Cells[1, 0].Value = "=Data!A1*2";
+            ExcelWorkbook target = new ExcelWorkbook();
+            target.Worksheets.Add("One");
+            target.Worksheets.Add("Two");
+            data.MoveTo(target);
+            data.Rows[0][0].ParseValue("5");
+            Assert.Equal(10.0, data.Cells[1, 0].Value);
+            Assert.Equal("'Data'!A1*2", FormulaParser.RPNToString(data.Rows[1][0].RPN, target));
+        }
+
+        [Fact]
         public void InsertingARowAboveEmptyRowsMovesTheRowsBelow()
         {
             ExcelWorkbook workbook = new ExcelWorkbook();
@@ -110,6 +127,21 @@ namespace Docs.Excel.Tests
             ExcelWorksheet read = RoundTrip(workbook, false).Worksheets[0];
             Assert.True(read.Cells[4, 0].IsEmpty);
             Assert.Equal(5.0, read.Cells[5, 0].Value);
+        }
+
+        [Fact]
+        public void MovingARowUpOrDownPastEmptyRowsKeepsEveryRow()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("R");
+            for (int r = 0; r < 5; r += 2)
+                sheet.Cells[r, 0].Value = "r" + r;
+            sheet.Rows.MoveRow(4, 1);
+            sheet.Rows.MoveRow(0, 3);
+            string[] column = new string[5];
+            for (int r = 0; r < 5; r++)
+                column[r] = sheet.Cells[r, 0].Value as string;
+            Assert.Equal(new[] { "r4", null, "r2", "r0", null }, column);
         }
 
         [Fact]
@@ -280,6 +312,20 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void AColumnMovedLeftLandsAtTheGivenPosition()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("C");
+            for (int c = 0; c < 5; c++)
+                sheet.Cells[0, c].Value = "c" + c;
+            sheet.Columns.MoveColumn(3, 1);
+            string[] row = new string[5];
+            for (int c = 0; c < 5; c++)
+                row[c] = (string)sheet.Cells[0, c].Value;
+            Assert.Equal(new[] { "c0", "c3", "c1", "c2", "c4" }, row);
+        }
+
+        [Fact]
         public void RowAndColumnStylesReachTheirCells()
         {
             ExcelWorkbook workbook = new ExcelWorkbook();
@@ -293,6 +339,27 @@ namespace Docs.Excel.Tests
             Assert.Equal(TypeOfBorderLine.Medium, sheet.Rows[0][3].Style.Borders.TopLineStyle);
             Assert.Equal(Color.Green, sheet.Rows[5][2].Style.Borders.LeftLineColor);
             Assert.Equal(TypeOfBorderLine.None, sheet.Rows[5][2].Style.Borders.TopLineStyle);
+            // A cell first reached through its column takes its own row's style.
+            sheet.Rows[7].Style.Borders.BottomLineStyle = TypeOfBorderLine.Thin;
+            Assert.Equal(TypeOfBorderLine.Thin, sheet.Columns[1].Cells[7].Style.Borders.BottomLineStyle);
+        }
+
+        [Fact]
+        public void RowsAndColumnsReachTheCellsAcrossThem()
+        {
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet sheet = workbook.Worksheets.Add("S");
+            sheet.Cells[0, 0].Value = "a";
+            // A column's cells run to the last row, a row's to the last column.
+            sheet.Columns[1].Cells[20000].Value = 2.0;
+            Assert.Equal(2.0, sheet.Cells[20000, 1].Value);
+            Assert.Throws<ExcelColumnIndexException>(() => sheet.Rows[0].Cells[16384]);
+            // A cell assigned through a row or a column lands at that row and column.
+            sheet.Rows[1].Cells[3] = sheet.Cells[0, 0];
+            sheet.Columns[4].Cells[5] = sheet.Cells[0, 0];
+            Assert.Equal("a", sheet.Cells[1, 3].Value);
+            Assert.Equal("a", sheet.Cells[5, 4].Value);
+            Assert.True(sheet.Cells[4, 5].IsEmpty);
         }
 
         [Fact]
@@ -315,11 +382,47 @@ namespace Docs.Excel.Tests
             Assert.Equal(30, read.Rows[40].Height);
         }
 
+        private static string ImageFile(Color color, int width)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "picture-" + Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap bitmap = new Bitmap(width, 10))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.Clear(color);
+                bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return file;
+        }
+
+        [Fact]
+        public void RemovingAPictureLeavesTheOthersOnTheirImages()
+        {
+            string red = ImageFile(Color.Red, 10), blue = ImageFile(Color.Blue, 20);
+            ExcelWorkbook workbook = new ExcelWorkbook();
+            ExcelWorksheet first = workbook.Worksheets.Add("A");
+            ExcelWorksheet second = workbook.Worksheets.Add("B");
+            first.Pictures.Add(red);
+            first.Pictures.Add(blue);
+            first.Pictures.Add(red);
+            second.Pictures.Add(blue);
+            first.Pictures.RemoveAt(0);
+            // The last picture is now the only user of the red image, which goes from the book.
+            first.Pictures.RemoveAt(1);
+            Assert.Equal(20, first.Pictures[0].Image.Width);
+            Assert.Equal(20, second.Pictures[0].Image.Width);
+            // An image that another sheet still shows stays in the book.
+            second.Pictures.Add(red);
+            first.Pictures.Add(red);
+            first.Pictures.RemoveAt(1);
+            Assert.Equal(10, second.Pictures[1].Image.Width);
+        }
+
         [Fact]
         public void SheetCopiesAndMovesIntoAnotherWorkbook()
         {
             ExcelWorkbook source = new ExcelWorkbook();
             ExcelWorksheet first = source.Worksheets.Add("First");
+            first.Pictures.Add(ImageFile(Color.Red, 10)).SetPosition(2, 1);
             first.Cells[0, 0].Value = "one";
             first.Cells[0, 0].DefinedName = "onFirst";
             first.Cells[0, 1].Value = 1;
@@ -331,6 +434,10 @@ namespace Docs.Excel.Tests
 
             first.CopyTo(target, "Copy");
             first.Cells[0, 0].Value = "changed";
+            // The copy's picture has a place of its own.
+            target.Worksheets[0].Pictures[0].SetPosition(5, 3, 6, 4);
+            Assert.Equal(2, first.Pictures[0].Anchor.From.Row);
+            Assert.Equal(2, first.Pictures[0].Anchor.To.Row);
             second.MoveTo(target);
             // The copied formula is linked to the copied cells, not to the original ones.
             target.Worksheets[0].Rows[0][1].ParseValue("4");
