@@ -116,17 +116,19 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// After a sheet is removed, the names on the sheets past it move back one sheet.
+        /// After a sheet is removed, the names on the sheets past it move back one sheet; after a
+        /// sheet is inserted (IsAdd), the names from its place on move on one sheet.
         /// </summary>
-        internal void ReplaceIndOfSheet(int index)
+        internal void ReplaceIndOfSheet(int index, bool IsAdd)
         {
+            int shift = IsAdd ? 1 : -1;
             for (int i = 0; i < cellNameList.Count; ++i)
             {
                 CellName n = cellNameList[i];
-                if (n.worksheetInd > index)
+                if (n.worksheetInd > index || (IsAdd && n.worksheetInd == index))
                 {
-                    CellName moved = new CellName(n.name, new ExcelCellAddress(n.topLeft.RowIndex, n.topLeft.ColumnIndex, n.worksheetInd - 1),
-                        new ExcelCellAddress(n.bottomRight.RowIndex, n.bottomRight.ColumnIndex, n.worksheetInd - 1));
+                    CellName moved = new CellName(n.name, new ExcelCellAddress(n.topLeft.RowIndex, n.topLeft.ColumnIndex, n.worksheetInd + shift),
+                        new ExcelCellAddress(n.bottomRight.RowIndex, n.bottomRight.ColumnIndex, n.worksheetInd + shift));
                     moved.hidden = n.hidden;
                     cellNameList[i] = moved;
                 }

@@ -565,7 +565,7 @@ namespace Docs.Excel
             // References to the removed sheet are marked deleted, and the later sheets and their
             // cells and names take their new numbers, before the test below.
             ParentWbook._3DRefs.ReplaseIndOfSheet(Index, false);
-            ParentWbook.defineCellNameList.ReplaceIndOfSheet(Index);
+            ParentWbook.defineCellNameList.ReplaceIndOfSheet(Index, false);
             for (int i = Index; i < Worksheets.Count; i++)
             {
                 Worksheets[i].WorksheetNumber = i;
@@ -623,6 +623,7 @@ namespace Docs.Excel
                 }
             }
             ParentWbook._3DRefs.ReplaseIndOfSheet(Index, true);
+            ParentWbook.defineCellNameList.ReplaceIndOfSheet(Index, true);
         }
     }
 }

@@ -34,9 +34,12 @@ namespace Docs.Excel.Tests
             ExcelWorksheet sheet = workbook.Worksheets.Add("A");
             ExcelWorksheet reader = workbook.Worksheets.Add("B");
             reader.Cells[0, 0].Value = "=A!A1*3";
+            reader.Cells[1, 0].Value = 7.0;
+            reader.Cells[1, 0].DefinedName = "onB";
             workbook.Worksheets.Insert(0, "Front");
-            // The reference to sheet A follows it to its new place.
+            // The reference to sheet A follows it to its new place, and so does the name on B.
             Assert.Equal("'A'!A1*3", FormulaParser.RPNToString(reader.Rows[0][0].RPN, workbook));
+            Assert.Equal(7.0, workbook.GetCellByName("onB").Value);
             // Cells made after the insert carry the sheet's new number, so the formula finds them.
             sheet.Cells[0, 0].Value = 1;
             sheet.Cells[1, 0].Value = "=A1+1";
