@@ -79,7 +79,7 @@ namespace Docs.Excel.Tests
             ws.Protection.SelectUnlockedCells = false;
 
             ws.Cells[4, 0].Hyperlink.Link = "http://example.com/page";
-            ws.Cells[4, 0].Hyperlink.Tooltip = "Open the page";
+            ws.Cells[4, 0].Hyperlink.Tooltip = "Open the page, q=1";
             ws.Cells[4, 1].Hyperlink.Link = "Other!A1";
             ws.Cells[4, 1].Hyperlink.Description = "Go";
 
@@ -125,7 +125,7 @@ namespace Docs.Excel.Tests
             Assert.Equal(140, ws.Columns[0].Width);
 
             Assert.Equal("http://example.com/page", ws.Cells[4, 0].Hyperlink.Link);
-            Assert.Equal("Open the page", ws.Cells[4, 0].Hyperlink.Tooltip);
+            Assert.Equal("Open the page, q=1", ws.Cells[4, 0].Hyperlink.Tooltip);
             Assert.Equal("Other!A1", ws.Cells[4, 1].Hyperlink.Link);
             Assert.Equal("Go", ws.Cells[4, 1].Value);
 
