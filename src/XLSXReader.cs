@@ -852,12 +852,14 @@ namespace Docs.Excel
 			XmlAttribute[] nodeAttributes = node.Attributes;
 			for (int i = 0; i < nodeAttributes.Length; i++)
 			{
+				// The flags are xsd:boolean, which also allows "true" and "false" (LibreOffice writes them).
+				string flag = nodeAttributes[i].Value == "true" ? "1" : nodeAttributes[i].Value;
 				switch (nodeAttributes[i].Name)
 				{
 					case "differentFirst":
 						// Header and footer always share the same first-page and odd/even
-						// settings; any value other than "1" clears them.
-						if (nodeAttributes[i].Value == "1")
+						// settings; any value other than "1" or "true" clears them.
+						if (flag == "1")
 						{
 							worksheet._Header.IsDifferentFirst = true;
 							worksheet._Footer.IsDifferentFirst = true;
@@ -869,7 +871,7 @@ namespace Docs.Excel
 						}
 						break;
 					case "differentOddEven":
-						if (nodeAttributes[i].Value == "1")
+						if (flag == "1")
 						{
 							worksheet._Header.IsDifferentOddEven = true;
 							worksheet._Footer.IsDifferentOddEven = true;
@@ -929,69 +931,71 @@ namespace Docs.Excel
 			XmlAttribute[] curAttributes = node.Attributes;
 			for (int i = 0; i < curAttributes.Length; i++)
 			{
+				// The options are xsd:boolean, which also allows "true" and "false" (LibreOffice writes them).
+				string flag = curAttributes[i].Value == "true" ? "1" : (curAttributes[i].Value == "false" ? "0" : curAttributes[i].Value);
 				switch (curAttributes[i].Name)
 				{
 					case "password":
 						worksheet._ProtectedSheet.SetHashPassword(curAttributes[i].Value);
 						break;
 					case "autoFilter":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.AutoFilter = true;
 						break;
 					case "deleteColumns":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.DeleteColumns = true;
 						break;
 					case "deleteRows":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.DeleteRows = true;
 						break;
 					case "formatCells":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.FormatCells = true;
 						break;
 					case "formatColumns":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.FormatColumns = true;
 						break;
 					case "formatRows":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.FormatRows = true;
 						break;
 					case "insertColumns":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.InsertColumns = true;
 						break;
 					case "insertHyperlinks":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.InsertHyperlinks = true;
 						break;
 					case "insertRows":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.InsertRows = true;
 						break;
 					case "objects":
-						if (curAttributes[i].Value == "1")
+						if (flag == "1")
 							worksheet._ProtectedSheet.Objects = false;
 						break;
 					case "pivotTables":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.PivotTables = true;
 						break;
 					case "scenarios":
-						if (curAttributes[i].Value == "1")
+						if (flag == "1")
 							worksheet._ProtectedSheet.Scenarios = false;
 						break;
 					case "selectLockedCells":
-						if (curAttributes[i].Value == "1")
+						if (flag == "1")
 							worksheet._ProtectedSheet.SelectLockedCells = false;
 						break;
 					case "selectUnlockedCells":
-						if (curAttributes[i].Value == "1")
+						if (flag == "1")
 							worksheet._ProtectedSheet.SelectUnlockedCells = false;
 						break;
 					case "sort":
-						if (curAttributes[i].Value == "0")
+						if (flag == "0")
 							worksheet._ProtectedSheet.Sort = true;
 						break;
 				}

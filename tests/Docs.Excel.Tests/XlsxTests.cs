@@ -312,6 +312,22 @@ namespace Docs.Excel.Tests
         }
 
         /// <summary>
+        /// Sheet protection options and header flags written as "true" and "false", as LibreOffice
+        /// writes them, mean what "1" and "0" mean.
+        /// </summary>
+        [Fact]
+        public void ReadXlsxWithBooleanWordsInSheetSettings()
+        {
+            byte[] written = NewBook().WriteXLSX().ToArray();
+            MemoryStream edited = Edit(written, "xl/worksheets/sheet1.xml", "differentFirst=\"1\"", "differentFirst=\"true\"");
+            edited = Edit(edited.ToArray(), "xl/worksheets/sheet1.xml", "selectUnlockedCells=\"1\"", "selectUnlockedCells=\"true\" formatCells=\"false\"");
+            ExcelWorksheet ws = ExcelWorkbook.ReadXLSX(edited).Worksheets[0];
+            Assert.True(ws.Header.IsDifferentFirst);
+            Assert.False(ws.Protection.SelectUnlockedCells);
+            Assert.True(ws.Protection.FormatCells);
+        }
+
+        /// <summary>
         /// A chart read from a file is written back as it was, each sheet's chart in a part of its
         /// own, with its name.
         /// </summary>
