@@ -430,7 +430,7 @@ namespace Docs.Excel
 		{
 			// Bracketed parts are removed first so their text does not count. The last character
 			// that passes any test decides the type: "0.00%" is Percentage, and "d/m/yy" is
-			// DataTime.
+			// DataTime. Digit places after a '/' stay in the fraction: "# ?/?" is Fractional.
 			TypeOfCellDataFormat type = TypeOfCellDataFormat.Unknown;
 			for (int i = 0; i < format.Length; i++)
 			{
@@ -447,7 +447,7 @@ namespace Docs.Excel
 			}
 			for (int i = 0; i < format.Length; i++)
 			{
-				if (format[i] == '#' || format[i] == '0' || format[i] == '?')
+				if ((format[i] == '#' || format[i] == '0' || format[i] == '?') && type != TypeOfCellDataFormat.Fractional)
 				{
 					type = TypeOfCellDataFormat.Numerical;
 				}

@@ -218,6 +218,9 @@ namespace Docs.Excel.Tests
             cell.Value = 2;
             cell.Style.StringFormat = "# ?/2";
             Assert.Equal("2", cell.ValueWithFormat().TrimEnd());
+            cell.Value = 2.5;
+            cell.Style.StringFormat = "# ?/?";
+            Assert.Equal("2 1/2", cell.ValueWithFormat());
             cell.Value = 50;
             cell.Style.StringFormat = "[>100]0.0;0.000";
             Assert.Equal("50.000", cell.ValueWithFormat());
