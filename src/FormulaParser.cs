@@ -964,8 +964,11 @@ namespace Docs.Excel {
                         _3DRef[1] = BitConverter.ToInt16 (InfRPN, i + 3);
                         _3DRef[2] = InfRPN[i+5];
 
+                        // A reference across sheets names the first and the last: 'A:B'!A1.
+                        short LastSheet = Workbook._3DRefs.GetExternSheet (InfRPN[i+1]).IndLastSheet;
                         Formula = Formula + '\'' +
-                                Workbook._Worksheets[_3DRef[0]].Name + '\'' + '!';
+                                Workbook._Worksheets[_3DRef[0]].Name +
+                                (LastSheet > _3DRef[0] ? ":" + Workbook._Worksheets[LastSheet].Name : "") + '\'' + '!';
 
                         if (_3DRef[0] < 0 || _3DRef[1] < 0 || _3DRef[2] < 0) {
                             Formula += "#REF!";
@@ -1006,7 +1009,8 @@ namespace Docs.Excel {
                         else {
 
                             Formula = Formula + '\'' +
-                                        Workbook._Worksheets[_3DRange[0]].Name + '\'' + '!';
+                                        Workbook._Worksheets[_3DRange[0]].Name +
+                                        (_3DRange[1] > _3DRange[0] ? ":" + Workbook._Worksheets[_3DRange[1]].Name : "") + '\'' + '!';
 
                             if (InfRPN[i + 8] == 0x80 || InfRPN[i + 8] == 0x00) Formula = Formula + '$';
 

@@ -202,7 +202,9 @@ namespace Docs.Excel.Tests
             byte[] bytes = book.WriteXLS().ToArray();
 
             // The range A:B now spans Mid too, and the SUPBOOK of the workbook counts 3 sheets.
-            Assert.Equal(7.0, ExcelWorkbook.ReadXLS(new MemoryStream(bytes)).Worksheets[0].Cells[0, 1].Value);
+            ExcelCell read = ExcelWorkbook.ReadXLS(new MemoryStream(bytes)).Worksheets[0].Cells[0, 1];
+            Assert.Equal(7.0, read.Value);
+            Assert.Equal("=SUM('A:B'!A1:A2)", read.FormulaString);
             Assert.Contains("AE-01-04-00-03-00-01-04", BitConverter.ToString(bytes));
         }
 
