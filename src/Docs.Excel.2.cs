@@ -130,8 +130,8 @@ namespace Docs.Excel
             }
             DataRow[] drArray = new DataRow[rowCount];
             drArray = DTable.Select();
-            //Writing cell values
-            for (int i = 0; i < rowCount; i++)
+            //Writing cell values; Select leaves out the rows marked deleted, which Rows.Count counts
+            for (int i = 0; i < drArray.Length; i++)
             {
                 for (int j = 0; j < colCount; j++)
                 {

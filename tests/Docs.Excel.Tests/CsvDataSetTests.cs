@@ -143,6 +143,10 @@ namespace Docs.Excel.Tests
             people.Columns.Add("Text", typeof(string));
             people.Rows.Add("Ann", 31, "true");
             people.Rows.Add("Bob", DBNull.Value, "12.5");
+            // A row deleted and not yet accepted is not read.
+            people.Rows.Add("Cid", 40, "x");
+            people.AcceptChanges();
+            people.Rows[2].Delete();
             DataTable other = new DataTable("Other");
             other.Columns.Add("V", typeof(double));
             for (int i = 0; i < 70; i++)
@@ -160,6 +164,7 @@ namespace Docs.Excel.Tests
             Assert.Equal(true, ws.Cells[0, 2].Value);      // parsed from text
             Assert.Equal(12.5, ws.Cells[1, 2].Value);
             Assert.True(ws.Cells[1, 1].IsEmpty);
+            Assert.True(ws.Cells[2, 0].IsEmpty);
 
             // The trial reads 65 rows of a table.
             ExcelWorksheet ows = book.Worksheets["Other"];
