@@ -79,9 +79,14 @@ namespace Docs.Excel
                     case "v": //Value
                         SetCellValue(CellChild, Wsheet.ParentWbook.Sst, Cell);
                         break;
-                    // An inline string is read as text from its "t" child.
+                    // An inline string is read as an item of the shared strings is: text from its
+                    // "t" child, or rich text from several "r" runs.
                     case "is": //Value Inline String
-                        Cell._Value = CellChild.Next().text;
+                        SSTString[] inlineString = SSTReader.ReadStringItem(CellChild, Wsheet.ParentWbook);
+                        if (inlineString.Length > 1)
+                            Cell.RichString = new RichTextString(inlineString, Cell, Wsheet.ParentWbook.Fonts);
+                        else
+                            Cell._Value = new String(inlineString[0].StringChars);
                         break;
                     default:
                         throw new ExcelDataFormatException("Unknown name of child node of \"c\" - tag. Name of child - " + CellChild.Name + ".");
@@ -205,10 +210,10 @@ namespace Docs.Excel
                     Int32 SSTIndex;
                     if (!Int32.TryParse(CellChild_v.text, out SSTIndex))
                         throw new ExcelDataFormatException("Incorrect InnerText of \"v\" tag. InnerText = " + CellChild_v.text + ".");
-                    // An SST entry with more than one run becomes rich text. A single run becomes
-                    // a plain string built from its characters.
+                    // An SST entry with more than one run becomes rich text, whose plain text is the
+                    // value. A single run becomes a plain string built from its characters.
                     if (Sst.SSTStrings[SSTIndex].Length > 1)
-                        cell._RichString = new RichTextString(Sst.SSTStrings[SSTIndex], cell, cell.ParentWsheet.ParentWbook.Fonts);
+                        cell.RichString = new RichTextString(Sst.SSTStrings[SSTIndex], cell, cell.ParentWsheet.ParentWbook.Fonts);
                     else
                         cell._Value = new String(Sst.SSTStrings[SSTIndex][0].StringChars);
                     break;

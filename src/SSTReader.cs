@@ -229,7 +229,7 @@ namespace Docs.Excel
         /// <param name="stringItemNode">The XmlNode that contains information about string item.</param>
         /// <param name="workbook">The excel workbook</param>
         /// <returns>Parts of the string item</returns>
-        private static SSTString[] ReadStringItem(XmlNode stringItemNode, ExcelWorkbook workbook)
+        internal static SSTString[] ReadStringItem(XmlNode stringItemNode, ExcelWorkbook workbook)
         {
             List<SSTString> list = new List<SSTString>();
             while (!stringItemNode.EndData)

@@ -97,9 +97,11 @@ namespace Docs.Excel.Tests
             cell.RichString.Add("plain ", new ExcelCellFont("Arial", 10, Color.Black));
             cell.RichString.Add("bold", new ExcelCellFont("Arial", 12, Color.Green, true, false, false, TypeOfScript.None, TypeOfUnderline.None));
 
-            RichTextString read = RoundTrip(workbook, xls).Worksheets[0].Cells[0, 0].RichString;
+            ExcelCell readCell = RoundTrip(workbook, xls).Worksheets[0].Cells[0, 0];
+            RichTextString read = readCell.RichString;
 
             Assert.Equal("plain bold", read.ToString());
+            Assert.Equal("plain bold", readCell.Value);
             RichTextStruct last = read[read.Count - 1];
             Assert.Equal("bold", last.RichString);
             Assert.True(last.UsingFont.Bold);

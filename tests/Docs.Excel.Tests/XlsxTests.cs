@@ -298,12 +298,13 @@ namespace Docs.Excel.Tests
 
         /// <summary>
         /// Attributes and elements the schema allows, which the library itself does not write: a
-        /// cell's metadata index, a font's condense flag, a picture's title.
+        /// cell's metadata index, a font's condense flag, a picture's title, an inline string of runs.
         /// </summary>
         [Theory]
         [InlineData("xl/worksheets/sheet1.xml", "<c r=\"A1\" ", "<c r=\"A1\" cm=\"1\" ")]
         [InlineData("xl/styles.xml", "<font>", "<font><condense val=\"0\"/>")]
         [InlineData("xl/drawings/drawing1.xml", "<xdr:cNvPr ", "<xdr:cNvPr title=\"Logo\" ")]
+        [InlineData("xl/worksheets/sheet1.xml", "t=\"s\" ><v>0</v>", "t=\"inlineStr\" ><is><r><rPr><b/></rPr><t>with </t></r><r><t>picture</t></r></is>")]
         public void ReadXlsxWithOptionalMarkup(string entryName, string from, string to)
         {
             ExcelWorkbook book = ExcelWorkbook.ReadXLSX(Edit(PictureBook().WriteXLSX().ToArray(), entryName, from, to));
