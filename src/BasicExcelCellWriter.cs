@@ -18,7 +18,7 @@ namespace Docs.Excel
 
 			// Passing false ignores user overrides, so the decimal point is always '.', and "1.5"
 			// reads the same on any machine.
-			CultureInfo invariantCulture = new CultureInfo("en-US",false);
+			CultureInfo enUsCulture = new CultureInfo("en-US",false);
 			
             switch (cell._CellType)
             {
@@ -32,7 +32,7 @@ namespace Docs.Excel
                     writer.Write((short)cell._CellIndex.RowIndex);
                     writer.Write((short)cell._CellIndex.ColumnIndex);
                     writer.Write(cell._CellStyle.indXF);
-                    writer.Write((double)Convert.ToDouble(cell._Value, invariantCulture));
+                    writer.Write(Convert.ToDouble(cell._Value, enUsCulture));
                     break;
 
                 case TypeOfCells.LabelSST:
@@ -42,7 +42,7 @@ namespace Docs.Excel
                     writer.Write((short)cell._CellIndex.RowIndex);
                     writer.Write((short)cell._CellIndex.ColumnIndex);
                     writer.Write(cell._CellStyle.indXF);
-                    writer.Write(Convert.ToInt32(cell.IndSst, invariantCulture));
+                    writer.Write(Convert.ToInt32(cell.IndSst, enUsCulture));
                     break;
 
                 case TypeOfCells.Formula:
@@ -65,7 +65,7 @@ namespace Docs.Excel
                     {
                         writer.Write(Functions.ValidValueOfFormula(cell._Value.ToString()));
                         writer.Write((short)0);
-                        writer.Write((int)0);
+                        writer.Write(0);
                         writer.Write((short)cell._RPN.Length);
                         writer.Write(cell._RPN);
 
@@ -77,7 +77,7 @@ namespace Docs.Excel
                         double value = Functions.ValidValueOfFormula(cell._Value.ToString());
                         writer.Write(value);
                         writer.Write((short)0);
-                        writer.Write((int)0);
+                        writer.Write(0);
                         writer.Write((short)cell._RPN.Length);
                         writer.Write(cell._RPN);
 
@@ -86,10 +86,10 @@ namespace Docs.Excel
                     else if (Functions.IsDouble(cell._Value))
                     {
 
-                        double value = Convert.ToDouble(cell._Value, invariantCulture);
+                        double value = Convert.ToDouble(cell._Value, enUsCulture);
                         writer.Write(value);
                         writer.Write((short)0);
-                        writer.Write((int)0);
+                        writer.Write(0);
                         writer.Write((short)cell._RPN.Length);
                         writer.Write(cell._RPN);
 
@@ -102,11 +102,11 @@ namespace Docs.Excel
                         // the formula. That record holds the result string with its own length.
                         writer.Write(Functions.ValidValueOfFormula(cell._Value.ToString()));
                         writer.Write((short)0);
-                        writer.Write((int)0);
+                        writer.Write(0);
                         writer.Write((short)cell._RPN.Length);
                         writer.Write(cell._RPN);
 
-                        writer.NotCryptedWrite((short)0x0207);
+                        writer.NotCryptedWrite((short)BiffIdRecords.STRING);
                         byte[] text = StringFactory.GetUnicodeBytes(cell._Value.ToString(), TypeOfInputString.FormulaOrSST);
                         writer.NotCryptedWrite((short)text.Length);
                         writer.Write(text);
@@ -158,7 +158,7 @@ namespace Docs.Excel
 
                 case TypeOfCells.Hyperlink:
 
-                    int LENGTH = 0;
+                    int length = 0;
 
                     writer.NotCryptedWrite((short)253); // labelsst
                     writer.NotCryptedWrite((short)10);
@@ -172,13 +172,13 @@ namespace Docs.Excel
                     // give 10 + 24 = 34.
                     writer.NotCryptedWrite((short)440);  // hyperlink
                     if (cell._Hyperlink.Description != null)
-                    LENGTH = (cell._Hyperlink.Description.Length) * 2 + 6;
-                    LENGTH += (cell._Hyperlink.Link.Length) * 2 + 6;
+                    length = (cell._Hyperlink.Description.Length) * 2 + 6;
+                    length += (cell._Hyperlink.Link.Length) * 2 + 6;
 
                     if (cell._Hyperlink.TypeOfLink == TypeOfHyperlink.BOOKMARK)
                     {
                         // With the example above, this header is 32 + 34 = 66.
-                        writer.NotCryptedWrite((short)(32 + LENGTH));
+                        writer.NotCryptedWrite((short)(32 + length));
                         // Row and column are each written twice, giving a range that begins and
                         // ends at this cell.
                         writer.Write((short)cell._CellIndex.RowIndex);
@@ -199,7 +199,7 @@ namespace Docs.Excel
                     }
                     else
                     {
-                        writer.NotCryptedWrite((short)(72 + LENGTH));
+                        writer.NotCryptedWrite((short)(72 + length));
                         writer.Write((short)cell._CellIndex.RowIndex);
                         writer.Write((short)cell._CellIndex.RowIndex);
                         writer.Write((short)cell._CellIndex.ColumnIndex);
@@ -228,10 +228,10 @@ namespace Docs.Excel
                     if (cell._Hyperlink.Tooltip != null)
                     {
                         writer.NotCryptedWrite((short)2048);
-                        // LENGTH is reused here after the hyperlink record is complete. A tooltip
+                        // length is reused here after the hyperlink record is complete. A tooltip
                         // "Open" gives 12 + 8 = 20.
-                        LENGTH = 12 + cell._Hyperlink.Tooltip.Length * 2;
-                        writer.NotCryptedWrite((short)LENGTH);
+                        length = 12 + cell._Hyperlink.Tooltip.Length * 2;
+                        writer.NotCryptedWrite((short)length);
                         writer.Write((short)2048);
                         writer.Write((short)cell._CellIndex.RowIndex);
                         writer.Write((short)cell._CellIndex.RowIndex);
