@@ -159,18 +159,18 @@ namespace Docs.Excel
             {
                 if (formulaNode.text != "")
                 {
-                    SHRFMLA temp = new SHRFMLA();
+                    SHRFMLA sharedFormula = new SHRFMLA();
                     // A shared formula with no "ref" leaves FormulaBounds empty. Indexing it
                     // throws, and Read then drops the formula.
-                    temp.FirstRow = FormulaBounds[0].RowIndex;
-                    temp.FirstCol = (short)FormulaBounds[0].ColumnIndex;
-                    temp.LastRow = FormulaBounds[(FormulaBounds.Length-1)].RowIndex;
-                    temp.LastCol = (short)FormulaBounds[(FormulaBounds.Length - 1)].ColumnIndex;
+                    sharedFormula.FirstRow = FormulaBounds[0].RowIndex;
+                    sharedFormula.FirstCol = (short)FormulaBounds[0].ColumnIndex;
+                    sharedFormula.LastRow = FormulaBounds[(FormulaBounds.Length-1)].RowIndex;
+                    sharedFormula.LastCol = (short)FormulaBounds[(FormulaBounds.Length - 1)].ColumnIndex;
                     // For a shared formula the RPN goes only into the worksheet's ShrFmlaList
                     // entry, not into the cell's _RPN.
-                    temp.RPN = FormulaParser.StringToRPN(formulaNode.text, cell.ParentWsheet);
-                    temp.FormulaString = "=" + formulaNode.text;
-                    cell.ParentWsheet.ShrFmlaList.Add(temp);
+                    sharedFormula.RPN = FormulaParser.StringToRPN(formulaNode.text, cell.ParentWsheet);
+                    sharedFormula.FormulaString = "=" + formulaNode.text;
+                    cell.ParentWsheet.ShrFmlaList.Add(sharedFormula);
                     cell._FormulaString = "=" + formulaNode.text;
                 }
             }
@@ -226,10 +226,10 @@ namespace Docs.Excel
                 case TypeOfCells.Boolean:
                     // Only "1" and "0" are accepted as boolean text.
                     if( CellChild_v.text == "1")
-                        cell._Value = (bool)true;
+                        cell._Value = true;
                     else
                         if( CellChild_v.text == "0")
-                            cell._Value = (bool)false;
+                            cell._Value = false;
                         else
                             throw new ExcelDataFormatException("Incorrect InnerText of \"v\" tag. InnerText = " + CellChild_v.text + ".");
                     break;
