@@ -30,9 +30,9 @@ namespace Docs.Excel
 		public static ExcelWorkbook Read(System.IO.Stream ExcelStream)
 		{	
 			//Create new xlsx document and fill it therefrom Excel Stream
-			Package excelOpedDocument = new Package(ExcelStream);
+			Package xlsxPackage = new Package(ExcelStream);
 			// The package must be extracted before any part lookup in ReadXLSXDocument.
-			excelOpedDocument.Extract();			
+			xlsxPackage.Extract();			
 			//Create new excel workbook and new xlsx reader.
 			ExcelWorkbook excelWorkbook = new ExcelWorkbook();
 			XLSXReader excelXLSXreader = new XLSXReader(excelWorkbook);
@@ -41,7 +41,7 @@ namespace Docs.Excel
 			// whatever remains to reach 100.
 			excelWorkbook.OnProgress(2);
 			//Filling info in Excel Workbook
-			excelXLSXreader.ReadXLSXDocument(excelOpedDocument);
+			excelXLSXreader.ReadXLSXDocument(xlsxPackage);
 			return excelWorkbook;
 		}
 
@@ -52,8 +52,8 @@ namespace Docs.Excel
 		public static ExcelWorkbook Read(System.IO.Stream ExcelStream, ProgressEventHandler readingProgressHandler)
 		{
 			//Create new xlsx document and fill it therefrom Excel Stream
-			Package excelOpedDocument = new Package(ExcelStream);
-			excelOpedDocument.Extract();
+			Package xlsxPackage = new Package(ExcelStream);
+			xlsxPackage.Extract();
 			//Create new excel workbook and new xlsx reader.
 			ExcelWorkbook excelWorkbook = new ExcelWorkbook();
 			XLSXReader excelXLSXreader = new XLSXReader(excelWorkbook);
@@ -64,7 +64,7 @@ namespace Docs.Excel
 
 			excelWorkbook.OnProgress(2);
 			//Filling info in Excel Workbook
-			excelXLSXreader.ReadXLSXDocument(excelOpedDocument);
+			excelXLSXreader.ReadXLSXDocument(xlsxPackage);
 			
 			excelWorkbook.Progress -= readingProgressHandler;
 			return excelWorkbook;
@@ -132,11 +132,11 @@ namespace Docs.Excel
 		{
 			// Simple part URI.
 			Uri xlsxWorkbookPartUri = new Uri("/xl/workbook.xml", UriKind.Relative);
-			Uri xlsxSharedStringsPartUri = new Uri("/xl/sharedStrings.xml", UriKind.Relative);
+			Uri xlsxPartUri = new Uri("/xl/sharedStrings.xml", UriKind.Relative);
 						
 			// Read Shared String Table.
-			if (XLSXDocument.HasPackagePart(xlsxSharedStringsPartUri))
-				SSTReader.ReadSST(XLSXDocument.GetPart(xlsxSharedStringsPartUri), targetWB);
+			if (XLSXDocument.HasPackagePart(xlsxPartUri))
+				SSTReader.ReadSST(XLSXDocument.GetPart(xlsxPartUri), targetWB);
 			else
 			{
 				// With no shared strings part the table is left empty, and progress is still
@@ -146,20 +146,20 @@ namespace Docs.Excel
 			}
 
 			//read theme
-			xlsxSharedStringsPartUri = new Uri("/xl/theme/theme1.xml", UriKind.Relative);
-			if (XLSXDocument.HasPackagePart(xlsxSharedStringsPartUri))
+			xlsxPartUri = new Uri("/xl/theme/theme1.xml", UriKind.Relative);
+			if (XLSXDocument.HasPackagePart(xlsxPartUri))
 			{
-				ReadThemeXmlDocument(XLSXDocument.GetPart(xlsxSharedStringsPartUri));
+				ReadThemeXmlDocument(XLSXDocument.GetPart(xlsxPartUri));
 			}
 			
 			// Work with styles.
-			xlsxSharedStringsPartUri = new Uri("/xl/styles.xml", UriKind.Relative);
+			xlsxPartUri = new Uri("/xl/styles.xml", UriKind.Relative);
 			// The styles part and the workbook part are both required; a package without either
 			// fails here.
-			if (!XLSXDocument.HasPackagePart(xlsxSharedStringsPartUri))
+			if (!XLSXDocument.HasPackagePart(xlsxPartUri))
 				throw new ExcelException("Not found styles part.");
 			//At stylePart PackagePart fill styles information.
-			ReadStyleXmlDocument(XLSXDocument.GetPart(xlsxSharedStringsPartUri));
+			ReadStyleXmlDocument(XLSXDocument.GetPart(xlsxPartUri));
 							
 			// Work with workbook.
 			if (!XLSXDocument.HasPackagePart(xlsxWorkbookPartUri))
@@ -200,7 +200,7 @@ namespace Docs.Excel
 			{
 				for (short ii = 0; ii < targetWB._Worksheets[sheetIndex].ShrFmlaList.Count; ii++)
 				{
-					shrFmla = (SHRFMLA)targetWB._Worksheets[sheetIndex].ShrFmlaList[ii];
+					shrFmla = targetWB._Worksheets[sheetIndex].ShrFmlaList[ii];
 					rows = shrFmla.LastRow - shrFmla.FirstRow;
 					cols = shrFmla.LastCol - shrFmla.FirstCol;
 					for (int r = 0; r <= rows; r++)
@@ -355,18 +355,18 @@ namespace Docs.Excel
 						definedName = string.Empty;
 						continue;
 					}
-					ExcelCellAddress[] mergedCellAddress;
+					ExcelCellAddress[] rangeBounds;
 					//parse node's text in cell address
 					try
 					{
 						// Any parse or lookup failure skips only this name; the rest are still
 						// read.
-						mergedCellAddress = ParseExcelCellAddress(definedNameNode);
+						rangeBounds = ParseExcelCellAddress(definedNameNode);
 						// Targetspecific if, print area doesn't set in common way
 						if (definedName == "_xlnm.Print_Area") 
-							targetWB._Worksheets[mergedCellAddress[0].WsheetIndex]._ViewOptions.printArea.CreatePrintArea(mergedCellAddress[0], mergedCellAddress[1]);
+							targetWB._Worksheets[rangeBounds[0].WsheetIndex]._ViewOptions.printArea.CreatePrintArea(rangeBounds[0], rangeBounds[1]);
 						else
-							targetWB.defineCellNameList.Add(new CellName(definedName, mergedCellAddress[0], mergedCellAddress[1]));
+							targetWB.defineCellNameList.Add(new CellName(definedName, rangeBounds[0], rangeBounds[1]));
 					}
 					catch
 					{
@@ -389,9 +389,9 @@ namespace Docs.Excel
 			// For "'Sheet 1'!$A$1:$B$5" this gives sheet "Sheet 1" and range "A1:B5", and
 			// "'Bob''s'" gives "Bob's". Text without '!' throws here, and the caller catches it.
 			address[0] = address[0].Trim('\'').Replace("''", "'");
-			string sheetName = address[1].Replace("$", "");
+			string rangeText = address[1].Replace("$", "");
 			
-			string[] cellRange = sheetName.Split(':');
+			string[] cellRange = rangeText.Split(':');
 		
 			
 			ExcelCellAddress firstCell;
