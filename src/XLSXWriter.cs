@@ -102,10 +102,10 @@ namespace Docs.Excel {
             Relationship rel;
             // 45 progress units are split evenly across the sheets. For 3 sheets, each worksheet
             // part reports 15.
-            float PI = 45f / workbook._Worksheets.Count;
+            float sheetProgress = 45f / workbook._Worksheets.Count;
             for (int i = 0; i < workbook._Worksheets.Count; i++) {
                 //xl/worksheets/*.xmlをパートに追加する
-                rel = WorksheetWriter.CreateWorksheetPart(workbook._Worksheets[i], package, uri, workbook._Options.GetCompressionXLSX(), PI);
+                rel = WorksheetWriter.CreateWorksheetPart(workbook._Worksheets[i], package, uri, workbook._Options.GetCompressionXLSX(), sheetProgress);
                 writer.Write("<sheet name=\"" + WriterHelper.XmlValidateString(workbook._Worksheets[i].Name) + "\" ");
                 // sheetId is the 1-based position of the sheet in the collection.
                 writer.Write("sheetId=\"" + (i + 1).ToString() + "\" ");
