@@ -13,9 +13,9 @@ namespace Docs.Excel
         /// </summary>
         public static XmlElement XmlStandartParentFill(XmlDocument ParentDocument)
         {
-            XmlElement XmlNodePontFill = ParentDocument.CreateElement("patternFill", UriContentType.NAMESPACE_SPREADSHEET_MAIN);
-            XmlNodePontFill.SetAttribute("patternType", "none");
-            return XmlNodePontFill;
+            XmlElement XmlNodePatternFill = ParentDocument.CreateElement("patternFill", UriContentType.NAMESPACE_SPREADSHEET_MAIN);
+            XmlNodePatternFill.SetAttribute("patternType", "none");
+            return XmlNodePatternFill;
         }
 
         /// <summary>
