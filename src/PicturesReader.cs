@@ -289,9 +289,9 @@ namespace Docs.Excel
                         // Read the chart.
                         if (myAttributes[i].Name == "r:id")
                         {
-                            Uri imageUri = new Uri(drawingPart.GetRelationship
+                            Uri chartUri = new Uri(drawingPart.GetRelationship
                                 (myAttributes[i].Value).TargetUri.OriginalString.Replace("..", "/xl"), UriKind.Relative);
-                            PackagePart part = drawingPart.Package.GetPart(imageUri);
+                            PackagePart part = drawingPart.Package.GetPart(chartUri);
                             picture._Chart = new ExcelChart(picture, part);
                             break;
                         }
