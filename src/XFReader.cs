@@ -17,15 +17,15 @@ namespace Docs.Excel
 
 			try
 			{
-				BinaryReader DataStream=new BinaryReader(Biff.GetDataStream());
+				BinaryReader Reader=new BinaryReader(Biff.GetDataStream());
 		
-				xf.IndFont=(Int16)DataStream.ReadUInt16();
+				xf.IndFont=(Int16)Reader.ReadUInt16();
 				xf.FontItem=Fonts[xf.IndFont];
 
-				xf.FormatString=Formats[DataStream.ReadUInt16()].FormatString;
+				xf.FormatString=Formats[Reader.ReadUInt16()].FormatString;
 
 				UInt16 PropMask;
-				PropMask=DataStream.ReadUInt16();
+				PropMask=Reader.ReadUInt16();
 
 				xf.Locked=(Byte)(PropMask&1);
 				xf.Hidden=(Byte)((PropMask&2)>>1);
@@ -33,7 +33,7 @@ namespace Docs.Excel
 				xf.Prefix=(Byte)((PropMask&8)>>3);
 				xf.Parent=(UInt16)((PropMask&0xFFF0)>>4);
 
-				PropMask=DataStream.ReadUInt16();
+				PropMask=Reader.ReadUInt16();
 
 				xf.HAlignment=(Byte)(PropMask&7);
 				xf.Wrapped=(Byte)((PropMask&8)>>3);
@@ -41,7 +41,7 @@ namespace Docs.Excel
 				xf.JustLast=(Byte)((PropMask&0x80)>>7);
 				xf.Rotation=(Byte)((PropMask&0xFF00)>>8);
 
-				PropMask=DataStream.ReadUInt16();
+				PropMask=Reader.ReadUInt16();
 
 				xf.Indent=(Byte)(PropMask&0x0F);
 				xf.ShrinkToFit=(Byte)((PropMask&0x10)>>4);
@@ -54,14 +54,14 @@ namespace Docs.Excel
 				xf.AtrPat=(Byte)((PropMask&0x4000)>>14);
 				xf.AtrProt=(Byte)((PropMask&0x8000)>>15);
 
-				PropMask=DataStream.ReadUInt16();
+				PropMask=Reader.ReadUInt16();
 
 				xf.LeftLineStyle=(Byte)(PropMask&0x0F);
 				xf.RightLineStyle=(Byte)((PropMask&0xF0)>>4);
 				xf.TopLineStyle=(Byte)((PropMask&0xF00)>>8);
 				xf.BottomLineStyle=(Byte)((PropMask&0xF000)>>12);
 
-				PropMask=DataStream.ReadUInt16();
+				PropMask=Reader.ReadUInt16();
 
 				Int16 ColorInd;
 				ColorInd=(Int16)(PropMask&0x7F);
@@ -71,7 +71,7 @@ namespace Docs.Excel
 				xf.Diagonal=(Byte)((PropMask&0x0C000)>>14);
 
 				UInt32 LongByte;
-				LongByte=DataStream.ReadUInt32();
+				LongByte=Reader.ReadUInt32();
 
 				ColorInd=(Int16)(LongByte&0x7F);
 				xf.TopLineColor=ColorPalette.GetColor(ColorInd);
@@ -82,7 +82,7 @@ namespace Docs.Excel
 				xf.DiagonalLineStyle=(Byte)((LongByte&0x1E00000)>>21);
 				xf.PatternFill=(Byte)((LongByte&0xFC000000)>>26);
 
-				PropMask=DataStream.ReadUInt16();
+				PropMask=Reader.ReadUInt16();
 				ColorInd=(Int16)(PropMask&0x7F);
 				xf.PatternForeColor=ColorPalette.GetColor(ColorInd);
 				ColorInd=(Int16)((PropMask&0x3F80)>>7);
@@ -110,8 +110,8 @@ namespace Docs.Excel
 			bool hasApplyProtection=false;
 			bool hasApplyAlignment=false;
 
-			xf.VAlignment=(byte)2;
-			xf.HAlignment=(byte)0;
+			xf.VAlignment=2;
+			xf.HAlignment=0;
 
 			foreach (XmlAttribute xatt in xmlXF.Attributes)
 			{
@@ -194,32 +194,32 @@ namespace Docs.Excel
 			{
 				while(!xmlXF.EndData)
 				{
-					XmlNode xmlProt=xmlXF.Next();
+					XmlNode childNode=xmlXF.Next();
 
-					if(xmlProt.Name=="protection")
+					if(childNode.Name=="protection")
 					{
-						foreach(XmlAttribute xatt in xmlProt.Attributes)
+						foreach(XmlAttribute xatt in childNode.Attributes)
 						{
 							if (xatt.Name=="locked")
 							{
 								if(xatt.Value=="0" || xatt.Value=="false")
 								{
-									xf.Locked=(byte)0;
+									xf.Locked=0;
 								}
 								else
 								{
-									xf.Locked=(byte)1;
+									xf.Locked=1;
 								}
 
 							}
 						}
 					}
 
-					if(xmlProt.Name=="alignment")
+					if(childNode.Name=="alignment")
 					{
 						if(hasApplyAlignment)
 						{
-							SetAlignment(xmlProt,xf);
+							SetAlignment(childNode,xf);
 						}
 					}
 				}
@@ -251,22 +251,22 @@ namespace Docs.Excel
 					case "justifyLastLine"	:
 						if(xatt.Value=="1" || xatt.Value=="true")
 						{
-							xf.JustLast=(byte)1;
+							xf.JustLast=1;
 						}
 						else
 						{
-							xf.JustLast=(byte)0;
+							xf.JustLast=0;
 						}
 						break;
 
 					case "readingOrder"		:
 						if(xatt.Value=="1")
 						{
-							xf.ReadingOrder=(byte)1;
+							xf.ReadingOrder=1;
 						}
 						else
 						{
-							xf.ReadingOrder=(byte)0;
+							xf.ReadingOrder=0;
 						}
 						break;
 
@@ -275,11 +275,11 @@ namespace Docs.Excel
 					case "shrinkToFit"		:
 						if(xatt.Value=="1" || xatt.Value=="true")
 						{
-							xf.ShrinkToFit=(byte)1;
+							xf.ShrinkToFit=1;
 						}
 						else
 						{
-							xf.ShrinkToFit=(byte)0;
+							xf.ShrinkToFit=0;
 						}
 						break;
 
@@ -298,11 +298,11 @@ namespace Docs.Excel
 					case "wrapText"			:
 						if(xatt.Value=="1" || xatt.Value=="true")
 						{
-							xf.Wrapped=(byte)1;
+							xf.Wrapped=1;
 						}
 						else
 						{
-							xf.Wrapped=(byte)0;
+							xf.Wrapped=0;
 						}
 						break;
 
@@ -321,21 +321,21 @@ namespace Docs.Excel
 		{
 			switch (Value)
 			{
-				case "center"		:return (byte)2;
+				case "center"		:return 2;
 
-				case "centerContinuous"	:return (byte)6;
+				case "centerContinuous"	:return 6;
 
-				case "distributed"	:return (byte)7;
+				case "distributed"	:return 7;
 
-				case "fill"			:return (byte)4;
+				case "fill"			:return 4;
 
-				case "general"		:return (byte)0;
+				case "general"		:return 0;
 
-				case "justify"		:return (byte)5;
+				case "justify"		:return 5;
 
-				case "left"			:return (byte)1;
+				case "left"			:return 1;
 
-				case "right"		:return (byte)3;
+				case "right"		:return 3;
 
 				default				:throw new ExcelDataFormatException("Unknown value of horizontal"
 						+" alignment attribute of xf. Value of horizontal alignment attribute = \""
@@ -351,15 +351,15 @@ namespace Docs.Excel
 		{
 			switch (Value)
 			{
-				case "bottom"		:return (byte)2;
+				case "bottom"		:return 2;
 
-				case "center"		:return (byte)1;
+				case "center"		:return 1;
 
-				case "distributed"	:return (byte)4;
+				case "distributed"	:return 4;
 
-				case "justify"		:return (byte)3;
+				case "justify"		:return 3;
 
-				case "top"			:return (byte)0;
+				case "top"			:return 0;
 
 				default				:throw new ExcelDataFormatException("Unknown value of vertical"
 										+" alignment attribute of xf. Value of vertical alignment attribute = \""
