@@ -53,10 +53,10 @@ namespace Docs.Excel
                             // Non-hex digits make Convert.ToByte throw FormatException.
                             if (currentAttribute.Value.Length == 8)
                             {
-                                int A = (int)Convert.ToByte(currentAttribute.Value.Substring(0, 2), 16);
-                                int R = (int)Convert.ToByte(currentAttribute.Value.Substring(2, 2), 16);
-                                int G = (int)Convert.ToByte(currentAttribute.Value.Substring(4, 2), 16);
-                                int B = (int)Convert.ToByte(currentAttribute.Value.Substring(6, 2), 16);
+                                int A = Convert.ToByte(currentAttribute.Value.Substring(0, 2), 16);
+                                int R = Convert.ToByte(currentAttribute.Value.Substring(2, 2), 16);
+                                int G = Convert.ToByte(currentAttribute.Value.Substring(4, 2), 16);
+                                int B = Convert.ToByte(currentAttribute.Value.Substring(6, 2), 16);
 
                                 color = Color.FromArgb(A, R, G, B);
                             }
@@ -64,16 +64,16 @@ namespace Docs.Excel
                             {
                                 // Four digits are ARGB, in the order of the eight-digit form: the
                                 // values named R, G, B and A below are passed on as A, R, G and B.
-                                int R = (int)Convert.ToByte(currentAttribute.Value.Substring(0, 1), 16);
+                                int R = Convert.ToByte(currentAttribute.Value.Substring(0, 1), 16);
                                 R = (byte)(255 * ((R * 100) / 15) / 100);
 
-                                int G = (int)Convert.ToByte(currentAttribute.Value.Substring(1, 1), 16);
+                                int G = Convert.ToByte(currentAttribute.Value.Substring(1, 1), 16);
                                 G = (byte)(255 * ((G * 100) / 15) / 100);
 
-                                int B = (int)Convert.ToByte(currentAttribute.Value.Substring(2, 1), 16);
+                                int B = Convert.ToByte(currentAttribute.Value.Substring(2, 1), 16);
                                 B = (byte)(255 * ((B * 100) / 15) / 100);
 
-                                int A = (int)Convert.ToByte(currentAttribute.Value.Substring(3, 1), 16);
+                                int A = Convert.ToByte(currentAttribute.Value.Substring(3, 1), 16);
                                 A = (byte)(255 * ((A * 100) / 15) / 100);
 
                                 color = Color.FromArgb(R, G, B, A);
@@ -83,13 +83,13 @@ namespace Docs.Excel
                                 // Each single hex digit is scaled to 0-255 with integer division.
                                 // F gives 1500/15 = 100, then 255; 8 gives 800/15 = 53, then
                                 // 13515/100 = 135.
-                                int R = (int)Convert.ToByte(currentAttribute.Value.Substring(0, 1), 16);
+                                int R = Convert.ToByte(currentAttribute.Value.Substring(0, 1), 16);
                                 R = (byte)(255 * ((R * 100) / 15) / 100);
 
-                                int G = (int)Convert.ToByte(currentAttribute.Value.Substring(1, 1), 16);
+                                int G = Convert.ToByte(currentAttribute.Value.Substring(1, 1), 16);
                                 G = (byte)(255 * ((G * 100) / 15) / 100);
 
-                                int B = (int)Convert.ToByte(currentAttribute.Value.Substring(2, 1), 16);
+                                int B = Convert.ToByte(currentAttribute.Value.Substring(2, 1), 16);
                                 B = (byte)(255 * ((B * 100) / 15) / 100);
 
                                 color = Color.FromArgb(R, G, B);
