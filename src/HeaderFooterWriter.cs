@@ -1,5 +1,3 @@
-using System.Text;
-
 namespace Docs.Excel
 {
     internal class HeaderFooterWriter
@@ -22,7 +20,6 @@ namespace Docs.Excel
 
         public static string Write(string type, ExcelHeaderFooter headerFooter)
         {
-            StringBuilder bldr = new StringBuilder();
             string HF;
             if (headerFooter.IsHeader)
                 HF = "Header";
