@@ -46,7 +46,7 @@ namespace Docs.Excel
         /// </summary>
         public XmlFillCollection(XFCollection XfTable)
         {
-            XmlFill Temp;
+            XmlFill fill;
             List<XmlFill> NewTable = new List<XmlFill>();
             /// Задание обязательных заливок с номерами 0 и 1
             NewTable.Add(new XmlFill(0, ColorPalette.KnownColor_Window, ColorPalette.KnownColor_ActiveBorder));
@@ -56,20 +56,20 @@ namespace Docs.Excel
             // gray125, A, B and the indices 2, 2, 3. Standard fills get 0.
             for (int Counter = 0; Counter < XfTable.Count; Counter++)
             {
-                Temp = new XmlFill(XfTable[Counter]);
-                if (!Temp.IsStandart)
+                fill = new XmlFill(XfTable[Counter]);
+                if (!fill.IsStandart)
                 {
                     /// Если наша заливка нестандартная, то проверим, не хранится
                     /// ли уже такая в таблице заливок для XF. Если хранится,
                     /// то запишем в соответствующее поле, которое хранит индекс
                     /// PatternFill для текущего XF, индекс такой PatternFill.
                     /// Иначе добавляем к XF новую заливку.
-                    if (NewTable.Contains(Temp))
+                    if (NewTable.Contains(fill))
                     {
                         /// Записываем в поле XF индекс найденной заливки.
                         for (int countNewTable = 0; countNewTable < NewTable.Count; countNewTable++)
                         {
-                            if (NewTable[countNewTable] == Temp)
+                            if (NewTable[countNewTable] == fill)
                             {
                                 XfTable[Counter].IndPatternFill = countNewTable;
                                 break;
@@ -78,7 +78,7 @@ namespace Docs.Excel
                     }
                     else
                     {
-                        NewTable.Add(Temp);
+                        NewTable.Add(fill);
                         XfTable[Counter].IndPatternFill = NewTable.Count - 1;
                     }
                 }
