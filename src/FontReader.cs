@@ -13,33 +13,33 @@ namespace Docs.Excel
         public static ExcelCellFont Read(GenericBiff Biff)
         {
             // Reads a binary font record. The fields must be read in exactly this order.
-            ExcelCellFont tempFont = new ExcelCellFont();
+            ExcelCellFont font = new ExcelCellFont();
             try
             {
                 BinaryReader Reader = new BinaryReader(Biff.GetDataStream());
 
-                tempFont._Height = Reader.ReadInt16();
-                tempFont._Atributes = Reader.ReadInt16();
+                font._Height = Reader.ReadInt16();
+                font._Atributes = Reader.ReadInt16();
                 try
                 {
                     // A color index unknown to the palette falls back to the window-text color
                     // instead of failing.
-                    tempFont._Color = ColorPalette.GetColor(Reader.ReadInt16());
+                    font._Color = ColorPalette.GetColor(Reader.ReadInt16());
                 }
                 catch (ExcelIndexException)
                 {
-                    tempFont._Color = ColorPalette.KnownColor_WindowText;
+                    font._Color = ColorPalette.KnownColor_WindowText;
                 }
-                tempFont._BoldStyle = Reader.ReadInt16();
-                tempFont._Script = (TypeOfScript)Reader.ReadInt16();
-                tempFont._Underline = (TypeOfUnderline)Reader.ReadByte();
-                tempFont._Family = Reader.ReadByte();
-                tempFont._CharSet = Reader.ReadByte();
-                tempFont._Reserved = Reader.ReadByte();
+                font._BoldStyle = Reader.ReadInt16();
+                font._Script = (TypeOfScript)Reader.ReadInt16();
+                font._Underline = (TypeOfUnderline)Reader.ReadByte();
+                font._Family = Reader.ReadByte();
+                font._CharSet = Reader.ReadByte();
+                font._Reserved = Reader.ReadByte();
                 // The name length is a single byte, so a name holds at most 255 characters or
                 // pairs.
                 Byte count = Reader.ReadByte();                  //Count of written symbol or pair symbol in the fonts name.
-                tempFont._Name = StringFactory.ReadComplexString(Reader, count);
+                font._Name = StringFactory.ReadComplexString(Reader, count);
             }
             catch (Exception e)
             {
@@ -48,7 +48,7 @@ namespace Docs.Excel
                 throw new ExcelDataFormatException("Invalid data of ExcelCellFont record.", e);
             }
 
-            return tempFont;
+            return font;
         }
 
         //Read information from the XmlFont and create ExcelCellFont.
@@ -56,17 +56,17 @@ namespace Docs.Excel
         {
             // Builds a font from XML child elements. A font with no children keeps the defaults
             // set here.
-            ExcelCellFont temp = new ExcelCellFont();
+            ExcelCellFont font = new ExcelCellFont();
             // Default weight is 0x0190 (400). A "b" child raises it to 700, whatever its
             // attributes say.
-            temp._BoldStyle = 0x0190;
+            font._BoldStyle = 0x0190;
             while (!xmlFont.EndData)
             {
                 XmlNode child = xmlFont.Next();
                 switch (child.Name)
                 {
                     case "b":
-                        temp._BoldStyle = 700;
+                        font._BoldStyle = 700;
                         break;
                     case "charset": //val
                         XmlAttribute[] charset_attr = child.Attributes;
@@ -74,13 +74,13 @@ namespace Docs.Excel
                         {
                             if (charset_attr[i].Name == "val")
                             {
-                                if (!Byte.TryParse(charset_attr[i].Value, out temp._CharSet))
+                                if (!Byte.TryParse(charset_attr[i].Value, out font._CharSet))
                                     throw new ExcelDataFormatException("Incorrect value of \"charset\" element. val = " + charset_attr[i].Value + ".");
                             }
                         }
                         break;
                     case "color":   //rgb
-                        temp._Color = XmlColor.GetColor(child);
+                        font._Color = XmlColor.GetColor(child);
                         break;
                     case "family":  //val
                         XmlAttribute[] family_attr = child.Attributes;
@@ -88,7 +88,7 @@ namespace Docs.Excel
                         {
                             if (family_attr[i].Name == "val")
                             {
-                                if (!Byte.TryParse(family_attr[i].Value, out temp._Family))
+                                if (!Byte.TryParse(family_attr[i].Value, out font._Family))
                                     throw new ExcelDataFormatException("Incorrect value of \"family\" element. val = " + family_attr[i].Value + ".");
                             }
                         }
@@ -96,7 +96,7 @@ namespace Docs.Excel
                     case "i":
                         // Italic sets bit 0x02 and strike sets bit 0x08. Both are ORed in, so the
                         // other attribute bits are kept.
-                        temp._Atributes |= 0x02;  //0000 0000 0000 0010
+                        font._Atributes |= 0x02;  //0000 0000 0000 0010
                         break;
                     // "rFont", used in rich-text runs, and "name" both set the font name.
                     case "rFont":
@@ -105,11 +105,11 @@ namespace Docs.Excel
                         for (int i = 0; i < name_attr.Length; i++)
                         {
                             if (name_attr[i].Name == "val")
-                                temp._Name = name_attr[i].Value;
+                                font._Name = name_attr[i].Value;
                         }
                         break;
                     case "strike":
-                        temp._Atributes |= 0x08;   //0000 0000 0000 1000
+                        font._Atributes |= 0x08;   //0000 0000 0000 1000
                         break;
                     case "sz":      //val
                         NumberStyles style = NumberStyles.Any;
@@ -124,13 +124,13 @@ namespace Docs.Excel
                                     throw new ExcelDataFormatException("Incorrect value of \"sz\" element. val = " + sz_attr[i].Value + ".");
                                 // Size is scaled by 20 and truncated: 11 gives 220, and 10.5 gives
                                 // 210.
-                                temp._Height = (Int16)(tempHeight * 20);
+                                font._Height = (Int16)(tempHeight * 20);
                             }
                         }
                         break;
                     case "u":
                         // A "u" tag with no val means a single underline.
-                        temp._Underline = TypeOfUnderline.Single;
+                        font._Underline = TypeOfUnderline.Single;
                         XmlAttribute[] u_attr = child.Attributes;
                         for (int i = 0; i < u_attr.Length; i++)
                         {
@@ -140,27 +140,27 @@ namespace Docs.Excel
                                 {
                                     case "single":
                                         {
-                                            temp._Underline = TypeOfUnderline.Single;
+                                            font._Underline = TypeOfUnderline.Single;
                                             break;
                                         }
                                     case "double":
                                         {
-                                            temp._Underline = TypeOfUnderline.Double;
+                                            font._Underline = TypeOfUnderline.Double;
                                             break;
                                         }
                                     case "singleAccounting":
                                         {
-                                            temp._Underline = TypeOfUnderline.SingleAccounting;
+                                            font._Underline = TypeOfUnderline.SingleAccounting;
                                             break;
                                         }
                                     case "doubleAccounting":
                                         {
-                                            temp._Underline = TypeOfUnderline.DoubleAccounting;
+                                            font._Underline = TypeOfUnderline.DoubleAccounting;
                                             break;
                                         }
                                     case "none":
                                         {
-                                            temp._Underline = TypeOfUnderline.None;
+                                            font._Underline = TypeOfUnderline.None;
                                             break;
                                         }
                                     default:
@@ -179,17 +179,17 @@ namespace Docs.Excel
                                 {
                                     case "baseline":
                                         {
-                                            temp._Script = TypeOfScript.None;
+                                            font._Script = TypeOfScript.None;
                                             break;
                                         }
                                     case "subscript":
                                         {
-                                            temp._Script = TypeOfScript.Subscript;
+                                            font._Script = TypeOfScript.Subscript;
                                             break;
                                         }
                                     case "superscript":
                                         {
-                                            temp._Script = TypeOfScript.Superscript;
+                                            font._Script = TypeOfScript.Superscript;
                                             break;
                                         }
                                     default:
@@ -212,7 +212,7 @@ namespace Docs.Excel
                         throw new ExcelDataFormatException("Unknown child elements of font. Name of unknown child elements - " + child.Name + ".");
                 }
             }
-            return temp;
+            return font;
         }
 
         //Read information from the XmlFont and add font to fontCollection.
