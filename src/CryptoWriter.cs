@@ -42,7 +42,7 @@ namespace Docs.Excel
             // Keystream bytes for the reserved span are taken now, while the encrypter is at this
             // offset. The placeholder zeros go straight to the stream, so they use no further
             // keystream.
-            encryptBytes.Enqueue(new Pending((int)base.BaseStream.Position, encrypter.GetBytesForEncript(length)));
+            pendingWrites.Enqueue(new Pending((int)base.BaseStream.Position, encrypter.GetBytesForEncript(length)));
             base.BaseStream.Write(new byte[length], 0, length);
         }
 
@@ -52,7 +52,7 @@ namespace Docs.Excel
         /// </summary>
         public override void WritePended(int value)
         {
-            Pending p = encryptBytes.Dequeue();
+            Pending p = pendingWrites.Dequeue();
             base.BaseStream.Seek(p.offset, SeekOrigin.Begin);
             byte[] bytes = BitConverter.GetBytes(value);
 

@@ -11,7 +11,7 @@ namespace Docs.Excel
     class WorkbookWriter : BinaryWriter
     {
         protected Encoding encoding = null;
-        protected Queue<Pending> encryptBytes = null;
+        protected Queue<Pending> pendingWrites = null;
 
         public WorkbookWriter(Stream baseStream)
             : base(baseStream)        
@@ -19,14 +19,14 @@ namespace Docs.Excel
             // UTF-8 with no byte order mark, which throws on invalid characters instead of
             // substituting them.
             encoding = new UTF8Encoding(false, true);
-            encryptBytes = new Queue<Pending>();
+            pendingWrites = new Queue<Pending>();
         }
 
         public WorkbookWriter(Stream baseStream, Encoding encoding)
             : base(baseStream, encoding)
         {
             this.encoding = encoding;
-            encryptBytes = new Queue<Pending>();
+            pendingWrites = new Queue<Pending>();
         }
 
         public virtual void NotCryptedWrite(short value)
@@ -56,7 +56,7 @@ namespace Docs.Excel
         /// </summary>
         public virtual void PendingWrite(int length)
         {
-            encryptBytes.Enqueue(new Pending((int)base.BaseStream.Position, new byte[length]));
+            pendingWrites.Enqueue(new Pending((int)base.BaseStream.Position, new byte[length]));
             Write(new byte[length]);
         }
 
@@ -66,7 +66,7 @@ namespace Docs.Excel
         /// </summary>
         public virtual void WritePended(int value)
         {
-            Pending p = encryptBytes.Dequeue();
+            Pending p = pendingWrites.Dequeue();
             base.BaseStream.Seek(p.offset, SeekOrigin.Begin);
             Write(value);
             base.BaseStream.Seek(0, SeekOrigin.End);
