@@ -106,7 +106,7 @@ namespace Docs.Excel
             // LastColumn below FirstColumn makes the array size negative, and the allocation
             // throws.
             for (int curcol = colInfo.FirstColumn; curcol <= colInfo.LastColumn; curcol++)
-                intervalDesc[curcntr++] = new ColumnDescriptor(curcol, (int)colInfo.Width, colInfo.Hidden, new ExcelStyle(worksheet.ParentWbook.XfTable[colInfo.XFIndex]));
+                intervalDesc[curcntr++] = new ColumnDescriptor(curcol, colInfo.Width, colInfo.Hidden, new ExcelStyle(worksheet.ParentWbook.XfTable[colInfo.XFIndex]));
 
             return intervalDesc;
         }
