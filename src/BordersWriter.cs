@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 
 namespace Docs.Excel
 {
@@ -23,8 +22,7 @@ namespace Docs.Excel
 			if(border.BottomLineStyle!=TypeOfBorderLine.None)
 			{
 				ret += GetHtmlBorder(border.BottomLineStyle, "bottom");
-				Color colorBottom = border.BottomLineColor;
-				int intColorBottom = colorBottom.ToArgb();
+				int intColorBottom = border.BottomLineColor.ToArgb();
 				// The mask drops the alpha byte. For example, opaque red 0xFFFF0000 becomes
 				// FF0000, and X6 pads small values, so blue prints as 0000FF.
 				intColorBottom &= 0x00ffffff;
@@ -33,16 +31,14 @@ namespace Docs.Excel
 			if(border.TopLineStyle!=TypeOfBorderLine.None)
 			{
 				ret += GetHtmlBorder(border.TopLineStyle, "top");
-				Color colorTop = border.TopLineColor;
-				int intColorTop = colorTop.ToArgb();
+				int intColorTop = border.TopLineColor.ToArgb();
 				intColorTop &= 0x00ffffff;
 				ret += "border-top-color: #" + String.Format("{0:X6}", intColorTop) + "; ";
 			}
 			if(border.LeftLineStyle!=TypeOfBorderLine.None)
 			{
 				ret += GetHtmlBorder(border.LeftLineStyle, "left");
-				Color colorLeft = border.LeftLineColor;
-				int intColorLeft = colorLeft.ToArgb();
+				int intColorLeft = border.LeftLineColor.ToArgb();
 				intColorLeft &= 0x00ffffff;
 				ret += "border-left-color: #" + String.Format("{0:X6}", intColorLeft) + "; ";
 			}
