@@ -33,10 +33,9 @@ namespace Docs.Excel
 		/// <returns>Result of checking</returns>
 		public static bool CheckFileNameIsURL(String fileName)
 		{
-			string fullPath = fileName;
 			string[] pathDividedByServerNames;
 			char[] urlSplitterChars = {'/'};
-			pathDividedByServerNames = fullPath.Split(urlSplitterChars);
+			pathDividedByServerNames = fileName.Split(urlSplitterChars);
 
 			if(pathDividedByServerNames.Length > 2)
 			{
