@@ -28,15 +28,15 @@ namespace Docs.Excel
 				MemoryStream dataStream = new MemoryStream(biff.Data);
 				BinaryReader reader = new BinaryReader(dataStream);
 				int y, numberBreaks;
-				VerticalPageBreak[] array;
+				VerticalPageBreak[] pageBreaks;
 				numberBreaks = reader.ReadInt16();
-				array = new VerticalPageBreak[numberBreaks];
+				pageBreaks = new VerticalPageBreak[numberBreaks];
 				for (y = 0; y < numberBreaks; y++)
 				{
-					array[y] = new VerticalPageBreak(reader);
+					pageBreaks[y] = new VerticalPageBreak(reader);
 				}
 
-				return array;
+				return pageBreaks;
 			}
 			catch(Exception e)
 			{
@@ -111,15 +111,15 @@ namespace Docs.Excel
 				MemoryStream dataStream = new MemoryStream(biff.Data);
 				BinaryReader reader = new BinaryReader(dataStream);
 				int y, numberBreaks;
-				HorizontalPageBreak[] array;
+				HorizontalPageBreak[] pageBreaks;
 				numberBreaks = reader.ReadInt16();
-				array = new HorizontalPageBreak[numberBreaks];
+				pageBreaks = new HorizontalPageBreak[numberBreaks];
 				for (y = 0; y < numberBreaks; y++)
 				{
-					array[y] = new HorizontalPageBreak(reader);
+					pageBreaks[y] = new HorizontalPageBreak(reader);
 				}
 
-				return array;
+				return pageBreaks;
 			}
 			catch(Exception e)
 			{
