@@ -109,21 +109,21 @@ namespace Docs.Excel
         /// <summary>
         /// Высчитывает ширину
         /// </summary>
-        /// <param name="easilyWidth">общая длина</param>
-        void CalculationWidth(int easilyWidth)
+        /// <param name="availableWidth">общая длина</param>
+        void CalculationWidth(int availableWidth)
         {
-            Width = ConvertWidth(OriginalWidth, easilyWidth);
+            Width = ConvertWidth(OriginalWidth, availableWidth);
         }
         /// <summary>
         /// Расставляет ширину
         /// </summary>
-        /// <param name="easilyWidth">максимальная длина</param>
-        public void PlaceWidth(int easilyWidth)
+        /// <param name="availableWidth">максимальная длина</param>
+        public void PlaceWidth(int availableWidth)
         {
             // устанока ширины для каждой ячейки
             if (InsideCellList.Count == 0)
             {
-                Width = ConvertWidth(OriginalWidth, easilyWidth);
+                Width = ConvertWidth(OriginalWidth, availableWidth);
                 return;
             }
 
@@ -157,7 +157,7 @@ namespace Docs.Excel
             {
                 for (int j = 0; j < InsideCellList[i].Count; j++)
                 {
-                    InsideCellList[i][j].CalculationWidth(easilyWidth);
+                    InsideCellList[i][j].CalculationWidth(availableWidth);
                 }
             }
             // установка ширины
@@ -191,7 +191,7 @@ namespace Docs.Excel
             int otherWidth = 0;
             // Empty columns share what is left equally: 600, minus 100 and 200, over two empty
             // columns gives 150 each.
-            if (emptyCell > 0) otherWidth = (easilyWidth - commonWidth) / emptyCell;
+            if (emptyCell > 0) otherWidth = (availableWidth - commonWidth) / emptyCell;
             for (int i = 0; i < widthArray.Length; i++)
             {
                 if (widthArray[i] == 0)
@@ -249,18 +249,18 @@ namespace Docs.Excel
         /// Конвертирует ширину ячейки
         /// </summary>
         /// <param name="widthString">ширина, которую нужно сконвертировать</param>
-        /// <param name="easilyWidth">значение возвращаемое в относительных долях</param>
+        /// <param name="availableWidth">значение возвращаемое в относительных долях</param>
         /// <returns>возвращает ширину ячейки</returns>
-        int ConvertWidth(string widthString, int easilyWidth)
+        int ConvertWidth(string widthString, int availableWidth)
         {
             // Only a "%" straight after the first digits makes the value relative, and the
             // division is done first: "50%" of 850 gives 8 * 50 = 400. "120px" gives 120. The
             // string must contain digits.
             Match matchWidth = Regex.Match(widthString, "[0-9]+");
-            string style = widthString.Substring(matchWidth.Index + matchWidth.Length);
+            string unit = widthString.Substring(matchWidth.Index + matchWidth.Length);
 
-            if (style == "%")
-                return (easilyWidth / 100) * Convert.ToInt32(matchWidth.Value);
+            if (unit == "%")
+                return (availableWidth / 100) * Convert.ToInt32(matchWidth.Value);
             return Convert.ToInt32(matchWidth.Value);
         }
         /// <summary>
@@ -269,7 +269,7 @@ namespace Docs.Excel
         /// <param name="workbook">книга</param>
         /// <param name="sensitivity">чтобы при округлении не было снижения ширины на 1 пиксел.</param> 
         public int PlaceExcelCell(ExcelWorkbook workbook, List<int> widthList, int rowIndex, 
-            int сolumnIndex, int sensitivity)
+            int columnIndex, int sensitivity)
         {
             int width;
             int length;
@@ -283,25 +283,25 @@ namespace Docs.Excel
                 // so widthList is read as ascending. Example: edges 100, 200 and 300, column 1 and
                 // Width 200 give a target of 300 and MergedColumn 1. If no edge matches,
                 // MergedColumn keeps its old value.
-                if (сolumnIndex > 0)
-                    width += widthList[сolumnIndex - 1];
+                if (columnIndex > 0)
+                    width += widthList[columnIndex - 1];
                 // если полученное значение расходится не больше, чем установленная чувствительность,
                 // значит ячейку можно растянуть
-                for (int i = сolumnIndex; i < widthList.Count; i++)
+                for (int i = columnIndex; i < widthList.Count; i++)
                     if (width - widthList[i] <= sensitivity)
                     {
-                        MergedColumn = i - сolumnIndex;
+                        MergedColumn = i - columnIndex;
                         break;
                     }
                 // запись в ячейку Excel
                 if (mergedRow > 0 || MergedColumn > 0)
                 {
-                    String checkingCells = new ExcelCellAddress(rowIndex, сolumnIndex, 0).ToString() + ":" 
-                     + new ExcelCellAddress(rowIndex + mergedRow, сolumnIndex + MergedColumn, 0).ToString();
+                    String mergedRange = new ExcelCellAddress(rowIndex, columnIndex, 0).ToString() + ":" 
+                     + new ExcelCellAddress(rowIndex + mergedRow, columnIndex + MergedColumn, 0).ToString();
 
-                    workbook._Worksheets[0]._Cells[checkingCells].IsMerged = true;
+                    workbook._Worksheets[0]._Cells[mergedRange].IsMerged = true;
                 }
-                String address = new ExcelCellAddress(rowIndex, сolumnIndex, 0).ToString();
+                String address = new ExcelCellAddress(rowIndex, columnIndex, 0).ToString();
                 var cell = workbook._Worksheets[0]._Cells[address];
                 cell.Value = Text;
                 cell.Style.wrapText = 1;
@@ -353,7 +353,7 @@ namespace Docs.Excel
                                 InsideCellList[i][j].Width += InsideCellList[i][j + p + 1].Width;
                             }
                             MergedColumn += InsideCellList[i][j].PlaceExcelCell(workbook, widthList, rowIndex + processedRow + i, 
-                                сolumnIndex + MergedColumn + j + length, sensitivity);
+                                columnIndex + MergedColumn + j + length, sensitivity);
                             // PlaceExcelCell has already returned the columns this span took, and
                             // j skips past them next. Taking ColSpan - 1 back stops them being
                             // counted twice: for ColSpan 3 the call adds 2 and this line takes 2
@@ -371,7 +371,7 @@ namespace Docs.Excel
                         else
                         {
                             MergedColumn += InsideCellList[i][j].PlaceExcelCell(workbook, widthList, rowIndex + processedRow + i, 
-                                сolumnIndex + MergedColumn + j + length, sensitivity);
+                                columnIndex + MergedColumn + j + length, sensitivity);
                         }
                     }
                     // The next row moves down by the tallest nested row count minus one: a cell
