@@ -63,8 +63,8 @@ namespace Docs.Services
             // Colour is tested before unit, so a term that is both sets only Color.
             if(borderTerm.IsColor)
             {
-                bool toto;
-                Color = ColorConverter.GetColor(borderTerm.Value, out toto);
+                bool isColor;
+                Color = ColorConverter.GetColor(borderTerm.Value, out isColor);
                 return;
             }
             else if (borderTerm.Type == TermType.Number)
