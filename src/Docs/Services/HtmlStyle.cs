@@ -183,8 +183,8 @@ namespace Docs.Services
                         // All case sections of one switch share a scope, so background-color below
                         // reuses this variable. Moving this case after that one stops the code
                         // compiling. As an out argument it needs no prior value.
-                        bool colorName;
-                        GridFont.Color = ColorConverter.GetColor(declaration.Expression.Terms[0].ToString(), out colorName);
+                        bool isColor;
+                        GridFont.Color = ColorConverter.GetColor(declaration.Expression.Terms[0].ToString(), out isColor);
                         break;
 
                     // text-decoration
@@ -269,7 +269,7 @@ namespace Docs.Services
                     case "bgcolor":
                         // If the first term is not a colour, the background is left as it was.
                         if (declaration.Expression.Terms[0].IsColor)
-                            Background = ColorConverter.GetColor(declaration.Expression.Terms[0].Value, out colorName);
+                            Background = ColorConverter.GetColor(declaration.Expression.Terms[0].Value, out isColor);
                         break;
 
                     case "text-align":
@@ -428,8 +428,8 @@ namespace Docs.Services
                     }
                 // color
                 case "color":
-                    bool colorName;
-                    GridFont.Color = ColorConverter.GetColor(attributeValue, out colorName);
+                    bool isColor;
+                    GridFont.Color = ColorConverter.GetColor(attributeValue, out isColor);
                     break;
                 // font-style (snippet cells of WriteHTML carry it inline) and text-decoration, as in
                 // the declaration path
@@ -550,9 +550,9 @@ namespace Docs.Services
         /// </summary>
         private bool SetBackground(string value)
         {
-            bool color;
-            Background = ColorConverter.GetColor(value, out color);
-            return color;
+            bool isColor;
+            Background = ColorConverter.GetColor(value, out isColor);
+            return isColor;
         }
 
         /// <summary>
@@ -612,12 +612,12 @@ namespace Docs.Services
         /// or one starting with a space, return -1. Unitless and other units return the number
         /// unchanged.
         /// </summary>
-        private int GetSize(string size, int availableWidth)
+        private int GetSize(string size, int availableSize)
         {
-            Match matchIncome = Regex.Match(size, @"^[0-9]+");
+            Match matchNumber = Regex.Match(size, @"^[0-9]+");
             Match matchUnit = Regex.Match(size, @"%|p[t|x]$");
             double val;
-            if (!double.TryParse(matchIncome.Value, out val))
+            if (!double.TryParse(matchNumber.Value, out val))
             {
                 return -1;
             }
@@ -627,7 +627,7 @@ namespace Docs.Services
                 case "px":
                     return (int)val;
                 case "%":
-                    return (int)(((double)availableWidth * val) / 100);
+                    return (int)((availableSize * val) / 100);
                 default:
                     return (int)val;
             }
