@@ -96,10 +96,10 @@ namespace Docs.Excel
                         {
                             // A weight of 600 or more switches Bold on; any other result switches
                             // it off. The keywords bold and bolder count as 700, others as 400.
-                            double size = 400;
-                            if (!Double.TryParse(declaration.Expression.Terms[0].Value, out size))
-                                size = declaration.Expression.Terms[0].Value.StartsWith("bold") ? 700 : 400;
-                            if (size >= 600) GridFont.Bold = true;
+                            double weight = 400;
+                            if (!Double.TryParse(declaration.Expression.Terms[0].Value, out weight))
+                                weight = declaration.Expression.Terms[0].Value.StartsWith("bold") ? 700 : 400;
+                            if (weight >= 600) GridFont.Bold = true;
                             else GridFont.Bold = false;
                         } break;
                     case "color":
