@@ -194,14 +194,14 @@ namespace Docs.Excel
             // Only leading digits count, so "12.5pt" gives 12. pt and px give the same number with
             // no conversion, "%" gives -1, and any other unit leaves the number as it is.
             Match sizeMatch = Regex.Match(size, @"^[0-9]+");
-            Match styleMatch = Regex.Match(size, @"%|p[t|x]$");
+            Match unitMatch = Regex.Match(size, @"%|p[t|x]$");
 
             double fontSize;
 
             if (!(Double.TryParse(sizeMatch.Value, out fontSize)))
                 return -1;
 
-            switch (styleMatch.Value.ToLower())
+            switch (unitMatch.Value.ToLower())
             {
                 case "pt": ; break;
                 case "px": ; break;
