@@ -63,9 +63,9 @@ namespace Docs.Services
             // before it.
             int lastTagChar = tagEnd;
             while (data[lastTagChar] == ' ') lastTagChar--;
-            string[] mas = Split(startPos + 1, lastTagChar);
-            Name = mas[0];
-            ReadAttrubutes(mas);
+            string[] tokens = Split(startPos + 1, lastTagChar);
+            Name = tokens[0];
+            ReadAttrubutes(tokens);
             // For a normal tag, adding 2 moves past the last tag character and the '>'.
             position = tagEnd + 2;
             // Text is read only when the next character is not the start of another tag.
@@ -82,36 +82,36 @@ namespace Docs.Services
 
         private string[] Split(int startNamePos, int endPos)
         {
-            bool name = true;
-            List<string> str = new List<string>();
+            bool outsideQuotes = true;
+            List<string> tokens = new List<string>();
             for (int i = startNamePos; i <= endPos; i++)
             {
                 // A quote flips the flag, so spaces inside quoted values do not split the tag.
                 // Example: a t="x y" gives ["a", "t=\"x y\""].
-                if(data[i]=='"') name=!name;
-                if ((data[i] == ' ' || i == endPos) && name)
+                if(data[i]=='"') outsideQuotes=!outsideQuotes;
+                if ((data[i] == ' ' || i == endPos) && outsideQuotes)
                 {
                     if (i == endPos)
-                        str.Add(new string(this.data, startNamePos, i - startNamePos + 1));
+                        tokens.Add(new string(this.data, startNamePos, i - startNamePos + 1));
                     else
-                        str.Add(new string(this.data, startNamePos, i - startNamePos));
+                        tokens.Add(new string(this.data, startNamePos, i - startNamePos));
                     startNamePos = i + 1;
                 }
             }
-            return str.ToArray();
+            return tokens.ToArray();
         }
 
         private void ReadAttrubutes(string[] attrStrings)
         {
             string[] attr;
-            char[] spl = { '=' };
+            char[] separator = { '=' };
             // The first token is the tag name, so there is one attribute fewer than there are
             // tokens. An attribute without '=' gets an empty value.
             Attributes = new XmlAttribute[attrStrings.Length - 1];
             for (int i = 0; i < Attributes.Length; i++)
             {
                 // Only the first '=' ends the name; the value may hold more.
-                attr = attrStrings[i + 1].Split(spl, 2);
+                attr = attrStrings[i + 1].Split(separator, 2);
                 if (attr.Length == 1)
                     Attributes[i] = new XmlAttribute(attr[0],"");
                 else
@@ -164,14 +164,14 @@ namespace Docs.Services
             int closeTag = GetTag(position, length);
             if (data[closeTag] == '/')
                 return (closeTag + 1);
-            string name1 = Split(position + 1, closeTag)[0];
-            string name2;
+            string openName = Split(position + 1, closeTag)[0];
+            string closeName;
             for (int i = position; i < length; i++)
                 if (data[i] == '<' && data[i + 1] == '/')
                 {
                     closeTag = GetTag(i + 1, length);
-                    name2 = Split(i + 2, closeTag)[0];
-                    if (name1 == name2)
+                    closeName = Split(i + 2, closeTag)[0];
+                    if (openName == closeName)
                         return (closeTag + 1);
                 }
             return (-1);
