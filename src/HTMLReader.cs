@@ -142,12 +142,12 @@ namespace Docs.Excel
         /// <summary>
         /// Read CSS Style
         /// </summary>
-        /// <param name="SccStyles">string SccStyles</param>
-        private void ReadCSS(string SccStyles)
+        /// <param name="cssText">string cssText</param>
+        private void ReadCSS(string cssText)
         {
             CssParser cssParser = new CssParser();
             // Each style element and linked stylesheet adds its rules to the ones read before.
-            cssDoc.Rules.AddRange(cssParser.ParseText(SccStyles).Rules);
+            cssDoc.Rules.AddRange(cssParser.ParseText(cssText).Rules);
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace Docs.Excel
                 int height = 0;
                 int width = 0;
 
-                int rghtBrdr = leaf.Position.X + leaf.LeafSize.Width;
+                int rightEdge = leaf.Position.X + leaf.LeafSize.Width;
 
                 for (int i = 0; i < widthList.Count; i++)
                 {
@@ -286,12 +286,12 @@ namespace Docs.Excel
                     {
                         columnIndex = i;
                     }
-                    if (Compare(rghtBrdr, widthList[i], sensitivityWidth)) break;
+                    if (Compare(rightEdge, widthList[i], sensitivityWidth)) break;
 
                     width++;
                 }
 
-                int botomBrdr = leaf.Position.Y + leaf.LeafSize.Height;
+                int bottomEdge = leaf.Position.Y + leaf.LeafSize.Height;
 
                 for (int i = 0; i < heightList.Count; i++)
                 {
@@ -299,7 +299,7 @@ namespace Docs.Excel
                     {
                         rowIndex = i;
                     }
-                    if (Compare(botomBrdr, heightList[i], sensitivityHeight))
+                    if (Compare(bottomEdge, heightList[i], sensitivityHeight))
                         break;
 
                     height++;
