@@ -177,13 +177,13 @@ namespace Docs.Excel
 			for (int i = 0; i < convertTables.Count; i++)
 			{
 				builder.Append(@"<table border=""0"" cellspacing=""0"" style=""border-collapse: collapse"">");
-				HtmlCell[][] array = convertTables[i];
-				for (int j = 0; j < array.Length; j++)
+				HtmlCell[][] table = convertTables[i];
+				for (int j = 0; j < table.Length; j++)
 				{
 					builder.Append(@"<tr>");
-					for (int k = 0; k < array[j].Length; k++)
+					for (int k = 0; k < table[j].Length; k++)
 					{
-						HtmlCell cell = array[j][k];
+						HtmlCell cell = table[j][k];
 						// Cells covered by a merge but not at its top-left get no td, because the
 						// rowspan and colspan of the top-left cell already cover them.
 						if (!cell.IsMerged || cell.IsTopLeft)
@@ -194,22 +194,22 @@ namespace Docs.Excel
 								// A span is last minus first plus one. For example, a merge over
 								// rows 2..4 gives rowspan="3". A merge one row high or one column
 								// wide writes no attribute for that direction.
-								int greaterRow = cell.Merged.LastRow - cell.Merged.FirstRow;
-								int greaterColumn = cell.Merged.LastColumn - cell.Merged.FirstColumn;
-								if (greaterRow != 0)
+								int extraRows = cell.Merged.LastRow - cell.Merged.FirstRow;
+								int extraColumns = cell.Merged.LastColumn - cell.Merged.FirstColumn;
+								if (extraRows != 0)
 								{
-									builder.Append(@"rowspan=""" + (greaterRow + 1) + @""" ");
+									builder.Append(@"rowspan=""" + (extraRows + 1) + @""" ");
 								}
-								if (greaterColumn != 0)
+								if (extraColumns != 0)
 								{
-									builder.Append(@"colspan=""" + (greaterColumn + 1) + @""" ");
+									builder.Append(@"colspan=""" + (extraColumns + 1) + @""" ");
 								}
 							}
 							if (cell.IsMerged)
 							{
 								// A merged cell takes the summed width of the columns it spans in
 								// this row, not the width of its own column.
-								builder.Append(@"width =""" + CalculateWidth(array[j], k) + @"px"" ");
+								builder.Append(@"width =""" + CalculateWidth(table[j], k) + @"px"" ");
 							}
 							else
 							{
@@ -256,16 +256,16 @@ namespace Docs.Excel
 		/// Adds up cell widths from startIndex across the columns of that cell's merge, within one
 		/// row.
 		/// </summary>
-		private int CalculateWidth(HtmlCell[] table, int startIndex)
+		private int CalculateWidth(HtmlCell[] row, int startIndex)
 		{
 			int width = 0;
-			int greaterRow = table[startIndex].Merged.LastColumn - table[startIndex].Merged.FirstColumn;
-			// Summing stops at table.Length, so a merge that runs past the last converted column
+			int extraColumns = row[startIndex].Merged.LastColumn - row[startIndex].Merged.FirstColumn;
+			// Summing stops at row.Length, so a merge that runs past the last converted column
 			// cannot index outside the row. For example, startIndex 3 with merged columns 3..5
 			// sums the widths of columns 3, 4 and 5.
-			for (int i = startIndex; i <= startIndex + greaterRow && i < table.Length; i++)
+			for (int i = startIndex; i <= startIndex + extraColumns && i < row.Length; i++)
 			{
-				width += table[i].Width;
+				width += row[i].Width;
 			}
 			return width;
 		}
@@ -287,8 +287,8 @@ namespace Docs.Excel
 				retVal += AlignmentWriter.Write(cell.verticalAlignment);
 				// The mask drops the alpha byte, and X6 pads to six hex digits. For example, ARGB
 				// 0xFF336699 becomes "#336699".
-				int c = cell.backgroundColor.ToArgb() & 0x00FFFFFF;
-				retVal += @"background-color: #" + string.Format("{0:X6}", c) + "; \"";
+				int rgb = cell.backgroundColor.ToArgb() & 0x00FFFFFF;
+				retVal += @"background-color: #" + string.Format("{0:X6}", rgb) + "; \"";
 			}
 			else
 			{
@@ -311,8 +311,8 @@ namespace Docs.Excel
 				}
 				builder.Append(AlignmentWriter.Write(styles[i].horizontalAlignment));
 				builder.Append(AlignmentWriter.Write(styles[i].verticalAlignment));
-				int c = styles[i].backgroundColor.ToArgb() & 0x00FFFFFF;
-				builder.Append(@"background-color: #" + string.Format("{0:X6}", c) + "; } ");
+				int rgb = styles[i].backgroundColor.ToArgb() & 0x00FFFFFF;
+				builder.Append(@"background-color: #" + string.Format("{0:X6}", rgb) + "; } ");
 			}
 			builder.Append("</style>");
 			return builder.ToString();
