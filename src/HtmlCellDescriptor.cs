@@ -67,15 +67,15 @@ namespace Docs.Excel
 		/// </summary>
 		public void Transform(int actualWidth)
 		{
-			Size CS = ContainSize;
-			if(actualWidth > CS.Width)
+			Size contentSize = ContainSize;
+			if(actualWidth > contentSize.Width)
 			{
-				this.bounds.Height = CS.Height;
+				this.bounds.Height = contentSize.Height;
 				this.bounds.Width = actualWidth;
 			}
 			else
 			{
-				if(actualWidth < CS.Width)
+				if(actualWidth < contentSize.Width)
 				{
 					this.bounds.Width = actualWidth;
 
@@ -126,7 +126,7 @@ namespace Docs.Excel
 				// becomes 40.
 				if(size == 0)
 				{
-					float avg = (float)bounds.Height / (float)leafs.Count;
+					float avg = (float)bounds.Height / leafs.Count;
 					for(int i = 0;i < leafs.Count;i++)
 					{
 						leafs[i].SetHeight((int)avg);
@@ -140,11 +140,11 @@ namespace Docs.Excel
 						{
 							if(leafs[i].LeafType == ELeafType.Table)
 							{
-								leafs[i].SetHeight((int)((float)leafs[i].ContainSize.Height / (float)size * bounds.Height));
+								leafs[i].SetHeight((int)((float)leafs[i].ContainSize.Height / size * bounds.Height));
 							}
 							else
 							{
-								leafs[i].SetHeight((int)((float)leafs[i].LeafSize.Height / (float)size * bounds.Height));	
+								leafs[i].SetHeight((int)((float)leafs[i].LeafSize.Height / size * bounds.Height));	
 							}
 						}
 					}
@@ -168,12 +168,11 @@ namespace Docs.Excel
 
 				for(int i = 0; i < leafs.Count;i++)
 				{
-					Size size1 = leafs[i].ContainSize;
+					Size leafSize = leafs[i].ContainSize;
 
-					if( size1.Width > size.Width)
+					if( leafSize.Width > size.Width)
 					{
-						Size size2 = leafs[i].ContainSize;
-						size.Width = size2.Width;
+						size.Width = leafs[i].ContainSize.Width;
 					}
 
 					size.Height = size.Height + (leafs[i].ContainSize.Height);
