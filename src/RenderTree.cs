@@ -236,9 +236,9 @@ namespace Docs.Excel
                 //procedure momentum that createLeaf = false. In this way we can
                 //create a few leaf from some tag.
 
-                foreach (HtmlNode node1 in tag.Nodes)
+                foreach (HtmlNode childNode in tag.Nodes)
                 {
-                    createNewLeaf = Layout(node1, availableWidth, createNewLeaf);
+                    createNewLeaf = Layout(childNode, availableWidth, createNewLeaf);
 
                     if (createNewLeaf)
                         leafCreated = true;
@@ -636,8 +636,8 @@ namespace Docs.Excel
         }
         private void SetBounds(List<HtmlCellDescriptor[]> table, int availableWidth)
         {
-            int[] withList = CreateWidthList(table, availableWidth);
-            TransformCell(table, withList);
+            int[] widthList = CreateWidthList(table, availableWidth);
+            TransformCell(table, widthList);
         }
         private int[] CreateWidthList(List<HtmlCellDescriptor[]> tableDescriptors, int availableWidth)
         {
@@ -773,11 +773,11 @@ namespace Docs.Excel
                     }
                     if (cellDescriptor.RowSpan > 1)
                     {
-                        int cLRowSpan = cellDescriptor.ContainSize.Height / cellDescriptor.RowSpan;
+                        int rowHeightShare = cellDescriptor.ContainSize.Height / cellDescriptor.RowSpan;
                         for (int i = row; i < cellDescriptor.RowSpan + row; i++)
                         {
-                            if (heightList[i] < cLRowSpan)
-                                heightList[i] = cLRowSpan;
+                            if (heightList[i] < rowHeightShare)
+                                heightList[i] = rowHeightShare;
                         }
                     }
                     else
@@ -828,9 +828,9 @@ namespace Docs.Excel
 
                             if (imageFile.Length >= 10 && imageFile.Substring(0, 10) == "data:image")
                             {
-                                var t = attribute.Value.Substring(attribute.Value.IndexOf(',') + 1);
+                                var base64 = attribute.Value.Substring(attribute.Value.IndexOf(',') + 1);
 
-                                var data = Convert.FromBase64String(t);
+                                var data = Convert.FromBase64String(base64);
 
                                 currentLeaf.Picture = Image.FromStream(new MemoryStream(data));
                             }
@@ -840,18 +840,18 @@ namespace Docs.Excel
                                 string fileName = ConvertingOptions.basePath + Path.DirectorySeparatorChar + attribute.Value;
 
                                 // The protocol is read from the address as written, not from it joined to the base path.
-                                var ff = attribute.Value.Split('/');
+                                var addressParts = attribute.Value.Split('/');
 
-                                if (ff.Length > 1)
+                                if (addressParts.Length > 1)
                                 {
-                                    string protocal = ff[0].ToLower();
-                                    if (protocal == "ftp:" || protocal == "http:" || protocal == "https:")
+                                    string protocol = addressParts[0].ToLower();
+                                    if (protocol == "ftp:" || protocol == "http:" || protocol == "https:")
                                     {
                                         try
                                         {
-                                            var wc = new WebClient();
+                                            var webClient = new WebClient();
 
-                                            currentLeaf.Picture = Image.FromStream(new MemoryStream(wc.DownloadData(attribute.Value)));
+                                            currentLeaf.Picture = Image.FromStream(new MemoryStream(webClient.DownloadData(attribute.Value)));
                                         }
                                         catch
                                         {
