@@ -69,7 +69,7 @@ namespace Docs.Excel
             // Splits one logical record on the delimiter outside quotes. Every quote character in
             // a split field is removed: a;"b;c";d gives {"a", "b;c", "d"}. Doubled quotes vanish
             // as well.
-            List<string> Temp = new List<string>();
+            List<string> fields = new List<string>();
             string SubString;
             bool indissolubleFlag = false; //Передаёт информацию нужно ли зачитывать следующую строчку из файла при встрече двойной кавычки.
             int beginWordIndex = 0;
@@ -85,13 +85,13 @@ namespace Docs.Excel
                 {
                     SubString = InputString.Substring(beginWordIndex, i - beginWordIndex);
                     SubString = SubString.Replace("\"", "");
-                    Temp.Add(SubString);
+                    fields.Add(SubString);
                     beginWordIndex = i + 1;   //Запомним начало нового слова
                 }
             }
             //Добавляем хвост. Для файла ( "A; B; C; D; ", где ';' - разделитель) -> {"A", "В", "С", "D", ""} .
-            Temp.Add(InputString.Substring(beginWordIndex, InputString.Length - beginWordIndex).Replace("\"", ""));
-            return Temp;
+            fields.Add(InputString.Substring(beginWordIndex, InputString.Length - beginWordIndex).Replace("\"", ""));
+            return fields;
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace Docs.Excel
                 // Each row reports its share of the stream length as a percentage: a 50-character
                 // line in a 1000-byte stream reports 5. Line breaks and multi-byte characters are
                 // not counted.
-                targetWB.OnProgress((float)curLine.Length / (float)csvStream.Length * 100.0f);
+                targetWB.OnProgress((float)curLine.Length / csvStream.Length * 100.0f);
 
                 //Жёсткие ограничения клонированного Excel.
                 if (rowAmount >= 64)
