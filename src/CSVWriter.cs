@@ -23,9 +23,9 @@ namespace Docs.Excel
             // Progress step per reported row batch. 250 rows gives 98 / (250 / 10) = 98 / 25 =
             // 3.92. Integer division means 15 rows gives 98 / 1. Ten rows or fewer report nothing
             // until the end.
-            float count = 98f;
+            float progressStep = 98f;
             if (rowCount > 10)
-                count = 98f / (rowCount / 10);
+                progressStep = 98f / (rowCount / 10);
 
             for (int row = 0; row < rowCount; row++)
             {
@@ -63,7 +63,7 @@ namespace Docs.Excel
                     // Progress is reported once for every tenth row.
                     if ((row + 1) % 10 == 0)
                     {
-                        workbook.OnProgress(count);
+                        workbook.OnProgress(progressStep);
                     }
                     csvWriter.Write(contentString.ToCharArray());
                     csvWriter.Write('\n');                    
