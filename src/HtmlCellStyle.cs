@@ -31,27 +31,27 @@ namespace Docs.Excel
         /// </summary>
         public override bool Equals(object obj)
         {
-            HtmlCellStyle c = (HtmlCellStyle)obj;
-            if (borders.BottomLineColor != c.borders.BottomLineColor) return false;
-            if (borders.BottomLineStyle != c.borders.BottomLineStyle) return false;
-            if (borders.LeftLineColor != c.borders.LeftLineColor) return false;
-            if (borders.LeftLineStyle != c.borders.LeftLineStyle) return false;
-            if (borders.RightLineColor != c.borders.RightLineColor) return false;
-            if (borders.RightLineStyle != c.borders.RightLineStyle) return false;
-            if (borders.TopLineColor != c.borders.TopLineColor) return false;
-            if (borders.TopLineStyle != c.borders.TopLineStyle) return false;
+            HtmlCellStyle other = (HtmlCellStyle)obj;
+            if (borders.BottomLineColor != other.borders.BottomLineColor) return false;
+            if (borders.BottomLineStyle != other.borders.BottomLineStyle) return false;
+            if (borders.LeftLineColor != other.borders.LeftLineColor) return false;
+            if (borders.LeftLineStyle != other.borders.LeftLineStyle) return false;
+            if (borders.RightLineColor != other.borders.RightLineColor) return false;
+            if (borders.RightLineStyle != other.borders.RightLineStyle) return false;
+            if (borders.TopLineColor != other.borders.TopLineColor) return false;
+            if (borders.TopLineStyle != other.borders.TopLineStyle) return false;
 
-            if (font._Name != c.font._Name) return false;
-            if (font._Color != c.font._Color) return false;
-            if (font._Atributes != c.font._Atributes) return false;
-            if (font._BoldStyle != c.font._BoldStyle) return false;
-            if (font._Height != c.font._Height) return false;
-            if (font._Underline != c.font._Underline) return false;
-            if (font._Script != c.font._Script) return false;
+            if (font._Name != other.font._Name) return false;
+            if (font._Color != other.font._Color) return false;
+            if (font._Atributes != other.font._Atributes) return false;
+            if (font._BoldStyle != other.font._BoldStyle) return false;
+            if (font._Height != other.font._Height) return false;
+            if (font._Underline != other.font._Underline) return false;
+            if (font._Script != other.font._Script) return false;
             
-            if(horizontalAlignment != c.horizontalAlignment) return false;
-            if (verticalAlignment != c.verticalAlignment) return false;
-            if (backgroundColor != c.backgroundColor) return false;
+            if(horizontalAlignment != other.horizontalAlignment) return false;
+            if (verticalAlignment != other.verticalAlignment) return false;
+            if (backgroundColor != other.backgroundColor) return false;
             return true;
         }
 
