@@ -6,95 +6,6 @@ namespace Docs.Excel
 	using Enums;
 	using Docs.Services;
 
-	/// <summary>
-	/// Converts an sRGB colour to CIE XYZ on a 0 to 100 scale, so colours can be compared. Example:
-	/// white gives about X 95.05, Y 100, Z 108.88.
-	/// </summary>
-	struct XYZColor
-	{
-		public XYZColor(Color color) {
-			double r = (double)color.R / 255;
-			double g = (double)color.G / 255;
-			double b = (double)color.B / 255;
-			// Removes the sRGB gamma curve. Channels at or below 0.04045 lie on the linear part of
-			// the curve.
-			if (r > 0.04045)
-				r = Math.Pow((r + 0.055) / 1.055, 2.4);
-			else
-				r = r / 12.92;
-			if (g > 0.04045)
-				g = Math.Pow((g + 0.055) / 1.055, 2.4);
-			else
-				g = g / 12.92;
-			if (b > 0.04045)
-				b = Math.Pow((b + 0.055) / 1.055, 2.4);
-			else
-				b = b / 12.92;
-
-			r = r * 100;
-			g = g * 100;
-			b = b * 100;
-			X = r * 0.4124564 + g * 0.3575761 + b * 0.1804375;
-			Y = r * 0.2126729 + g * 0.7151522 + b * 0.0721750;
-			Z = r * 0.0193339 + g * 0.1191920 + b * 0.9503041;
-		}
-
-    public double X, Y, Z;
-	}
-
-	/// <summary>
-	/// A shared Graphics object on a 1×1 bitmap, created on first use. It is used to measure text
-	/// without a visible surface.
-	/// </summary>
-	internal class Canvas
-	{
-		#region Fields
-
-		private static Canvas canvas;
-		private static volatile bool isInitialized;
-		private Graphics graphics;
-
-		#endregion
-
-		#region Constructor
-
-		private Canvas()
-		{
-			graphics = Graphics.FromImage(new Bitmap(1,1));
-		}
-
-		#endregion Constructor
-
-		#region Public methods
-
-		public static void Initialized()
-		{
-			if(!isInitialized)
-			{
-				canvas = new Canvas();
-				isInitialized = true;
-			}
-		}
-
-		#endregion Public methods
-
-		#region Properties
-
-		public static Graphics Graphics
-		{
-			get
-			{
-				if(!isInitialized)
-				{
-					Initialized();
-				}
-				return canvas.graphics;
-			}
-		}
-
-		#endregion Properties
-	}
-
 	internal class HtmlCellDescriptor
 	{
 		#region Fields
@@ -156,15 +67,15 @@ namespace Docs.Excel
 		/// </summary>
 		public void Transform(int actualWidth)
 		{
-			Size CS = ContainSize;
-			if(actualWidth > CS.Width)
+			Size contentSize = ContainSize;
+			if(actualWidth > contentSize.Width)
 			{
-				this.bounds.Height = CS.Height;
+				this.bounds.Height = contentSize.Height;
 				this.bounds.Width = actualWidth;
 			}
 			else
 			{
-				if(actualWidth < CS.Width)
+				if(actualWidth < contentSize.Width)
 				{
 					this.bounds.Width = actualWidth;
 
@@ -215,7 +126,7 @@ namespace Docs.Excel
 				// becomes 40.
 				if(size == 0)
 				{
-					float avg = (float)bounds.Height / (float)leafs.Count;
+					float avg = (float)bounds.Height / leafs.Count;
 					for(int i = 0;i < leafs.Count;i++)
 					{
 						leafs[i].SetHeight((int)avg);
@@ -229,11 +140,11 @@ namespace Docs.Excel
 						{
 							if(leafs[i].LeafType == ELeafType.Table)
 							{
-								leafs[i].SetHeight((int)((float)leafs[i].ContainSize.Height / (float)size * bounds.Height));
+								leafs[i].SetHeight((int)((float)leafs[i].ContainSize.Height / size * bounds.Height));
 							}
 							else
 							{
-								leafs[i].SetHeight((int)((float)leafs[i].LeafSize.Height / (float)size * bounds.Height));	
+								leafs[i].SetHeight((int)((float)leafs[i].LeafSize.Height / size * bounds.Height));	
 							}
 						}
 					}
@@ -257,12 +168,11 @@ namespace Docs.Excel
 
 				for(int i = 0; i < leafs.Count;i++)
 				{
-					Size size1 = leafs[i].ContainSize;
+					Size leafSize = leafs[i].ContainSize;
 
-					if( size1.Width > size.Width)
+					if( leafSize.Width > size.Width)
 					{
-						Size size2 = leafs[i].ContainSize;
-						size.Width = size2.Width;
+						size.Width = leafs[i].ContainSize.Width;
 					}
 
 					size.Height = size.Height + (leafs[i].ContainSize.Height);
