@@ -17,14 +17,13 @@ namespace Docs.Excel
 		public string CreateTagNumFmt()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			StringBuilder stringBuilder2 = stringBuilder;
 			string[] array = new string[5];
 			array[0] = "<numFmt numFmtId=\"";
 			array[1] = this.FormatIndex.ToString();
 			array[2] = "\" formatCode=\"";
 			array[3] = this.XmlValidateString();
 			array[4] = "\" />";
-			stringBuilder2.Append(string.Concat(array));
+			stringBuilder.Append(string.Concat(array));
 			return stringBuilder.ToString();
 		}
 		private string XmlValidateString()
