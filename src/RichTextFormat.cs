@@ -20,17 +20,17 @@ namespace Docs.Excel
 		{
 			this.CharIndexes = new List<int>();
 			this.FontIndexes = new List<int>();
-			int num = 0;
+			int runStart = 0;
 			this.CharIndexes.Add(0);
 			// At least one run is needed.
-			this.FontIndexes.Add((int)UserRichString.RichString[0].IndFont);
+			this.FontIndexes.Add(UserRichString.RichString[0].IndFont);
 			for (int i = 0; i < UserRichString.Count - 1; i++)
 			{
 				// Each start is the running total of earlier run lengths. For runs "ab" and "cde"
 				// the starts are 0 and 2.
-				num += UserRichString.RichString[i]._RichString.Length;
-				this.CharIndexes.Add(num);
-				this.FontIndexes.Add((int)UserRichString.RichString[i + 1].IndFont);
+				runStart += UserRichString.RichString[i]._RichString.Length;
+				this.CharIndexes.Add(runStart);
+				this.FontIndexes.Add(UserRichString.RichString[i + 1].IndFont);
 			}
 			this.Count = UserRichString.Count;
 		}
