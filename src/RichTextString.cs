@@ -69,7 +69,7 @@ namespace Docs.Excel
                 //проверка на то, чтобы первый символ имел формат и если не имеет, то добавляем к формату дефолтные значения
                 if (RichFormat.CharIndexes[0] != 0)
                 {
-                    RichFormat.CharIndexes.Insert(0, (short)0);
+                    RichFormat.CharIndexes.Insert(0, 0);
                     RichFormat.FontIndexes.Insert(0, 0);
                     RichFormat.Count += 1;
                 }
