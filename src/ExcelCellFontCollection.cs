@@ -10,9 +10,8 @@ namespace Docs.Excel
 		/// </summary>
 		public short GetFontIndex(ExcelCellFont Font)
 		{
-			int num = this.FontList.IndexOfValue(Font);
-			IList<short> keys = this.FontList.Keys;
-			return keys[num];
+			int position = this.FontList.IndexOfValue(Font);
+			return this.FontList.Keys[position];
 		}
 		public short AddFont(ExcelCellFont NewFont, bool IsCheck)
 		{
@@ -20,11 +19,10 @@ namespace Docs.Excel
 			// again.
 			if (IsCheck)
 			{
-				int num = this.FontList.IndexOfValue(NewFont);
-				if (num != -1)
+				int position = this.FontList.IndexOfValue(NewFont);
+				if (position != -1)
 				{
-					IList<short> keys = this.FontList.Keys;
-					return keys[num];
+					return this.FontList.Keys[position];
 				}
 				return this.Add(NewFont);
 			}
@@ -35,21 +33,20 @@ namespace Docs.Excel
 		}
 		internal short Add(ExcelCellFont NewFont)
 		{
-			short num = (short)this.FontList.Count;
+			short key = (short)this.FontList.Count;
 			// Key 4 is never given out. The fifth font added gets key 5, and after that keys
 			// follow the count plus one.
-			if (num >= 4)
+			if (key >= 4)
 			{
-				num += 1;
+				key += 1;
 			}
-			this.FontList.Add(num, NewFont);
-			return num;
+			this.FontList.Add(key, NewFont);
+			return key;
 		}
 		internal void AddRange(System.Collections.ICollection c)
 		{
-			foreach (object obj in c)
+			foreach (ExcelCellFont newFont in c)
 			{
-				ExcelCellFont newFont = (ExcelCellFont)obj;
 				this.AddFont(newFont, false);
 			}
 		}
