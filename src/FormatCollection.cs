@@ -54,8 +54,7 @@ namespace Docs.Excel
 		/// </summary>
 		internal void InitStandartFormatTable()
 		{
-			IList<short> keys = new List<short>();
-			keys = this.StandartFormats.Keys;
+			IList<short> keys = this.StandartFormats.Keys;
 			for (int i = 0; i < keys.Count; i++)
 			{
 				this.Formats.Add(keys[i], this.StandartFormats[keys[i]]);
@@ -132,17 +131,16 @@ namespace Docs.Excel
 			// Needs at least one format, because it reads the first key.
 			get
 			{
-				IList<short> list = new List<short>();
-				list = this.Keys;
-				short num = list[0];
-				for (int i = 1; i < list.Count; i++)
+				IList<short> keys = this.Keys;
+				short maxIndex = keys[0];
+				for (int i = 1; i < keys.Count; i++)
 				{
-					if (num < list[i])
+					if (maxIndex < keys[i])
 					{
-						num = list[i];
+						maxIndex = keys[i];
 					}
 				}
-				return (int)num;
+				return maxIndex;
 			}
 		}
 		internal short[] Keys
@@ -158,20 +156,20 @@ namespace Docs.Excel
 		public string CreateTagNumFmts()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			int num = 0;
+			int count = 0;
 			IList<short> keys = this.Formats.Keys;
 			for (int i = 0; i < keys.Count; i++)
 			{
 				// Only strings not in the built-in table are written out.
 				if (!this.StandartFormats.ContainsValue(this.Formats[keys[i]]))
 				{
-					stringBuilder.Append(new Format(this.Formats[keys[i]], (int)keys[i]).CreateTagNumFmt());
-					num++;
+					stringBuilder.Append(new Format(this.Formats[keys[i]], keys[i]).CreateTagNumFmt());
+					count++;
 				}
 			}
 			// The count is known only after the loop, so the opening tag is inserted at the front
 			// afterwards.
-			stringBuilder.Insert(0, "<numFmts count=\"" + num.ToString() + "\" >");
+			stringBuilder.Insert(0, "<numFmts count=\"" + count.ToString() + "\" >");
 			stringBuilder.Append("</numFmts>");
 			return stringBuilder.ToString();
 		}
