@@ -26,24 +26,24 @@ namespace Docs.Excel
             if (cell.IsMerged)
             {
                 int NumOfRow, NumOfColumn;
-                int iND, iST, i, j;
+                int rowStart, rowEnd, i;
                 List<BasicExcelCell> mergedCells = GetMergedCell(out NumOfRow, out NumOfColumn);
                 switch (parameter)
                 {
                     case StyleParameter.BottomLineColor:
                         // The bottom row spans indices (NumOfRow - 1) * NumOfColumn to NumOfRow *
                         // NumOfColumn - 1. In a 3 x 2 area that is 4 and 5.
-                        iND = (NumOfRow - 1) * NumOfColumn;
-                        iST = NumOfRow * NumOfColumn;
-                        for (i = iND; i < iST; ++i)
+                        rowStart = (NumOfRow - 1) * NumOfColumn;
+                        rowEnd = NumOfRow * NumOfColumn;
+                        for (i = rowStart; i < rowEnd; ++i)
                         {
                             mergedCells[i]._CellStyle.borders.bottomLineColor = borders.bottomLineColor;
                         }
                         break;
                     case StyleParameter.BottomLineStyle:
-                        iND = (NumOfRow - 1) * NumOfColumn;
-                        iST = NumOfRow * NumOfColumn;
-                        for (i = iND; i < iST; ++i)
+                        rowStart = (NumOfRow - 1) * NumOfColumn;
+                        rowEnd = NumOfRow * NumOfColumn;
+                        for (i = rowStart; i < rowEnd; ++i)
                         {
                             mergedCells[i]._CellStyle.borders.bottomLineStyle = borders.bottomLineStyle;
                         }
