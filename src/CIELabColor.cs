@@ -17,7 +17,7 @@ namespace Docs.Excel
             double exp = 1.0 / 3.0;
 
             double x = xyz.X / 95.047;
-            double y = xyz.Y / (double)(100.0);
+            double y = xyz.Y / 100.0;
             double z = xyz.Z / 108.883;
 
             // Above 0.008856 the cube root is used. Below it, the linear segment 7.787 * t +

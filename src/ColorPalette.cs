@@ -679,7 +679,7 @@ namespace Docs.Excel
 			}
 			else if(indexColor >= 0 && indexColor < Palette.Values.Count)
 			{
-				return Palette.Values[ (int)indexColor];
+				return Palette.Values[ indexColor];
 			}
 			else
 			{
@@ -827,7 +827,7 @@ namespace Docs.Excel
 			double cc_C1 = System.Math.Sqrt(cielab_1.CIE_a*cielab_1.CIE_a + cielab_1.CIE_b*cielab_1.CIE_b);
 			double cc_C2 = System.Math.Sqrt(cielab_2.CIE_a*cielab_2.CIE_a + cielab_2.CIE_b*cielab_2.CIE_b);
             
-			cc_cbar  = (cc_C1+cc_C2)/(double)2;
+			cc_cbar  = (cc_C1+cc_C2)/2;
 			cc_cbar7 = System.Math.Pow ( cc_cbar , 7.0 );
 			// G enlarges a* for low-chroma colours. Near-grey pairs get G close to 0.5, and vivid
 			// pairs get G close to 0.
@@ -845,7 +845,7 @@ namespace Docs.Excel
 			cc_delta_C_prime = cc_C2_prime-cc_C1_prime;
 			double cc_y = cc_C1_prime*cc_C2_prime;
 			// If either chroma is zero the hue is undefined, so the hue difference is taken as 0.
-			if (cc_y == (double)0)
+			if (cc_y == 0)
 			{
 				cc_delta_h_prime = 0;
 			}
@@ -870,14 +870,14 @@ namespace Docs.Excel
 			}
 			cc_delta_H_prime = 2 * System.Math.Sqrt(cc_y) * System.Math.Sin(MathUtilities.deg2rad(0.5 * cc_delta_h_prime));
 
-			cc_l1 = (cielab_1.CIE_L+cielab_2.CIE_L) / (double)2.0;
+			cc_l1 = (cielab_1.CIE_L+cielab_2.CIE_L) / 2.0;
 
-			cc_cbar = (cc_C1_prime + cc_C2_prime) / (double)2.0;
+			cc_cbar = (cc_C1_prime + cc_C2_prime) / 2.0;
 
 			cc_x    = cc_h1_prime+cc_h2_prime;
 			// With a zero chroma the mean hue is the plain sum, not halved, as the standard
 			// prescribes.
-			if (cc_y == (double)0)
+			if (cc_y == 0)
 			{
 				cc_hbar_prime = cc_x;
 			}
