@@ -59,7 +59,7 @@ namespace Docs.Excel
 
 			// The style must be set before the Value assignment below, because the setter reads
 			// stringFormat.
-			_CellStyle		= new ExcelStyle((ExcelStyle)ParentWsheet.style);
+			_CellStyle		= new ExcelStyle(ParentWsheet.style);
 
 			_Hyperlink		= new ExcelCellHyperlink(this);
 			_RichString = new RichTextString(this);
@@ -624,7 +624,7 @@ namespace Docs.Excel
 				result = result.AddDays(d-1);
 			// The fractional day becomes whole seconds: 0.5 adds 43200 seconds, which is 12:00.
 			i*=1000000000;
-			double j = i/(double)115740740.74;
+			double j = i/115740740.74;
 			j*=10000;
 			j = Math.Round(j);
 			result = result.AddSeconds(j);
@@ -814,7 +814,7 @@ namespace Docs.Excel
 						else
 							result = result.AddDays(d - 1);
 						i *= 1000000000;
-						double j = i / (double)115740740.74;
+						double j = i / 115740740.74;
 						j *= 10000;
 						j = Math.Round(j);
 						result = result.AddSeconds(j);
@@ -1038,7 +1038,7 @@ namespace Docs.Excel
 		private bool IsUsingCell(BasicExcelCell Cell)
 		{
 			for (int i = 0; i < UsingCells.Count; i++)
-				if (Cell == (BasicExcelCell)UsingCells[i])
+				if (Cell == UsingCells[i])
 					return true;
 			return false;
 		}
