@@ -54,7 +54,7 @@ namespace Docs.Excel
 				case ExcelStyle.PARAMETER_BORDER_RIGHT_LINE_COLOR:
 					{
 					for( int i = 0; i < Cells.Length; i++ )
-						Cells[i]._CellStyle.borders.rightLineColor = this.borders.rightLineColor; ;
+						Cells[i]._CellStyle.borders.rightLineColor = this.borders.rightLineColor;
 					break;
 					}
 				case ExcelStyle.PARAMETER_BORDER_RIGHT_LINE_STYLE:
