@@ -11,7 +11,7 @@ namespace Docs.Excel
     /// </summary>
     public class ExcelStyle
     {
-        #region ÊÎÍÑÒÀÍÒÛ
+        #region КОНСТАНТЫ
         /// <summary>
         /// Codes passed to ToMakeChanges to say which property changed. They must stay distinct.
         /// PARAM_DEFAULT signals a reset of the whole style.
@@ -69,7 +69,7 @@ namespace Docs.Excel
         internal const int PARAMETR_WRAP_TEXT = PARAM_WRAP_TEXT;
         #endregion
 
-        #region ÏĞÈÂÀÒÍÛÅ ÏÎËß
+        #region ПРИВАТНЫЕ ПОЛЯ
 
         internal ExcelCellBorder borders;
         internal ExcelCellFont font;
@@ -104,10 +104,10 @@ namespace Docs.Excel
         #endregion
 
 
-		#region ÊÎÍÑÒĞÓÊÒÎĞÛ / ÄÅÑÒĞÓÊÒÎĞÛ
+		#region КОНСТРУКТОРЫ / ДЕСТРУКТОРЫ
 
         /// <summary>
-        /// õ.1. Ïî óìîë÷àíèş ñîçäàâàåòñÿ ñòèëü ñ ïàğàìåòğàìè ïî óìîë÷àíèş
+        /// х.1. По умолчанию создавается стиль с параметрами по умолчанию
         /// </summary>
         public ExcelStyle()
         {
@@ -142,8 +142,8 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.2. Ïğè ÷òåíèè ôàéëà ñîçäàåòñÿ ñïèñîê ñòèëåé, êîòîğûå ÷èòàş òàê æå, êàê îíè 
-        /// õğàíèëèñü â ôàéëå (à ÷èòàş çàïèñè XF ôàéëà)
+        /// х.2. При чтении файла создается список стилей, которые читаю так же, как они 
+        /// хранились в файле (а читаю записи XF файла)
         /// </summary>
         internal ExcelStyle(XF xf)
         {
@@ -168,10 +168,10 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.3. Ïğè êîïèğîâàíèè ëèñòà ñîçäàåòñÿ ñòèëü, êîòîğûé ÿâëÿåòñÿ êîïèåé ñîîòâåòñòâóşùåãî 
-        /// ñòèëÿ "prototip"
+        /// х.3. При копировании листа создается стиль, который является копией соответствующего 
+        /// стиля "prototip"
         /// </summary>
-        /// <param name="prototip"> ñòèëü-ïğîòèï </param>
+        /// <param name="prototip"> стиль-протип </param>
         public ExcelStyle(ExcelStyle prototip)
         {
             // Border and font are new objects bound to this copy, so editing them does not touch
@@ -197,45 +197,45 @@ namespace Docs.Excel
 		#endregion
 
 
-		#region ÌÅÒÎÄÛ
+		#region МЕТОДЫ
         /// <summary>
-        /// õ.4. ÌÅÒÎÄ, êîòîğûé ÂÛÇÛÂÀÅÒÑß â ÏĞÈÑÂÀÈÂÀÒÅËÜÍÛÕ ÊËÀÑÑÀÕ, ÍÀÑËÅÄÓÅÌÛÕ ÎÒ 
-        /// ExcelStyle. Âûçûâàåòñÿ ÷ëåíàìè êëàññà ExcelStyle ïğè óñòàíîâêå ÷ëåíîâ 
-        /// êîíêğåòíîãî ñòèëÿ (ò.å. äëÿ Áîğäåğîâ, ë³ òåïåğ åùå è äëÿ Øğèôòà)
+        /// х.4. МЕТОД, который ВЫЗЫВАЕТСЯ в ПРИСВАИВАТЕЛЬНЫХ КЛАССАХ, НАСЛЕДУЕМЫХ ОТ 
+        /// ExcelStyle. Вызывается членами класса ExcelStyle при установке членов 
+        /// конкретного стиля (т.е. для Бордеров, лі тепер еще и для Шрифта)
         /// </summary>
-        /// <param name="changed"> ñòèëü, ê êîòîğîìó ïğèìåíÿåòñÿ èçìåíåíèå </param>
-        /// <param name="parameter"> ïàğàìåòğ (ñâîéñòâî ñòèëÿ), êîòîğîé èçìåíÿåòñÿ </param>
+        /// <param name="changed"> стиль, к которому применяется изменение </param>
+        /// <param name="parameter"> параметр (свойство стиля), которой изменяется </param>
         internal virtual void ToMakeChanges(ExcelCellBorder changed, int parameter)
         {
         }
 
         /// <summary>
-        /// õ.5. ÌÅÒÎÄ, êîòîğûé ÂÛÇÛÂÀÅÒÑß Â ÏĞÈÑÂÀÈÂÀÒÅËÜÍÛÕ ÊËÀÑÑÀÕ, ÍÀÑËÅÄÓÅÌÛÕ ÎÒ 
-        /// ExcelStyle. Âûçûâàåòñÿ ÷ëåíàìè êëàññà ExcelStyle ïğè óñòàíîâêå ÷ëåíîâ 
-        /// êîíêğåòíîãî ñòèëÿ (ò.å. äëÿ Áîğäåğîâ, ë³ òåïåğ åùå è äëÿ Øğèôòà)
+        /// х.5. МЕТОД, который ВЫЗЫВАЕТСЯ В ПРИСВАИВАТЕЛЬНЫХ КЛАССАХ, НАСЛЕДУЕМЫХ ОТ 
+        /// ExcelStyle. Вызывается членами класса ExcelStyle при установке членов 
+        /// конкретного стиля (т.е. для Бордеров, лі тепер еще и для Шрифта)
         /// </summary>
-        /// <param name="changed"> ñòèëü, ê êîòîğîìó ïğèìåíÿåòñÿ èçìåíåíèå </param>
-        /// <param name="parameter"> ïàğàìåòğ (ñâîéñòâî ñòèëÿ), êîòîğîé èçìåíÿåòñÿ </param>
+        /// <param name="changed"> стиль, к которому применяется изменение </param>
+        /// <param name="parameter"> параметр (свойство стиля), которой изменяется </param>
         internal virtual void ToMakeChanges(ExcelCellFont changed, int parameter)
         {
         }
 
         /// <summary>
-        /// õ.6. ÌÅÒÎÄ, êîòîğûé ÂÛÇÛÂÀÅÒÑß â ÏĞÈÑÂÀÈÂÀÒÅËÜÍÛÕ ÊËÀÑÑÀÕ, ÍÀÑËÅÄÓÅÌÛÕ ÎÒ 
-        /// ExcelStyle. Âûçûâàåòñÿ ÷ëåíàìè êëàññà ExcelStyle ïğè óñòàíîâêå ÷ëåíîâ 
-        /// êîíêğåòíîãî ñòèëÿ 
+        /// х.6. МЕТОД, который ВЫЗЫВАЕТСЯ в ПРИСВАИВАТЕЛЬНЫХ КЛАССАХ, НАСЛЕДУЕМЫХ ОТ 
+        /// ExcelStyle. Вызывается членами класса ExcelStyle при установке членов 
+        /// конкретного стиля 
         /// </summary>
-        /// <param name="parameter"> ïàğàìåòğ (ñâîéñòâî ñòèëÿ), êîòîğîå èçìåíÿåòñÿ </param>
+        /// <param name="parameter"> параметр (свойство стиля), которое изменяется </param>
         internal virtual void ToMakeChanges(int parameter)
         {
         }
 		#endregion
 
 
-		#region ÑÂÎÉÑÒÂÀ
+		#region СВОЙСТВА
 
         /// <summary>
-        /// õ.7. Ñâîéñòâî Borders 
+        /// х.7. Свойство Borders 
         /// </summary>
         public ExcelCellBorder Borders
         {
@@ -254,7 +254,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.8. Ñâîéñòâî Font 
+        /// х.8. Свойство Font 
         /// </summary>
         public ExcelCellFont Font
         {
@@ -272,7 +272,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.9. Ñâîéñòâî HorizontalAlignment 
+        /// х.9. Свойство HorizontalAlignment 
         /// </summary>
         public TypeOfHAlignment HorizontalAlignment
         {
@@ -288,7 +288,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.10. Ñâîéñòâî VerticalAlignment 
+        /// х.10. Свойство VerticalAlignment 
         /// </summary>
         public TypeOfVAlignment VerticalAlignment
         {
@@ -304,7 +304,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.11. Ñâîéñòâî Locked
+        /// х.11. Свойство Locked
         /// </summary>
         public bool Locked
         {
@@ -325,7 +325,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.12. Ñâîéñòâî StringFormat
+        /// х.12. Свойство StringFormat
         /// </summary>
         public string StringFormat
         {
@@ -344,7 +344,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.13. Ñâîéñòâî CellDataFormat 
+        /// х.13. Свойство CellDataFormat 
         /// </summary>
         public TypeOfCellDataFormat CellDataFormat
         {
@@ -355,7 +355,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.14. Ñâîéñòâî Rotation
+        /// х.14. Свойство Rotation
         /// </summary>
         public int Rotation
         {
@@ -390,7 +390,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.15. Ñâîéñòâî IsVerticalText
+        /// х.15. Свойство IsVerticalText
         /// </summary>
         public bool IsVerticalText
         {
@@ -412,7 +412,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.16. Ñâîéñòâî WrapText  
+        /// х.16. Свойство WrapText  
         /// </summary>
         public bool WrapText
         {
@@ -432,7 +432,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.17. Ñâîéñòâî Hidden 
+        /// х.17. Свойство Hidden 
         /// </summary>
         public bool Hidden
         {
@@ -452,7 +452,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.18. Ñâîéñòâî Indent
+        /// х.18. Свойство Indent
         /// </summary>
         internal int Indent
         {
@@ -464,7 +464,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.19. Ñâîéñòâî PatternFillStyle
+        /// х.19. Свойство PatternFillStyle
         /// </summary>
         public TypeOfFillPattern PatternFillStyle
         {
@@ -480,7 +480,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.20. Ñâîéñòâî PatternForeColor
+        /// х.20. Свойство PatternForeColor
         /// </summary>
         public System.Drawing.Color PatternForeColor
         {
@@ -496,7 +496,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.21. Ñâîéñòâî BackgroundColor
+        /// х.21. Свойство BackgroundColor
         /// </summary>
         public System.Drawing.Color BackgroundColor
         {
@@ -512,7 +512,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// õ.22. Ñâîéñòâî IsDefaultStyle
+        /// х.22. Свойство IsDefaultStyle
         /// </summary>
         public bool IsDefaultStyle
         {
