@@ -17,13 +17,7 @@ namespace Docs.Excel
 		public string CreateTagNumFmt()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string[] array = new string[5];
-			array[0] = "<numFmt numFmtId=\"";
-			array[1] = this.FormatIndex.ToString();
-			array[2] = "\" formatCode=\"";
-			array[3] = this.XmlValidateString();
-			array[4] = "\" />";
-			stringBuilder.Append(string.Concat(array));
+			stringBuilder.Append("<numFmt numFmtId=\"" + this.FormatIndex.ToString() + "\" formatCode=\"" + this.XmlValidateString() + "\" />");
 			return stringBuilder.ToString();
 		}
 		private string XmlValidateString()
