@@ -77,8 +77,7 @@ namespace Docs.Excel
 			get
 			{
 				short[] array = new short[this.FontList.Count];
-				IList<short> keys = this.FontList.Keys;
-				keys.CopyTo(array, 0);
+				this.FontList.Keys.CopyTo(array, 0);
 				return array;
 			}
 		}

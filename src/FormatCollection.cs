@@ -148,8 +148,7 @@ namespace Docs.Excel
 			get
 			{
 				short[] array = new short[this.Formats.Count];
-				IList<short> keys = this.Formats.Keys;
-				keys.CopyTo(array, 0);
+				this.Formats.Keys.CopyTo(array, 0);
 				return array;
 			}
 		}
