@@ -491,11 +491,11 @@ namespace Docs.Excel
 		/// <summary>
 		/// Преобразует число в указанную дробь. Возвращает положение дроби.
 		/// </summary>
-		/// <param name="num">The num.</param>
+		/// <param name="value">The value.</param>
 		/// <param name="format">The format.</param>
 		/// <param name="FractPosition">The fract position.</param>
 		/// <returns>Dec to fraction</returns>
-		private string DecimalToIndicatedDivision(decimal num, string format, out int FractPosition)
+		private string DecimalToIndicatedDivision(decimal value, string format, out int FractPosition)
 		{
 			// This returns the fraction text and, through FractPosition, the index of '/' in the
 			// format (0 if there is none). FractPosition is set before any early "0" return.
@@ -508,7 +508,7 @@ namespace Docs.Excel
 			// The digits after the decimal separator become the numerator over a power of ten:
 			// 0.75 gives 75/100. The split accepts both '.' and ',' because the number is
 			// converted with the current culture.
-			string Chaterezit = Convert.ToString(num);
+			string Chaterezit = Convert.ToString(value);
 			string[] cheld=Chaterezit.Split(new Char[] {'.',','});
 			double ost = cheld.Length > 1 ? Convert.ToDouble(cheld[1]) : 0;
 			for (int i=0;cheld.Length > 1 && i<cheld[1].Length;i++)Znamenatel*=10;
@@ -523,7 +523,7 @@ namespace Docs.Excel
 				}
 			}
 			// A whole number has no fraction to show: 0 gives "0", as below, and others nothing.
-			if (ost == 0) return num == 0 ? "0" : "";
+			if (ost == 0) return value == 0 ? "0" : "";
 			// The denominator is read from the digits after '/'. '2', '4' and '8' are fixed, "16"
 			// gives 16, and '1' followed by zeros gives a power of ten. '?' moves on to the next
 			// character, and any other character stops the scan.
@@ -536,7 +536,7 @@ namespace Docs.Excel
 						{
 							if (format[j]=='6')
 							{
-								if(num<0.0625m)return "0";
+								if(value<0.0625m)return "0";
 								isFounded=true;
 								Dectonom=16;
 
@@ -551,17 +551,17 @@ namespace Docs.Excel
 						}  
 						break;
 					case '2':
-						if(num<0.5m)return "0";
+						if(value<0.5m)return "0";
 						isFounded=true;
 						Dectonom=2;
 						break;
 					case '4':
-						if(num<0.25m)return "0";
+						if(value<0.25m)return "0";
 						isFounded=true;
 						Dectonom=4;
 						break;
 					case '8':
-						if(num<0.125m)return "0";
+						if(value<0.125m)return "0";
 						isFounded=true;
 						Dectonom=8;
 						break;
@@ -611,14 +611,14 @@ namespace Docs.Excel
 			return Res;
 
 		}
-		private string DateToString(decimal num, string format)
+		private string DateToString(decimal serial, string format)
 		{
 			// Serials up to 59 count days from 1899-12-31, and larger serials count one day less.
 			// Serial 1 is 1900-01-01, and serial 61 is 1900-03-01.
-			long d = (long)num/1;
-			double i = (double)num-d;
+			long d = (long)serial/1;
+			double i = (double)serial-d;
 			DateTime result = new DateTime(1899, 12, 31, 0, 0, 0);
-			if (num <= 59)
+			if (serial <= 59)
 				result = result.AddDays(d);
 			else
 				result = result.AddDays(d-1);
