@@ -941,7 +941,7 @@ namespace Docs.Excel
 		/// </summary>
 		private static double CieLab2Hue( double a, double b )
 		{
-			double tmp = 0;
+			double offset = 0;
 			if (a >= 0 && b == 0)
 			{
 				return 0;
@@ -960,19 +960,19 @@ namespace Docs.Excel
 			}
 			if (a > 0 && b > 0)
 			{
-				tmp = 0;
+				offset = 0;
 			}
 			// Atan alone gives -90 to 90, and the offset moves it into the right quadrant. (-1,
 			// -1) gives 45 + 180 = 225, and (1, -1) gives -45 + 360 = 315.
 			if (a < 0)
 			{
-				tmp = 180;
+				offset = 180;
 			}
 			if (a > 0 && b < 0)
 			{
-				tmp = 360;
+				offset = 360;
 			}
-			return MathUtilities.rad2deg( System.Math.Atan(b/a) ) + tmp;
+			return MathUtilities.rad2deg( System.Math.Atan(b/a) ) + offset;
 		}
 		#endregion
 	}
