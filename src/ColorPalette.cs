@@ -750,12 +750,12 @@ namespace Docs.Excel
 			return Id;
 		}
 
-		static internal Color TintCorrection(Color InavidColor, double Tint)
+		static internal Color TintCorrection(Color color, double Tint)
 		{
 			Color modifiedColor;
 
 			byte r = 255;
-			HSLColor hsl = new HSLColor(InavidColor);
+			HSLColor hsl = new HSLColor(color);
 			// Negative tint scales luminosity down: tint -0.25 turns 100 into 75, and -1 gives 0.
 			if(Tint < 0)
 			{
