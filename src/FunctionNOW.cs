@@ -1,0 +1,58 @@
+using System;
+
+namespace Docs.Excel
+{
+	/// <summary>
+	/// Returns the serial number of the current date and time.
+	/// </summary>
+	class FunctionNOW : Function
+	{
+		/// <summary>
+		/// Is used to pass a locationId value.
+		/// </summary>
+		private int locationId;
+
+		/// <summary>
+		/// Provides a basic constructor.
+		/// </summary>
+		public FunctionNOW(int locationId)
+		{
+			this.locationId = locationId;
+			string[] words =
+			{"NOW", "NÅ", "JETZT", "AHORA", "MAINTENANT", "ADESSO",
+			 "AGORA"};
+			this._ID = 74;
+			this._Name = "NOW";
+			this.LocalName = words[locationId];
+			this._MinPar = 0;
+			this._MaxPar = 0;
+			this._RetClass = 'V';
+			this._ParamClass = new char[this._MaxPar];
+		}
+		/// <summary>
+		/// Returns the serial number of the current date and time.
+		/// </summary>
+		public override object Calculate(object[] Values)
+		{
+			double dt1, dt2;
+			double tmp = 0.00;
+			DateTime dt = DateTime.Now;
+			// The date part is built by FunctionDATE from day, month and year, in that order.
+			dt1 = Convert.ToDouble(
+				new FunctionDATE(locationId).Calculate(dt.Day, dt.Month, dt.Year));
+			// Seconds since midnight.
+			tmp+=dt.Hour*3600;
+			tmp+=dt.Minute*60;
+			tmp+=dt.Second;
+			// The product of 1.157407407e+09 and 0.00001 is about 1/86400 scaled by 1e9, so
+			// rounding keeps the fraction of the day to nine decimal places. At 12:00:00, 43200 s
+			// becomes 499999999.8, which rounds to 500000000 and then gives 0.5.
+			dt2 = tmp*1.157407407e+09;
+			dt2*=0.00001;
+			dt2 = Math.Round(dt2);
+			dt2*=0.000000001;
+			dt1+=dt2;
+			return dt1;
+		}
+	}
+}

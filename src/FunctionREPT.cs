@@ -1,0 +1,50 @@
+using System;
+
+namespace Docs.Excel
+{
+	/// <summary>
+	/// Repeats text a given number of times.
+	/// </summary>
+	class FunctionREPT : Function
+	{
+		/// <summary>
+		/// Provides a basic constructor.
+		/// </summary>
+		public FunctionREPT(int locationId)
+		{
+			string[] words =
+			{"REPT", "GJENTA", "WIEDERHOLEN", "REPETIR",
+             "REPT", "RIPETI", "REPETIR"};
+			this._ID = 30;
+			this._Name = "REPT";
+			this.LocalName = words[locationId];
+			this._MinPar = 2;
+			this._MaxPar = 2;
+			this._RetClass = 'V';
+			this._ParamClass = new char[this._MaxPar];
+			this._ParamClass[0] = 'V';
+			this._ParamClass[1] = 'V';
+		}
+		/// <summary>
+		/// Repeats text a given number of times.
+		/// </summary>
+		public override object Calculate(object[] Values)
+		{
+			string s = Convert.ToString(Values[1]);
+			double iRepet = 0;
+			string res = "";
+			// A non-numeric count or a negative count is rejected. A fractional count is
+			// truncated, so 2.9 repeats twice and 0 returns "".
+			if (Functions.IsDouble(Values[0]))
+				iRepet = Convert.ToDouble(Values[0]);
+			else
+				throw new Exception("Incorrect value.");
+			if (iRepet < 0)
+				throw new Exception("Incorrect value.");
+			iRepet = Math.Truncate(iRepet);
+			for (int i = 0; i < iRepet; i++)
+				res += s;
+			return res;
+		}
+	}
+}
