@@ -11,7 +11,7 @@ namespace Docs.Excel
             _MinPar = 1;
             _MaxPar = 30;
             _RetClass = 'V';
-            _ParamClass = new char[30];
+            _ParamClass = new char[_MaxPar];
             for (byte i = 0; i < _MaxPar; i++)
             {
                 _ParamClass[i] = 'R';

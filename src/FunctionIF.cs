@@ -13,7 +13,7 @@ namespace Docs.Excel
             _MinPar = 2;
             _MaxPar = 3;
             _RetClass = 'R';
-            _ParamClass = new char[3];
+            _ParamClass = new char[_MaxPar];
             _ParamClass[0] = 'V';
             _ParamClass[1] = 'R';
             _ParamClass[2] = 'R';

@@ -16,8 +16,7 @@ namespace Docs.Excel
 			// 6, or the index throws.
 			string[] words =
 			{"LN", "LN", "LN",	"LN", "LN", "LN", "LN"};
-			// A leading zero does not make a C# literal octal, so this identifier is decimal 22.
-			this._ID = 022;
+			this._ID = 22;
 			this._Name = "LN";
 			this.LocalName = words[locationId];
 			this._MinPar = 1;

@@ -20,7 +20,7 @@ namespace Docs.Excel
 			this._RetClass = 'V';
 			this._ParamClass = new char[this._MaxPar];
 			// Each of the up to 30 arguments gets the same class 'R'.
-			for (byte i = 0; i < (int)this._MaxPar; i++)
+			for (byte i = 0; i < this._MaxPar; i++)
 			{
 				this._ParamClass[i] = 'R';
 			}

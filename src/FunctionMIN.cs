@@ -19,7 +19,7 @@ namespace Docs.Excel
 			this._MaxPar = 30;
 			this._RetClass = 'V';
 			this._ParamClass = new char[this._MaxPar];
-			for (byte i = 0; i < (int)this._MaxPar; i++)
+			for (byte i = 0; i < this._MaxPar; i++)
 			{
 				this._ParamClass[i] = 'R';
 			}

@@ -16,7 +16,7 @@ namespace Docs.Excel
 			string[] words =
 			{"RAND", "TILFELDIG", "ZUFALLSZAHL", "ALEATORIO",
              "ALEA", "CASUALE", "ALEATÓRIO"};
-			this._ID = 063;
+			this._ID = 63;
 			this._Name = "RAND";
 			this.LocalName = words[locationId];
 			this._MinPar = 0;
