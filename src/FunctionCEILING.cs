@@ -27,22 +27,22 @@ namespace Docs.Excel
             return this.Calculate(theValues[1], theValues[0]);
         }
         /// <summary>
-        /// Rounds value1 up to a multiple of value2 when the quotient has a fraction: 7 and 3 give
+        /// Rounds number up to a multiple of significance when the quotient has a fraction: 7 and 3 give
         /// 9, -7 and 3 give -6, -7 and -3 give -9.
         /// </summary>
-        public object Calculate(double value1, double value2)
+        public object Calculate(double number, double significance)
         {
-            // A zero value2 makes the result NaN. The quotient and the result are taken to 15
+            // A zero significance makes the result NaN. The quotient and the result are taken to 15
             // significant digits, as a spreadsheet holds them, so 1.1 and 0.1 give 11, not
             // 11.000000000000002.
-            double valueAfter = Convert.ToDouble((value1 / value2).ToString("G15"));
+            double valueAfter = Convert.ToDouble((number / significance).ToString("G15"));
             double valueIntegerPart = Math.Truncate(valueAfter);
             // Truncation already rounds a negative quotient up; a positive one goes one further.
             if (valueAfter-valueIntegerPart>0)
             {
                 valueIntegerPart++;
             }
-            double Result = Convert.ToDouble((valueIntegerPart*value2).ToString("G15"));
+            double Result = Convert.ToDouble((valueIntegerPart*significance).ToString("G15"));
             return Result;
             
         }

@@ -23,19 +23,19 @@ namespace Docs.Excel
             string strValue = Convert.ToString(Values[0]);
             char[] strChars=strValue.ToCharArray();
             double value;
-            byte[] res = new byte[1];
+            byte[] bytes = new byte[1];
             int charsUsed;
             int bytesUsed;
             bool isComplete;
             // Encoding.Default is the system code page, so the same character can give different
             // codes on different machines.
-            Encoding defEncoding = System.Text.Encoding.Default;
-            Encoder defEnc2 = defEncoding.GetEncoder();
+            Encoding encoding = System.Text.Encoding.Default;
+            Encoder encoder = encoding.GetEncoder();
             // Only the first character is encoded into a one-byte buffer; an empty string leaves
             // no character, and this call throws.
-            defEnc2.Convert(strChars, 0, 1, res, 0, 1, true, out charsUsed, out bytesUsed, out isComplete);
+            encoder.Convert(strChars, 0, 1, bytes, 0, 1, true, out charsUsed, out bytesUsed, out isComplete);
 
-            value = Convert.ToDouble(res[0]);
+            value = Convert.ToDouble(bytes[0]);
 
             return value;
         }

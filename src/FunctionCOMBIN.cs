@@ -26,13 +26,13 @@ namespace Docs.Excel
         /// </summary>
         public override object Calculate(object[] Values)
         {
-            int objectValue = Convert.ToInt32(Values[1]);
-            int objectChosen = Convert.ToInt32(Values[0]);
-            double CalcChosen = Convert.ToDouble(new FunctionFACT(locationId).Calculate(Values[1]));
-            double CalcValue= Convert.ToDouble(new FunctionFACT(locationId).Calculate(Values[0]));
+            int number = Convert.ToInt32(Values[1]);
+            int chosen = Convert.ToInt32(Values[0]);
+            double numberFactorial = Convert.ToDouble(new FunctionFACT(locationId).Calculate(Values[1]));
+            double chosenFactorial= Convert.ToDouble(new FunctionFACT(locationId).Calculate(Values[0]));
             // A negative difference gets factorial 1, because FACT's loop does not run.
-            double CalcDifference=Convert.ToDouble(new FunctionFACT(locationId).Calculate((object)(objectValue-objectChosen)));
-            double finalValue = CalcChosen / (CalcValue * CalcDifference);
+            double differenceFactorial=Convert.ToDouble(new FunctionFACT(locationId).Calculate(number-chosen));
+            double finalValue = numberFactorial / (chosenFactorial * differenceFactorial);
             return finalValue;
         }
     }

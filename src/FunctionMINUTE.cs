@@ -30,8 +30,7 @@ namespace Docs.Excel
 		/// </summary>
 		public override object Calculate(object[] Values)
 		{
-			DateTime dt;
-			dt = Functions.ExcelDateToCSharp(Values);
+			DateTime dt = Functions.ExcelDateToCSharp(Values);
 			return Convert.ToDouble(dt.Minute);
 		}
 	}

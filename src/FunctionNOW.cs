@@ -34,25 +34,25 @@ namespace Docs.Excel
 		/// </summary>
 		public override object Calculate(object[] Values)
 		{
-			double dt1, dt2;
-			double tmp = 0.00;
-			DateTime dt = DateTime.Now;
+			double serial, timeOfDay;
+			double seconds = 0.00;
+			DateTime now = DateTime.Now;
 			// The date part is built by FunctionDATE from day, month and year, in that order.
-			dt1 = Convert.ToDouble(
-				new FunctionDATE(locationId).Calculate(dt.Day, dt.Month, dt.Year));
+			serial = Convert.ToDouble(
+				new FunctionDATE(locationId).Calculate(now.Day, now.Month, now.Year));
 			// Seconds since midnight.
-			tmp+=dt.Hour*3600;
-			tmp+=dt.Minute*60;
-			tmp+=dt.Second;
+			seconds+=now.Hour*3600;
+			seconds+=now.Minute*60;
+			seconds+=now.Second;
 			// The product of 1.157407407e+09 and 0.00001 is about 1/86400 scaled by 1e9, so
 			// rounding keeps the fraction of the day to nine decimal places. At 12:00:00, 43200 s
 			// becomes 499999999.8, which rounds to 500000000 and then gives 0.5.
-			dt2 = tmp*1.157407407e+09;
-			dt2*=0.00001;
-			dt2 = Math.Round(dt2);
-			dt2*=0.000000001;
-			dt1+=dt2;
-			return dt1;
+			timeOfDay = seconds*1.157407407e+09;
+			timeOfDay*=0.00001;
+			timeOfDay = Math.Round(timeOfDay);
+			timeOfDay*=0.000000001;
+			serial+=timeOfDay;
+			return serial;
 		}
 	}
 }

@@ -35,16 +35,16 @@ namespace Docs.Excel
 			int sign = Math.Sign(dblValues[0]);
 			// Ceiling to a whole number is applied to the magnitude, as EVEN does. The sign is put
 			// back at the end, so results move away from zero: ODD(-1.5) is -3.
-			double val1 = Math.Abs(dblValues[0]);
-			double tres = Convert.ToDouble(
-				new FunctionCEILING(this.locationId).Calculate(val1, 1d));
+			double magnitude = Math.Abs(dblValues[0]);
+			double result = Convert.ToDouble(
+				new FunctionCEILING(this.locationId).Calculate(magnitude, 1d));
 			// An even ceiling is bumped to the next odd value. A ceiling of 3 is kept, and a
 			// ceiling of 4 becomes 5.
-			if (tres % 2 == 0)
-				tres++;
+			if (result % 2 == 0)
+				result++;
 			if (sign < 0)
-				tres = 0 - tres;
-			return tres;
+				result = 0 - result;
+			return result;
 		}
 	}
 }

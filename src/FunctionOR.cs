@@ -30,12 +30,12 @@ namespace Docs.Excel
 		/// </summary>
 		public override object Calculate(object[] Values)
 		{
-			foreach(object obj in Values)
+			foreach(object value in Values)
 			{
 				// The texts "true" and "TRUE" and any number other than zero count as true. Any
 				// other value is skipped.
-				if ((obj.ToString() == "true") || (obj.ToString() == "TRUE") ||
-					(Functions.IsDouble(obj) && Convert.ToDouble(obj) != 0))
+				if ((value.ToString() == "true") || (value.ToString() == "TRUE") ||
+					(Functions.IsDouble(value) && Convert.ToDouble(value) != 0))
 					return true;
 			}
 			return false;

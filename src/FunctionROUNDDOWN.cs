@@ -35,7 +35,7 @@ namespace Docs.Excel
 			// 10^-|digits| for negative counts, so scaling, truncating toward zero and unscaling
 			// drops the unwanted digits.
 			int sign = Math.Sign(dblValues[0]);
-			double number = 0;
+			double result = 0;
 			double factor = 0;
 			if (sign < 0)
 			{
@@ -59,10 +59,10 @@ namespace Docs.Excel
 			// -12.34 truncates to -12, giving -1200. The scaled value and the result are taken to
 			// 15 significant digits, as a spreadsheet holds them, so 0.29 * 100, which is
 			// 28.999999999999996, truncates as 29.
-			double s1 = Convert.ToDouble((dblValues[1] * factor).ToString("G15"));
-			double s2 = Math.Truncate(s1);
-			number = Convert.ToDouble((s2 / factor).ToString("G15"));
-			return number;
+			double scaled = Convert.ToDouble((dblValues[1] * factor).ToString("G15"));
+			double truncated = Math.Truncate(scaled);
+			result = Convert.ToDouble((truncated / factor).ToString("G15"));
+			return result;
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace Docs.Excel
 		{
 			double[] dblValues = Functions.ObjectToDouble(Values);
 			int sign = Math.Sign(dblValues[0]);
-			double number = 0;
+			double result = 0;
 			double factor = 0;
 			// The factor here is the reciprocal of the one in ROUNDDOWN, because the number is
 			// divided by it rather than multiplied.
@@ -58,12 +58,12 @@ namespace Docs.Excel
 			// For 3.21 with 1 digit, 32.1 becomes 33, giving 3.3. With zero digits, 2.1
 			// gives 3 and -2.1 gives -3. The scaled value and the result are taken to 15
 			// significant digits, as in ROUNDDOWN, so 3.3 is not 3.3000000000000003.
-			double s1 = Convert.ToDouble((dblValues[1] / factor).ToString("G15"));
-			double s2 = Math.Truncate(s1);
-			if (s1 - s2 != 0)
-				s2 += Math.Sign(s1);
-			number = Convert.ToDouble((s2 * factor).ToString("G15"));
-			return number;
+			double scaled = Convert.ToDouble((dblValues[1] / factor).ToString("G15"));
+			double truncated = Math.Truncate(scaled);
+			if (scaled - truncated != 0)
+				truncated += Math.Sign(scaled);
+			result = Convert.ToDouble((truncated * factor).ToString("G15"));
+			return result;
 		}
 	}
 }

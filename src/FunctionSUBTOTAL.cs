@@ -34,13 +34,13 @@ namespace Docs.Excel
 		/// </summary>
 		public override object Calculate(object[] Values)
 			{
-			double[] dvalues = Functions.ObjectToDouble(Values);
-			double d = 0d;
-			if( dvalues[dvalues.Length - 1] == 9 )
-				for( int i = 0; i < dvalues.Length - 1; i++ )
-					d = d + dvalues[i];
+			double[] numbers = Functions.ObjectToDouble(Values);
+			double sum = 0d;
+			if( numbers[numbers.Length - 1] == 9 )
+				for( int i = 0; i < numbers.Length - 1; i++ )
+					sum = sum + numbers[i];
 
-			return d;
+			return sum;
 			}
 		}
 	}
