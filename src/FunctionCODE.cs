@@ -29,7 +29,7 @@ namespace Docs.Excel
             bool isComplete;
             // Encoding.Default is the system code page, so the same character can give different
             // codes on different machines.
-            Encoding encoding = System.Text.Encoding.Default;
+            Encoding encoding = Encoding.Default;
             Encoder encoder = encoding.GetEncoder();
             // Only the first character is encoded into a one-byte buffer; an empty string leaves
             // no character, and this call throws.

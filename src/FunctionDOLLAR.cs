@@ -44,7 +44,7 @@ namespace Docs.Excel
 				throw new Exception("Incorrect of number of values.");
 			}
             ci = System.Globalization.CultureInfo.CurrentCulture;
-            double result=Convert.ToDouble((new FunctionROUND(locationId).Calculate(value, numberOfDigits)), ci);
+            double result=Convert.ToDouble(new FunctionROUND(locationId).Calculate(value, numberOfDigits), ci);
             // The number is written in the current culture's currency format, with its symbol,
             // group separator and the digit count's decimals (none for a negative count).
             resultString = result.ToString("C" + Math.Max(Convert.ToInt32(numberOfDigits), 0), ci);

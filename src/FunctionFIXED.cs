@@ -53,8 +53,8 @@ namespace Docs.Excel
             {
                 throw new Exception("Incorrect value.");
             }
-            value = Convert.ToDouble((Values[valuesLength - 1]), ci);
-            value = Convert.ToDouble(new FunctionROUND(locationId).Calculate(Convert.ToDouble(value), Convert.ToDouble(numberOfDecimals)),ci);
+            value = Convert.ToDouble(Values[valuesLength - 1], ci);
+            value = Convert.ToDouble(new FunctionROUND(locationId).Calculate(value, numberOfDecimals),ci);
             if(!noCommas)
             {
                 // Thousands are grouped with commas, and exactly numberOfDecimals decimals are

@@ -20,7 +20,7 @@ namespace Docs.Excel
 			// Adds 0.5 and rounds down: round(1.25, 1) gives 12.5 + 0.5 = 13, then 1.3, and
 			// round(-1.26, 1) gives -12.6 + 0.5 = -12.1, down to -13, then -1.3.
 			double val = Math.Floor(number * pwr + 0.5);
-			return (double)val / (double)pwr;
+			return val / pwr;
 			}
 
 		public static double rad2deg(double radians)
