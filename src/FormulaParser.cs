@@ -1333,7 +1333,7 @@ namespace Docs.Excel {
                                 }
                             }
                             string str = String [1] + String [0];
-                            ResultStack.Push ((object)str);
+                            ResultStack.Push (str);
                             break; 
 
                         #endregion
@@ -1360,7 +1360,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);                            
+                            ResultStack.Push (State);                            
                             break; 
                         #endregion
 
@@ -1384,7 +1384,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1401,7 +1401,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1422,7 +1422,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1443,7 +1443,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1460,7 +1460,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1501,7 +1501,7 @@ namespace Docs.Excel {
 								throw new FormulaException ("Formula expression contains unrecognized codes.");
 							}
 							string Text = enc.GetString (RPN, i+3, NumOfChars);
-							ResultStack.Push ((object)Text);
+							ResultStack.Push (Text);
 							i = i + NumOfChars + 2;
 							break;
 						#endregion
@@ -1548,7 +1548,7 @@ namespace Docs.Excel {
 							
 							Int16 Int16Double = BitConverter.ToInt16 (RPN, i + 1);
 							double IntDouble = Convert.ToDouble (Int16Double, numinfo);
-							ResultStack.Push ((object)IntDouble);
+							ResultStack.Push (IntDouble);
 							i = i + 2;
 							break; 
 						#endregion
@@ -1556,17 +1556,17 @@ namespace Docs.Excel {
 						case 0x1F://Double.
 							
 							double ResultDouble = BitConverter.ToDouble (RPN, i + 1);
-							ResultStack.Push ((object)ResultDouble);
+							ResultStack.Push (ResultDouble);
 							i = i + 8;
 							break; 
 						#endregion
 						#region Bool
 						case 0x1D://Bool.
 							if (RPN [i + 1] == 0x01) {
-								ResultStack.Push ((object)true);
+								ResultStack.Push (true);
 							}
 							else {
-								ResultStack.Push ((object)false);
+								ResultStack.Push (false);
 							}
 							i++;
 							break; 
@@ -1640,7 +1640,7 @@ namespace Docs.Excel {
 										NameNumber++;
 									}
 								}
-								ResultStack.Push ((object)_2DRefName);
+								ResultStack.Push (_2DRefName);
 							}
 							else {
 								ResultStack.Push (Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[DefinedName.topLeft.RowIndex, DefinedName.topLeft.ColumnIndex].Value ?? string.Empty);
@@ -1662,7 +1662,7 @@ namespace Docs.Excel {
 								ResultStack.Push (string.Empty);
 							}
 							else {
-								ResultStack.Push ((object)Wsheet.Cells [RefArea [0], RefArea [1]].Value);
+								ResultStack.Push (Wsheet.Cells [RefArea [0], RefArea [1]].Value);
 							}
                             
                             i = i + 4;
@@ -1708,7 +1708,7 @@ namespace Docs.Excel {
 								}
 							}
 							
-							ResultStack.Push ((object)_2DRefAreaRel);
+							ResultStack.Push (_2DRefAreaRel);
 							
 							i = i + 8;
 							break; 
@@ -1770,7 +1770,7 @@ namespace Docs.Excel {
                                 }
                             }
 
-                            ResultStack.Push ((object)_2DRefMemArea);
+                            ResultStack.Push (_2DRefMemArea);
                             break;
                         #endregion
 
