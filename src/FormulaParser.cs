@@ -1290,8 +1290,7 @@ namespace Docs.Excel {
                                     throw new OperandOfFunctionException ("Operand in peak of stack is not double. Operation /.");
                                 }
                                 else {
-                                    object temp = ResultStack.Pop ();
-                                    Operand [j] = Convert.ToDouble (temp, numinfo);
+                                    Operand [j] = Convert.ToDouble (ResultStack.Pop (), numinfo);
                                 }
                             }
                             if (Operand [0] == 0) {
@@ -1322,17 +1321,17 @@ namespace Docs.Excel {
 
                         #region Concatenate. String + String
                         case 0x08://Concat.                        
-                            string[] String = new string [2];
+                            string[] Texts = new string [2];
                             for (int j = 0; j < 2; j++) {
                                 if (ResultStack.Peek() == null) {
-                                    String[j] = string.Empty;
+                                    Texts[j] = string.Empty;
                                     ResultStack.Pop();                                    
                                 }
                                 else { 
-                                    String [j] = Convert.ToString (ResultStack.Pop (), numinfo);
+                                    Texts [j] = Convert.ToString (ResultStack.Pop (), numinfo);
                                 }
                             }
-                            string str = String [1] + String [0];
+                            string str = Texts [1] + Texts [0];
                             ResultStack.Push (str);
                             break; 
 
@@ -1517,24 +1516,24 @@ namespace Docs.Excel {
 							}
 
 							if(Code == 0x10) {
-								object[] Args1 = new object[1];
-								object temp1 = ResultStack.Pop();
-								if (Functions.IsDouble(temp1)) {
-									Args1[0] = Convert.ToDouble(temp1, numinfo);
+								object[] SumArgs = new object[1];
+								object SumOperand = ResultStack.Pop();
+								if (Functions.IsDouble(SumOperand)) {
+									SumArgs[0] = Convert.ToDouble(SumOperand, numinfo);
 								}
-								else if (Functions.Is2DRef(temp1)) {
-									_2DRef _2DrefSUM = (_2DRef)temp1;
-									Args1 = new object[_2DrefSUM.Count];
-									for (int j = 0; j < _2DrefSUM.Count; j++) {
-										Args1[j] = _2DrefSUM[j];
+								else if (Functions.Is2DRef(SumOperand)) {
+									_2DRef SumRange = (_2DRef)SumOperand;
+									SumArgs = new object[SumRange.Count];
+									for (int j = 0; j < SumRange.Count; j++) {
+										SumArgs[j] = SumRange[j];
 									}
 								}
 								else {
 									throw new OperandOfFunctionException("Incorrect type of argumet of SUM-function.");
 								}
 
-								short IDSUM1 = Functions.GetFunction("SUM").ID;
-								Result = Functions.Calculate(IDSUM1, Args1);
+								short SumID = Functions.GetFunction("SUM").ID;
+								Result = Functions.Calculate(SumID, SumArgs);
 								ResultStack.Push(Result);
 								i = i + 3;
 							}
@@ -1546,8 +1545,8 @@ namespace Docs.Excel {
 						#region Int16	
 						case 0x1E://Integer16.
 							
-							Int16 Int16Double = BitConverter.ToInt16 (RPN, i + 1);
-							double IntDouble = Convert.ToDouble (Int16Double, numinfo);
+							Int16 Int16Value = BitConverter.ToInt16 (RPN, i + 1);
+							double IntDouble = Convert.ToDouble (Int16Value, numinfo);
 							ResultStack.Push (IntDouble);
 							i = i + 2;
 							break; 
@@ -1681,13 +1680,13 @@ namespace Docs.Excel {
 							RefArea [3] = RPN [i + 7];
 
 							int Number = 0;
-							short FirstRow;
-							byte FirstCol;
+							short AreaRowCount;
+							byte AreaColCount;
 							try {
-								FirstRow = (short)(RefArea[2] - RefArea[0] + 1);
-								FirstCol = (byte)(RefArea[3] - RefArea[1] + 1);
+								AreaRowCount = (short)(RefArea[2] - RefArea[0] + 1);
+								AreaColCount = (byte)(RefArea[3] - RefArea[1] + 1);
 
-								if(FirstRow < 0 || FirstCol < 0) {
+								if(AreaRowCount < 0 || AreaColCount < 0) {
 									throw new AddressOfCellException("Index of last row > index of first row or index of last column > index of first column.");
 								}
 							}
@@ -1695,7 +1694,7 @@ namespace Docs.Excel {
 								throw new AddressOfCellException("Error of calculation of a cell address.", e);
 							}
 
-							_2DRef _2DRefAreaRel = new _2DRef(FirstRow * FirstCol);
+							_2DRef _2DRefAreaRel = new _2DRef(AreaRowCount * AreaColCount);
 							for (short j = RefArea [0]; j <= RefArea [2]; j++) {
 								for (short y = RefArea [1]; y <= RefArea [3]; y++) {
 									if (Wsheet.Cells[j , y].Value == null) {
@@ -1835,15 +1834,15 @@ namespace Docs.Excel {
 							_3DRange [4] = BitConverter.ToInt16 (RPN, i + 5);
 							_3DRange [5] = RPN[i+9];
 
-							int num = 0;
-							short ii;
-							short jj;
-							short kk;
+							int Position = 0;
+							short SheetCount;
+							short RowCount;
+							short ColCount;
 							try {
-								ii = (short)(_3DRange[1] - _3DRange[0] + 1);
-								jj = (short)(_3DRange[4] - _3DRange[2] + 1);
-								kk = (short)(_3DRange[5] - _3DRange[3] + 1);
-								if(jj<0||kk<0||ii<0||_3DRange[0]<0||_3DRange[1]>=Wsheet.ParentWbook._Worksheets.Count){
+								SheetCount = (short)(_3DRange[1] - _3DRange[0] + 1);
+								RowCount = (short)(_3DRange[4] - _3DRange[2] + 1);
+								ColCount = (short)(_3DRange[5] - _3DRange[3] + 1);
+								if(RowCount<0||ColCount<0||SheetCount<0||_3DRange[0]<0||_3DRange[1]>=Wsheet.ParentWbook._Worksheets.Count){
 									throw new AddressOfCellException(
 										"Index of last row > index of first row or index of last column > index of first column or index of last worksheet > index of first worksheet.");
 								}
@@ -1852,19 +1851,19 @@ namespace Docs.Excel {
 								throw new AddressOfCellException("Error of calculation of a cell address.", e);
 							}
 
-							_2DRef _2DRangeRef = new _2DRef (jj * kk * ii);
-							for (short iii = _3DRange [0]; iii <= _3DRange [1]; iii++) {
-								for (short jjj = _3DRange [2]; jjj <= _3DRange [4]; jjj++) {
-									for (short kkk = _3DRange [3]; kkk <= _3DRange [5]; kkk++) {
+							_2DRef _2DRangeRef = new _2DRef (RowCount * ColCount * SheetCount);
+							for (short Sheet = _3DRange [0]; Sheet <= _3DRange [1]; Sheet++) {
+								for (short Row = _3DRange [2]; Row <= _3DRange [4]; Row++) {
+									for (short Col = _3DRange [3]; Col <= _3DRange [5]; Col++) {
 										if (
-											Wsheet.ParentWbook._Worksheets[iii]._Rows[jjj][kkk].Value == null) {
-											_2DRangeRef [num] = string.Empty;
+											Wsheet.ParentWbook._Worksheets[Sheet]._Rows[Row][Col].Value == null) {
+											_2DRangeRef [Position] = string.Empty;
 										}
 										else {
-											_2DRangeRef [num] = 
-												Wsheet.ParentWbook._Worksheets[iii]._Rows[jjj][kkk].Value;																				
+											_2DRangeRef [Position] = 
+												Wsheet.ParentWbook._Worksheets[Sheet]._Rows[Row][Col].Value;																				
 										}
-										num++;
+										Position++;
 									}
 								}
 							}
