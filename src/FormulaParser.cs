@@ -232,15 +232,15 @@ namespace Docs.Excel {
                             short SupbookInd = (short)WSheet.ParentWbook._3DRefs.Add (
                                 new Supbook(WSheet.ParentWbook._Worksheets.Count));
 
-                            byte Index1 = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[0]);
-                            byte Index2 = 0;
+                            byte FirstSheetIndex = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[0]);
+                            byte LastSheetIndex = 0;
                             for (int k = 0; k < WsheetRange.Length; k++) {
-                                Index2 = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[k]);
+                                LastSheetIndex = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[k]);
                             }
 
 
                             IndRef = (short)WSheet.ParentWbook._3DRefs.Add (new RefStructures (
-                                SupbookInd, Index1, Index2));
+                                SupbookInd, FirstSheetIndex, LastSheetIndex));
                             
                             
 
@@ -264,12 +264,12 @@ namespace Docs.Excel {
                                 }
                             }
 
-                            byte[] RPN2;
-                            byte Count2;
-                            RPN2 = Parse (Operand, WSheet, Func, out Count2);
-                            RPN2 = GetIDOf3DRef (RPN2, IndRef);
+                            byte[] RefRPN;
+                            byte RefCount;
+                            RefRPN = Parse (Operand, WSheet, Func, out RefCount);
+                            RefRPN = GetIDOf3DRef (RefRPN, IndRef);
                             
-                            foreach (byte c in RPN2) {
+                            foreach (byte c in RefRPN) {
                                 RPN.Add (c);
                             }
 
@@ -305,21 +305,21 @@ namespace Docs.Excel {
                         byte FuncArgumentsCount;
                         Function FuncIF = Functions.GetFunction ((short)1);
                         if (Operand.ToUpper () == FuncIF.LocalName || Operand.ToUpper () == FuncIF.Name) {
-                            string Formula2 = CorollaryFormula (Formula, i + 2);
-                            byte br = 0;
+                            string IfArguments = CorollaryFormula (Formula, i + 2);
+                            byte BracketDepth = 0;
                             int pos = 0;
                             List<string> Ranges = new List<string> ();
                             
-                            for (int j = 0; j <= Formula2.Length; j++) {
-                                if (j == Formula2.Length) {
-                                    Ranges.Add (Formula2.Substring (pos, j - pos));
+                            for (int j = 0; j <= IfArguments.Length; j++) {
+                                if (j == IfArguments.Length) {
+                                    Ranges.Add (IfArguments.Substring (pos, j - pos));
                                     break;
                                 }
-                                if (Formula2 [j] == '(') br++;
-                                if (Formula2 [j] == ')') br--;
-                                if (Formula2 [j] == ';' || Formula2[j] == ',') {
-                                    if(br == 0) {
-                                        Ranges.Add (Formula2.Substring (pos, j - pos));
+                                if (IfArguments [j] == '(') BracketDepth++;
+                                if (IfArguments [j] == ')') BracketDepth--;
+                                if (IfArguments [j] == ';' || IfArguments[j] == ',') {
+                                    if(BracketDepth == 0) {
+                                        Ranges.Add (IfArguments.Substring (pos, j - pos));
                                         pos = j+1;
                                     }
                                 }
@@ -366,18 +366,18 @@ namespace Docs.Excel {
                             RPN.Add ((byte)Ranges.Count);
                             RPN.Add ((byte)0x01);
                             RPN.Add ((byte)0x00);
-                            i = i + Formula2.Length + 3;
+                            i = i + IfArguments.Length + 3;
                             continue;
                         }
 
-                        string Formula1 = CorollaryFormula (Formula, i + Operand.Length);
+                        string ArgumentsText = CorollaryFormula (Formula, i + Operand.Length);
                         RPN.AddRange ( 
-                                Parse (Formula1, WSheet, 
+                                Parse (ArgumentsText, WSheet, 
                                 Functions.GetFunction(Operand), out FuncArgumentsCount)
                                 );
                         // Parse counts a fixed function's arguments from 0 and a variable one's from 1.
                         Function Called = Functions.GetFunction (Operand);
-                        int Given = Formula1.Trim ().Length == 0 ? 0 : (Called.IsFuncVar ? FuncArgumentsCount : FuncArgumentsCount + 1);
+                        int Given = ArgumentsText.Trim ().Length == 0 ? 0 : (Called.IsFuncVar ? FuncArgumentsCount : FuncArgumentsCount + 1);
                         if (Given < Called.NumOfArgMin || Given > Called.NumOfArgMax)
                             throw new FormulaException ("Error in the formula string. Wrong number of arguments of " + Operand + ".");
 
@@ -407,7 +407,7 @@ namespace Docs.Excel {
                             AddBytes (ref RPN, Functions.GetFunction (Operand).ID);
                         }
 
-                        i = i + Operand.Length + Formula1.Length + 1;
+                        i = i + Operand.Length + ArgumentsText.Length + 1;
                         continue;
                     }
 
@@ -433,15 +433,15 @@ namespace Docs.Excel {
 
                         short SupbookInd = (short)WSheet.ParentWbook._3DRefs.Add (
                             new Supbook (WSheet.ParentWbook._Worksheets.Count));
-                        byte Index1 = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[0]);
-                        byte Index2 = 0;
+                        byte FirstSheetIndex = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[0]);
+                        byte LastSheetIndex = 0;
                         for (int k = 0; k < WsheetRange.Length; k++) {
-                            Index2 = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[k]);
+                            LastSheetIndex = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[k]);
                         }
 
 
                         IndRef = (short)WSheet.ParentWbook._3DRefs.Add (new RefStructures (
-                            SupbookInd, Index1, Index2));
+                            SupbookInd, FirstSheetIndex, LastSheetIndex));
                         i = i + Operand.Length ;
 
                         for (int k = i + 1; k < Formula.Length; k++) {
@@ -461,11 +461,11 @@ namespace Docs.Excel {
                                     }
                                 }
 
-                                byte[] RPN2;
-                                byte Count2;
-                                RPN2 = Parse (Operand, WSheet, Func, out Count2);
-                                RPN2 = GetIDOf3DRef (RPN2, IndRef);
-                                RPN.AddRange (RPN2);
+                                byte[] RefRPN;
+                                byte RefCount;
+                                RefRPN = Parse (Operand, WSheet, Func, out RefCount);
+                                RefRPN = GetIDOf3DRef (RefRPN, IndRef);
+                                RPN.AddRange (RefRPN);
                                 i = i + Operand.Length;
                                 break;
                             }
@@ -512,13 +512,13 @@ namespace Docs.Excel {
                             }                            
                         }                                                                        
 
-                        int[] Flag = { 0xC0, 0xC0 };
+                        int[] RelativeFlags = { 0xC0, 0xC0 };
                         bool IsDefName = false;
-                        string[] Range2 = Operand.Split (':');
+                        string[] CellNames = Operand.Split (':');
 
-                        if (Range2.Length == 2) {
-                            if (WSheet.ParentWbook.defineCellNameList.HasCellName (Range2[0]) || 
-                                WSheet.ParentWbook.defineCellNameList.HasCellName (Range2[1])) {
+                        if (CellNames.Length == 2) {
+                            if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[0]) || 
+                                WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[1])) {
                                 RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x09, PriorityChar, NextChar));
                                 RPN.Add (11);
                                 RPN.Add (0);
@@ -526,80 +526,80 @@ namespace Docs.Excel {
                             }
                         }
 
-                        ExcelCellAddress[] CellAddress1 = new ExcelCellAddress[Range2.Length];                        
-                        for (int j = 0; j < Range2.Length; j++) {
-                            if (WSheet.ParentWbook.defineCellNameList.HasCellName (Range2[j])) {
-                                CellAddress1[j] = WSheet.ParentWbook.defineCellNameList.GetCellName (Range2[j]).topLeft;
+                        ExcelCellAddress[] CellAddresses = new ExcelCellAddress[CellNames.Length];                        
+                        for (int j = 0; j < CellNames.Length; j++) {
+                            if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[j])) {
+                                CellAddresses[j] = WSheet.ParentWbook.defineCellNameList.GetCellName (CellNames[j]).topLeft;
                                 IsDefName = true;
                             }
                             else {
-                                if (Range2[j][0] == '$') {
-                                    Flag[j] = Flag[j] & 0x80;
+                                if (CellNames[j][0] == '$') {
+                                    RelativeFlags[j] = RelativeFlags[j] & 0x80;
                                 }
-                                for (int k = 1; k < Range2[j].Length; k++) {
-                                    if (Range2[j][k] == '$') Flag[j] = Flag[j] & 0x40;
+                                for (int k = 1; k < CellNames[j].Length; k++) {
+                                    if (CellNames[j][k] == '$') RelativeFlags[j] = RelativeFlags[j] & 0x40;
                                 }
 
-                                Range2[j] = Range2[j].Replace ("$", "");                                
-                                CellAddress1[j] = ExcelCellCollection.GetSimpleIndex (Range2[j], (short)WSheet.WorksheetNumber);
+                                CellNames[j] = CellNames[j].Replace ("$", "");                                
+                                CellAddresses[j] = ExcelCellCollection.GetSimpleIndex (CellNames[j], (short)WSheet.WorksheetNumber);
                                 // A lone name without a row number or past column IV (one byte in
                                 // the RPN) is no cell: an unknown function, name or worksheet.
-                                if (Range2.Length == 1 && (CellAddress1[j].RowIndex < 0 || CellAddress1[j].ColumnIndex > 0xFF))
+                                if (CellNames.Length == 1 && (CellAddresses[j].RowIndex < 0 || CellAddresses[j].ColumnIndex > 0xFF))
                                     throw new NotFoundOperandException ("Error in the formula string. Unknown name " + Operand + ".");
                             }
                         }
 
 
 
-                        if (Range2.Length == 2 && IsDefName == false) {
+                        if (CellNames.Length == 2 && IsDefName == false) {
                             RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x05, PriorityChar, NextChar));
-                            AddBytes (ref RPN, Convert.ToInt16 (CellAddress1 [0].RowIndex));
+                            AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [0].RowIndex));
                         }
-                        else if (WSheet.ParentWbook.defineCellNameList.HasCellName(Range2[0])){
+                        else if (WSheet.ParentWbook.defineCellNameList.HasCellName(CellNames[0])){
                             RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PriorityChar, NextChar));
 
                             AddBytes (ref RPN, 
-                                Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex(Range2[0])));
+                                Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex(CellNames[0])));
                             RPN.Add (0);
                             RPN.Add (0);
                         }
                         else {
                             RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PriorityChar, NextChar));
-                            AddBytes (ref RPN, Convert.ToInt16 (CellAddress1 [0].RowIndex));
+                            AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [0].RowIndex));
                         }
 
 
-                        if (Range2.Length == 2) {
+                        if (CellNames.Length == 2) {
                             if (IsDefName == false) {
-                                AddBytes (ref RPN, Convert.ToInt16 (CellAddress1 [1].RowIndex));
+                                AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [1].RowIndex));
                             
-                                RPN.Add ((byte)CellAddress1[0].ColumnIndex);
-                                RPN.Add ((byte)Flag [0]);
+                                RPN.Add ((byte)CellAddresses[0].ColumnIndex);
+                                RPN.Add ((byte)RelativeFlags [0]);
 
-                                RPN.Add ((byte)CellAddress1 [1].ColumnIndex);
-                                RPN.Add ((byte)Flag [1]);
+                                RPN.Add ((byte)CellAddresses [1].ColumnIndex);
+                                RPN.Add ((byte)RelativeFlags [1]);
                             }
-                            else if (WSheet.ParentWbook.defineCellNameList.HasCellName (Range2[1])) {
+                            else if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[1])) {
                                 RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PriorityChar, NextChar));
 
                                 AddBytes (ref RPN,
-                                    Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex (Range2[1])));
+                                    Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex (CellNames[1])));
                                 RPN.Add (0);
                                 RPN.Add (0);
                             }
                             else {
 
                                 if (IsDefName == false) {
-                                    RPN.Add ((byte)CellAddress1[0].ColumnIndex);
-                                    RPN.Add ((byte)Flag[0]);
+                                    RPN.Add ((byte)CellAddresses[0].ColumnIndex);
+                                    RPN.Add ((byte)RelativeFlags[0]);
                                 }
                                 
                                 RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PriorityChar, NextChar));
 
-                                AddBytes (ref RPN, Convert.ToInt16 (CellAddress1 [1].RowIndex));
+                                AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [1].RowIndex));
 
-                                RPN.Add ((byte)CellAddress1 [1].ColumnIndex);
-                                RPN.Add ((byte)Flag [1]);
+                                RPN.Add ((byte)CellAddresses [1].ColumnIndex);
+                                RPN.Add ((byte)RelativeFlags [1]);
                             }
 
                             if(IsDefName)
@@ -607,8 +607,8 @@ namespace Docs.Excel {
                         }
                         else {
                             if(IsDefName == false) {
-                                RPN.Add ((byte)CellAddress1[0].ColumnIndex);
-                                RPN.Add ((byte)Flag[0]);
+                                RPN.Add ((byte)CellAddresses[0].ColumnIndex);
+                                RPN.Add ((byte)RelativeFlags[0]);
                             }
                         }
                         i = i + Operand.Length - 1;
