@@ -674,10 +674,10 @@ namespace Docs.Excel {
                     case 0x25:
                     case 0x45:
                     case 0x65://tArea.
-                        short[] Temp = new short [2];
-                        Temp[0] = BitConverter.ToInt16 (BufRPN.GetRange (j + 1, 2).ToArray (), 0);
-                        Temp[1] = BitConverter.ToInt16 (BufRPN.GetRange (j + 3, 2).ToArray (), 0);
-                        if (Temp[0] == -1) {
+                        short[] Rows = new short [2];
+                        Rows[0] = BitConverter.ToInt16 (BufRPN.GetRange (j + 1, 2).ToArray (), 0);
+                        Rows[1] = BitConverter.ToInt16 (BufRPN.GetRange (j + 3, 2).ToArray (), 0);
+                        if (Rows[0] == -1) {
                             BufRPN[j+1] = 0x00;
                             BufRPN[j+2] = 0x00;
                         }
@@ -691,10 +691,10 @@ namespace Docs.Excel {
                     case 0x3B:
                     case 0x5B:
                     case 0x7B://tArea3d.
-                        Temp = new short [2];
-                        Temp[0] = BitConverter.ToInt16 (BufRPN.GetRange (j + 3, 2).ToArray (), 0);
-                        Temp[1] = BitConverter.ToInt16 (BufRPN.GetRange (j + 5, 2).ToArray (), 0);
-                        if (Temp[0] == -1) {
+                        Rows = new short [2];
+                        Rows[0] = BitConverter.ToInt16 (BufRPN.GetRange (j + 3, 2).ToArray (), 0);
+                        Rows[1] = BitConverter.ToInt16 (BufRPN.GetRange (j + 5, 2).ToArray (), 0);
+                        if (Rows[0] == -1) {
                             BufRPN[j+3] = 0x00;
                             BufRPN[j+4] = 0x00;
 
@@ -786,8 +786,8 @@ namespace Docs.Excel {
                         i = i + 2;
                         break;
                     case 0x1F:
-                        double Double = BitConverter.ToDouble (InfRPN, i + 1);
-                        Formula += Double.ToString(new CultureInfo("en-US", false));
+                        double Number = BitConverter.ToDouble (InfRPN, i + 1);
+                        Formula += Number.ToString(new CultureInfo("en-US", false));
                         i = i + 8;
                         break;
                     case 0x1D:
@@ -1088,13 +1088,12 @@ namespace Docs.Excel {
                         break;
 
                     case 0x15://tParen.
-                        List<byte> L1 = new List<byte> ();
-                        List<byte> L2 = new List<byte> ();
-                        L2 = stack.Pop ();
-                        L1.Add (0xFE);
-                        L1.AddRange (L2.GetRange (0, L2.Count));
-                        L1.Add (0x15);
-                        stack.Push (L1);
+                        List<byte> Bracketed = new List<byte> ();
+                        List<byte> Inner = stack.Pop ();
+                        Bracketed.Add (0xFE);
+                        Bracketed.AddRange (Inner.GetRange (0, Inner.Count));
+                        Bracketed.Add (0x15);
+                        stack.Push (Bracketed);
                         break;
 
                     #region TextOperand
@@ -2527,13 +2526,13 @@ namespace Docs.Excel {
 		
 		#region Conversion method.
 		private static string CommaToSemicolon (string Formula) {
-			bool flag = false; //How next comma processed. Value True , if you are processed within quotes.
+			bool InQuotes = false; //How next comma processed. Value True , if you are processed within quotes.
 			for(int i = 0; i< Formula.Length; i++) {
 				if(Formula[i] == '"') {
-					if(flag == true) flag = false;
-					else flag = true;
+					if(InQuotes == true) InQuotes = false;
+					else InQuotes = true;
 				}
-				if(Formula[i] == ',' && flag == false) {
+				if(Formula[i] == ',' && InQuotes == false) {
 					Formula = Formula.Remove(i, 1);
 					Formula = Formula.Insert(i, ";");
 				}
@@ -2542,12 +2541,12 @@ namespace Docs.Excel {
 		}
 		
 		private static string CorollaryFormula(string Formula, int StartInd) {
-			byte flag = 0;			
+			byte BracketDepth = 0;			
 			string JuncFormula = "";
 			for(int i = StartInd; i<Formula.Length; i++) {
-				if(Formula[i] == '(') flag++;
-				if(Formula[i] == ')') flag--;
-				if(flag == 0) {
+				if(Formula[i] == '(') BracketDepth++;
+				if(Formula[i] == ')') BracketDepth--;
+				if(BracketDepth == 0) {
 					JuncFormula = Formula.Substring(StartInd + 1, i - StartInd - 1);
 					break;
 				}
