@@ -2277,8 +2277,8 @@ namespace Docs.Excel {
 					#endregion
 					#region tStr
 					case 0x17:
-						short l = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
-						i = i + l + 2;
+						short StringBytes = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
+						i = i + StringBytes + 2;
 						break;
 					#endregion
                 }
@@ -2436,8 +2436,8 @@ namespace Docs.Excel {
                     #region Skip cases
                     #region tStr
                     case 0x17://tStr.
-                        short l = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
-                        i = i + l + 2;
+                        short StringBytes = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
+                        i = i + StringBytes + 2;
                         break;
                     #endregion
                     #region 1
@@ -2674,7 +2674,7 @@ namespace Docs.Excel {
 		/// </summary>
 		private static void SetOrerators (ref Stack<byte> stack, ref List<byte> RPN, bool CloseBracket = false) {
 			byte OperatorID;
-			byte[][] Array = new byte[][] { new byte[] { 0x13, 0x12 }, 
+			byte[][] PriorityGroups = new byte[][] { new byte[] { 0x13, 0x12 }, 
 				new byte[] { 0x14 }, 
 				new byte[] { 0x07 }, 
 				new byte[] { 5, 6 }, 
@@ -2690,10 +2690,10 @@ namespace Docs.Excel {
 					if (OperatorID == 0x17 || OperatorID == 0x15) break;
 				}
 
-				for (int i = 0; i < Array.Length; i++) {
-					for (int j = 0; j < Array[i].Length; j++) {
+				for (int i = 0; i < PriorityGroups.Length; i++) {
+					for (int j = 0; j < PriorityGroups[i].Length; j++) {
 						for (int k = 0; k < TempList.Count; k++) {
-							if (Array[i][j] == TempList[k]) {
+							if (PriorityGroups[i][j] == TempList[k]) {
 								RPN.Add (TempList[k]);
 							}
 						}
@@ -2713,7 +2713,7 @@ namespace Docs.Excel {
 
 			SecondOperatorID = stack.Peek ();
 			if (stack.Peek () == 0x15) return -1;
-			byte[][] Array = new byte[][] { new byte[] { 0x13, 0x12 }, 
+			byte[][] PriorityGroups = new byte[][] { new byte[] { 0x13, 0x12 }, 
 				new byte[] { 0x14 }, 
 				new byte[] { 0x07 }, 
 				new byte[] { 5, 6 }, 
@@ -2721,15 +2721,15 @@ namespace Docs.Excel {
 				new byte[] { 0x08, 0x0C, 0x0A, 0x0B, 0x0E, 0x09, 0x0D }
 			};
 
-			for (int i = 0; i < Array.Length; i++) {
-				for (int j = 0; j < Array[i].Length; j++) {
-					if (Array[i][j] == FirstOperatorId) PriorityOfFirstOper = i;
+			for (int i = 0; i < PriorityGroups.Length; i++) {
+				for (int j = 0; j < PriorityGroups[i].Length; j++) {
+					if (PriorityGroups[i][j] == FirstOperatorId) PriorityOfFirstOper = i;
 				}
 			}
 
-			for (int i = 0; i < Array.Length; i++) {
-				for (int j = 0; j < Array[i].Length; j++) {
-					if (Array[i][j] == SecondOperatorID) PriorityOfSecondOper = i;
+			for (int i = 0; i < PriorityGroups.Length; i++) {
+				for (int j = 0; j < PriorityGroups[i].Length; j++) {
+					if (PriorityGroups[i][j] == SecondOperatorID) PriorityOfSecondOper = i;
 				}
 			}
 			if (PriorityOfFirstOper > PriorityOfSecondOper) return 1;
@@ -2738,59 +2738,55 @@ namespace Docs.Excel {
 		}
 
 		private static int PlaceBinaryOperator (byte OperatorId, Stack<List<byte>> stack) {
-			List<byte> RightList = new List<byte> ();
-			List<byte> LeftList = new List<byte> ();
-			List<byte> List = new List<byte> ();
+			List<byte> RightList = stack.Pop ();
+			List<byte> LeftList = stack.Pop ();
+			List<byte> Combined = new List<byte> ();
 
-			RightList = stack.Pop ();
-			LeftList = stack.Pop ();
-			List.AddRange (LeftList.GetRange (0, LeftList.Count));
-			List.Add (OperatorId);
-			List.AddRange (RightList.GetRange (0, RightList.Count));
-			stack.Push (List);
+			Combined.AddRange (LeftList.GetRange (0, LeftList.Count));
+			Combined.Add (OperatorId);
+			Combined.AddRange (RightList.GetRange (0, RightList.Count));
+			stack.Push (Combined);
 			return 0;
 		}
 
 		private static void PlaceUnaryOperator (byte OperatorId, Stack<List<byte>> stack) {
-			List<byte> List = new List<byte> ();
-			List<byte> Buffer = new List<byte> ();
-			List = stack.Pop ();
+			List<byte> Operand = stack.Pop ();
+			List<byte> Combined = new List<byte> ();
 
 			if (OperatorId == 0x14) {
-				Buffer.AddRange (List.GetRange (0, List.Count));
-				Buffer.Add (OperatorId);
+				Combined.AddRange (Operand.GetRange (0, Operand.Count));
+				Combined.Add (OperatorId);
 			}
 			else {
-				Buffer.Add (OperatorId);
-				Buffer.AddRange (List.GetRange (0, List.Count));
+				Combined.Add (OperatorId);
+				Combined.AddRange (Operand.GetRange (0, Operand.Count));
 			}
-			stack.Push (Buffer);
+			stack.Push (Combined);
 		}
 		private static int SetOperandInStack (List<byte> RPN, int StartPos, int Length, Stack<List<byte>> stack) {
-			List<byte> List = new List<byte>();
-			List = RPN.GetRange (StartPos, Length);
-			stack.Push (List);
+			List<byte> Operand = RPN.GetRange (StartPos, Length);
+			stack.Push (Operand);
 
-			return Length = Length - 1;
+			return Length - 1;
 		}
 		private static void SetFunctionInStack (List<byte> RPN, int StartPos, int Length, int Count, Stack<List<byte>> stack) {
-			List<byte> List = new List<byte>();
-			List<List<byte>> Stack2 = new List<List<byte>>();
-			List.AddRange (RPN.GetRange (StartPos, Length));
-			List.Add (0xFE);
+			List<byte> Call = new List<byte>();
+			List<List<byte>> Arguments = new List<List<byte>>();
+			Call.AddRange (RPN.GetRange (StartPos, Length));
+			Call.Add (0xFE);
 			if (Count > 0) {
 				for (int i = 0; i < Count; i++) {
-					Stack2.Add (stack.Pop ());
+					Arguments.Add (stack.Pop ());
 				}
-				for (int b = Count - 1; b >= 0; b--) {
-					List.AddRange (Stack2[b].GetRange (0, Stack2[b].Count));
-					List.Add (0xFF);
+				for (int j = Count - 1; j >= 0; j--) {
+					Call.AddRange (Arguments[j].GetRange (0, Arguments[j].Count));
+					Call.Add (0xFF);
 				}
-				List[List.Count - 1] = 0x15;
+				Call[Call.Count - 1] = 0x15;
 			}
-			else List.Add (0x15);
+			else Call.Add (0x15);
 
-			stack.Push (List);
+			stack.Push (Call);
 		}
 
         
@@ -2799,8 +2795,8 @@ namespace Docs.Excel {
 				switch (RPN[i]) {
 					#region tStr
 					case 0x17:
-						Int16 l = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
-						i = i + l + 2;
+						Int16 StringBytes = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
+						i = i + StringBytes + 2;
 						break;
 					#endregion
 					#region tAttr
