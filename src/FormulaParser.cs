@@ -1923,8 +1923,8 @@ namespace Docs.Excel {
                     #region Skip cases
                     #region 1
                     case 0x17://tStr.
-                        Int16 u = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
-                        i = i + u + 2;
+                        Int16 StringBytes = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
+                        i = i + StringBytes + 2;
                         break;
                     case 0x19://tAttr.												
 							i = i + 3;
@@ -2097,10 +2097,10 @@ namespace Docs.Excel {
         #region Formating methods for Shrfmla\Array
         #region Replacement RefN to Ref for cells of SHRFMLA.
         internal static byte[] ReplaceRefNToRef (int RowIndex, int ColIndex, SHRFMLA ShrFrma) {
-            ushort FirstRow;
-            sbyte FirstCol;
-            short NewFirstRow;
-            byte NewFirstCol;
+            ushort RowOffset;
+            sbyte ColOffset;
+            short NewRow;
+            byte NewCol;
             byte[] Bytes;
             byte[] NewRPN = new byte [ShrFrma.Data.Length];
             ShrFrma.Data.CopyTo (NewRPN, 0);
@@ -2110,18 +2110,18 @@ namespace Docs.Excel {
                     else if (NewRPN [j] == 0x2C + 0x20) NewRPN [j] = 0x24 + 0x20;
                     else NewRPN [j] = 0x24 + 0x40;
 
-                    FirstRow = BitConverter.ToUInt16 (NewRPN, j + 1);
+                    RowOffset = BitConverter.ToUInt16 (NewRPN, j + 1);
 
-                    FirstCol = (sbyte)NewRPN [j + 3];                    
+                    ColOffset = (sbyte)NewRPN [j + 3];                    
 
-                    NewFirstRow = (short)(RowIndex + FirstRow);
-					NewFirstCol = (byte)(ColIndex + FirstCol);
+                    NewRow = (short)(RowIndex + RowOffset);
+					NewCol = (byte)(ColIndex + ColOffset);
 
-					Bytes = BitConverter.GetBytes (NewFirstRow);
+					Bytes = BitConverter.GetBytes (NewRow);
 					NewRPN [j + 1] = Bytes [0];
 					NewRPN [j + 2] = Bytes [1];
 
-					NewRPN [j + 3] = NewFirstCol;
+					NewRPN [j + 3] = NewCol;
 
                     j = j + 4;
                 }
@@ -2317,19 +2317,19 @@ namespace Docs.Excel {
                 }
                 else if (ID == 0x2D || ID == 0x4D || ID == 0x6D) {
                     OriginalRPN[i] -= 8;
-                    Int16 ValueInt;
-                    ValueInt = BitConverter.ToInt16 (OriginalRPN, i + 1);
-                    Int16 NewIndex = (Int16)(RowIndex+ ValueInt);
-                    byte[] matrix = BitConverter.GetBytes (NewIndex);
-                    OriginalRPN[i+1] = matrix[0];
-                    OriginalRPN[i+2] = matrix[1];
+                    Int16 RowOffset;
+                    RowOffset = BitConverter.ToInt16 (OriginalRPN, i + 1);
+                    Int16 NewIndex = (Int16)(RowIndex+ RowOffset);
+                    byte[] Bytes = BitConverter.GetBytes (NewIndex);
+                    OriginalRPN[i+1] = Bytes[0];
+                    OriginalRPN[i+2] = Bytes[1];
 
-                    ValueInt = BitConverter.ToInt16 (OriginalRPN, i + 3);
-                    NewIndex = (Int16)(RowIndex + ValueInt);
+                    RowOffset = BitConverter.ToInt16 (OriginalRPN, i + 3);
+                    NewIndex = (Int16)(RowIndex + RowOffset);
 
-                    matrix = BitConverter.GetBytes (NewIndex);
-                    OriginalRPN[i+3] = matrix[0];
-                    OriginalRPN[i+4] = matrix[1];
+                    Bytes = BitConverter.GetBytes (NewIndex);
+                    OriginalRPN[i+3] = Bytes[0];
+                    OriginalRPN[i+4] = Bytes[1];
 
                     OriginalRPN[i+5] += (byte)ColumnIndex;
                     OriginalRPN[i+7] += (byte)ColumnIndex;
@@ -2378,8 +2378,8 @@ namespace Docs.Excel {
                     case 0x24:
 					case 0x44:
 					case 0x64:
-						Int16 Temp = BitConverter.ToInt16 (RPN, i + 1);
-                        byte[] Bytes = BitConverter.GetBytes((short)(Temp + RowIndex));
+						Int16 Row = BitConverter.ToInt16 (RPN, i + 1);
+                        byte[] Bytes = BitConverter.GetBytes((short)(Row + RowIndex));
                         RPN[i+1] = Bytes[0];
                         RPN[i+2] = Bytes[1];
 
@@ -2413,8 +2413,8 @@ namespace Docs.Excel {
 
                     #region tStr
                     case 0x17://tStr.
-						Int16 k = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
-						i = i + k +2;						 
+						Int16 StringBytes = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
+						i = i + StringBytes +2;						 
 						break;
 					#endregion
                     #region Unsupported codes.
