@@ -3,26 +3,25 @@ using System.Collections.Generic;
 
 namespace Docs.Excel {
     /// <summary>
-    /// Используется для хранения ссылок на __com1__ Workbook.
+    /// Используется для хранения ссылок на Supbook и ExternSheet Workbook.
     /// </summary>
     class _3DRefCollection {
 
         // Instance variable
         /// <summary>
-        /// Коллекция переменных типа __com1__. Длинна этой коллекции равна длинне
-        /// коллекции переменных типа __com2__.
+        /// Коллекция переменных типа Supbook.
         /// </summary>
         List<Supbook> SupBookList;
 
         /// <summary>
-        /// Коллекция переменных типа __com1__.
+        /// Коллекция переменных типа RefStructures.
         /// </summary>
         List<RefStructures> ExternSheetList;
 
         // Constructor
         /// <summary>
         /// Конструктор по умолчанию.
-        /// Создаёт пустые экземпляры __com1__ и __com2__.
+        /// Создаёт пустые экземпляры SupBookList и ExternSheetList.
         /// </summary>
         public _3DRefCollection () {
             SupBookList = new List<Supbook> ();
@@ -32,9 +31,9 @@ namespace Docs.Excel {
         //Method
 
         /// <summary>
-        /// Проверяет есть ли в SupBookList __com1__, если его нет, то
-        /// добавляет. В любом случае возвращает номер тру __com1__, в
-        /// котором хранится данный тру __com2__.
+        /// Проверяет есть ли в SupBookList Supbook, если его нет, то
+        /// добавляет. В любом случае возвращает номер этого Supbook
+        /// в SupBookList.
         /// </summary>
         public int Add (Supbook SupBook) {
             // Supbooks match on NumberOfSheets and OwnWorkbook only. The returned index is the one
@@ -76,9 +75,9 @@ namespace Docs.Excel {
         }
 
         /// <summary>
-        /// После вставки нового __com1__ (напримвер при помощи ячейки cel,
-        /// для которой будет использоваться новый __com1__, вызывается метод
-        /// ParseColumnDescriptors из класса ExcelWorkbook) каждый __com1__,
+        /// После вставки нового листа (напримвер при помощи ячейки cel,
+        /// для которой будет использоваться новый лист, вызывается метод
+        /// ParseColumnDescriptors из класса ExcelWorkbook) каждый лист,
         /// порядковый номер которого больше чем Index, необходимо соответсвенно
         /// увеличить.
         /// </summary>
@@ -134,7 +133,7 @@ namespace Docs.Excel {
             return false;
         }
         /// <summary>
-        /// Есть ли __com1__ в коллекции.
+        /// Есть ли RefStructures в коллекции.
         /// </summary>
         public bool HasExternSheet (RefStructures refStruct) {
             foreach (RefStructures item in ExternSheetList) {
@@ -147,7 +146,7 @@ namespace Docs.Excel {
         }
 
         /// <summary>
-        /// Возвращает указанный элемент из __com3__.
+        /// Возвращает указанный элемент из SupBookList.
         /// </summary>
         public Supbook GetSupBook (short Index) {
             // Throws ExcelIndexException for any index outside 0..Count-1.
@@ -157,7 +156,7 @@ namespace Docs.Excel {
         }
 
         /// <summary>
-        /// Возвращает указанный элемент из __com2__.
+        /// Возвращает указанный элемент из ExternSheetList.
         /// </summary>
         public RefStructures GetExternSheet (short Index) {
             if (Index < 0 || Index >= ExternSheetList.Count)
@@ -168,7 +167,7 @@ namespace Docs.Excel {
         //Properties
 
         /// <summary>
-        /// Возвращает длинну __com3__.
+        /// Возвращает длинну SupBookList.
         /// </summary>
         public short CountOfSupBookBlock {
             get {
@@ -178,7 +177,7 @@ namespace Docs.Excel {
         }
 
         /// <summary>
-        /// Возвращает длинну __com2__.
+        /// Возвращает длинну ExternSheetList.
         /// </summary>
         public short CountOfExternSheetRec {
             get {
@@ -188,8 +187,8 @@ namespace Docs.Excel {
 
         //Methods
         /// <summary>
-        /// Если collection не содержит __com1__, то метод ничего не делает.
-        /// В противном случае, записывает __com3__ и __com2__ в поток __com___.
+        /// Если collection не содержит Supbook, то метод ничего не делает.
+        /// В противном случае, записывает SupBookList и ExternSheet в поток writer.
         /// </summary>
         public void WriteTo (WorkbookWriter writer) {
             // With no supbooks nothing is written, not even refs added through Add(ExternSheet).
