@@ -32,11 +32,11 @@ namespace Docs.Excel
 			string s = Convert.ToString(Values[0]);
 			// Each letter that follows a character other than a letter is capitalised, so
 			// "hello world" gives "Hello World"; an empty text stays empty.
-			char[] rs = s.ToLower().ToCharArray();
-			for (int i = 0; i < rs.Length; i++)
-				if (i == 0 || !char.IsLetter(rs[i - 1]))
-					rs[i] = char.ToUpper(rs[i]);
-			return new string(rs);
+			char[] chars = s.ToLower().ToCharArray();
+			for (int i = 0; i < chars.Length; i++)
+				if (i == 0 || !char.IsLetter(chars[i - 1]))
+					chars[i] = char.ToUpper(chars[i]);
+			return new string(chars);
 		}
 	}
 }

@@ -31,20 +31,20 @@ namespace Docs.Excel
 		public override object Calculate(object[] Values)
 		{
 			string s = Convert.ToString(Values[1]);
-			double iRepet = 0;
-			string res = "";
+			double repeatCount = 0;
+			string result = "";
 			// A non-numeric count or a negative count is rejected. A fractional count is
 			// truncated, so 2.9 repeats twice and 0 returns "".
 			if (Functions.IsDouble(Values[0]))
-				iRepet = Convert.ToDouble(Values[0]);
+				repeatCount = Convert.ToDouble(Values[0]);
 			else
 				throw new Exception("Incorrect value.");
-			if (iRepet < 0)
+			if (repeatCount < 0)
 				throw new Exception("Incorrect value.");
-			iRepet = Math.Truncate(iRepet);
-			for (int i = 0; i < iRepet; i++)
-				res += s;
-			return res;
+			repeatCount = Math.Truncate(repeatCount);
+			for (int i = 0; i < repeatCount; i++)
+				result += s;
+			return result;
 		}
 	}
 }

@@ -28,12 +28,12 @@ namespace Docs.Excel
         public override object Calculate(object[] values)
         {
             double[] parameters = Functions.ObjectToDouble(values);
-            double tmpVal = 0;
+            double sum = 0;
             for (int i = 0; i < parameters.Length; i++)
             {
-                tmpVal = tmpVal + parameters[i];
+                sum = sum + parameters[i];
             }
-            return tmpVal;
+            return sum;
         }
     }
 }
