@@ -1190,8 +1190,7 @@ namespace Docs.Excel {
                 }
             }
 
-            List<byte> FinishList = new List<byte> ();
-            FinishList = stack.Pop ();            
+            List<byte> FinishList = stack.Pop ();            
             return FinishList.ToArray ();
         }
 
