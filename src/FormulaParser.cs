@@ -2163,7 +2163,7 @@ namespace Docs.Excel {
             short[] Ref;
             sbyte ColChange = 0;
             sbyte RowChange = 0;            
-            byte[] Bytes = new byte[2];
+            byte[] Bytes;
 
             if (IsRow) {
                 if (IsAdd) RowChange++;
