@@ -232,15 +232,15 @@ namespace Docs.Excel {
                             short SupbookInd = (short)WSheet.ParentWbook._3DRefs.Add (
                                 new Supbook(WSheet.ParentWbook._Worksheets.Count));
 
-                            byte Index1 = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[0]);
-                            byte Index2 = 0;
+                            byte FirstSheetIndex = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[0]);
+                            byte LastSheetIndex = 0;
                             for (int k = 0; k < WsheetRange.Length; k++) {
-                                Index2 = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[k]);
+                                LastSheetIndex = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[k]);
                             }
 
 
                             IndRef = (short)WSheet.ParentWbook._3DRefs.Add (new RefStructures (
-                                SupbookInd, Index1, Index2));
+                                SupbookInd, FirstSheetIndex, LastSheetIndex));
                             
                             
 
@@ -264,12 +264,12 @@ namespace Docs.Excel {
                                 }
                             }
 
-                            byte[] RPN2;
-                            byte Count2;
-                            RPN2 = Parse (Operand, WSheet, Func, out Count2);
-                            RPN2 = GetIDOf3DRef (RPN2, IndRef);
+                            byte[] RefRPN;
+                            byte RefCount;
+                            RefRPN = Parse (Operand, WSheet, Func, out RefCount);
+                            RefRPN = GetIDOf3DRef (RefRPN, IndRef);
                             
-                            foreach (byte c in RPN2) {
+                            foreach (byte c in RefRPN) {
                                 RPN.Add (c);
                             }
 
@@ -305,21 +305,21 @@ namespace Docs.Excel {
                         byte FuncArgumentsCount;
                         Function FuncIF = Functions.GetFunction ((short)1);
                         if (Operand.ToUpper () == FuncIF.LocalName || Operand.ToUpper () == FuncIF.Name) {
-                            string Formula2 = CorollaryFormula (Formula, i + 2);
-                            byte br = 0;
+                            string IfArguments = CorollaryFormula (Formula, i + 2);
+                            byte BracketDepth = 0;
                             int pos = 0;
                             List<string> Ranges = new List<string> ();
                             
-                            for (int j = 0; j <= Formula2.Length; j++) {
-                                if (j == Formula2.Length) {
-                                    Ranges.Add (Formula2.Substring (pos, j - pos));
+                            for (int j = 0; j <= IfArguments.Length; j++) {
+                                if (j == IfArguments.Length) {
+                                    Ranges.Add (IfArguments.Substring (pos, j - pos));
                                     break;
                                 }
-                                if (Formula2 [j] == '(') br++;
-                                if (Formula2 [j] == ')') br--;
-                                if (Formula2 [j] == ';' || Formula2[j] == ',') {
-                                    if(br == 0) {
-                                        Ranges.Add (Formula2.Substring (pos, j - pos));
+                                if (IfArguments [j] == '(') BracketDepth++;
+                                if (IfArguments [j] == ')') BracketDepth--;
+                                if (IfArguments [j] == ';' || IfArguments[j] == ',') {
+                                    if(BracketDepth == 0) {
+                                        Ranges.Add (IfArguments.Substring (pos, j - pos));
                                         pos = j+1;
                                     }
                                 }
@@ -366,18 +366,18 @@ namespace Docs.Excel {
                             RPN.Add ((byte)Ranges.Count);
                             RPN.Add ((byte)0x01);
                             RPN.Add ((byte)0x00);
-                            i = i + Formula2.Length + 3;
+                            i = i + IfArguments.Length + 3;
                             continue;
                         }
 
-                        string Formula1 = CorollaryFormula (Formula, i + Operand.Length);
+                        string ArgumentsText = CorollaryFormula (Formula, i + Operand.Length);
                         RPN.AddRange ( 
-                                Parse (Formula1, WSheet, 
+                                Parse (ArgumentsText, WSheet, 
                                 Functions.GetFunction(Operand), out FuncArgumentsCount)
                                 );
                         // Parse counts a fixed function's arguments from 0 and a variable one's from 1.
                         Function Called = Functions.GetFunction (Operand);
-                        int Given = Formula1.Trim ().Length == 0 ? 0 : (Called.IsFuncVar ? FuncArgumentsCount : FuncArgumentsCount + 1);
+                        int Given = ArgumentsText.Trim ().Length == 0 ? 0 : (Called.IsFuncVar ? FuncArgumentsCount : FuncArgumentsCount + 1);
                         if (Given < Called.NumOfArgMin || Given > Called.NumOfArgMax)
                             throw new FormulaException ("Error in the formula string. Wrong number of arguments of " + Operand + ".");
 
@@ -407,7 +407,7 @@ namespace Docs.Excel {
                             AddBytes (ref RPN, Functions.GetFunction (Operand).ID);
                         }
 
-                        i = i + Operand.Length + Formula1.Length + 1;
+                        i = i + Operand.Length + ArgumentsText.Length + 1;
                         continue;
                     }
 
@@ -433,15 +433,15 @@ namespace Docs.Excel {
 
                         short SupbookInd = (short)WSheet.ParentWbook._3DRefs.Add (
                             new Supbook (WSheet.ParentWbook._Worksheets.Count));
-                        byte Index1 = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[0]);
-                        byte Index2 = 0;
+                        byte FirstSheetIndex = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[0]);
+                        byte LastSheetIndex = 0;
                         for (int k = 0; k < WsheetRange.Length; k++) {
-                            Index2 = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[k]);
+                            LastSheetIndex = (byte)WSheet.ParentWbook._Worksheets.GetIndex (WsheetRange[k]);
                         }
 
 
                         IndRef = (short)WSheet.ParentWbook._3DRefs.Add (new RefStructures (
-                            SupbookInd, Index1, Index2));
+                            SupbookInd, FirstSheetIndex, LastSheetIndex));
                         i = i + Operand.Length ;
 
                         for (int k = i + 1; k < Formula.Length; k++) {
@@ -461,11 +461,11 @@ namespace Docs.Excel {
                                     }
                                 }
 
-                                byte[] RPN2;
-                                byte Count2;
-                                RPN2 = Parse (Operand, WSheet, Func, out Count2);
-                                RPN2 = GetIDOf3DRef (RPN2, IndRef);
-                                RPN.AddRange (RPN2);
+                                byte[] RefRPN;
+                                byte RefCount;
+                                RefRPN = Parse (Operand, WSheet, Func, out RefCount);
+                                RefRPN = GetIDOf3DRef (RefRPN, IndRef);
+                                RPN.AddRange (RefRPN);
                                 i = i + Operand.Length;
                                 break;
                             }
@@ -512,13 +512,13 @@ namespace Docs.Excel {
                             }                            
                         }                                                                        
 
-                        int[] Flag = { 0xC0, 0xC0 };
+                        int[] RelativeFlags = { 0xC0, 0xC0 };
                         bool IsDefName = false;
-                        string[] Range2 = Operand.Split (':');
+                        string[] CellNames = Operand.Split (':');
 
-                        if (Range2.Length == 2) {
-                            if (WSheet.ParentWbook.defineCellNameList.HasCellName (Range2[0]) || 
-                                WSheet.ParentWbook.defineCellNameList.HasCellName (Range2[1])) {
+                        if (CellNames.Length == 2) {
+                            if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[0]) || 
+                                WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[1])) {
                                 RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x09, PriorityChar, NextChar));
                                 RPN.Add (11);
                                 RPN.Add (0);
@@ -526,80 +526,80 @@ namespace Docs.Excel {
                             }
                         }
 
-                        ExcelCellAddress[] CellAddress1 = new ExcelCellAddress[Range2.Length];                        
-                        for (int j = 0; j < Range2.Length; j++) {
-                            if (WSheet.ParentWbook.defineCellNameList.HasCellName (Range2[j])) {
-                                CellAddress1[j] = WSheet.ParentWbook.defineCellNameList.GetCellName (Range2[j]).topLeft;
+                        ExcelCellAddress[] CellAddresses = new ExcelCellAddress[CellNames.Length];                        
+                        for (int j = 0; j < CellNames.Length; j++) {
+                            if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[j])) {
+                                CellAddresses[j] = WSheet.ParentWbook.defineCellNameList.GetCellName (CellNames[j]).topLeft;
                                 IsDefName = true;
                             }
                             else {
-                                if (Range2[j][0] == '$') {
-                                    Flag[j] = Flag[j] & 0x80;
+                                if (CellNames[j][0] == '$') {
+                                    RelativeFlags[j] = RelativeFlags[j] & 0x80;
                                 }
-                                for (int k = 1; k < Range2[j].Length; k++) {
-                                    if (Range2[j][k] == '$') Flag[j] = Flag[j] & 0x40;
+                                for (int k = 1; k < CellNames[j].Length; k++) {
+                                    if (CellNames[j][k] == '$') RelativeFlags[j] = RelativeFlags[j] & 0x40;
                                 }
 
-                                Range2[j] = Range2[j].Replace ("$", "");                                
-                                CellAddress1[j] = ExcelCellCollection.GetSimpleIndex (Range2[j], (short)WSheet.WorksheetNumber);
+                                CellNames[j] = CellNames[j].Replace ("$", "");                                
+                                CellAddresses[j] = ExcelCellCollection.GetSimpleIndex (CellNames[j], (short)WSheet.WorksheetNumber);
                                 // A lone name without a row number or past column IV (one byte in
                                 // the RPN) is no cell: an unknown function, name or worksheet.
-                                if (Range2.Length == 1 && (CellAddress1[j].RowIndex < 0 || CellAddress1[j].ColumnIndex > 0xFF))
+                                if (CellNames.Length == 1 && (CellAddresses[j].RowIndex < 0 || CellAddresses[j].ColumnIndex > 0xFF))
                                     throw new NotFoundOperandException ("Error in the formula string. Unknown name " + Operand + ".");
                             }
                         }
 
 
 
-                        if (Range2.Length == 2 && IsDefName == false) {
+                        if (CellNames.Length == 2 && IsDefName == false) {
                             RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x05, PriorityChar, NextChar));
-                            AddBytes (ref RPN, Convert.ToInt16 (CellAddress1 [0].RowIndex));
+                            AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [0].RowIndex));
                         }
-                        else if (WSheet.ParentWbook.defineCellNameList.HasCellName(Range2[0])){
+                        else if (WSheet.ParentWbook.defineCellNameList.HasCellName(CellNames[0])){
                             RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PriorityChar, NextChar));
 
                             AddBytes (ref RPN, 
-                                Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex(Range2[0])));
+                                Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex(CellNames[0])));
                             RPN.Add (0);
                             RPN.Add (0);
                         }
                         else {
                             RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PriorityChar, NextChar));
-                            AddBytes (ref RPN, Convert.ToInt16 (CellAddress1 [0].RowIndex));
+                            AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [0].RowIndex));
                         }
 
 
-                        if (Range2.Length == 2) {
+                        if (CellNames.Length == 2) {
                             if (IsDefName == false) {
-                                AddBytes (ref RPN, Convert.ToInt16 (CellAddress1 [1].RowIndex));
+                                AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [1].RowIndex));
                             
-                                RPN.Add ((byte)CellAddress1[0].ColumnIndex);
-                                RPN.Add ((byte)Flag [0]);
+                                RPN.Add ((byte)CellAddresses[0].ColumnIndex);
+                                RPN.Add ((byte)RelativeFlags [0]);
 
-                                RPN.Add ((byte)CellAddress1 [1].ColumnIndex);
-                                RPN.Add ((byte)Flag [1]);
+                                RPN.Add ((byte)CellAddresses [1].ColumnIndex);
+                                RPN.Add ((byte)RelativeFlags [1]);
                             }
-                            else if (WSheet.ParentWbook.defineCellNameList.HasCellName (Range2[1])) {
+                            else if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[1])) {
                                 RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PriorityChar, NextChar));
 
                                 AddBytes (ref RPN,
-                                    Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex (Range2[1])));
+                                    Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex (CellNames[1])));
                                 RPN.Add (0);
                                 RPN.Add (0);
                             }
                             else {
 
                                 if (IsDefName == false) {
-                                    RPN.Add ((byte)CellAddress1[0].ColumnIndex);
-                                    RPN.Add ((byte)Flag[0]);
+                                    RPN.Add ((byte)CellAddresses[0].ColumnIndex);
+                                    RPN.Add ((byte)RelativeFlags[0]);
                                 }
                                 
                                 RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PriorityChar, NextChar));
 
-                                AddBytes (ref RPN, Convert.ToInt16 (CellAddress1 [1].RowIndex));
+                                AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [1].RowIndex));
 
-                                RPN.Add ((byte)CellAddress1 [1].ColumnIndex);
-                                RPN.Add ((byte)Flag [1]);
+                                RPN.Add ((byte)CellAddresses [1].ColumnIndex);
+                                RPN.Add ((byte)RelativeFlags [1]);
                             }
 
                             if(IsDefName)
@@ -607,8 +607,8 @@ namespace Docs.Excel {
                         }
                         else {
                             if(IsDefName == false) {
-                                RPN.Add ((byte)CellAddress1[0].ColumnIndex);
-                                RPN.Add ((byte)Flag[0]);
+                                RPN.Add ((byte)CellAddresses[0].ColumnIndex);
+                                RPN.Add ((byte)RelativeFlags[0]);
                             }
                         }
                         i = i + Operand.Length - 1;
@@ -674,10 +674,10 @@ namespace Docs.Excel {
                     case 0x25:
                     case 0x45:
                     case 0x65://tArea.
-                        short[] Temp = new short [2];
-                        Temp[0] = BitConverter.ToInt16 (BufRPN.GetRange (j + 1, 2).ToArray (), 0);
-                        Temp[1] = BitConverter.ToInt16 (BufRPN.GetRange (j + 3, 2).ToArray (), 0);
-                        if (Temp[0] == -1) {
+                        short[] Rows = new short [2];
+                        Rows[0] = BitConverter.ToInt16 (BufRPN.GetRange (j + 1, 2).ToArray (), 0);
+                        Rows[1] = BitConverter.ToInt16 (BufRPN.GetRange (j + 3, 2).ToArray (), 0);
+                        if (Rows[0] == -1) {
                             BufRPN[j+1] = 0x00;
                             BufRPN[j+2] = 0x00;
                         }
@@ -691,10 +691,10 @@ namespace Docs.Excel {
                     case 0x3B:
                     case 0x5B:
                     case 0x7B://tArea3d.
-                        Temp = new short [2];
-                        Temp[0] = BitConverter.ToInt16 (BufRPN.GetRange (j + 3, 2).ToArray (), 0);
-                        Temp[1] = BitConverter.ToInt16 (BufRPN.GetRange (j + 5, 2).ToArray (), 0);
-                        if (Temp[0] == -1) {
+                        Rows = new short [2];
+                        Rows[0] = BitConverter.ToInt16 (BufRPN.GetRange (j + 3, 2).ToArray (), 0);
+                        Rows[1] = BitConverter.ToInt16 (BufRPN.GetRange (j + 5, 2).ToArray (), 0);
+                        if (Rows[0] == -1) {
                             BufRPN[j+3] = 0x00;
                             BufRPN[j+4] = 0x00;
 
@@ -786,8 +786,8 @@ namespace Docs.Excel {
                         i = i + 2;
                         break;
                     case 0x1F:
-                        double Double = BitConverter.ToDouble (InfRPN, i + 1);
-                        Formula += Double.ToString(new CultureInfo("en-US", false));
+                        double Number = BitConverter.ToDouble (InfRPN, i + 1);
+                        Formula += Number.ToString(new CultureInfo("en-US", false));
                         i = i + 8;
                         break;
                     case 0x1D:
@@ -1088,13 +1088,12 @@ namespace Docs.Excel {
                         break;
 
                     case 0x15://tParen.
-                        List<byte> L1 = new List<byte> ();
-                        List<byte> L2 = new List<byte> ();
-                        L2 = stack.Pop ();
-                        L1.Add (0xFE);
-                        L1.AddRange (L2.GetRange (0, L2.Count));
-                        L1.Add (0x15);
-                        stack.Push (L1);
+                        List<byte> Bracketed = new List<byte> ();
+                        List<byte> Inner = stack.Pop ();
+                        Bracketed.Add (0xFE);
+                        Bracketed.AddRange (Inner.GetRange (0, Inner.Count));
+                        Bracketed.Add (0x15);
+                        stack.Push (Bracketed);
                         break;
 
                     #region TextOperand
@@ -1191,8 +1190,7 @@ namespace Docs.Excel {
                 }
             }
 
-            List<byte> FinishList = new List<byte> ();
-            FinishList = stack.Pop ();            
+            List<byte> FinishList = stack.Pop ();            
             return FinishList.ToArray ();
         }
 
@@ -1290,8 +1288,7 @@ namespace Docs.Excel {
                                     throw new OperandOfFunctionException ("Operand in peak of stack is not double. Operation /.");
                                 }
                                 else {
-                                    object temp = ResultStack.Pop ();
-                                    Operand [j] = Convert.ToDouble (temp, numinfo);
+                                    Operand [j] = Convert.ToDouble (ResultStack.Pop (), numinfo);
                                 }
                             }
                             if (Operand [0] == 0) {
@@ -1322,18 +1319,18 @@ namespace Docs.Excel {
 
                         #region Concatenate. String + String
                         case 0x08://Concat.                        
-                            string[] String = new string [2];
+                            string[] Texts = new string [2];
                             for (int j = 0; j < 2; j++) {
                                 if (ResultStack.Peek() == null) {
-                                    String[j] = string.Empty;
+                                    Texts[j] = string.Empty;
                                     ResultStack.Pop();                                    
                                 }
                                 else { 
-                                    String [j] = Convert.ToString (ResultStack.Pop (), numinfo);
+                                    Texts [j] = Convert.ToString (ResultStack.Pop (), numinfo);
                                 }
                             }
-                            string str = String [1] + String [0];
-                            ResultStack.Push ((object)str);
+                            string str = Texts [1] + Texts [0];
+                            ResultStack.Push (str);
                             break; 
 
                         #endregion
@@ -1360,7 +1357,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);                            
+                            ResultStack.Push (State);                            
                             break; 
                         #endregion
 
@@ -1384,7 +1381,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1401,7 +1398,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1422,7 +1419,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1443,7 +1440,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1460,7 +1457,7 @@ namespace Docs.Excel {
                             else {
                                 State = false;
                             }
-                            ResultStack.Push ((object)State);
+                            ResultStack.Push (State);
                              
                             break; 
                         #endregion
@@ -1501,7 +1498,7 @@ namespace Docs.Excel {
 								throw new FormulaException ("Formula expression contains unrecognized codes.");
 							}
 							string Text = enc.GetString (RPN, i+3, NumOfChars);
-							ResultStack.Push ((object)Text);
+							ResultStack.Push (Text);
 							i = i + NumOfChars + 2;
 							break;
 						#endregion
@@ -1517,24 +1514,24 @@ namespace Docs.Excel {
 							}
 
 							if(Code == 0x10) {
-								object[] Args1 = new object[1];
-								object temp1 = ResultStack.Pop();
-								if (Functions.IsDouble(temp1)) {
-									Args1[0] = Convert.ToDouble(temp1, numinfo);
+								object[] SumArgs = new object[1];
+								object SumOperand = ResultStack.Pop();
+								if (Functions.IsDouble(SumOperand)) {
+									SumArgs[0] = Convert.ToDouble(SumOperand, numinfo);
 								}
-								else if (Functions.Is2DRef(temp1)) {
-									_2DRef _2DrefSUM = (_2DRef)temp1;
-									Args1 = new object[_2DrefSUM.Count];
-									for (int j = 0; j < _2DrefSUM.Count; j++) {
-										Args1[j] = _2DrefSUM[j];
+								else if (Functions.Is2DRef(SumOperand)) {
+									_2DRef SumRange = (_2DRef)SumOperand;
+									SumArgs = new object[SumRange.Count];
+									for (int j = 0; j < SumRange.Count; j++) {
+										SumArgs[j] = SumRange[j];
 									}
 								}
 								else {
 									throw new OperandOfFunctionException("Incorrect type of argumet of SUM-function.");
 								}
 
-								short IDSUM1 = Functions.GetFunction("SUM").ID;
-								Result = Functions.Calculate(IDSUM1, Args1);
+								short SumID = Functions.GetFunction("SUM").ID;
+								Result = Functions.Calculate(SumID, SumArgs);
 								ResultStack.Push(Result);
 								i = i + 3;
 							}
@@ -1546,9 +1543,9 @@ namespace Docs.Excel {
 						#region Int16	
 						case 0x1E://Integer16.
 							
-							Int16 Int16Double = BitConverter.ToInt16 (RPN, i + 1);
-							double IntDouble = Convert.ToDouble (Int16Double, numinfo);
-							ResultStack.Push ((object)IntDouble);
+							Int16 Int16Value = BitConverter.ToInt16 (RPN, i + 1);
+							double IntDouble = Convert.ToDouble (Int16Value, numinfo);
+							ResultStack.Push (IntDouble);
 							i = i + 2;
 							break; 
 						#endregion
@@ -1556,17 +1553,17 @@ namespace Docs.Excel {
 						case 0x1F://Double.
 							
 							double ResultDouble = BitConverter.ToDouble (RPN, i + 1);
-							ResultStack.Push ((object)ResultDouble);
+							ResultStack.Push (ResultDouble);
 							i = i + 8;
 							break; 
 						#endregion
 						#region Bool
 						case 0x1D://Bool.
 							if (RPN [i + 1] == 0x01) {
-								ResultStack.Push ((object)true);
+								ResultStack.Push (true);
 							}
 							else {
-								ResultStack.Push ((object)false);
+								ResultStack.Push (false);
 							}
 							i++;
 							break; 
@@ -1640,7 +1637,7 @@ namespace Docs.Excel {
 										NameNumber++;
 									}
 								}
-								ResultStack.Push ((object)_2DRefName);
+								ResultStack.Push (_2DRefName);
 							}
 							else {
 								ResultStack.Push (Wsheet.ParentWbook._Worksheets[DefinedName.topLeft.WsheetIndex].Cells[DefinedName.topLeft.RowIndex, DefinedName.topLeft.ColumnIndex].Value ?? string.Empty);
@@ -1662,7 +1659,7 @@ namespace Docs.Excel {
 								ResultStack.Push (string.Empty);
 							}
 							else {
-								ResultStack.Push ((object)Wsheet.Cells [RefArea [0], RefArea [1]].Value);
+								ResultStack.Push (Wsheet.Cells [RefArea [0], RefArea [1]].Value);
 							}
                             
                             i = i + 4;
@@ -1681,13 +1678,13 @@ namespace Docs.Excel {
 							RefArea [3] = RPN [i + 7];
 
 							int Number = 0;
-							short FirstRow;
-							byte FirstCol;
+							short AreaRowCount;
+							byte AreaColCount;
 							try {
-								FirstRow = (short)(RefArea[2] - RefArea[0] + 1);
-								FirstCol = (byte)(RefArea[3] - RefArea[1] + 1);
+								AreaRowCount = (short)(RefArea[2] - RefArea[0] + 1);
+								AreaColCount = (byte)(RefArea[3] - RefArea[1] + 1);
 
-								if(FirstRow < 0 || FirstCol < 0) {
+								if(AreaRowCount < 0 || AreaColCount < 0) {
 									throw new AddressOfCellException("Index of last row > index of first row or index of last column > index of first column.");
 								}
 							}
@@ -1695,7 +1692,7 @@ namespace Docs.Excel {
 								throw new AddressOfCellException("Error of calculation of a cell address.", e);
 							}
 
-							_2DRef _2DRefAreaRel = new _2DRef(FirstRow * FirstCol);
+							_2DRef _2DRefAreaRel = new _2DRef(AreaRowCount * AreaColCount);
 							for (short j = RefArea [0]; j <= RefArea [2]; j++) {
 								for (short y = RefArea [1]; y <= RefArea [3]; y++) {
 									if (Wsheet.Cells[j , y].Value == null) {
@@ -1708,7 +1705,7 @@ namespace Docs.Excel {
 								}
 							}
 							
-							ResultStack.Push ((object)_2DRefAreaRel);
+							ResultStack.Push (_2DRefAreaRel);
 							
 							i = i + 8;
 							break; 
@@ -1770,7 +1767,7 @@ namespace Docs.Excel {
                                 }
                             }
 
-                            ResultStack.Push ((object)_2DRefMemArea);
+                            ResultStack.Push (_2DRefMemArea);
                             break;
                         #endregion
 
@@ -1835,15 +1832,15 @@ namespace Docs.Excel {
 							_3DRange [4] = BitConverter.ToInt16 (RPN, i + 5);
 							_3DRange [5] = RPN[i+9];
 
-							int num = 0;
-							short ii;
-							short jj;
-							short kk;
+							int Position = 0;
+							short SheetCount;
+							short RowCount;
+							short ColCount;
 							try {
-								ii = (short)(_3DRange[1] - _3DRange[0] + 1);
-								jj = (short)(_3DRange[4] - _3DRange[2] + 1);
-								kk = (short)(_3DRange[5] - _3DRange[3] + 1);
-								if(jj<0||kk<0||ii<0||_3DRange[0]<0||_3DRange[1]>=Wsheet.ParentWbook._Worksheets.Count){
+								SheetCount = (short)(_3DRange[1] - _3DRange[0] + 1);
+								RowCount = (short)(_3DRange[4] - _3DRange[2] + 1);
+								ColCount = (short)(_3DRange[5] - _3DRange[3] + 1);
+								if(RowCount<0||ColCount<0||SheetCount<0||_3DRange[0]<0||_3DRange[1]>=Wsheet.ParentWbook._Worksheets.Count){
 									throw new AddressOfCellException(
 										"Index of last row > index of first row or index of last column > index of first column or index of last worksheet > index of first worksheet.");
 								}
@@ -1852,19 +1849,19 @@ namespace Docs.Excel {
 								throw new AddressOfCellException("Error of calculation of a cell address.", e);
 							}
 
-							_2DRef _2DRangeRef = new _2DRef (jj * kk * ii);
-							for (short iii = _3DRange [0]; iii <= _3DRange [1]; iii++) {
-								for (short jjj = _3DRange [2]; jjj <= _3DRange [4]; jjj++) {
-									for (short kkk = _3DRange [3]; kkk <= _3DRange [5]; kkk++) {
+							_2DRef _2DRangeRef = new _2DRef (RowCount * ColCount * SheetCount);
+							for (short Sheet = _3DRange [0]; Sheet <= _3DRange [1]; Sheet++) {
+								for (short Row = _3DRange [2]; Row <= _3DRange [4]; Row++) {
+									for (short Col = _3DRange [3]; Col <= _3DRange [5]; Col++) {
 										if (
-											Wsheet.ParentWbook._Worksheets[iii]._Rows[jjj][kkk].Value == null) {
-											_2DRangeRef [num] = string.Empty;
+											Wsheet.ParentWbook._Worksheets[Sheet]._Rows[Row][Col].Value == null) {
+											_2DRangeRef [Position] = string.Empty;
 										}
 										else {
-											_2DRangeRef [num] = 
-												Wsheet.ParentWbook._Worksheets[iii]._Rows[jjj][kkk].Value;																				
+											_2DRangeRef [Position] = 
+												Wsheet.ParentWbook._Worksheets[Sheet]._Rows[Row][Col].Value;																				
 										}
-										num++;
+										Position++;
 									}
 								}
 							}
@@ -1925,8 +1922,8 @@ namespace Docs.Excel {
                     #region Skip cases
                     #region 1
                     case 0x17://tStr.
-                        Int16 u = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
-                        i = i + u + 2;
+                        Int16 StringBytes = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
+                        i = i + StringBytes + 2;
                         break;
                     case 0x19://tAttr.												
 							i = i + 3;
@@ -2099,10 +2096,10 @@ namespace Docs.Excel {
         #region Formating methods for Shrfmla\Array
         #region Replacement RefN to Ref for cells of SHRFMLA.
         internal static byte[] ReplaceRefNToRef (int RowIndex, int ColIndex, SHRFMLA ShrFrma) {
-            ushort FirstRow;
-            sbyte FirstCol;
-            short NewFirstRow;
-            byte NewFirstCol;
+            ushort RowOffset;
+            sbyte ColOffset;
+            short NewRow;
+            byte NewCol;
             byte[] Bytes;
             byte[] NewRPN = new byte [ShrFrma.Data.Length];
             ShrFrma.Data.CopyTo (NewRPN, 0);
@@ -2112,18 +2109,18 @@ namespace Docs.Excel {
                     else if (NewRPN [j] == 0x2C + 0x20) NewRPN [j] = 0x24 + 0x20;
                     else NewRPN [j] = 0x24 + 0x40;
 
-                    FirstRow = BitConverter.ToUInt16 (NewRPN, j + 1);
+                    RowOffset = BitConverter.ToUInt16 (NewRPN, j + 1);
 
-                    FirstCol = (sbyte)NewRPN [j + 3];                    
+                    ColOffset = (sbyte)NewRPN [j + 3];                    
 
-                    NewFirstRow = (short)(RowIndex + FirstRow);
-					NewFirstCol = (byte)(ColIndex + FirstCol);
+                    NewRow = (short)(RowIndex + RowOffset);
+					NewCol = (byte)(ColIndex + ColOffset);
 
-					Bytes = BitConverter.GetBytes (NewFirstRow);
+					Bytes = BitConverter.GetBytes (NewRow);
 					NewRPN [j + 1] = Bytes [0];
 					NewRPN [j + 2] = Bytes [1];
 
-					NewRPN [j + 3] = NewFirstCol;
+					NewRPN [j + 3] = NewCol;
 
                     j = j + 4;
                 }
@@ -2166,7 +2163,7 @@ namespace Docs.Excel {
             short[] Ref;
             sbyte ColChange = 0;
             sbyte RowChange = 0;            
-            byte[] Bytes = new byte[2];
+            byte[] Bytes;
 
             if (IsRow) {
                 if (IsAdd) RowChange++;
@@ -2279,8 +2276,8 @@ namespace Docs.Excel {
 					#endregion
 					#region tStr
 					case 0x17:
-						short l = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
-						i = i + l + 2;
+						short StringBytes = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
+						i = i + StringBytes + 2;
 						break;
 					#endregion
                 }
@@ -2319,19 +2316,19 @@ namespace Docs.Excel {
                 }
                 else if (ID == 0x2D || ID == 0x4D || ID == 0x6D) {
                     OriginalRPN[i] -= 8;
-                    Int16 ValueInt;
-                    ValueInt = BitConverter.ToInt16 (OriginalRPN, i + 1);
-                    Int16 NewIndex = (Int16)(RowIndex+ ValueInt);
-                    byte[] matrix = BitConverter.GetBytes (NewIndex);
-                    OriginalRPN[i+1] = matrix[0];
-                    OriginalRPN[i+2] = matrix[1];
+                    Int16 RowOffset;
+                    RowOffset = BitConverter.ToInt16 (OriginalRPN, i + 1);
+                    Int16 NewIndex = (Int16)(RowIndex+ RowOffset);
+                    byte[] Bytes = BitConverter.GetBytes (NewIndex);
+                    OriginalRPN[i+1] = Bytes[0];
+                    OriginalRPN[i+2] = Bytes[1];
 
-                    ValueInt = BitConverter.ToInt16 (OriginalRPN, i + 3);
-                    NewIndex = (Int16)(RowIndex + ValueInt);
+                    RowOffset = BitConverter.ToInt16 (OriginalRPN, i + 3);
+                    NewIndex = (Int16)(RowIndex + RowOffset);
 
-                    matrix = BitConverter.GetBytes (NewIndex);
-                    OriginalRPN[i+3] = matrix[0];
-                    OriginalRPN[i+4] = matrix[1];
+                    Bytes = BitConverter.GetBytes (NewIndex);
+                    OriginalRPN[i+3] = Bytes[0];
+                    OriginalRPN[i+4] = Bytes[1];
 
                     OriginalRPN[i+5] += (byte)ColumnIndex;
                     OriginalRPN[i+7] += (byte)ColumnIndex;
@@ -2380,8 +2377,8 @@ namespace Docs.Excel {
                     case 0x24:
 					case 0x44:
 					case 0x64:
-						Int16 Temp = BitConverter.ToInt16 (RPN, i + 1);
-                        byte[] Bytes = BitConverter.GetBytes((short)(Temp + RowIndex));
+						Int16 Row = BitConverter.ToInt16 (RPN, i + 1);
+                        byte[] Bytes = BitConverter.GetBytes((short)(Row + RowIndex));
                         RPN[i+1] = Bytes[0];
                         RPN[i+2] = Bytes[1];
 
@@ -2415,8 +2412,8 @@ namespace Docs.Excel {
 
                     #region tStr
                     case 0x17://tStr.
-						Int16 k = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
-						i = i + k +2;						 
+						Int16 StringBytes = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
+						i = i + StringBytes +2;						 
 						break;
 					#endregion
                     #region Unsupported codes.
@@ -2438,8 +2435,8 @@ namespace Docs.Excel {
                     #region Skip cases
                     #region tStr
                     case 0x17://tStr.
-                        short l = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
-                        i = i + l + 2;
+                        short StringBytes = (short)(RPN [i + 1] << (RPN [i + 2] & 1));
+                        i = i + StringBytes + 2;
                         break;
                     #endregion
                     #region 1
@@ -2528,13 +2525,13 @@ namespace Docs.Excel {
 		
 		#region Conversion method.
 		private static string CommaToSemicolon (string Formula) {
-			bool flag = false; //How next comma processed. Value True , if you are processed within quotes.
+			bool InQuotes = false; //How next comma processed. Value True , if you are processed within quotes.
 			for(int i = 0; i< Formula.Length; i++) {
 				if(Formula[i] == '"') {
-					if(flag == true) flag = false;
-					else flag = true;
+					if(InQuotes == true) InQuotes = false;
+					else InQuotes = true;
 				}
-				if(Formula[i] == ',' && flag == false) {
+				if(Formula[i] == ',' && InQuotes == false) {
 					Formula = Formula.Remove(i, 1);
 					Formula = Formula.Insert(i, ";");
 				}
@@ -2543,12 +2540,12 @@ namespace Docs.Excel {
 		}
 		
 		private static string CorollaryFormula(string Formula, int StartInd) {
-			byte flag = 0;			
+			byte BracketDepth = 0;			
 			string JuncFormula = "";
 			for(int i = StartInd; i<Formula.Length; i++) {
-				if(Formula[i] == '(') flag++;
-				if(Formula[i] == ')') flag--;
-				if(flag == 0) {
+				if(Formula[i] == '(') BracketDepth++;
+				if(Formula[i] == ')') BracketDepth--;
+				if(BracketDepth == 0) {
 					JuncFormula = Formula.Substring(StartInd + 1, i - StartInd - 1);
 					break;
 				}
@@ -2676,7 +2673,7 @@ namespace Docs.Excel {
 		/// </summary>
 		private static void SetOrerators (ref Stack<byte> stack, ref List<byte> RPN, bool CloseBracket = false) {
 			byte OperatorID;
-			byte[][] Array = new byte[][] { new byte[] { 0x13, 0x12 }, 
+			byte[][] PriorityGroups = new byte[][] { new byte[] { 0x13, 0x12 }, 
 				new byte[] { 0x14 }, 
 				new byte[] { 0x07 }, 
 				new byte[] { 5, 6 }, 
@@ -2692,10 +2689,10 @@ namespace Docs.Excel {
 					if (OperatorID == 0x17 || OperatorID == 0x15) break;
 				}
 
-				for (int i = 0; i < Array.Length; i++) {
-					for (int j = 0; j < Array[i].Length; j++) {
+				for (int i = 0; i < PriorityGroups.Length; i++) {
+					for (int j = 0; j < PriorityGroups[i].Length; j++) {
 						for (int k = 0; k < TempList.Count; k++) {
-							if (Array[i][j] == TempList[k]) {
+							if (PriorityGroups[i][j] == TempList[k]) {
 								RPN.Add (TempList[k]);
 							}
 						}
@@ -2715,7 +2712,7 @@ namespace Docs.Excel {
 
 			SecondOperatorID = stack.Peek ();
 			if (stack.Peek () == 0x15) return -1;
-			byte[][] Array = new byte[][] { new byte[] { 0x13, 0x12 }, 
+			byte[][] PriorityGroups = new byte[][] { new byte[] { 0x13, 0x12 }, 
 				new byte[] { 0x14 }, 
 				new byte[] { 0x07 }, 
 				new byte[] { 5, 6 }, 
@@ -2723,15 +2720,15 @@ namespace Docs.Excel {
 				new byte[] { 0x08, 0x0C, 0x0A, 0x0B, 0x0E, 0x09, 0x0D }
 			};
 
-			for (int i = 0; i < Array.Length; i++) {
-				for (int j = 0; j < Array[i].Length; j++) {
-					if (Array[i][j] == FirstOperatorId) PriorityOfFirstOper = i;
+			for (int i = 0; i < PriorityGroups.Length; i++) {
+				for (int j = 0; j < PriorityGroups[i].Length; j++) {
+					if (PriorityGroups[i][j] == FirstOperatorId) PriorityOfFirstOper = i;
 				}
 			}
 
-			for (int i = 0; i < Array.Length; i++) {
-				for (int j = 0; j < Array[i].Length; j++) {
-					if (Array[i][j] == SecondOperatorID) PriorityOfSecondOper = i;
+			for (int i = 0; i < PriorityGroups.Length; i++) {
+				for (int j = 0; j < PriorityGroups[i].Length; j++) {
+					if (PriorityGroups[i][j] == SecondOperatorID) PriorityOfSecondOper = i;
 				}
 			}
 			if (PriorityOfFirstOper > PriorityOfSecondOper) return 1;
@@ -2740,59 +2737,55 @@ namespace Docs.Excel {
 		}
 
 		private static int PlaceBinaryOperator (byte OperatorId, Stack<List<byte>> stack) {
-			List<byte> RightList = new List<byte> ();
-			List<byte> LeftList = new List<byte> ();
-			List<byte> List = new List<byte> ();
+			List<byte> RightList = stack.Pop ();
+			List<byte> LeftList = stack.Pop ();
+			List<byte> Combined = new List<byte> ();
 
-			RightList = stack.Pop ();
-			LeftList = stack.Pop ();
-			List.AddRange (LeftList.GetRange (0, LeftList.Count));
-			List.Add (OperatorId);
-			List.AddRange (RightList.GetRange (0, RightList.Count));
-			stack.Push (List);
+			Combined.AddRange (LeftList.GetRange (0, LeftList.Count));
+			Combined.Add (OperatorId);
+			Combined.AddRange (RightList.GetRange (0, RightList.Count));
+			stack.Push (Combined);
 			return 0;
 		}
 
 		private static void PlaceUnaryOperator (byte OperatorId, Stack<List<byte>> stack) {
-			List<byte> List = new List<byte> ();
-			List<byte> Buffer = new List<byte> ();
-			List = stack.Pop ();
+			List<byte> Operand = stack.Pop ();
+			List<byte> Combined = new List<byte> ();
 
 			if (OperatorId == 0x14) {
-				Buffer.AddRange (List.GetRange (0, List.Count));
-				Buffer.Add (OperatorId);
+				Combined.AddRange (Operand.GetRange (0, Operand.Count));
+				Combined.Add (OperatorId);
 			}
 			else {
-				Buffer.Add (OperatorId);
-				Buffer.AddRange (List.GetRange (0, List.Count));
+				Combined.Add (OperatorId);
+				Combined.AddRange (Operand.GetRange (0, Operand.Count));
 			}
-			stack.Push (Buffer);
+			stack.Push (Combined);
 		}
 		private static int SetOperandInStack (List<byte> RPN, int StartPos, int Length, Stack<List<byte>> stack) {
-			List<byte> List = new List<byte>();
-			List = RPN.GetRange (StartPos, Length);
-			stack.Push (List);
+			List<byte> Operand = RPN.GetRange (StartPos, Length);
+			stack.Push (Operand);
 
-			return Length = Length - 1;
+			return Length - 1;
 		}
 		private static void SetFunctionInStack (List<byte> RPN, int StartPos, int Length, int Count, Stack<List<byte>> stack) {
-			List<byte> List = new List<byte>();
-			List<List<byte>> Stack2 = new List<List<byte>>();
-			List.AddRange (RPN.GetRange (StartPos, Length));
-			List.Add (0xFE);
+			List<byte> Call = new List<byte>();
+			List<List<byte>> Arguments = new List<List<byte>>();
+			Call.AddRange (RPN.GetRange (StartPos, Length));
+			Call.Add (0xFE);
 			if (Count > 0) {
 				for (int i = 0; i < Count; i++) {
-					Stack2.Add (stack.Pop ());
+					Arguments.Add (stack.Pop ());
 				}
-				for (int b = Count - 1; b >= 0; b--) {
-					List.AddRange (Stack2[b].GetRange (0, Stack2[b].Count));
-					List.Add (0xFF);
+				for (int j = Count - 1; j >= 0; j--) {
+					Call.AddRange (Arguments[j].GetRange (0, Arguments[j].Count));
+					Call.Add (0xFF);
 				}
-				List[List.Count - 1] = 0x15;
+				Call[Call.Count - 1] = 0x15;
 			}
-			else List.Add (0x15);
+			else Call.Add (0x15);
 
-			stack.Push (List);
+			stack.Push (Call);
 		}
 
         
@@ -2801,8 +2794,8 @@ namespace Docs.Excel {
 				switch (RPN[i]) {
 					#region tStr
 					case 0x17:
-						Int16 l = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
-						i = i + l + 2;
+						Int16 StringBytes = (Int16)(RPN [i + 1] << (RPN [i + 2] & 1));
+						i = i + StringBytes + 2;
 						break;
 					#endregion
 					#region tAttr
