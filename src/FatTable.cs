@@ -1,0 +1,140 @@
+ using System.IO;
+ using System;
+ using System.Collections.Generic;
+ using System.Collections;
+
+namespace Docs.Excel
+{
+    internal class FatTable
+    {
+        const int FatSectInHead = 109;
+        const byte FatRecordsInSector = 128;
+
+        public List<int> fatTable;
+
+        public FatTable()
+        {
+            fatTable = new List<int>();
+        }
+
+        public FatTable(CompoundFile CompoundFile)
+        {
+
+            XlsHeader header = CompoundFile.Header;
+            SectorCollection sectorCollection = CompoundFile.Sectors;
+            DifTable sectorDif = null;
+
+            fatTable = new List<int>();
+            int FatSectNumbers = header.numSectFat;
+
+            if (header.sectDif > 0)
+            {
+                FatSectNumbers = FatSectInHead;
+                sectorDif = new DifTable(CompoundFile);
+            }
+            //Fat numbers on header
+            for (int i = 0; i < FatSectNumbers; i++)
+            {
+                Sector sector = sectorCollection[header.sectFat[i]];
+                for (int j = 0; j < FatRecordsInSector; j++)
+                {
+                    fatTable.Add(BitConverter.ToInt32(sector.data, 4 * j));
+                }
+            }
+
+            // Fat numbers on DIF
+            if (header.sectDif > 0)
+            {
+                for (int i = 0; i < sectorDif.Count; i++)
+                {
+                    Sector sector = sectorCollection[sectorDif[i]];
+                    for (int j = 0; j < FatRecordsInSector; j++)
+                    {
+                        fatTable.Add(BitConverter.ToInt32(sector.data, 4 * j));
+                    }
+                }
+            }
+        }
+
+        public int this[int number]
+        {
+            get
+            {
+                return fatTable[number];
+            }
+            set
+            {
+                fatTable[number] = value;
+            }
+        }
+
+        public void Add(int Value)
+        {
+            fatTable.Add(Value);
+        }
+
+        public int Count
+        {
+            get
+            {
+                return fatTable.Count;
+            }
+        }
+
+        public ArrayList FindChain(int StartNumber)
+        {
+            ArrayList chain = new ArrayList();
+            int number = StartNumber;
+
+            while (fatTable[number] >= 0)
+            {
+                if (chain.Count >= fatTable.Count)
+                    throw new ExcelDataFormatException("Sector chain of the compound file is circular.");
+                chain.Add(number);
+                number = fatTable[number];
+            }
+
+            switch (fatTable[number])
+            {
+                case -2: //EndOfChain
+                    chain.Add(number);
+                    break;
+                case -4: // FatSect (Fat table sector)
+                    break;
+                case -3: // DifSect (Dif table sector)
+                    break;
+                case -1: //FreeSect (free sector)
+                    break;
+            }
+            return chain;
+        }
+
+        public MemoryStream GetStream()
+        {
+            int CountRecordsToWrite = Count * 4;
+            MemoryStream retStrm = new MemoryStream(CountRecordsToWrite);
+            BinaryWriter bwriter = new BinaryWriter(retStrm);
+
+            for (int i = 0; i < fatTable.Count; i++)
+            {
+                bwriter.Write(fatTable[i]);
+            }
+
+            //round to sector length 
+            if (retStrm.Length % 512 != 0)
+            {
+                int countOfSector = CountRecordsToWrite / 512;
+                retStrm.SetLength(512 * (countOfSector + 1));
+            }
+
+            //Filling free sectors
+            for (int i = CountRecordsToWrite; i < retStrm.Length; i++)
+            {
+                retStrm.WriteByte(0xFF);
+            }
+
+            retStrm.Position = 0;
+            return retStrm;
+        }
+    }
+}
