@@ -108,38 +108,38 @@ namespace Docs.Excel
 					if ((MultipleBorders & TypeOfMultipleBorders.Outside) == TypeOfMultipleBorders.Outside)
 					{
 						// Column count and row count of the block. For B2:D4 both are 3.
-						int num = this.cells[this.cells.Count - 1]._CellIndex.ColumnIndex - this.cells[0]._CellIndex.ColumnIndex + 1;
-						int num2 = this.cells[this.cells.Count - 1]._CellIndex.RowIndex - this.cells[0]._CellIndex.RowIndex + 1;
-						// Top edge is list positions 0 to num-1. For a 3x3 block that is 0, 1 and
+						int columnCount = this.cells[this.cells.Count - 1]._CellIndex.ColumnIndex - this.cells[0]._CellIndex.ColumnIndex + 1;
+						int rowCount = this.cells[this.cells.Count - 1]._CellIndex.RowIndex - this.cells[0]._CellIndex.RowIndex + 1;
+						// Top edge is list positions 0 to columnCount-1. For a 3x3 block that is 0, 1 and
 						// 2.
-						for (int i = 0; i < num; i++)
+						for (int i = 0; i < columnCount; i++)
 						{
 							this.cells[i].Style.Borders.TopLineStyle = LineStyle;
 							this.cells[i].Style.Borders.TopLineColor = LineColor;
 						}
 						// Bottom edge is the last row. For a 3x3 block that is positions 6 to 8,
 						// because (3-1)*3 = 6 and 3*3 = 9.
-						int num3 = (num2 - 1) * num;
-						int num4 = num2 * num;
-						for (int i = num3; i < num4; i++)
+						int bottomStart = (rowCount - 1) * columnCount;
+						int bottomEnd = rowCount * columnCount;
+						for (int i = bottomStart; i < bottomEnd; i++)
 						{
 							this.cells[i].Style.Borders.BottomLineStyle = LineStyle;
 							this.cells[i].Style.Borders.BottomLineColor = LineColor;
 						}
 						// Left edge is the first cell of each row. For a 3x3 block that is 0, 3
 						// and 6.
-						for (int i = 0; i < num2; i++)
+						for (int i = 0; i < rowCount; i++)
 						{
-							this.cells[i * num].Style.Borders.LeftLineStyle = LineStyle;
-							this.cells[i * num].Style.Borders.LeftLineColor = LineColor;
+							this.cells[i * columnCount].Style.Borders.LeftLineStyle = LineStyle;
+							this.cells[i * columnCount].Style.Borders.LeftLineColor = LineColor;
 						}
-						// num4 is reused as the offset of the last column. For a 3x3 block the
+						// bottomEnd is reused as the offset of the last column. For a 3x3 block the
 						// right edge is 2, 5 and 8.
-						num4 = num - 1;
-						for (int i = 0; i < num2; i++)
+						bottomEnd = columnCount - 1;
+						for (int i = 0; i < rowCount; i++)
 						{
-							this.cells[num4 + i * num].Style.Borders.RightLineStyle = LineStyle;
-							this.cells[num4 + i * num].Style.Borders.RightLineColor = LineColor;
+							this.cells[bottomEnd + i * columnCount].Style.Borders.RightLineStyle = LineStyle;
+							this.cells[bottomEnd + i * columnCount].Style.Borders.RightLineColor = LineColor;
 						}
 					}
 					if ((MultipleBorders & TypeOfMultipleBorders.Top) == TypeOfMultipleBorders.Top)
@@ -314,13 +314,13 @@ namespace Docs.Excel
 			{
 				if (value)
 				{
-					int rowIndex = this.cells[0].CellIndex.RowIndex;
-					int rowIndex2 = this.cells[this.cells.Count - 1].CellIndex.RowIndex;
-					int columnIndex = this.cells[0].CellIndex.ColumnIndex;
-					int columnIndex2 = this.cells[this.cells.Count - 1].CellIndex.ColumnIndex;
+					int firstRowIndex = this.cells[0].CellIndex.RowIndex;
+					int lastRowIndex = this.cells[this.cells.Count - 1].CellIndex.RowIndex;
+					int firstColumnIndex = this.cells[0].CellIndex.ColumnIndex;
+					int lastColumnIndex = this.cells[this.cells.Count - 1].CellIndex.ColumnIndex;
 					// One merge object spans the corner rows and columns and is given to every
 					// cell.
-					MergedExcelCells mergedCells = new MergedExcelCells(rowIndex, rowIndex2, columnIndex, columnIndex2);
+					MergedExcelCells mergedCells = new MergedExcelCells(firstRowIndex, lastRowIndex, firstColumnIndex, lastColumnIndex);
 					using (List<BasicExcelCell>.Enumerator enumerator = this.cells.GetEnumerator())
 					{
 						while (enumerator.MoveNext())
