@@ -321,15 +321,11 @@ namespace Docs.Excel
 					// One merge object spans the corner rows and columns and is given to every
 					// cell.
 					MergedExcelCells mergedCells = new MergedExcelCells(firstRowIndex, lastRowIndex, firstColumnIndex, lastColumnIndex);
-					using (List<BasicExcelCell>.Enumerator enumerator = this.cells.GetEnumerator())
+					foreach (BasicExcelCell basicExcelCell in this.cells)
 					{
-						while (enumerator.MoveNext())
-						{
-							BasicExcelCell current = enumerator.Current;
-							current.MergedCells = mergedCells;
-						}
-						return;
+						basicExcelCell.MergedCells = mergedCells;
 					}
+					return;
 				}
 				foreach (BasicExcelCell basicExcelCell in this.cells)
 				{
