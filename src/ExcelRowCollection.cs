@@ -48,18 +48,18 @@ namespace Docs.Excel
 			{
 			// Merged ranges are adjusted first, while Rows still holds the old indexes. Example:
 			// merge 3–6 becomes 3–5 when removing 4, and 2–5 when removing 2.
-			SortedList<string,MergedExcelCells> tmpList = GetMergedCellList();
-			for(int i=0; i<tmpList.Values.Count; i++)
+			SortedList<string,MergedExcelCells> mergedCells = GetMergedCellList();
+			for(int i=0; i<mergedCells.Values.Count; i++)
 			{
-				for(int j=tmpList.Values[i].FirstRow; j<=tmpList.Values[i].LastRow; j++)
+				for(int j=mergedCells.Values[i].FirstRow; j<=mergedCells.Values[i].LastRow; j++)
 				{
-					for(int k=tmpList.Values[i].FirstColumn; k<=tmpList.Values[i].LastColumn; k++)
+					for(int k=mergedCells.Values[i].FirstColumn; k<=mergedCells.Values[i].LastColumn; k++)
 					{
-						if(tmpList.Values[i].FirstRow > RowIndex)
+						if(mergedCells.Values[i].FirstRow > RowIndex)
 						{
 							Rows[j][k].MergedCells.FirstRow -= 1;
 		}
-						if(tmpList.Values[i].LastRow >= RowIndex)
+						if(mergedCells.Values[i].LastRow >= RowIndex)
 						{
 							Rows[j][k].MergedCells.LastRow -= 1;
 						}
@@ -69,8 +69,8 @@ namespace Docs.Excel
 			
 			// Ascending snapshot. Each later row is stored under index-1 before its old key is
 			// removed, and that slot was freed by the previous step.
-			ExcelRow[] cmsv = GetRows();
-			foreach(ExcelRow row in cmsv)
+			ExcelRow[] snapshot = GetRows();
+			foreach(ExcelRow row in snapshot)
 				{
 				if(row.RowIndex == RowIndex) Rows.Remove(RowIndex);
 				if(row.RowIndex > RowIndex)
@@ -86,7 +86,7 @@ namespace Docs.Excel
 
 			// Formula references are rewritten in every snapshot row, including the deleted one,
 			// after renumbering.
-			foreach(ExcelRow row in cmsv)
+			foreach(ExcelRow row in snapshot)
 				{
 				BasicExcelCell[] cellMass = row.GetCells();
 				foreach(BasicExcelCell cell in cellMass)
@@ -132,11 +132,11 @@ namespace Docs.Excel
 				Rows[i].RowIndex++;
 				Rows[Rows[i].RowIndex] = Rows[i];
 			}
-			BasicExcelCell[] cellMass1 = sentRow.GetCells();
-			for(int i=0; i<cellMass1.Length; i++)
+			BasicExcelCell[] sentRowCells = sentRow.GetCells();
+			for(int i=0; i<sentRowCells.Length; i++)
 			{
-				cellMass1[i]._CellIndex.RowIndex = positionIndex;
-				cellMass1[i].ResetReference();
+				sentRowCells[i]._CellIndex.RowIndex = positionIndex;
+				sentRowCells[i].ResetReference();
 			}
 			sentRow.RowIndex = positionIndex;
 			Rows[sentRow.RowIndex] = sentRow;
@@ -151,19 +151,19 @@ namespace Docs.Excel
 		{
 			// Ranges starting at or after RowIndex move down, and ranges spanning it grow.
 			// Example: merge 3–6 becomes 3–7 when inserting at 4, and 4–7 when inserting at 3.
-			SortedList<string,MergedExcelCells> tmpList = GetMergedCellList();
+			SortedList<string,MergedExcelCells> mergedCells = GetMergedCellList();
 
-			for(int i=0; i<tmpList.Values.Count; i++)
+			for(int i=0; i<mergedCells.Values.Count; i++)
 			{
-				for(int j=tmpList.Values[i].FirstRow; j<=tmpList.Values[i].LastRow; j++)
+				for(int j=mergedCells.Values[i].FirstRow; j<=mergedCells.Values[i].LastRow; j++)
 				{
-					for(int k=tmpList.Values[i].FirstColumn; k<=tmpList.Values[i].LastColumn; k++)
+					for(int k=mergedCells.Values[i].FirstColumn; k<=mergedCells.Values[i].LastColumn; k++)
 					{
-						if(tmpList.Values[i].FirstRow >= RowIndex)
+						if(mergedCells.Values[i].FirstRow >= RowIndex)
 						{
 							Rows[j][k].MergedCells.FirstRow += 1;
 						}
-						if(tmpList.Values[i].LastRow >= RowIndex)
+						if(mergedCells.Values[i].LastRow >= RowIndex)
 						{
 							Rows[j][k].MergedCells.LastRow += 1;
 						}
@@ -171,8 +171,8 @@ namespace Docs.Excel
 				}
 			}
 
-			ExcelRow[] CmsvF = GetRows();
-			foreach(ExcelRow row in CmsvF)
+			ExcelRow[] snapshot = GetRows();
+			foreach(ExcelRow row in snapshot)
 			{
 				if(row.RowIndex >= RowIndex) 
 				{
@@ -180,14 +180,14 @@ namespace Docs.Excel
 					if(Rows[row.RowIndex] == row) Rows.Remove(row.RowIndex);
 					row.RowIndex++;
 					Rows[row.RowIndex] = row;
-					BasicExcelCell[] new_row = row.GetCells();
-					foreach(BasicExcelCell newRow in new_row)
-						newRow._CellIndex.RowIndex += 1;
+					BasicExcelCell[] rowCells = row.GetCells();
+					foreach(BasicExcelCell cell in rowCells)
+						cell._CellIndex.RowIndex += 1;
 				}
 				Rows[RowIndex] = new ExcelRow(RowIndex, ParentWsheet);
 			}
 
-			foreach(ExcelRow row in CmsvF)
+			foreach(ExcelRow row in snapshot)
 			{
 				BasicExcelCell[] cellMass = row.GetCells();
 				foreach(BasicExcelCell cell in cellMass)
@@ -211,7 +211,7 @@ namespace Docs.Excel
 		/// </summary>
 		internal SortedList<string,MergedExcelCells> GetMergedCellList()
 		{
-			SortedList<string,MergedExcelCells> tmpList = new SortedList<string,MergedExcelCells>();
+			SortedList<string,MergedExcelCells> mergedCells = new SortedList<string,MergedExcelCells>();
 			ExcelCellAddress cellRef = new ExcelCellAddress();
 			
 			
@@ -235,14 +235,14 @@ namespace Docs.Excel
 							}
 						}
 						else cellRef = cell.CellIndex;
-						if(!tmpList.ContainsKey(cellRef.ToString()))
+						if(!mergedCells.ContainsKey(cellRef.ToString()))
 						{
-							tmpList.Add(cellRef.ToString(),rowsIndexed[cellRef.RowIndex][cellRef.ColumnIndex].MergedCells);
+							mergedCells.Add(cellRef.ToString(),rowsIndexed[cellRef.RowIndex][cellRef.ColumnIndex].MergedCells);
 						}
 					}
 				}
 			}		
-			return tmpList;
+			return mergedCells;
 		}
 
 		/// <summary>
@@ -277,7 +277,7 @@ namespace Docs.Excel
 				// Valid indexes are 0 to 1048575 ((1 << 20) - 1). A missing row is created and
 				// stored.
 				if (Index<0 || Index>(1<<20) - 1) throw new ExcelRowIndexException("Incorrect index of row.");
-				if (Rows.ContainsKey(Index)) return (ExcelRow)Rows[Index];
+				if (Rows.ContainsKey(Index)) return Rows[Index];
 				Rows[Index]=new ExcelRow(Index, ParentWsheet);
 				return Rows[Index];
 				}
