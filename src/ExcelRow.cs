@@ -72,7 +72,7 @@ namespace Docs.Excel
 			// Of 320 (256 + 64), RowOptionFlags keeps only bit 64 (unsynced). Bit 256 is dropped
 			// and Formatted stays off.
 			Options = new RowOptionFlags(320);
-			style = new RowStyle((ExcelStyle)worksheet.style,this);
+			style = new RowStyle(worksheet.style,this);
 			ExcelCells = new SortedList<int,BasicExcelCell>();
 		}
 		/// <summary>
@@ -97,13 +97,13 @@ namespace Docs.Excel
 				reader.ReadInt16();					  // Logic of LastCol in document and in Biff Structure dont concide, by that reason value is ignored. 
 				LastCol = parentWsheet.Dimension.LastColumn;
 				// Only the low 15 bits are height. 0x7FFF clears the top bit.
-				RowHeight = (int)reader.ReadInt16() & 0x7FFF;
+				RowHeight = reader.ReadInt16() & 0x7FFF;
 				reader.ReadInt16();
 				Optimizer = reader.ReadInt16();
 				Options = new RowOptionFlags(reader.ReadInt16());
 				if (Options.Formatted)
 					{
-					IndXF = (short)(reader.ReadInt16());
+					IndXF = reader.ReadInt16();
 					// The XF index is the low 12 bits. The upper four bits of the word are
 					// discarded before indexing xfCollection.
 					IndXF = (short)(IndXF & 0x0FFF);
@@ -111,7 +111,7 @@ namespace Docs.Excel
 					}
 				else
 					{
-					style = new RowStyle((ExcelStyle)worksheet.style,this);
+					style = new RowStyle(worksheet.style,this);
 					}
 				ExcelCells = new SortedList<int,BasicExcelCell>();
 				}
@@ -136,7 +136,7 @@ namespace Docs.Excel
 			// Options is assigned by reference, so both rows share one RowOptionFlags and Hidden
 			// changes show in both. Cells, by contrast, are rebuilt one by one below.
 			Options = prototip.Options;
-			style = new RowStyle((ExcelStyle)prototip.style,this);
+			style = new RowStyle(prototip.style,this);
 			ExcelCells = new SortedList<int,BasicExcelCell>();
 			BasicExcelCell[] cellList = prototip.GetCells();
 			for(int i=0;i<cellList.Length;i++)
@@ -237,7 +237,7 @@ namespace Docs.Excel
 						ActualWidth = parentWsheet._Columns[cellList[i].CellIndex.ColumnIndex].Width;
 					}
 					
-					Width = (float) stringSize.Width / ActualWidth;
+					Width = stringSize.Width / ActualWidth;
 					if(Width > 1)
 					{
 						if ((float)(Width - (int)(Width))>=0.001)
@@ -305,10 +305,10 @@ namespace Docs.Excel
 			{
 			get
 				{
-				if (ExcelCells.ContainsKey(Index)) return (BasicExcelCell)ExcelCells[Index];
+				if (ExcelCells.ContainsKey(Index)) return ExcelCells[Index];
 				// Reading a missing column creates and stores an empty cell with the row's style,
 				// so lookups grow the row.
-				ExcelCells[Index]=new BasicExcelCell((ExcelStyle)style, parentWsheet, RowIndex, Index);
+				ExcelCells[Index]=new BasicExcelCell(style, parentWsheet, RowIndex, Index);
 				return ExcelCells[Index];
 				}
 			set
