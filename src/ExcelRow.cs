@@ -11,10 +11,10 @@ namespace Docs.Excel
 	public class ExcelRow
 	{
 		/// <summary>
-		/// Also the scale for Height: stored RowHeight is pixels × 20 × 0.75, so 20 px is stored as
+		/// Twips per point, the scale for Height: stored RowHeight is pixels × 20 × 0.75, so 20 px is stored as
 		/// 300.
 		/// </summary>
-		internal const int STRUCT_SIZE = 20;
+		internal const int TWIPS_PER_POINT = 20;
 		/// <summary>
 		/// RowIndex
 		/// </summary>
@@ -152,8 +152,8 @@ namespace Docs.Excel
 			// This is a snapshot in ascending column order, because ExcelCells changes inside the
 			// loop. Ascending order means slot column-1 has already been vacated when each cell
 			// moves into it.
-			BasicExcelCell[] cArray = GetCells();
-			foreach(BasicExcelCell cell in cArray)
+			BasicExcelCell[] snapshot = GetCells();
+			foreach(BasicExcelCell cell in snapshot)
 			{
 				if(cell._CellIndex.ColumnIndex > Index)
 				{
@@ -182,27 +182,27 @@ namespace Docs.Excel
 			// Builds a fresh list instead of incrementing keys in place, which would collide.
 			// Example: cells at 2 and 3 with Index 2 give a new cell at 2 and the old ones at 3
 			// and 4.
-			SortedList<int,BasicExcelCell> tmpList = new SortedList<int,BasicExcelCell>();
+			SortedList<int,BasicExcelCell> newCells = new SortedList<int,BasicExcelCell>();
 			BasicExcelCell[] cellList = GetCells();
 			int i;
 			for(i=0;i<cellList.Length;i++)
 				{
 				if(cellList[i]._CellIndex.ColumnIndex >= Index) break;
-				tmpList[cellList[i]._CellIndex.ColumnIndex] = cellList[i];
+				newCells[cellList[i]._CellIndex.ColumnIndex] = cellList[i];
 				}
 			BasicExcelCell insertedCell = new BasicExcelCell(parentWsheet);
 			insertedCell._CellIndex.RowIndex = RowIndex;
 			insertedCell._CellIndex.ColumnIndex = Index;
 			insertedCell._CellIndex.WsheetIndex = parentWsheet.WorksheetNumber;
-			tmpList[Index] = insertedCell;
+			newCells[Index] = insertedCell;
 
 			for (int j=i;j<cellList.Length;j++)
 				{
 				cellList[j]._CellIndex.ColumnIndex += 1;
-				tmpList[cellList[j]._CellIndex.ColumnIndex] = cellList[j];
+				newCells[cellList[j]._CellIndex.ColumnIndex] = cellList[j];
 				}
 
-			ExcelCells = tmpList;
+			ExcelCells = newCells;
 		}
 		/// <summary>
 		/// Changes the height of the row, to fit the highest cell in the row.
@@ -227,9 +227,9 @@ namespace Docs.Excel
 					if(cellList[i].IsMerged)
 					{
 						ActualWidth = 0;
-						for(int wsSize=cellList[i].MergedCells.FirstColumn; wsSize<=cellList[i].MergedCells.LastColumn; wsSize++)
+						for(int column=cellList[i].MergedCells.FirstColumn; column<=cellList[i].MergedCells.LastColumn; column++)
 						{
-							ActualWidth +=  parentWsheet._Columns[wsSize].Width;
+							ActualWidth +=  parentWsheet._Columns[column].Width;
 						}
 					}
 					else
@@ -292,10 +292,10 @@ namespace Docs.Excel
 		{
 			// Returns a copy ordered by column, so callers may change ExcelCells while looping
 			// over it.
-			IList<BasicExcelCell> v = ExcelCells.Values;
-			BasicExcelCell[] tmp = new BasicExcelCell[v.Count];
-			v.CopyTo(tmp,0);
-			return tmp;
+			IList<BasicExcelCell> values = ExcelCells.Values;
+			BasicExcelCell[] cells = new BasicExcelCell[values.Count];
+			values.CopyTo(cells,0);
+			return cells;
 		}
 		/// <summary>
 		/// Single cell of the row.
@@ -340,7 +340,7 @@ namespace Docs.Excel
 			}
 			set
 			{
-				RowHeight = (int)(value * STRUCT_SIZE * 0.75);
+				RowHeight = (int)(value * TWIPS_PER_POINT * 0.75);
 			}
 		}
 		/// <summary>
