@@ -65,31 +65,31 @@ namespace Docs.Excel {
             _Anchor.From.Column = FromColumn;
             _Anchor.From.ColumnOffset = 0;
 
-            int N, M, Pheign, Pwidth;
+            int imageHeight, imageWidth, heightSum, widthSum;
             // Reads Image, so an image must already be set.
-            N = Image.Size.Height;
-            M = Image.Size.Width;
-            Pheign = 0;
-            Pwidth = 0;
+            imageHeight = Image.Size.Height;
+            imageWidth = Image.Size.Width;
+            heightSum = 0;
+            widthSum = 0;
 
             // Adds row heights from FromRow until they reach the image height; there is no other
             // exit. Example: rows of 20, an image 50 high and FromRow 3 reach a sum of 60 at row
             // 5, so To.Row = 5 and RowOffset = 20 - (60 - 50) = 10.
             for ( int i = FromRow ; ; i++ ) {
-                Pheign += _ParentCollection.ParentWorksheet._Rows[i].Height;
-                if ( Pheign >= N ) {
+                heightSum += _ParentCollection.ParentWorksheet._Rows[i].Height;
+                if ( heightSum >= imageHeight ) {
                     _Anchor.To.Row = i;
-                    _Anchor.To.RowOffset = _ParentCollection.ParentWorksheet._Rows[i].Height - (Pheign - N);
+                    _Anchor.To.RowOffset = _ParentCollection.ParentWorksheet._Rows[i].Height - (heightSum - imageHeight);
                     break;
                 }
             }
 
             // Same walk over column widths against the image width.
             for ( int i = FromColumn ; ; i++ ) {
-                Pwidth += _ParentCollection.ParentWorksheet.ColumnWidths.GetColumnWidth (i);
-                if ( Pwidth >= M ) {
+                widthSum += _ParentCollection.ParentWorksheet.ColumnWidths.GetColumnWidth (i);
+                if ( widthSum >= imageWidth ) {
                     _Anchor.To.Column = i;
-                    _Anchor.To.ColumnOffset = _ParentCollection.ParentWorksheet.ColumnWidths.GetColumnWidth (i) - (Pwidth - M);
+                    _Anchor.To.ColumnOffset = _ParentCollection.ParentWorksheet.ColumnWidths.GetColumnWidth (i) - (widthSum - imageWidth);
                     break;
                 }
             }
