@@ -144,9 +144,9 @@ namespace Docs.Excel
             ExcelWorksheetCollection sheets = ParentWorksheet.ParentWbook.Worksheets;
             for (int s = 0; s < sheets.Count; s++)
             {
-                foreach (ExcelPicture ExcelPictures in sheets[s].Pictures.ExcelPictureList)//①
+                foreach (ExcelPicture picture in sheets[s].Pictures.ExcelPictureList)//①
                 {
-                    if (ExcelPictures._ImageIndex == ImageIndex)//②
+                    if (picture._ImageIndex == ImageIndex)//②
                     {
                         ImageInstanceCount++;
                     }
