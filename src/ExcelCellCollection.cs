@@ -84,8 +84,7 @@ namespace Docs.Excel
                     }
                 }
                 //Create object of cell collection                                  
-                ExcelCell Cells = new ExcelCell(ParentWsheet, ListCell);
-                return Cells;
+                return new ExcelCell(ParentWsheet, ListCell);
             }
         }
         /// <summary>
@@ -117,11 +116,9 @@ namespace Docs.Excel
                         ExcelCellAddress[] ComplexAddr = GetComplexIndex(Addresses, ParentWsheet.WorksheetNumber);
                         for (int i = 0; i < ComplexAddr.Length; i++)
                         {  
-                            BasicExcelCell Excel = Rows[ComplexAddr[i].RowIndex][ComplexAddr[i].ColumnIndex];                                                                      
-                            ListCell.Add(Excel);
+                            ListCell.Add(Rows[ComplexAddr[i].RowIndex][ComplexAddr[i].ColumnIndex]);
                         }
-                        ExcelCell Cells = new ExcelCell(ParentWsheet, ListCell);
-                        return Cells;                    
+                        return new ExcelCell(ParentWsheet, ListCell);
                     default:
                         throw new ExcelCellIndexException("Incorrect index of cell.");                                      
                 }
@@ -159,7 +156,7 @@ namespace Docs.Excel
             //Move to new position
             Rows[RowPosition][ColumnPosition] = Cell;
             //Clear 
-            Rows[RowIndex][ColumnIndex] = new BasicExcelCell(new ExcelStyle((ExcelStyle)ParentWsheet.style), ParentWsheet, RowIndex, ColumnIndex);
+            Rows[RowIndex][ColumnIndex] = new BasicExcelCell(new ExcelStyle(ParentWsheet.style), ParentWsheet, RowIndex, ColumnIndex);
             // The recount runs over the whole workbook, after the cell is already at its new
             // position.
             if (IsRecounFormulas)
@@ -226,8 +223,7 @@ namespace Docs.Excel
             ColumnIndex = ExcelColumn.ColumNameToIndex(mCol.Value);
             int.TryParse(mRow.Value, out RowIndex); 
             RowIndex -= 1;
-            ExcelCellAddress SAddress = new ExcelCellAddress(RowIndex, ColumnIndex, (short)WorksheetNumber);
-            return SAddress;
+            return new ExcelCellAddress(RowIndex, ColumnIndex, (short)WorksheetNumber);
         }                             
                
         /// <summary>
