@@ -158,7 +158,6 @@ namespace Docs.Excel {
                 }
 
                 List<BasicExcelCell> Value = new List<BasicExcelCell> ();
-                ExcelCell val;
                 if (ExcelCells.ContainsKey (Index)) {
                     // A merged cell returns every cell of its merged area, row by row: a 2×2 merge
                     // yields 4 cells.
@@ -176,8 +175,7 @@ namespace Docs.Excel {
                     else {
                         Value.Add (ExcelCells[Index]);
                     }
-                    val = new ExcelCell (worksheet, Value);
-                    return val;
+                    return new ExcelCell (worksheet, Value);
                 }
                 // A missing cell is created with the range style and merged with the column's
                 // style in row mode, or the row's style in column mode.
@@ -195,9 +193,7 @@ namespace Docs.Excel {
                     worksheet.Rows[Index][RowIndex] = cell;
                 }
                 Value.Add (cell);
-                val = new ExcelCell (worksheet, Value);
-
-                return val;
+                return new ExcelCell (worksheet, Value);
             }
 
             set {
