@@ -110,15 +110,15 @@ namespace Docs.Excel
 
         public string CreateTagXf()
         {
-            bool alignemntFlag = false;
-            bool prorectionFlag = false;
+            bool alignmentFlag = false;
+            bool protectionFlag = false;
             if ((HAlignment != 0) || (VAlignment != 2) || (Rotation != 0) || (Wrapped != 0))
             {
-                alignemntFlag = true;
+                alignmentFlag = true;
             }
             if ((Locked == 0) || (Hidden == 1))
             {
-                prorectionFlag = true;
+                protectionFlag = true;
             }
             StringBuilder tag = new StringBuilder();
             tag.Append("<xf numFmtId=\"" + IndFormat.ToString());
@@ -135,14 +135,14 @@ namespace Docs.Excel
                 tag.Append(" applyFill=\"1\"");
             if (IndBorder != 0)
                 tag.Append(" applyBorder=\"1\"");
-            if (alignemntFlag)
+            if (alignmentFlag)
                 tag.Append(" applyAlignment=\"1\"");
-            if (prorectionFlag)
+            if (protectionFlag)
                 tag.Append(" applyProtection=\"1\"");
-            if (alignemntFlag || prorectionFlag)
+            if (alignmentFlag || protectionFlag)
             {
                 tag.Append(">");
-                if (alignemntFlag)
+                if (alignmentFlag)
                 {
                     tag.Append("<alignment");
                     if (HAlignment != 0) tag.Append(" horizontal=\"" + GetHAlignmentName(HAlignment) + '\"');
