@@ -11,7 +11,7 @@ namespace Docs.Excel
         private ExcelWorksheet parentWorksheet;
 
         #region Fields
-        internal int _xSPlit;
+        internal int _xSplit;
         internal int _ySplit;
         internal string _TopLeftCell;
         internal TypeOfActivePane _ActivePane;
@@ -22,7 +22,7 @@ namespace Docs.Excel
         {
             this.parentWorksheet = parentWorksheet;
             isFrozen = false;
-            _xSPlit = 0;
+            _xSplit = 0;
             _ySplit = 0;
             _TopLeftCell = "A1";
             _ActivePane = TypeOfActivePane.TopLeft;
@@ -43,7 +43,7 @@ namespace Docs.Excel
             {
                 System.IO.MemoryStream MemStream = new System.IO.MemoryStream(Biff.Data);
                 System.IO.BinaryReader reader = new System.IO.BinaryReader(MemStream);
-                _xSPlit = reader.ReadInt16();
+                _xSplit = reader.ReadInt16();
                 _ySplit = reader.ReadInt16();
                 short rw;
                 short col;
@@ -55,21 +55,21 @@ namespace Docs.Excel
                 _TopLeftCell += ++rw;
                 byte pnnAct;
                 pnnAct = reader.ReadByte();
-                if ((_xSPlit == 0) && (_ySplit > 0))
+                if ((_xSplit == 0) && (_ySplit > 0))
                 {
                     if (pnnAct == 3) 
                         _ActivePane = TypeOfActivePane.TopLeft;
                     else
                         _ActivePane = TypeOfActivePane.BottomLeft;
                 }
-                else if ((_xSPlit > 0) && (_ySplit == 0))
+                else if ((_xSplit > 0) && (_ySplit == 0))
                 {
                     if (pnnAct == 3) 
                         _ActivePane = TypeOfActivePane.TopLeft;
                     else
                         _ActivePane = TypeOfActivePane.TopRight;
                 }
-                else if ((_xSPlit > 0) && (_ySplit > 0))
+                else if ((_xSplit > 0) && (_ySplit > 0))
                 {
                     if (pnnAct == 0)
                         _ActivePane = TypeOfActivePane.BottomRight;
@@ -87,7 +87,7 @@ namespace Docs.Excel
         {
             parentWorksheet = worksheet;
             isFrozen = prototip.isFrozen;
-            _xSPlit = prototip._xSPlit;
+            _xSplit = prototip._xSplit;
             _ySplit = prototip._ySplit;
             _TopLeftCell = prototip._TopLeftCell;
             _ActivePane = prototip._ActivePane;
@@ -103,7 +103,7 @@ namespace Docs.Excel
             {
                 if (value < 0) { throw new System.ArgumentException("Value of frozen row must be greater or equal zero."); }
                 _ySplit = value;
-                _TopLeftCell = new ExcelCellAddress(_ySplit, _xSPlit, 0).ToString();
+                _TopLeftCell = new ExcelCellAddress(_ySplit, _xSplit, 0).ToString();
                 isFrozen = true;                
             }
         }
@@ -113,12 +113,12 @@ namespace Docs.Excel
         /// </summary>
         public int FrozenColumn
         {
-            get { return _xSPlit; }
+            get { return _xSplit; }
             set 
             {
                 if (value < 0) { throw new System.ArgumentException("Value of frozen column must be greater or equal zero."); }
-                _xSPlit = value;
-                _TopLeftCell = new ExcelCellAddress(_ySplit, _xSPlit, 0).ToString();
+                _xSplit = value;
+                _TopLeftCell = new ExcelCellAddress(_ySplit, _xSplit, 0).ToString();
                 isFrozen = true;                
             }
         }
@@ -178,27 +178,27 @@ namespace Docs.Excel
         {
             writer.NotCryptedWrite((short)0x41);
             writer.NotCryptedWrite((short)10);
-            writer.Write((short)_xSPlit);
+            writer.Write((short)_xSplit);
             writer.Write((short)_ySplit);
             writer.Write((short)_ySplit);
-            writer.Write((short)_xSPlit);
-            if ((_xSPlit == 0) && (_ySplit == 0))
+            writer.Write((short)_xSplit);
+            if ((_xSplit == 0) && (_ySplit == 0))
             {
                 writer.Write((byte)3);
             }
-            else if ((_xSPlit == 0) && (_ySplit > 0))
+            else if ((_xSplit == 0) && (_ySplit > 0))
             {
                 if (_ActivePane == TypeOfActivePane.BottomLeft) {
                     writer.Write((byte)2);
                 } else writer.Write((byte)3);
             }
-            if ((_xSPlit > 0) && (_ySplit == 0))
+            if ((_xSplit > 0) && (_ySplit == 0))
             {
                 if (_ActivePane == TypeOfActivePane.TopRight) {
                     writer.Write((byte)1);
                 } else writer.Write((byte)3);
             }
-            if ((_xSPlit > 0) && (_ySplit > 0))
+            if ((_xSplit > 0) && (_ySplit > 0))
             {
                 if (_ActivePane == TypeOfActivePane.BottomRight)
                 {

@@ -125,7 +125,7 @@ namespace Docs.Excel
                 switch (tag.Name)
                 {
                     case "xSplit":
-                        if (!int.TryParse(tag.Value, out panes._xSPlit))
+                        if (!int.TryParse(tag.Value, out panes._xSplit))
                         {
                             throw new ExcelDataFormatException("Incorrect value of xSPlit tag. xSPlit.Value = " + tag.Value + ".");
                         }

@@ -137,12 +137,12 @@ namespace Docs.Excel
             tag.Append(" workbookViewId=\"0\">");
 
             ExcelPanes panes = options.panes;
-            bool hasPane = panes.isFrozen && (panes._xSPlit > 0 || panes._ySplit > 0);
+            bool hasPane = panes.isFrozen && (panes._xSplit > 0 || panes._ySplit > 0);
             if (hasPane)
             {
                 tag.Append("<pane");
-                if (panes._xSPlit > 0)
-                    tag.Append(" xSplit=\"" + panes._xSPlit.ToString() + "\"");
+                if (panes._xSplit > 0)
+                    tag.Append(" xSplit=\"" + panes._xSplit.ToString() + "\"");
                 if (panes._ySplit > 0)
                     tag.Append(" ySplit=\"" + panes._ySplit.ToString() + "\"");
                 tag.Append(" topLeftCell=\"" + panes._TopLeftCell + "\" activePane=\"" + panes.GetActivePane()
