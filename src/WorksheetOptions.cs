@@ -79,10 +79,10 @@ namespace Docs.Excel
             // one wins.
             while (!tag_sheetView.EndData)
             {
-                XmlNode temp = tag_sheetView.Next();
-                if (temp.Name == "selection")
+                XmlNode childNode = tag_sheetView.Next();
+                if (childNode.Name == "selection")
                 {
-                    Attrs = temp.Attributes;
+                    Attrs = childNode.Attributes;
                     for (int j = 0; j < Attrs.Length; j++)
                     {
                         if (Attrs[j].Name == "activeCell")
@@ -91,9 +91,9 @@ namespace Docs.Excel
                         }
                     }
                 }
-                if (temp.Name == "pane")
+                if (childNode.Name == "pane")
                 {
-                    SetPane(temp);
+                    SetPane(childNode);
                 }
             }
         }
@@ -120,33 +120,33 @@ namespace Docs.Excel
         /// </summary>
         internal void SetPane(XmlNode tag_pane)
         {
-            foreach (XmlAttribute tag in tag_pane.Attributes)
+            foreach (XmlAttribute attribute in tag_pane.Attributes)
             {
-                switch (tag.Name)
+                switch (attribute.Name)
                 {
                     case "xSplit":
-                        if (!int.TryParse(tag.Value, out panes._xSplit))
+                        if (!int.TryParse(attribute.Value, out panes._xSplit))
                         {
-                            throw new ExcelDataFormatException("Incorrect value of xSPlit tag. xSPlit.Value = " + tag.Value + ".");
+                            throw new ExcelDataFormatException("Incorrect value of xSPlit tag. xSPlit.Value = " + attribute.Value + ".");
                         }
                         break;
                     case "ySplit":
-                        if (!int.TryParse(tag.Value, out panes._ySplit))
+                        if (!int.TryParse(attribute.Value, out panes._ySplit))
                         {
-                            throw new ExcelDataFormatException("Incorrect value of xSPlit tag. xSPlit.Value = " + tag.Value + ".");
+                            throw new ExcelDataFormatException("Incorrect value of xSPlit tag. xSPlit.Value = " + attribute.Value + ".");
                         }
                         break;
                     case "state":
-                        if (tag.Value == "frozen")
+                        if (attribute.Value == "frozen")
                         {
                             panes.isFrozen = true;
                         }
                         break;
                     case "topLeftCell":
-                        panes._TopLeftCell = tag.Value;
+                        panes._TopLeftCell = attribute.Value;
                         break;
                     case "activePane":
-                        panes._ActivePane = GetActivePanes(tag);                        
+                        panes._ActivePane = GetActivePanes(attribute);                        
                         break;
                     default:
                         break;
