@@ -10,10 +10,10 @@ namespace Docs.Excel
 	internal class MergedExcelCellsCollection
 	{
         /// <summary>
-        /// Num must equal MergedCells.Count. WriteTo declares the length from Num but writes every
+        /// RangeCount must equal MergedCells.Count. WriteTo declares the length from RangeCount but writes every
         /// entry in the list. The constructors and AddMergedCells keep the two in step.
         /// </summary>
-        private short Num;
+        private short RangeCount;
         private List<MergedExcelCells> MergedCells;
 
         /// <summary>
@@ -29,8 +29,8 @@ namespace Docs.Excel
                 BinaryReader reader = new BinaryReader(DataStream);
                 // The 16-bit count comes first. Each range is then consumed from the same reader
                 // in turn.
-                Num = reader.ReadInt16();
-                for (int i = 0; i < Num; i++)
+                RangeCount = reader.ReadInt16();
+                for (int i = 0; i < RangeCount; i++)
                 {                    
                     MergedCells.Add(new MergedExcelCells(reader));   
                 }
@@ -44,13 +44,13 @@ namespace Docs.Excel
 
         public MergedExcelCellsCollection()
         {            
-            Num = 0;
+            RangeCount = 0;
             MergedCells = new List<MergedExcelCells>();
         }
 
         public MergedExcelCellsCollection(MergedExcelCellsCollection prototip)
         {
-            this.Num = prototip.Num;
+            this.RangeCount = prototip.RangeCount;
             MergedCells = new List<MergedExcelCells>();
             for (int i = 0; i < prototip.MergedCells.Count; i++)
             {
@@ -74,21 +74,21 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// A range that Equals one already present is ignored, and Num grows only when an item is
+        /// A range that Equals one already present is ignored, and RangeCount grows only when an item is
         /// actually added. Each add scans the whole list.
         /// </summary>
         public void AddMergedCells(MergedExcelCells MergedCell)
         {
-            bool IsCompare = true;
+            bool IsNew = true;
             foreach (MergedExcelCells MC in MergedCells)
             {
                 if (MC.Equals(MergedCell))
-                    IsCompare = false;
+                    IsNew = false;
             }
-            if (IsCompare == true)
+            if (IsNew == true)
             {
                 MergedCells.Add(MergedCell);
-              Num++;
+              RangeCount++;
             }
         }
 
@@ -99,7 +99,7 @@ namespace Docs.Excel
         {
             get
             {
-                return Num;
+                return RangeCount;
             }
         }
 
@@ -108,8 +108,8 @@ namespace Docs.Excel
             writer.NotCryptedWrite((Int16)BiffIdRecords.MERGEDCELLS);
             // The length is 2 bytes for the count plus 8 per range, so 3 ranges give 26. Each
             // bound is narrowed to 16 bits when written.
-            writer.NotCryptedWrite((Int16)(2 + Num * 8));
-            writer.Write(Num);
+            writer.NotCryptedWrite((Int16)(2 + RangeCount * 8));
+            writer.Write(RangeCount);
             foreach (MergedExcelCells Merged in MergedCells)
             {
                 writer.Write((Int16)Merged.FirstRow);
