@@ -53,20 +53,20 @@ namespace Docs.Excel
 
         internal void Add(ExcelWorksheet NewWorksheet)
         {
-            int val = 0;
+            int suffix = 0;
             string newName = NewWorksheet.Name;
 
             for (int i = 0; i < Worksheets.Count; i++)
             {
                 if (Worksheets[i]._Name == newName)
                 {
-                    val++;
-                    if (val == 1)
-                        newName = newName + '(' + val.ToString() + ')';
+                    suffix++;
+                    if (suffix == 1)
+                        newName = newName + '(' + suffix.ToString() + ')';
                     else
                     {
-                        newName = newName.Substring(0, newName.Length - (val.ToString().Length + 2));
-                        newName = newName + '(' + val.ToString() + ')';
+                        newName = newName.Substring(0, newName.Length - (suffix.ToString().Length + 2));
+                        newName = newName + '(' + suffix.ToString() + ')';
                     }
                     i = -1;
                 }
