@@ -152,11 +152,11 @@ namespace Docs.Excel
 			
 			char[] alphabet = new char[]{'A','B','C','D','E','F','G','H','I','J','K','L','M','N','O','P','Q','R','S','T','U','V','W','X','Y','Z'};
 			Index -= 1;
-			int b = Index / 26;
+			int leadingIndex = Index / 26;
 			
-			if(b > 0)
+			if(leadingIndex > 0)
 			{
-				return ColumnIndexToName(b)+alphabet[Index % 26].ToString();
+				return ColumnIndexToName(leadingIndex)+alphabet[Index % 26].ToString();
 			}
 			else
 			{
