@@ -1288,11 +1288,11 @@ namespace Docs.Excel
         public string[] GetListNamesOfCells()
         {
             // Defined names are fetched with a one-based index. For Count = 3, names 1, 2 and 3 go
-            // into buf[0], buf[1] and buf[2].
-            string[] buf = new string[defineCellNameList.Count];
+            // into names[0], names[1] and names[2].
+            string[] names = new string[defineCellNameList.Count];
             for (int i = 0; i < defineCellNameList.Count; i++)
-                buf[i] = defineCellNameList.GetCellName(i + 1).name;
-            return buf;
+                names[i] = defineCellNameList.GetCellName(i + 1).name;
+            return names;
         }
 
         /// <summary>
@@ -1302,13 +1302,13 @@ namespace Docs.Excel
         /// <returns>Ячейка рабочего листа, имя которой соответствует заданному.</returns>
         public ExcelCell GetCellByName(string cellName)
         {
-            CellName buf = defineCellNameList.GetCellName(cellName);
+            CellName definedName = defineCellNameList.GetCellName(cellName);
             // The name's worksheet index selects the sheet. Its top-left and bottom-right corners
             // select the cell block through the four-index indexer.
-            return _Worksheets[(int)buf.worksheetInd].Cells[buf.topLeft.RowIndex,
-                                                            buf.topLeft.ColumnIndex,
-                                                            buf.bottomRight.RowIndex,
-                                                            buf.bottomRight.ColumnIndex];
+            return _Worksheets[definedName.worksheetInd].Cells[definedName.topLeft.RowIndex,
+                                                               definedName.topLeft.ColumnIndex,
+                                                               definedName.bottomRight.RowIndex,
+                                                               definedName.bottomRight.ColumnIndex];
         }
 
         #endregion
