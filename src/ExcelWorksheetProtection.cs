@@ -225,24 +225,24 @@ namespace Docs.Excel
         {
             writer.NotCryptedWrite((short)18);
             writer.NotCryptedWrite((short)0x2); //длина записи
-            writer.Write(unchecked((short)(1)));
+            writer.Write((short)1);
             // Written only when the flag is false, matching the inverted attributes in
             // CreateTagProtection.
             if (!scenarios)
             {
-                writer.NotCryptedWrite(unchecked((short)(221)));
+                writer.NotCryptedWrite((short)221);
                 writer.NotCryptedWrite((short)2);
-                writer.Write(unchecked((short)1));
+                writer.Write((short)1);
             }
             if (!objects)
             {
-                writer.NotCryptedWrite(unchecked((short)(99)));
+                writer.NotCryptedWrite((short)99);
                 writer.NotCryptedWrite((short)2);
-                writer.Write(unchecked((short)1));
+                writer.Write((short)1);
             }
             if (password.Length > 0)
             {
-                writer.NotCryptedWrite(unchecked((short)(19)));
+                writer.NotCryptedWrite((short)19);
                 writer.NotCryptedWrite((short)2);
                 ushort tU;
                 // Hex parsing does not depend on culture. A failed parse leaves tU at 0.
@@ -250,9 +250,9 @@ namespace Docs.Excel
                 writer.Write(tU);
             }
             // The length 23 is the sum of the fields that follow: 2 + 8 + 1 + 8 + 2 (flags) + 2.
-            writer.NotCryptedWrite(unchecked((short)(2151)));
+            writer.NotCryptedWrite((short)2151);
             writer.NotCryptedWrite((short)23);
-            writer.Write(unchecked((short)(0x0867)));
+            writer.Write((short)0x0867);
             writer.Write(0L);
             writer.Write((byte)0x0);
             writer.Write(unchecked((long)0xFFFFFFFF01000200));
