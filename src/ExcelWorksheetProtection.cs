@@ -244,10 +244,10 @@ namespace Docs.Excel
             {
                 writer.NotCryptedWrite((short)19);
                 writer.NotCryptedWrite((short)2);
-                ushort tU;
-                // Hex parsing does not depend on culture. A failed parse leaves tU at 0.
-                ushort.TryParse(password, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out tU);
-                writer.Write(tU);
+                ushort passwordHash;
+                // Hex parsing does not depend on culture. A failed parse leaves passwordHash at 0.
+                ushort.TryParse(password, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out passwordHash);
+                writer.Write(passwordHash);
             }
             // The length 23 is the sum of the fields that follow: 2 + 8 + 1 + 8 + 2 (flags) + 2.
             writer.NotCryptedWrite((short)2151);
