@@ -121,10 +121,10 @@ namespace Docs.Excel
             }
 
             //round to sector length 
-            if (retStrm.Length % 512 != 0)
+            if (retStrm.Length % Sector.SECTOR_SIZE != 0)
             {
-                int countOfSector = CountRecordsToWrite / 512;
-                retStrm.SetLength(512 * (countOfSector + 1));
+                int countOfSector = CountRecordsToWrite / Sector.SECTOR_SIZE;
+                retStrm.SetLength(Sector.SECTOR_SIZE * (countOfSector + 1));
             }
 
             //Filling free sectors
