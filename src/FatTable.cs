@@ -96,14 +96,14 @@ namespace Docs.Excel
 
             switch (fatTable[number])
             {
-                case -2: //EndOfChain
+                case Sector.ENDOFCHAIN:
                     chain.Add(number);
                     break;
-                case -4: // FatSect (Fat table sector)
+                case Sector.DIFSECT: // Dif table sector
                     break;
-                case -3: // DifSect (Dif table sector)
+                case Sector.FATSECT: // Fat table sector
                     break;
-                case -1: //FreeSect (free sector)
+                case Sector.FREETEXT: // free sector
                     break;
             }
             return chain;
