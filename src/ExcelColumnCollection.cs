@@ -93,11 +93,11 @@ namespace Docs.Excel
 			// one column right. Formulas are recounted before that removal.
 			Insert(ColumnIndex > ColumnPosition ? ColumnPosition : ++ColumnPosition);
 			if(ColumnIndex >= ColumnPosition) ColumnIndex++;
-			ExcelRow[] insertedColumn = rows.GetRows();
+			ExcelRow[] currRows = rows.GetRows();
 
-			for(int i = 0; i < insertedColumn.Length; i++)
+			for(int i = 0; i < currRows.Length; i++)
 			{
-				worksheet.Cells.MoveCell(insertedColumn[i].RowIndex, ColumnIndex, insertedColumn[i].RowIndex, ColumnPosition);
+				worksheet.Cells.MoveCell(currRows[i].RowIndex, ColumnIndex, currRows[i].RowIndex, ColumnPosition);
 			}
 
 			worksheet.ParentWbook.RecountFormulas();
