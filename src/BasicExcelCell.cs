@@ -747,7 +747,7 @@ namespace Docs.Excel
 		}
 		public bool				IsMerged	
 		{
-			get { return MergedCells.IsMergered; }
+			get { return MergedCells.IsMerged; }
 			set
 			{
 				// Only un-merging is handled. Assigning true has no effect.
@@ -762,7 +762,7 @@ namespace Docs.Excel
 					{
 						for (int j = fCol; j <= lCol; j++)
 						{
-							ParentWsheet.Rows[i][j].MergedCells.IsMergered = false;
+							ParentWsheet.Rows[i][j].MergedCells.IsMerged = false;
 						}
 					}
 				}

@@ -331,7 +331,7 @@ namespace Docs.Excel
 				{
 					// Clears the flag on each cell's existing merge object, so every cell must
 					// already have one.
-					basicExcelCell.MergedCells.IsMergered = false;
+					basicExcelCell.MergedCells.IsMerged = false;
 				}
 			}
 		}

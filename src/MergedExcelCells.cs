@@ -17,7 +17,7 @@ namespace Docs.Excel
         /// <summary>
         /// True while the range is merged. Clearing it un-merges the cell that holds this copy.
         /// </summary>
-        public bool IsMergered;
+        public bool IsMerged;
 
         /// <summary>
         /// Reads one range of a MERGEDCELLS record: rwFirst, rwLast, colFirst, colLast, each
@@ -29,7 +29,7 @@ namespace Docs.Excel
             LastRow = reader.ReadUInt16();
             FirstColumn = reader.ReadUInt16();
             LastColumn = reader.ReadUInt16();
-            IsMergered = true;
+            IsMerged = true;
         }
 
         public MergedExcelCells(MergedExcelCells prototype)
@@ -38,7 +38,7 @@ namespace Docs.Excel
             LastRow = prototype.LastRow;
             FirstColumn = prototype.FirstColumn;
             LastColumn = prototype.LastColumn;
-            IsMergered = prototype.IsMergered;
+            IsMerged = prototype.IsMerged;
         }
 
         public MergedExcelCells(int firstRow, int lastRow, int firstColumn, int lastColumn)
@@ -47,7 +47,7 @@ namespace Docs.Excel
             LastRow = lastRow;
             FirstColumn = firstColumn;
             LastColumn = lastColumn;
-            IsMergered = true;
+            IsMerged = true;
         }
     }
 }
