@@ -20,7 +20,7 @@ namespace Docs.Excel
         internal Index Index;
         internal Dimension Dimension;
         internal Window2 _Window2;
-        internal MergedExcelCellsCollection MergeredCells;
+        internal MergedExcelCellsCollection MergedCells;
         internal ExcelWorkbook ParentWbook;
         internal ColumnInfoCollection ColumnWidths;
         internal List<HyperlinkRecord> HyperlinkList;
@@ -43,7 +43,7 @@ namespace Docs.Excel
             ParentWbook = parentWorkbook;
             _Name = Name;
             _ExcelPictureList = new ExcelPictureCollection(this);
-            MergeredCells = new MergedExcelCellsCollection();
+            MergedCells = new MergedExcelCellsCollection();
             DBCells = new DBCellCollection();
             ColumnWidths = new ColumnInfoCollection(this);
             HyperlinkList = new List<HyperlinkRecord>();
@@ -72,7 +72,7 @@ namespace Docs.Excel
             _Name = prototip._Name;
             style = new WorksheetStyle(prototip.style, this);
             _ExcelPictureList = new ExcelPictureCollection(this, prototip._ExcelPictureList);
-            MergeredCells = new MergedExcelCellsCollection(prototip.MergeredCells);
+            MergedCells = new MergedExcelCellsCollection(prototip.MergedCells);
             DBCells = new DBCellCollection();
             ColumnWidths = new ColumnInfoCollection(this, prototip.ColumnWidths);
             HyperlinkList = new List<HyperlinkRecord>();

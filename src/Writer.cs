@@ -198,12 +198,12 @@ namespace Docs.Excel {
                     workbook.OnProgress(ProgressIncrease - ProgressIncrease * 0.05f);
                 }
                 //結合セル: the ranges the cells carry, each once.
-                wss[i].MergeredCells = new MergedExcelCellsCollection();
+                wss[i].MergedCells = new MergedExcelCellsCollection();
                 foreach (MergedExcelCells range in wss[i]._Rows.GetMergedCellList().Values) {
-                    wss[i].MergeredCells.AddMergedCells(range);
+                    wss[i].MergedCells.AddMergedCells(range);
                 }
-                if (wss[i].MergeredCells.Count > 0) {
-                    wss[i].MergeredCells.WriteTo(w);
+                if (wss[i].MergedCells.Count > 0) {
+                    wss[i].MergedCells.WriteTo(w);
                 }
                 new EndOfFile().WriteTo(w);
 			}
