@@ -64,12 +64,12 @@ namespace Docs.Excel
                 //Check on invers coordinates on rows
                 if (TopLeftRowIndex > BottomRightRowIndex)
                 {
-                    Transposition(ref TopLeftRowIndex, ref BottomRightRowIndex);    
+                    Swap(ref TopLeftRowIndex, ref BottomRightRowIndex);    
                 }
                 //Check on invers coordinates on columns               
                 if (TopLeftColumnIndex > BottomRightColumnIndex)
                 {
-                    Transposition(ref TopLeftColumnIndex, ref BottomRightColumnIndex);
+                    Swap(ref TopLeftColumnIndex, ref BottomRightColumnIndex);
                 }
                 //Create list of cells
                 System.Collections.Generic.List<BasicExcelCell> ListCell = new List<BasicExcelCell>();
@@ -236,8 +236,8 @@ namespace Docs.Excel
         {
             // There is room for exactly two corners. Callers must pass two strings, as the indexer
             // does for its two-part case.
-            int Min = 2;
-            ExcelCellAddress[] SAddress = new ExcelCellAddress[Min];
+            int CornerCount = 2;
+            ExcelCellAddress[] SAddress = new ExcelCellAddress[CornerCount];
             for (int index = 0; index < address.Length; index++)
             {
                 SAddress[index] = ExcelCellCollection.GetSimpleIndex(address[index], WorksheetNumber); 
@@ -249,12 +249,12 @@ namespace Docs.Excel
             //Transposition of rows indexes
             if (RowIndex1 > RowIndex2)
             {
-                Transposition(ref RowIndex1, ref RowIndex2);
+                Swap(ref RowIndex1, ref RowIndex2);
             }
             //Transposition of columns indexes
             if (ColumnIndex1 > ColumnIndex2)
             {
-                Transposition(ref ColumnIndex1, ref ColumnIndex2);
+                Swap(ref ColumnIndex1, ref ColumnIndex2);
             }
             // Both bounds are inclusive. Rows 2 to 5 in the address (indices 1..4) give RowCount
             // 4, and the result holds RowCount × ColCount addresses in row-major order.
@@ -276,7 +276,7 @@ namespace Docs.Excel
         /// <summary>
         /// Swaps the two values. Used to put a reversed pair of bounds into ascending order.
         /// </summary>
-        private static void Transposition(ref int FirstNum, ref int SecondNum)
+        private static void Swap(ref int FirstNum, ref int SecondNum)
         {
             int Num = FirstNum;
             FirstNum = SecondNum;
