@@ -23,7 +23,7 @@ namespace Docs.Excel
 		public void Autofit()
 		{
 			int result = 0;
-			System.Drawing.SizeF value;
+			System.Drawing.SizeF stringSize;
 			System.Drawing.Font font;
 			System.Drawing.Bitmap img = new System.Drawing.Bitmap(1, 1);
 			System.Drawing.Graphics graph = System.Drawing.Graphics.FromImage(img);
@@ -33,10 +33,10 @@ namespace Docs.Excel
 			for(int i = 0; i < ParentWsheet._Rows.LastRow; i++)
 			{
 				font = new System.Drawing.Font(ParentWsheet.Cells[i,ColumnIndex].Style.Font.Name, (float)ParentWsheet.Cells[i,ColumnIndex].Style.Font.Size);
-				value = graph.MeasureString(ParentWsheet.Cells[i,ColumnIndex].ValueWithFormat(), font);
-				if(value.Width > result)
+				stringSize = graph.MeasureString(ParentWsheet.Cells[i,ColumnIndex].ValueWithFormat(), font);
+				if(stringSize.Width > result)
 				{
-					result = (int)value.Width;
+					result = (int)stringSize.Width;
 				}
 			}
 
