@@ -11,10 +11,10 @@ namespace Docs.Excel
 	public class ExcelRow
 	{
 		/// <summary>
-		/// Also the scale for Height: stored RowHeight is pixels × 20 × 0.75, so 20 px is stored as
+		/// Twips per point, the scale for Height: stored RowHeight is pixels × 20 × 0.75, so 20 px is stored as
 		/// 300.
 		/// </summary>
-		internal const int STRUCT_SIZE = 20;
+		internal const int TWIPS_PER_POINT = 20;
 		/// <summary>
 		/// RowIndex
 		/// </summary>
@@ -72,7 +72,7 @@ namespace Docs.Excel
 			// Of 320 (256 + 64), RowOptionFlags keeps only bit 64 (unsynced). Bit 256 is dropped
 			// and Formatted stays off.
 			Options = new RowOptionFlags(320);
-			style = new RowStyle((ExcelStyle)worksheet.style,this);
+			style = new RowStyle(worksheet.style,this);
 			ExcelCells = new SortedList<int,BasicExcelCell>();
 		}
 		/// <summary>
@@ -97,13 +97,13 @@ namespace Docs.Excel
 				reader.ReadInt16();					  // Logic of LastCol in document and in Biff Structure dont concide, by that reason value is ignored. 
 				LastCol = parentWsheet.Dimension.LastColumn;
 				// Only the low 15 bits are height. 0x7FFF clears the top bit.
-				RowHeight = (int)reader.ReadInt16() & 0x7FFF;
+				RowHeight = reader.ReadInt16() & 0x7FFF;
 				reader.ReadInt16();
 				Optimizer = reader.ReadInt16();
 				Options = new RowOptionFlags(reader.ReadInt16());
 				if (Options.Formatted)
 					{
-					IndXF = (short)(reader.ReadInt16());
+					IndXF = reader.ReadInt16();
 					// The XF index is the low 12 bits. The upper four bits of the word are
 					// discarded before indexing xfCollection.
 					IndXF = (short)(IndXF & 0x0FFF);
@@ -111,7 +111,7 @@ namespace Docs.Excel
 					}
 				else
 					{
-					style = new RowStyle((ExcelStyle)worksheet.style,this);
+					style = new RowStyle(worksheet.style,this);
 					}
 				ExcelCells = new SortedList<int,BasicExcelCell>();
 				}
@@ -136,7 +136,7 @@ namespace Docs.Excel
 			// Options is assigned by reference, so both rows share one RowOptionFlags and Hidden
 			// changes show in both. Cells, by contrast, are rebuilt one by one below.
 			Options = prototip.Options;
-			style = new RowStyle((ExcelStyle)prototip.style,this);
+			style = new RowStyle(prototip.style,this);
 			ExcelCells = new SortedList<int,BasicExcelCell>();
 			BasicExcelCell[] cellList = prototip.GetCells();
 			for(int i=0;i<cellList.Length;i++)
@@ -152,8 +152,8 @@ namespace Docs.Excel
 			// This is a snapshot in ascending column order, because ExcelCells changes inside the
 			// loop. Ascending order means slot column-1 has already been vacated when each cell
 			// moves into it.
-			BasicExcelCell[] cArray = GetCells();
-			foreach(BasicExcelCell cell in cArray)
+			BasicExcelCell[] snapshot = GetCells();
+			foreach(BasicExcelCell cell in snapshot)
 			{
 				if(cell._CellIndex.ColumnIndex > Index)
 				{
@@ -182,27 +182,27 @@ namespace Docs.Excel
 			// Builds a fresh list instead of incrementing keys in place, which would collide.
 			// Example: cells at 2 and 3 with Index 2 give a new cell at 2 and the old ones at 3
 			// and 4.
-			SortedList<int,BasicExcelCell> tmpList = new SortedList<int,BasicExcelCell>();
+			SortedList<int,BasicExcelCell> newCells = new SortedList<int,BasicExcelCell>();
 			BasicExcelCell[] cellList = GetCells();
 			int i;
 			for(i=0;i<cellList.Length;i++)
 				{
 				if(cellList[i]._CellIndex.ColumnIndex >= Index) break;
-				tmpList[cellList[i]._CellIndex.ColumnIndex] = cellList[i];
+				newCells[cellList[i]._CellIndex.ColumnIndex] = cellList[i];
 				}
 			BasicExcelCell insertedCell = new BasicExcelCell(parentWsheet);
 			insertedCell._CellIndex.RowIndex = RowIndex;
 			insertedCell._CellIndex.ColumnIndex = Index;
 			insertedCell._CellIndex.WsheetIndex = parentWsheet.WorksheetNumber;
-			tmpList[Index] = insertedCell;
+			newCells[Index] = insertedCell;
 
 			for (int j=i;j<cellList.Length;j++)
 				{
 				cellList[j]._CellIndex.ColumnIndex += 1;
-				tmpList[cellList[j]._CellIndex.ColumnIndex] = cellList[j];
+				newCells[cellList[j]._CellIndex.ColumnIndex] = cellList[j];
 				}
 
-			ExcelCells = tmpList;
+			ExcelCells = newCells;
 		}
 		/// <summary>
 		/// Changes the height of the row, to fit the highest cell in the row.
@@ -227,9 +227,9 @@ namespace Docs.Excel
 					if(cellList[i].IsMerged)
 					{
 						ActualWidth = 0;
-						for(int wsSize=cellList[i].MergedCells.FirstColumn; wsSize<=cellList[i].MergedCells.LastColumn; wsSize++)
+						for(int column=cellList[i].MergedCells.FirstColumn; column<=cellList[i].MergedCells.LastColumn; column++)
 						{
-							ActualWidth +=  parentWsheet._Columns[wsSize].Width;
+							ActualWidth +=  parentWsheet._Columns[column].Width;
 						}
 					}
 					else
@@ -237,7 +237,7 @@ namespace Docs.Excel
 						ActualWidth = parentWsheet._Columns[cellList[i].CellIndex.ColumnIndex].Width;
 					}
 					
-					Width = (float) stringSize.Width / ActualWidth;
+					Width = stringSize.Width / ActualWidth;
 					if(Width > 1)
 					{
 						if ((float)(Width - (int)(Width))>=0.001)
@@ -292,10 +292,10 @@ namespace Docs.Excel
 		{
 			// Returns a copy ordered by column, so callers may change ExcelCells while looping
 			// over it.
-			IList<BasicExcelCell> v = ExcelCells.Values;
-			BasicExcelCell[] tmp = new BasicExcelCell[v.Count];
-			v.CopyTo(tmp,0);
-			return tmp;
+			IList<BasicExcelCell> values = ExcelCells.Values;
+			BasicExcelCell[] cells = new BasicExcelCell[values.Count];
+			values.CopyTo(cells,0);
+			return cells;
 		}
 		/// <summary>
 		/// Single cell of the row.
@@ -305,10 +305,10 @@ namespace Docs.Excel
 			{
 			get
 				{
-				if (ExcelCells.ContainsKey(Index)) return (BasicExcelCell)ExcelCells[Index];
+				if (ExcelCells.ContainsKey(Index)) return ExcelCells[Index];
 				// Reading a missing column creates and stores an empty cell with the row's style,
 				// so lookups grow the row.
-				ExcelCells[Index]=new BasicExcelCell((ExcelStyle)style, parentWsheet, RowIndex, Index);
+				ExcelCells[Index]=new BasicExcelCell(style, parentWsheet, RowIndex, Index);
 				return ExcelCells[Index];
 				}
 			set
@@ -340,7 +340,7 @@ namespace Docs.Excel
 			}
 			set
 			{
-				RowHeight = (int)(value * STRUCT_SIZE * 0.75);
+				RowHeight = (int)(value * TWIPS_PER_POINT * 0.75);
 			}
 		}
 		/// <summary>
