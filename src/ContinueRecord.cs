@@ -20,7 +20,7 @@ namespace Docs.Excel
         public ContinueRecord(GenericBiff Biff)
         {
             // Data is taken only from a record with id 0x3C. For any other id it stays null.
-            if (Biff.Id == 0x3C)
+            if (Biff.Id == Record.Continue)
             {
                 this.Data = Biff.Data;
             }
@@ -46,7 +46,7 @@ namespace Docs.Excel
             MemoryStream stream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(stream); 
             
-            writer.Write((short)0x3C);
+            writer.Write(Record.Continue);
             writer.Write((short)Data.Length);
             writer.Write(Data);
             
