@@ -36,7 +36,6 @@ namespace Docs.Excel
                 LastCol = reader.ReadByte();
                 Options = reader.ReadInt16();
                 Reserved = reader.ReadInt32(); 
-                Data = new byte[DataStream.Length - DataStream.Position];
                 Data = reader.ReadBytes((int)(DataStream.Length - DataStream.Position)); 
             }
             catch (Exception ex)

@@ -16,7 +16,6 @@ namespace Docs.Excel
         /// <param name="Biff">The bif to load.</param>
         public DateMode(GenericBiff Biff)
         {
-            this.Data = new byte[Biff.Length];
             this.Data = Biff.Data;
         }
 

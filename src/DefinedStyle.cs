@@ -20,7 +20,6 @@ namespace Docs.Excel
 			{
 			try
 				{
-				Data=new byte[Biff.Length];
 				Data=Biff.Data;
 				}
 			catch(Exception e)

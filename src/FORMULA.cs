@@ -37,7 +37,6 @@ namespace Docs.Excel
                 Options = reader.ReadInt16();
                 Reserved = reader.ReadInt32();   
                 FormulaLen = reader.ReadInt16();           
-                FormulaData = new byte[FormulaLen];                  
                 FormulaData = reader.ReadBytes(FormulaLen);
                 // This runs last because a string result is read from the outer DataStream, not
                 // from this record's bytes.

@@ -36,7 +36,6 @@ namespace Docs.Excel
                 reader.ReadByte();
                 NumOfExistFORMULA = reader.ReadByte();
                 Length = reader.ReadInt16();
-                Data = new byte[Length];
                 Data = reader.ReadBytes(Length);
                 // RPN and FormulaString start empty; this constructor never fills them.
                 RPN = new byte[0];

@@ -16,7 +16,6 @@ namespace Docs.Excel
 		/// <param name="Biff"></param>
 		public Window1(GenericBiff Biff)
 		{
-			Data=new byte[Biff.Length];
 			Data=Biff.Data;
 		}
 		/// <summary>
