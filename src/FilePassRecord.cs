@@ -91,11 +91,11 @@ namespace Docs.Excel
             writer.NotCryptedWrite((short)54); //length - 4
 
             //Encryption type
-            writer.NotCryptedWrite((short)1);
+            writer.NotCryptedWrite((short)ENCRYPTION_RC4);
 
             //Encryption Header
-            writer.NotCryptedWrite((short)1);
-            writer.NotCryptedWrite((short)1);
+            writer.NotCryptedWrite((short)RC4_ENCRYPTION_HEADER);
+            writer.NotCryptedWrite((short)ENCRYPTION_STANDART);
 
             writer.NotCryptedWrite(salt);
             writer.NotCryptedWrite(encryptedVerifier);
