@@ -181,7 +181,7 @@ namespace Docs.Excel
                 {
                     // A SUPBOOK is reused only when its sheet count matches the workbook's and its
                     // OwnWorkbook is 1025.
-                    if (_3DRefs.GetSupBook(i).NumberOfSheets == parentWorkbook._Worksheets.Count && _3DRefs.GetSupBook(i).OwnWorkbook == 1025)
+                    if (_3DRefs.GetSupBook(i).NumberOfSheets == parentWorkbook._Worksheets.Count && _3DRefs.GetSupBook(i).OwnWorkbook == Supbook.INTERNAL_REFERENCES)
                     {
                         supBookRec = i;
                         sBCreated = true;

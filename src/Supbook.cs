@@ -12,7 +12,7 @@ namespace Docs.Excel
         /// <summary>
         /// Marker of the SUPBOOK that holds internal references.
         /// </summary>
-        private const short INTERNAL_REFERENCES = 0x0401;
+        internal const short INTERNAL_REFERENCES = 0x0401;
 
         /// <summary>
         /// Number of sheets of the referenced workbook.
