@@ -168,7 +168,7 @@ namespace Docs.Excel
         private short CreateSupbookAndRefStruct(short sheetInd)
         {
             short supBookRec = 0;
-            bool sBCreated = false;
+            bool found = false;
             _3DRefCollection _3DRefs = parentWorkbook._3DRefs;
 
             if (_3DRefs.CountOfSupBookBlock == 0)
@@ -184,18 +184,18 @@ namespace Docs.Excel
                     if (_3DRefs.GetSupBook(i).NumberOfSheets == parentWorkbook._Worksheets.Count && _3DRefs.GetSupBook(i).OwnWorkbook == Supbook.INTERNAL_REFERENCES)
                     {
                         supBookRec = i;
-                        sBCreated = true;
+                        found = true;
                         break;
                     }
                 }
-                if (!sBCreated)
+                if (!found)
                 {
                     supBookRec = (short)_3DRefs.Add(new Supbook(parentWorkbook._Worksheets.Count));
                 }
             }
 
             short refExternSheetRec = 0;
-            sBCreated = false;
+            found = false;
             if (_3DRefs.CountOfExternSheetRec == 0)
             {
                 refExternSheetRec = (short)_3DRefs.Add(new RefStructures(supBookRec, sheetInd, sheetInd));
@@ -209,12 +209,12 @@ namespace Docs.Excel
                     if (r.IndSupBookRec == supBookRec && r.IndFirstSheet == sheetInd && r.IndLastSheet == sheetInd)
                     {
                         refExternSheetRec = i;
-                        sBCreated = true;
+                        found = true;
                         break;
                     }
                 }
 
-                if (!sBCreated)
+                if (!found)
                 {
                     refExternSheetRec = (short)_3DRefs.Add(new RefStructures(supBookRec, sheetInd, sheetInd));
                 }
