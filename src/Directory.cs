@@ -50,12 +50,12 @@ namespace Docs.Excel
             ArrayList fatChain = CompoundFile.FAT.FindChain(currSecID);
 
             // Assumes 512-byte sectors for the directory.
-            this.DirectoryStream = new MemoryStream(fatChain.Count * 512);
+            this.DirectoryStream = new MemoryStream(fatChain.Count * Sector.SECTOR_SIZE);
 
             for (int i = 0; i < fatChain.Count; i++)
             {
                 Sector CurSector = CompoundFile.Sectors[(int)fatChain[i]];
-                this.DirectoryStream.Write(CurSector.data, 0, 512);
+                this.DirectoryStream.Write(CurSector.data, 0, Sector.SECTOR_SIZE);
             }
 
             var io = new BinaryReader(DirectoryStream, Encoding.Unicode);
@@ -206,9 +206,9 @@ namespace Docs.Excel
                 curEntry.WriteDirectoryEntry(BW);
             }
             // Pads to a whole number of 512-byte sectors, e.g. 640 bytes become 1024.
-            if (DirectoryStream.Length % 512 != 0)
+            if (DirectoryStream.Length % Sector.SECTOR_SIZE != 0)
             {
-                DirectoryStream.SetLength(512 * (DirectoryStream.Length / 512 + 1));
+                DirectoryStream.SetLength(Sector.SECTOR_SIZE * (DirectoryStream.Length / Sector.SECTOR_SIZE + 1));
             }
             DirectoryStream.Position = 0;
             return this.DirectoryStream;

@@ -117,14 +117,14 @@ namespace Docs.Excel
                 miniFatWriter.Write(this.miniFatTable[i]);
             }
 
-            if ((miniFatStream.Length % 512) != 0)
+            if ((miniFatStream.Length % Sector.SECTOR_SIZE) != 0)
             {
                 //  Caso o comprimento do miniFAT não seja múltiplo de 512, 
                 //  completar com bytes "ff"
-                int sectorNumber = bytesAmount / 512;
+                int sectorNumber = bytesAmount / Sector.SECTOR_SIZE;
                 // Rounds up to the next 512-byte sector: 130 entries are 520 bytes, which become
                 // 1024. An empty table stays at 0 bytes.
-                miniFatStream.SetLength(512 * (sectorNumber + 1));
+                miniFatStream.SetLength(Sector.SECTOR_SIZE * (sectorNumber + 1));
             }
 
             // SetLength fills with zeros. After the writes Position sits at bytesAmount, so this
