@@ -9,7 +9,7 @@ namespace Docs.Excel
         /// <summary>
         /// Entries per sector: 512 bytes divided by 4 bytes per Int32 entry.
         /// </summary>
-        private const byte blockNumber = 128;
+        private const byte EntriesInSector = 128;
 
         public List<int> miniFatTable;
 
@@ -28,18 +28,18 @@ namespace Docs.Excel
 
             // The mini FAT itself is stored as an ordinary FAT chain starting at
             // header.sectMiniFatStart.
-            ArrayList trimChainSectorMiniFAT = fat.FindChain(header.sectMiniFatStart);
+            ArrayList miniFatChain = fat.FindChain(header.sectMiniFatStart);
 
             //  Montar o array miniFAT a partir dos setores.
-            for (int i = 0; i < trimChainSectorMiniFAT.Count; i++)
+            for (int i = 0; i < miniFatChain.Count; i++)
             {
                 //  Recuperar o setor
-                Sector trimSectMiniFat = sectors[(int)trimChainSectorMiniFAT[i]];
+                Sector sector = sectors[(int)miniFatChain[i]];
 
-                for (int j = 0; j < MiniFatTable.blockNumber; j++)
+                for (int j = 0; j < MiniFatTable.EntriesInSector; j++)
                 {
                     // Entry j sits at byte offset 4·j and is read in machine byte order.
-                    this.miniFatTable.Add(BitConverter.ToInt32(trimSectMiniFat.data, 4 * j));
+                    this.miniFatTable.Add(BitConverter.ToInt32(sector.data, 4 * j));
                 }
             }
         }
@@ -75,19 +75,19 @@ namespace Docs.Excel
         /// </summary>
         public ArrayList FindChain(int StartNumber)
         {
-            ArrayList trimChain = new ArrayList();
+            ArrayList chain = new ArrayList();
 
             int i = StartNumber;
 
             while (this.miniFatTable[i] >= 0)
             {
                 // A chain longer than the table must contain a loop, so it is rejected.
-                if (trimChain.Count >= this.miniFatTable.Count)
+                if (chain.Count >= this.miniFatTable.Count)
                 {
                     throw new ExcelDataFormatException("Invalid MiniFAT sector chain.", null);
                 }
 
-                trimChain.Add(i);
+                chain.Add(i);
 
                 i = this.miniFatTable[i];
             }
@@ -98,13 +98,13 @@ namespace Docs.Excel
             {
                 case Sector.ENDOFCHAIN:
                     {
-                        trimChain.Add(i);
+                        chain.Add(i);
 
                         break;
                     }
             }
 
-            return trimChain;
+            return chain;
         }
 
         public MemoryStream GetStream()
