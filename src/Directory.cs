@@ -54,20 +54,20 @@ namespace Docs.Excel
 
             for (int i = 0; i < fatChain.Count; i++)
             {
-                Sector CurSector = CompoundFile.Sectors[(int)fatChain[i]];
-                this.DirectoryStream.Write(CurSector.data, 0, Sector.SECTOR_SIZE);
+                Sector sector = CompoundFile.Sectors[(int)fatChain[i]];
+                this.DirectoryStream.Write(sector.data, 0, Sector.SECTOR_SIZE);
             }
 
-            var io = new BinaryReader(DirectoryStream, Encoding.Unicode);
+            var reader = new BinaryReader(DirectoryStream, Encoding.Unicode);
             // Writing left the position at the end; reading must start at the first entry.
-            io.BaseStream.Position = 0;
-            var rootStorage = new DirectoryEntry(io);
+            reader.BaseStream.Position = 0;
+            var rootStorage = new DirectoryEntry(reader);
 
             rootStorage.ID = 0;
 
             DirectoryEntries.Add(0, rootStorage);
             // Walks the tree from the root's child, adding each entry to DirectoryEntries.
-            rootStorage.ReadDirectoryEntry(io, rootStorage.MembersTreeNodeDID, rootStorage, DirectoryEntries);
+            rootStorage.ReadDirectoryEntry(reader, rootStorage.MembersTreeNodeDID, rootStorage, DirectoryEntries);
         }
 
         public DirectoryEntry AddDirectoryEntry(string StreamName)
@@ -130,11 +130,11 @@ namespace Docs.Excel
                 int bytesRemaining = entry.StreamLength;
                 for (int i = 0; i < miniChain.Count; i++)
                 {
-                    var CurSector = this.CompoundFile.MiniSectors[(int)miniChain[i]];
+                    var sector = this.CompoundFile.MiniSectors[(int)miniChain[i]];
                     // Only the last sector is partial, e.g. 700 bytes over 512-byte sectors copies
                     // 512 then 188.
-                    int bytes = Math.Min(CurSector.data.Length, bytesRemaining);
-                    data.Write(CurSector.data, 0, bytes);
+                    int bytes = Math.Min(sector.data.Length, bytesRemaining);
+                    data.Write(sector.data, 0, bytes);
                     bytesRemaining -= bytes;
                 }
             }
@@ -164,9 +164,9 @@ namespace Docs.Excel
                 int bytesRemaining = entry.StreamLength;
                 for (int i = 0; i < fatChain.Count; i++)
                 {
-                    var CurSector = this.CompoundFile.Sectors[(int)fatChain[i]];
-                    int bytes = Math.Min(CurSector.data.Length, bytesRemaining);
-                    data.Write(CurSector.data, 0, bytes);
+                    var sector = this.CompoundFile.Sectors[(int)fatChain[i]];
+                    int bytes = Math.Min(sector.data.Length, bytesRemaining);
+                    data.Write(sector.data, 0, bytes);
                     bytesRemaining -= bytes;
                 }
             }
@@ -197,13 +197,13 @@ namespace Docs.Excel
             // Rebuilds the tree links before the entries are serialised.
             DirectoryTree.Build(this.RootStorage);
             DirectoryStream.Position = 0;
-            var BW = new BinaryWriter(DirectoryStream, Encoding.Unicode);
+            var writer = new BinaryWriter(DirectoryStream, Encoding.Unicode);
             // Entries are written in ID order, so the keys must run contiguously from 0 to Count -
             // 1.
             for (int i = 0; i < this.DirectoryEntries.Count; i++)
             {
                 var curEntry = this.DirectoryEntries[i];
-                curEntry.WriteDirectoryEntry(BW);
+                curEntry.WriteDirectoryEntry(writer);
             }
             // Pads to a whole number of 512-byte sectors, e.g. 640 bytes become 1024.
             if (DirectoryStream.Length % Sector.SECTOR_SIZE != 0)
