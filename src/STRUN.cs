@@ -13,10 +13,10 @@ namespace Docs.Excel
         public byte firstChar;
         public byte indexFont;
 
-        public STRUN(byte _fc, byte _if)
+        public STRUN(byte firstChar, byte indexFont)
         {
-            firstChar = _fc;
-            indexFont = _if;
+            this.firstChar = firstChar;
+            this.indexFont = indexFont;
         }
     }
 }
