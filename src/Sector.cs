@@ -20,9 +20,9 @@ namespace Docs.Excel
 
         public byte[] data;
 
-        public Sector(System.IO.Stream steam)
+        public Sector(System.IO.Stream stream)
         {
-            this.ReadSector(steam, Sector.SECTOR_SIZE);
+            this.ReadSector(stream, Sector.SECTOR_SIZE);
         }
 
         public Sector(System.IO.Stream stream, int SectorSize)

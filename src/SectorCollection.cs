@@ -17,9 +17,9 @@ namespace Docs.Excel
             SectorList = new ArrayList();
         }
 
-        public void Add(Sector ExempSect)
+        public void Add(Sector sector)
         {
-            SectorList.Add(ExempSect);
+            SectorList.Add(sector);
         }
 
 
@@ -55,17 +55,17 @@ namespace Docs.Excel
         /// </summary>
         public MemoryStream GetStream()
         {
-            MemoryStream Stream = new MemoryStream();
+            MemoryStream stream = new MemoryStream();
 
             for (int i = 0; i < this.Count; i++)
             {
-                Sector sectorTrim = (Sector)SectorList[i];
+                Sector sector = (Sector)SectorList[i];
 
-                sectorTrim.GetStream().WriteTo(Stream);
+                sector.GetStream().WriteTo(stream);
             }
 
             // Position is left at the end of the data, so a caller must rewind before reading.
-            return Stream;
+            return stream;
         }
     }
 }
