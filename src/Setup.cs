@@ -13,8 +13,8 @@ namespace Docs.Excel
 				{
 				// Options word at offset 10. If bit 0x0002 is set, the orientation is read as
 				// Portrait.
-				Int16 octions = BitConverter.ToInt16(biff.Data, 10);
-				if( (octions & 0x0002) == 0x0002 )
+				Int16 options = BitConverter.ToInt16(biff.Data, 10);
+				if( (options & 0x0002) == 0x0002 )
 					this.Orientation = WorksheetOrientation.Portrait;
 				else
 					this.Orientation = WorksheetOrientation.Landscape;
