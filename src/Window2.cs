@@ -9,7 +9,7 @@ namespace Docs.Excel
 		internal int zoom;
 		internal int option;
 		internal int rowIndex;
-		internal int coulumnIndex;
+		internal int columnIndex;
 
 		public Window2(GenericBiff Biff)
 		{
@@ -20,8 +20,8 @@ namespace Docs.Excel
 				
 				option = binaryReader.ReadInt16();
 				rowIndex = binaryReader.ReadInt16();
-				coulumnIndex = binaryReader.ReadInt16();
-				// Six bytes are skipped between coulumnIndex and zoom.
+				columnIndex = binaryReader.ReadInt16();
+				// Six bytes are skipped between columnIndex and zoom.
 				binaryReader.ReadBytes(6);
 				zoom = binaryReader.ReadInt16();
 			}
@@ -45,7 +45,7 @@ namespace Docs.Excel
 			parentWorksheet = worksheet;
 			option = prototip.option;
 			rowIndex = prototip.rowIndex;
-			coulumnIndex = prototip.coulumnIndex;
+			columnIndex = prototip.columnIndex;
 			zoom = prototip.zoom;
 		}
 
