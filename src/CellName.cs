@@ -290,27 +290,27 @@ namespace Docs.Excel
         {
             get
             {
-                int l = 19;
+                int length = 19;
                 if (name == "Print_Area")
                 {
-                    l += 1;
+                    length += 1;
                 }
                 else
                 {
-                    l += this.name.Length;
+                    length += this.name.Length;
                 }
 
 
                 if (this.topLeft == this.bottomRight)
                 {
-                    l += 7; // Ref
+                    length += 7; // Ref
                 }
                 else
                 {
-                    l += 11; // RefA
+                    length += 11; // RefA
                 }
 
-                return l;
+                return length;
             }
         }
    }
