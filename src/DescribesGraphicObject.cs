@@ -24,13 +24,13 @@ namespace Docs.Excel {
 
             // Reads 22 bytes: the record's own id and length, three shorts, then 12 bytes. A
             // shorter stream makes ReadInt16 throw EndOfStreamException.
-            BinaryReader in_data = new BinaryReader (Biff.GetDataStream ());
-            Id = in_data.ReadInt16 ();
-            Length = in_data.ReadInt16 ();
-            ObjType = in_data.ReadInt16 ();
-            ObjIdNum = in_data.ReadInt16 ();
-            OptionFlags = in_data.ReadInt16 ();
-            NotUsed = in_data.ReadBytes (12);
+            BinaryReader reader = new BinaryReader (Biff.GetDataStream ());
+            Id = reader.ReadInt16 ();
+            Length = reader.ReadInt16 ();
+            ObjType = reader.ReadInt16 ();
+            ObjIdNum = reader.ReadInt16 ();
+            OptionFlags = reader.ReadInt16 ();
+            NotUsed = reader.ReadBytes (12);
 
         }
     }

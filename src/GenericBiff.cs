@@ -17,14 +17,14 @@ namespace Docs.Excel
         {
             try
             {
-                System.IO.BinaryReader oStrReader = new System.IO.BinaryReader(InputStream);
+                System.IO.BinaryReader reader = new System.IO.BinaryReader(InputStream);
                 // BinaryReader reads little-endian, and the header is the id followed by the
                 // length.
-                this.Id = oStrReader.ReadInt16();
-                this.Length = oStrReader.ReadInt16();
+                this.Id = reader.ReadInt16();
+                this.Length = reader.ReadInt16();
                 // At end of stream ReadBytes returns fewer than Length bytes without throwing. A
                 // negative Length throws and is wrapped below.
-                this.Data = oStrReader.ReadBytes(this.Length);
+                this.Data = reader.ReadBytes(this.Length);
             }
             catch (Exception error)
             {

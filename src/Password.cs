@@ -12,8 +12,8 @@ namespace Docs.Excel
 			try
 				{
 				// Reads the first little-endian 16-bit value of the record data.
-				BinaryReader Reader = new BinaryReader(Biff.GetDataStream());
-				this.hash = Reader.ReadInt16();
+				BinaryReader reader = new BinaryReader(Biff.GetDataStream());
+				this.hash = reader.ReadInt16();
 				}
 			catch( Exception e )
 				{
