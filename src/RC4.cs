@@ -18,14 +18,14 @@ namespace Docs.Excel
 
 		public void Init(byte[] key)
 			{
-			int klen = key.Length;
+			int keyLength = key.Length;
 			for( int i = 0; i < 256; i++ )
 				S[i] = (byte)i;
 
 			int j = 0;
 			for( int i = 0; i < 256; i++ )
 				{
-				j = (j + S[i] + key[i % klen]) % 256;
+				j = (j + S[i] + key[i % keyLength]) % 256;
 				Swap(S, i, j);
 				}
 			}
@@ -48,13 +48,13 @@ namespace Docs.Excel
 		/// <summary>
 		/// XOR with the keystream, so the same call also decrypts. Each call continues the stream.
 		/// </summary>
-		public byte[] Encode(byte[] dataB)
+		public byte[] Encode(byte[] input)
 			{
-			int dataLen = dataB.Length;
+			int dataLen = input.Length;
 
 			byte[] data = new byte[dataLen];
-			for( int nCnt = 0; nCnt < dataLen; nCnt++ )
-				data[nCnt] = (byte)(dataB[nCnt] ^ KeyItem());
+			for( int i = 0; i < dataLen; i++ )
+				data[i] = (byte)(input[i] ^ KeyItem());
 
 			return data;
 			}
