@@ -27,7 +27,7 @@ namespace Docs.Excel
                 
                 if (IsMultipleBy100)
                 {
-                    value = (double)value / 100;
+                    value = value / 100;
                 }
             }
             else
@@ -48,13 +48,12 @@ namespace Docs.Excel
 
         private double ToDouble(int n)
         {
-            byte[] Reserv = new byte[8];
-            byte[] Num = BitConverter.GetBytes(n);
+            byte[] doubleBytes = new byte[8];
+            byte[] intBytes = BitConverter.GetBytes(n);
             // The 4 bytes go to offsets 4..7 and the low 32 bits of the double stay zero. This
             // relies on BitConverter using little-endian order for both the int and the double.
-            Array.Copy(Num, 0, Reserv, Reserv.Length - Num.Length, Num.Length);
-            double dbl = BitConverter.ToDouble(Reserv, 0);            
-            return dbl;
+            Array.Copy(intBytes, 0, doubleBytes, doubleBytes.Length - intBytes.Length, intBytes.Length);
+            return BitConverter.ToDouble(doubleBytes, 0);
         }
     } 
 }
