@@ -119,8 +119,6 @@ namespace Docs.Excel
                             dataStream = record.GetDataStream();
                             reader = new BinaryReader(dataStream);
                         }
-                        long currentPosition = dataStream.Position;
-                        long streamLength = dataStream.Length;
                         long diffsize = Math.Min(dataStream.Length - dataStream.Position, sizeOfInformation);
                         dataStream.Seek(diffsize, SeekOrigin.Current);
                         sizeOfInformation -= diffsize;
