@@ -258,7 +258,7 @@ namespace Docs.Excel
         private static SSTString ReadText(XmlNode textNode, ExcelWorkbook workbook)
         {
             string str = "";
-            int VarFontid = 0;
+            int fontId = 0;
             while (!textNode.EndData)
             {
                 XmlNode node = textNode.Next();
@@ -266,7 +266,7 @@ namespace Docs.Excel
                 if (node.Name == "rPr")
                 {
                     //add style to font id collection 
-                    VarFontid = (int)workbook.Fonts.AddFont(FontReader.Read(node), true);
+                    fontId = workbook.Fonts.AddFont(FontReader.Read(node), true);
                 }
                 else if (node.Name == "t")
                 {
@@ -274,7 +274,7 @@ namespace Docs.Excel
                 }
             }
 
-            return new SSTString(str.ToCharArray(), VarFontid);
+            return new SSTString(str.ToCharArray(), fontId);
         }
         #endregion
     }
