@@ -73,17 +73,17 @@ namespace Docs.Excel{
 
                 //write formats
                 if (sharedStrings[n].IsRichString){
-                    RichTextFormat nRTF = new RichTextFormat(sharedStrings[n]);
+                    RichTextFormat format = new RichTextFormat(sharedStrings[n]);
 
                     //check for need insert the continue Record
-                    if (alreadyWrite + (nRTF.Count * 4) >= 8218){
+                    if (alreadyWrite + (format.Count * 4) >= 8218){
                         alreadyWrite = AddContinueRecord(writer, alreadyWrite, true);
                     }
 
-                    for (int i = 0; i < nRTF.Count; i++){
-                        writer.Write((ushort)nRTF.CharIndexes[i]);  //char index
+                    for (int i = 0; i < format.Count; i++){
+                        writer.Write((ushort)format.CharIndexes[i]);  //char index
                         alreadyWrite += 2;
-                        writer.Write((ushort)nRTF.FontIndexes[i]);  //font index
+                        writer.Write((ushort)format.FontIndexes[i]);  //font index
                         alreadyWrite += 2;
                     }
                 }
@@ -102,12 +102,12 @@ namespace Docs.Excel{
         /// <summary>
         /// Restore position, write lenght of record, add continue record
         /// </summary>
-        private static int AddContinueRecord(WorkbookWriter writer, int AreadyWrite, bool IsLast){
+        private static int AddContinueRecord(WorkbookWriter writer, int alreadyWrite, bool IsLast){
             //return to begin of SST record
-            writer.Seek(-(AreadyWrite + 2), SeekOrigin.Current);
+            writer.Seek(-(alreadyWrite + 2), SeekOrigin.Current);
             // Closes the current record by patching its size. The Continue record started next
             // gets its size patched the same way later.
-            writer.ForcedWrite((short)AreadyWrite);
+            writer.ForcedWrite((short)alreadyWrite);
             writer.Seek(0, SeekOrigin.End); //return to position
 
             //add a Continue record
