@@ -54,7 +54,7 @@ namespace Docs.Excel
         /// </summary>
         public object ValidValue(double Value, Stream DataStream)
         {
-            object obj = null;
+            object result = null;
             byte[] b = BitConverter.GetBytes(Value);     
             if (BitConverter.ToUInt16(b, 6) == 0xFFFF)                      
             {
@@ -69,26 +69,26 @@ namespace Docs.Excel
                             Biff = new GenericBiff(DataStream);                         
                         }
                         StringRecord StringRec = new StringRecord(Biff);                       
-                        obj = StringRec.UserString;                                        
+                        result = StringRec.UserString;                                        
                         break;
                     // For a boolean or an error, the value is in byte 2. A type byte not handled
                     // here leaves the result null.
                     case 0x01:                        
-                        obj = ErrorType.GetTypeError(b[2], 0x00);                        
+                        result = ErrorType.GetTypeError(b[2], 0x00);                        
                         break;
                     case 0x02:                       
-                        obj = ErrorType.GetTypeError(b[2], 0x01); ;                        
+                        result = ErrorType.GetTypeError(b[2], 0x01);                        
                         break;
                     case 0x03:
-                        obj = "";                       
+                        result = "";                       
                         break;                  
                 }  
             }
             else
             {
-                obj = Value;
+                result = Value;
             }
-            return obj;
+            return result;
         }                             
 	}   
 }
