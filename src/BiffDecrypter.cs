@@ -52,7 +52,7 @@ namespace Docs.Excel
 
             CryptoKeyDigest = md5.ComputeHash(decryptedVerifierHash);
          
-            return KeyEquals(decryptedVerifierHashHash, CryptoKeyDigest) ? true : false;
+            return KeyEquals(decryptedVerifierHashHash, CryptoKeyDigest);
         }
 
         private bool KeyEquals(byte[] key1, byte[] key2)
@@ -77,10 +77,10 @@ namespace Docs.Excel
             // block, 1 is skipped before the rekey and 3 after.
             if (SIZE_OF_HEADER + blockPos > SIZE_OF_ENCRYPTED_BLOCK)
             {
-                int IND = SIZE_OF_ENCRYPTED_BLOCK - blockPos;
-                Skip(IND); 
+                int bytesLeftInBlock = SIZE_OF_ENCRYPTED_BLOCK - blockPos;
+                Skip(bytesLeftInBlock); 
                 InitRC4(++blockNumber);
-                Skip(SIZE_OF_HEADER - IND);
+                Skip(SIZE_OF_HEADER - bytesLeftInBlock);
             }
             else
             {
