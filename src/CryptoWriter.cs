@@ -152,9 +152,7 @@ namespace Docs.Excel
         {
             if (value is byte)
             {
-                byte[] temp = new byte[1];
-                temp[0] = (byte)value;
-               return temp;
+                return new byte[] { (byte)value };
             }
             else if (value is sbyte)
             {
