@@ -22,20 +22,20 @@ namespace Docs.Excel {
 		/// メモリストリームにバイト列が格納されます。
 		/// </summary>
 		public static MemoryStream WriteXLS(ExcelWorkbook workbook) {
-			Writer aw = new Writer(workbook);
-			CompoundFile aCF = new CompoundFile();
-			MemoryStream[] aStms;
-			string[] aNames;
-			MemoryStream mstOut;
+			Writer writer = new Writer(workbook);
+			CompoundFile compoundFile = new CompoundFile();
+			MemoryStream[] streams;
+			string[] streamNames;
+			MemoryStream result;
 
-            aStms = new MemoryStream[] { aw.WriteWorkbookStream() };
-            aNames = new string[] { "Workbook" };
-            mstOut = aCF.Save(aStms, aNames);
+            streams = new MemoryStream[] { writer.WriteWorkbookStream() };
+            streamNames = new string[] { "Workbook" };
+            result = compoundFile.Save(streams, streamNames);
 
             // Credits whatever share the steps left unreported, so progress always ends at exactly
             // 100.
             workbook.OnProgress(100 - workbook.progressing);
-            return mstOut;
+            return result;
 		}
 		#region "Biff Stream 作成"
 
