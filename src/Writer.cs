@@ -102,7 +102,7 @@ namespace Docs.Excel {
             new EndOfFile().WriteTo(w);
 
 			//ワークシートごとにワークシートストリームを書き出し
-            int GrsRow, GsRow;
+            int rowIndex, cellCount;
             long EndOfRow, BeginOfDBCell;
             DBCell dbc;
             ExcelRow[] rs;
@@ -112,7 +112,7 @@ namespace Docs.Excel {
             // 1 after the header records and 19 spread over the row blocks.
             float ProgressIncrease = 60f / wss.Count;
             for (int i = 0; i < wss.Count; i++) {
-                GrsRow = 0;
+                rowIndex = 0;
                 ws = wss[i];
                 // Records where this sheet's BOF starts, which is the current end of the stream.
                 boundSheets[i].WriteBOfPos(w, (int)w.BaseStream.Length);
@@ -156,7 +156,7 @@ namespace Docs.Excel {
                 if (ws.DBCells.Count > 0) {
                     // Splits the remaining 95% of the sheet's share across its DBCELL blocks. With
                     // a share of 20 and 4 blocks, each block reports 4.75.
-                    float PI2 = (ProgressIncrease - ProgressIncrease * 0.05f) / ws.DBCells.Count;
+                    float blockProgress = (ProgressIncrease - ProgressIncrease * 0.05f) / ws.DBCells.Count;
                     rs = ws.Rows.GetRows();
                     for (int j = 0; j < ws.DBCells.Count; j++) {
                         dbc = ws.DBCells[j];
@@ -165,7 +165,7 @@ namespace Docs.Excel {
                         // the end of the block's first ROW record.
                         BeginOfDBCell = EndOfRow + 20;
                         int count = dbc.ArrayOffsets.Length;
-                        for (int k = GrsRow; k < GrsRow + count; k++) {
+                        for (int k = rowIndex; k < rowIndex + count; k++) {
                             RowWriter.Write(w, rs[k]);
                         }
                         for (int k = 0; k < count; k++) {
@@ -174,10 +174,10 @@ namespace Docs.Excel {
                             // first cell.
                             dbc.ArrayOffsets[k] = (short)(w.BaseStream.Position - BeginOfDBCell);
                             BeginOfDBCell = w.BaseStream.Position;
-                            BasicExcelCell[] GSrow = rs[GrsRow++].GetCells();
-                            GsRow = GSrow.Length;
-                            for (int rowi = 0; rowi < GsRow; rowi++) {
-                                c = GSrow[rowi];
+                            BasicExcelCell[] cells = rs[rowIndex++].GetCells();
+                            cellCount = cells.Length;
+                            for (int cellIndex = 0; cellIndex < cellCount; cellIndex++) {
+                                c = cells[cellIndex];
                                 // A cell is skipped only when it is both empty and default-styled.
                                 // An empty cell with a style is still written.
                                 if (!(c.Style.IsDefaultStyle & c.IsEmpty)) {
@@ -190,7 +190,7 @@ namespace Docs.Excel {
                         dbc.FirstRowOffset = (int)(w.BaseStream.Position - EndOfRow);
                         w.WritePended((int)w.BaseStream.Position);
                         ws.DBCells[j].WriteTo(w);
-                        workbook.OnProgress(PI2);
+                        workbook.OnProgress(blockProgress);
                     }
                 } else {
                     // A sheet with no row blocks still reports its full share, so the totals still
