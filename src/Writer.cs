@@ -73,7 +73,7 @@ namespace Docs.Excel {
 
             // 0x5 marks the workbook globals substream. Each sheet later opens with 0x10, the
             // worksheet type.
-            new BeginOfFile(0x5).WriteTo(w);
+            new BeginOfFile((short)TypeBOF.WorkbookGlobals).WriteTo(w);
             // FILEPASS must come directly after the globals BOF.
             if (workbook.password != string.Empty) {
                 encrypter.filePass.WriteTo(w);
@@ -116,7 +116,7 @@ namespace Docs.Excel {
                 ws = wss[i];
                 // Records where this sheet's BOF starts, which is the current end of the stream.
                 boundSheets[i].WriteBOfPos(w, (int)w.BaseStream.Length);
-                new BeginOfFile(0x10).WriteTo(w);
+                new BeginOfFile((short)TypeBOF.Worksheet).WriteTo(w);
                 ws.Index.WriteTo(w);
                 ColumnInfoWriter.Write(w, ws.ColumnWidths);
                 ws.Dimension.WriteTo(w);
