@@ -14,7 +14,7 @@ namespace Docs.Excel {
 
         // Method
         /// <summary>
-        /// Записывает __com1__ в виде байтового потока.
+        /// Записывает запись CodePage в виде байтового потока.
         /// </summary>
         public void WriteTo (WorkbookWriter writer) {
             // Record 0x42 header, then a two-byte body. The length written must stay equal to the
