@@ -236,7 +236,7 @@ namespace Docs.Excel
             for (int i = 0; i < difSectors; i++)
             {
                 for (int j = 0; j < EntriesInSector - 1; j++, fatIndex++)
-                    writer.Write(fatIndex < fatSectors ? firstFat + fatIndex : Sector.FREETEXT);
+                    writer.Write(fatIndex < fatSectors ? firstFat + fatIndex : Sector.FREESECT);
                 writer.Write(i + 1 < difSectors ? firstDif + i + 1 : Sector.ENDOFCHAIN);
             }
             writer.Flush();

@@ -129,7 +129,7 @@ namespace Docs.Excel
 
             // SetLength fills with zeros. After the writes Position sits at bytesAmount, so this
             // loop overwrites the padding with 0xFF. Each padded entry then reads back as -1
-            // (FREETEXT).
+            // (FREESECT).
             for (int i = bytesAmount; i < miniFatStream.Length; i++)
             {
                 miniFatStream.WriteByte(0xff);

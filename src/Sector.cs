@@ -8,7 +8,7 @@ namespace Docs.Excel
     internal class Sector
     {
         public const int ENDOFCHAIN = -2;
-        public const int FREETEXT = -1;
+        public const int FREESECT = -1;
         public const int FATSECT = -3;
         public const int DIFSECT = -4;
 

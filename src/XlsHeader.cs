@@ -81,7 +81,7 @@ namespace Docs.Excel
         {
             sectFat = new int[FAT_SECT_IN_HEADER];
             for (int i = 0; i < sectFat.Length; i++)
-                sectFat[i] = Sector.FREETEXT;
+                sectFat[i] = Sector.FREESECT;
         }
 
         /// <summary>
