@@ -15,11 +15,6 @@ namespace Docs.Excel
 			}
 
 		/// <summary>
-		/// Each 1024-byte block gets a fresh keystream from InitRC4 with the next block number.
-		/// </summary>
-		const int SIZE_OF_ENCRYPTED_BLOCK = 0x400;
-
-		/// <summary>
 		/// Create Random Array of byte.
 		/// </summary>
 		private byte[] CreateRandomArray()
