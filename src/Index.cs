@@ -23,9 +23,9 @@ namespace Docs.Excel
 				this.Reserved = binaryReader.ReadInt32();
 				// Every remaining 4 bytes is one offset. Trailing bytes that do not make up a full
 				// 4 are ignored.
-				int num = (int)(input.Length - input.Position) / 4;
-				this.OffsetInDBCell = new int[num];
-				for (int i = 0; i < num; i++)
+				int count = (int)(input.Length - input.Position) / 4;
+				this.OffsetInDBCell = new int[count];
+				for (int i = 0; i < count; i++)
 				{
 					this.OffsetInDBCell[i] = binaryReader.ReadInt32();
 				}
