@@ -53,11 +53,11 @@ namespace Docs.Excel
         /// Initializes a new instance of the <see cref="DBCell"/> class.
         /// BIFF - Generate new instance of DBCell object.
         /// </summary>
-        /// <param name="NumDBCellBlocks">The num DB cell blocks.</param>
-        public DBCell(Int32 NumDBCellBlocks)
+        /// <param name="rowCount">Number of rows in the block.</param>
+        public DBCell(Int32 rowCount)
         {
             // FirstRowOffset and every offset start at 0 until set.
-            this.ArrayOffsets = new short[NumDBCellBlocks];
+            this.ArrayOffsets = new short[rowCount];
         }
 
         /// <summary>
