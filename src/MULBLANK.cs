@@ -30,9 +30,9 @@ namespace Docs.Excel
                 // (14 − 6) / 2 = 4 cells.
                 Count = ((int)MulBlankStream.Length - 6) / 2;
                 XfIndex = new short[Count];            
-                for (int Index = 0; Index < Count; Index++)
+                for (int i = 0; i < Count; i++)
                 {
-                    XfIndex[Index] = reader.ReadInt16();
+                    XfIndex[i] = reader.ReadInt16();
                 }
                 LastCol = reader.ReadInt16();
             }

@@ -29,11 +29,11 @@ namespace Docs.Excel
                 // 2-byte XF plus a 4-byte RK). An 18-byte record gives (18 − 6) / 6 = 2 entries.
                 Count = ((int)MulRkStream.Length - 6) / 6;
                 RkRec = new RKREC[Count];
-                for (int Index = 0; Index < Count; Index++)
+                for (int i = 0; i < Count; i++)
                 {
                     // C# evaluates arguments left to right, so the XF index is read before the RK
                     // value, matching the entry layout.
-                    RkRec[Index] = new RKREC(reader.ReadInt16(), reader.ReadInt32());
+                    RkRec[i] = new RKREC(reader.ReadInt16(), reader.ReadInt32());
                 }
                 LastCol = reader.ReadInt16();
             }
