@@ -266,7 +266,7 @@ namespace Docs.Excel
             if (IsRange)
             {
                 writer.Write((byte)0x3B); // RefA
-                writer.Write((short)this.externSheetInd); // ixti
+                writer.Write(this.externSheetInd); // ixti
                 writer.Write((short)this.topLeft.RowIndex); // rwFirst
                 writer.Write((short)this.bottomRight.RowIndex); // rwLast
                 writer.Write((short)topLeft.ColumnIndex); // colFirst
@@ -275,7 +275,7 @@ namespace Docs.Excel
             else
             {
                 writer.Write((byte)0x3A); // Ref
-                writer.Write((short)this.externSheetInd); // ixti
+                writer.Write(this.externSheetInd); // ixti
                 writer.Write((short)this.topLeft.RowIndex); // rw
                 writer.Write((short)this.topLeft.ColumnIndex); // col
             }
