@@ -266,7 +266,7 @@ namespace Docs.Excel
             if (IsRange)
             {
                 writer.Write((byte)0x3B); // RefA
-                writer.Write((short)this.externSheetInd); // ixti
+                writer.Write(this.externSheetInd); // ixti
                 writer.Write((short)this.topLeft.RowIndex); // rwFirst
                 writer.Write((short)this.bottomRight.RowIndex); // rwLast
                 writer.Write((short)topLeft.ColumnIndex); // colFirst
@@ -275,7 +275,7 @@ namespace Docs.Excel
             else
             {
                 writer.Write((byte)0x3A); // Ref
-                writer.Write((short)this.externSheetInd); // ixti
+                writer.Write(this.externSheetInd); // ixti
                 writer.Write((short)this.topLeft.RowIndex); // rw
                 writer.Write((short)this.topLeft.ColumnIndex); // col
             }
@@ -290,27 +290,27 @@ namespace Docs.Excel
         {
             get
             {
-                int l = 19;
+                int length = 19;
                 if (name == "Print_Area")
                 {
-                    l += 1;
+                    length += 1;
                 }
                 else
                 {
-                    l += this.name.Length;
+                    length += this.name.Length;
                 }
 
 
                 if (this.topLeft == this.bottomRight)
                 {
-                    l += 7; // Ref
+                    length += 7; // Ref
                 }
                 else
                 {
-                    l += 11; // RefA
+                    length += 11; // RefA
                 }
 
-                return l;
+                return length;
             }
         }
    }

@@ -8,7 +8,7 @@ namespace Docs.Excel
     internal class Sector
     {
         public const int ENDOFCHAIN = -2;
-        public const int FREETEXT = -1;
+        public const int FREESECT = -1;
         public const int FATSECT = -3;
         public const int DIFSECT = -4;
 
@@ -20,9 +20,9 @@ namespace Docs.Excel
 
         public byte[] data;
 
-        public Sector(System.IO.Stream steam)
+        public Sector(System.IO.Stream stream)
         {
-            this.ReadSector(steam, Sector.SECTOR_SIZE);
+            this.ReadSector(stream, Sector.SECTOR_SIZE);
         }
 
         public Sector(System.IO.Stream stream, int SectorSize)
