@@ -103,7 +103,7 @@ namespace Docs.Excel
                     break;
                 case Sector.FATSECT: // Fat table sector
                     break;
-                case Sector.FREETEXT: // free sector
+                case Sector.FREESECT: // free sector
                     break;
             }
             return chain;
