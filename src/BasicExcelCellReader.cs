@@ -16,7 +16,7 @@ namespace Docs.Excel
             // within the tag does not matter.
             Cell._CellType = TypeOfCells.Number;
             XmlAttribute[] xmlCellAttribute = xmlCell.Attributes;    //Attributes of "c" - tag. 
-            int tmpIndex;
+            int styleId;
             foreach (XmlAttribute xmlAtt in xmlCellAttribute)
             {
                 switch (xmlAtt.Name)
@@ -27,12 +27,12 @@ namespace Docs.Excel
                         Cell._CellIndex = ExcelCellCollection.GetSimpleIndex(xmlAtt.Value, Wsheet.WorksheetNumber);
                         break;
                     case "s":       //Style Id
-                        if (!Int32.TryParse(xmlAtt.Value, out tmpIndex))
+                        if (!Int32.TryParse(xmlAtt.Value, out styleId))
                             throw new ExcelDataFormatException("Incorrect value of s - attribute of \"c\" - tag. Value of s - attribute = " + xmlAtt.Value + ".");
 
                         // The "s" value is offset by 21 before XfTable is indexed, so s="0" reads
                         // XfTable[21].
-                        Cell._CellStyle = new ExcelStyle(Wsheet.ParentWbook.XfTable[tmpIndex + 21]);
+                        Cell._CellStyle = new ExcelStyle(Wsheet.ParentWbook.XfTable[styleId + 21]);
                         break;
                     case "t":       //Тип данных варианта
                         Cell._CellType = SetCellType(xmlAtt.Value);
