@@ -132,14 +132,14 @@ namespace Docs.Excel
                     writer.Write((short)cell._CellIndex.RowIndex);
                     writer.Write((short)cell._CellIndex.ColumnIndex);
                     writer.Write(cell._CellStyle.indXF);
-                    bool res;
+                    bool boolValue;
 
                      // TryParse ignores case and surrounding spaces, so "true" and " False " both
                      // count as booleans. Anything that fails to parse is written as an error
                      // code.
-                     if (Boolean.TryParse((cell._Value.ToString()), out res))
+                     if (Boolean.TryParse((cell._Value.ToString()), out boolValue))
                      {
-                    if (res.ToString() == Boolean.TrueString)
+                    if (boolValue.ToString() == Boolean.TrueString)
                         writer.Write((byte)1);
                     else
                         writer.Write((byte)0);
