@@ -119,12 +119,12 @@ namespace Docs.Excel
                         {
                             if (sz_attr[i].Name == "val")
                             {
-                                Double tempHeight;
-                                if (!Double.TryParse(sz_attr[i].Value, style, provider, out tempHeight))
+                                Double size;
+                                if (!Double.TryParse(sz_attr[i].Value, style, provider, out size))
                                     throw new ExcelDataFormatException("Incorrect value of \"sz\" element. val = " + sz_attr[i].Value + ".");
                                 // Size is scaled by 20 and truncated: 11 gives 220, and 10.5 gives
                                 // 210.
-                                font._Height = (Int16)(tempHeight * 20);
+                                font._Height = (Int16)(size * 20);
                             }
                         }
                         break;
