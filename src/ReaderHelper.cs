@@ -40,9 +40,6 @@ namespace Docs.Excel
 			if(pathDividedByServerNames.Length > 2)
 			{
 				string protocol = pathDividedByServerNames[0].ToLower();
-				string systemName = pathDividedByServerNames[2];
-				char[] systemSplitterChars = {'.'};
-				string[] systemDividedByServerNames = systemName.Split(systemSplitterChars);
 
 				if(protocol == "ftp:" || protocol == "http:" || protocol == "https:")
 				{
