@@ -219,8 +219,7 @@ namespace Docs.Excel
                                 Uri imageUri = new Uri(drawingPart.GetRelationship
                                                   (myAttributes[i].Value).TargetUri.OriginalString.Replace("..","/xl"),UriKind.Relative);
                                 MemoryStream ms = new MemoryStream(drawingPart.Package.GetPart(imageUri).PartData);
-                                Image image = Image.FromStream(ms);
-                                picture.Image = image;
+                                picture.Image = Image.FromStream(ms);
                                 break;
                             }
                         }
