@@ -414,7 +414,7 @@ namespace Docs.Excel
 		private void ReadThemeXmlDocument(PackagePart themePart)
 		{
 			//Simple declarations
-			XmlNode tempNode;			
+			XmlNode topNode;			
 
 			//Get bytes of xml-file
 			char[] characters = ReaderHelper.GetChars(themePart.PartData);
@@ -423,10 +423,10 @@ namespace Docs.Excel
 			//Read part of xml-file.
 			while (!buffer.EndData)
 			{
-				tempNode = buffer.Next();
-				if (tempNode.Name == "a:theme")
+				topNode = buffer.Next();
+				if (topNode.Name == "a:theme")
 				{
-					ReadTheme(tempNode);
+					ReadTheme(topNode);
 					break;
 				}
 			}		
@@ -436,15 +436,15 @@ namespace Docs.Excel
 		private void ReadTheme(XmlNode themeNode)
 		{
 			//Simple declarations
-			XmlNode tempNode;
+			XmlNode innerNode;
 			
 			//Read a part of xml-file.
 			while (!themeNode.EndData)
 			{
-				tempNode = themeNode.Next();
-				if (tempNode.Name == "a:themeElements")
+				innerNode = themeNode.Next();
+				if (innerNode.Name == "a:themeElements")
 				{
-					ReadThemeElements(tempNode);
+					ReadThemeElements(innerNode);
 					break;
 				}
 			}		
@@ -454,15 +454,15 @@ namespace Docs.Excel
 		private void ReadThemeElements(XmlNode themeElementsNode)
 		{
 			//Simple declarations
-			XmlNode tempNode;
+			XmlNode innerNode;
 			
 			//Read a part of xml-file.
 			while (!themeElementsNode.EndData)
 			{
-				tempNode = themeElementsNode.Next();
-				if (tempNode.Name == "a:clrScheme")
+				innerNode = themeElementsNode.Next();
+				if (innerNode.Name == "a:clrScheme")
 				{
-					ReadClrScheme(tempNode);
+					ReadClrScheme(innerNode);
 				}
 			}		
 		}
@@ -538,7 +538,7 @@ namespace Docs.Excel
 		private void ReadStyleXmlDocument(PackagePart stylePart)
 		{
 			// Simple declarations.			
-			XmlNode tempNode;		
+			XmlNode topNode;		
 			
 			// Get bytes of xml-file
 			char[] characters = ReaderHelper.GetChars(stylePart.PartData);
@@ -549,12 +549,12 @@ namespace Docs.Excel
 			while (!buffer.EndData)
 			{
 				// Get new node.
-				tempNode = buffer.Next();
+				topNode = buffer.Next();
 				// Check the name of the node.
-				if (tempNode.Name == "styleSheet")
+				if (topNode.Name == "styleSheet")
 				{
 					//Fill a style information of xlsx document.
-					ReadStyleSheet(tempNode);					
+					ReadStyleSheet(topNode);					
 					break;
 				}
 			}
