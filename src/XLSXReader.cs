@@ -833,11 +833,11 @@ namespace Docs.Excel
 				if (node.Attributes[i].Name == "r:id")
 				{
 					Relationship relationship = worksheetPart.GetRelationship(node.Attributes[i].Value);
-					string pathToCurrentWorksheetRelatedImages = relationship.TargetUri.OriginalString;
+					string drawingPath = relationship.TargetUri.OriginalString;
 					// A target such as "../drawings/drawing1.xml" becomes
 					// "/xl/drawings/drawing1.xml". Every ".." in the string is replaced.
-					pathToCurrentWorksheetRelatedImages = pathToCurrentWorksheetRelatedImages.Replace("..", "/xl");
-					Uri simpleDrawingUri = new Uri(pathToCurrentWorksheetRelatedImages, UriKind.Relative);
+					drawingPath = drawingPath.Replace("..", "/xl");
+					Uri simpleDrawingUri = new Uri(drawingPath, UriKind.Relative);
 					PackagePart drawingPart = worksheetPart.Package.GetPart(simpleDrawingUri);
 					PicturesReader.Read(worksheet, drawingPart);
 					// Only the first "r:id" is used.
