@@ -77,12 +77,12 @@ namespace Docs.Excel {
 
         #region "暗号化"
         private MemoryStream EncryptPackageStream(Stream packageStream) {
-            PackageEncrypter pack = new PackageEncrypter(packageStream);
+            PackageEncrypter encrypter = new PackageEncrypter(packageStream);
 
-            MemoryStream[] aStms = new MemoryStream[] { pack.Encrypt(workbook.password), pack.encryptionInfo.GetStream() };
-            string[] aNames = new string[] { "EncryptedPackage", "EncryptionInfo" };
-            CompoundFile cf = new CompoundFile();
-            return cf.Save(aStms, aNames);
+            MemoryStream[] streams = new MemoryStream[] { encrypter.Encrypt(workbook.password), encrypter.encryptionInfo.GetStream() };
+            string[] names = new string[] { "EncryptedPackage", "EncryptionInfo" };
+            CompoundFile compoundFile = new CompoundFile();
+            return compoundFile.Save(streams, names);
         }
         #endregion
         /// <summary>
