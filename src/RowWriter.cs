@@ -40,8 +40,8 @@ namespace Docs.Excel{
                 // Scaled by 0.75 and rounded half up to a whole number. Height 21 gives 15.75,
                 // written as 16, and Height 20 gives exactly 15.
                 double height = row.Height * 0.75f;
-                double h2 = Math.Truncate(height);
-                if (height - h2 >= 0.5) height++;
+                double truncated = Math.Truncate(height);
+                if (height - truncated >= 0.5) height++;
 
                 tag.Append(" ht=\"" + Math.Truncate(height).ToString() + "\"");
                 tag.Append(" customHeight=\"1\"");
