@@ -78,7 +78,7 @@ namespace Docs.Excel
             if (firstColumn < 0 || lastColumn < firstColumn || lastColumn > 16384)
                 throw new ExcelDataFormatException("Incorrect range of col tag. min = " + firstColumn + ", max = " + lastColumn + ".");
 
-            int cntr = 0;
+            int index = 0;
             ColumnDescriptor curColumnDesc;
             // One descriptor per column in the range: min=2, max=4 gives three entries.
             ColumnDescriptor[] intervalDesc = new ColumnDescriptor[lastColumn - firstColumn + 1]; //Create ColumnDescriptor array containing all interval with this descriptor.
@@ -90,7 +90,7 @@ namespace Docs.Excel
                 curColumnDesc = new ColumnDescriptor(curcol - 1, (int)width, hidden, new ExcelStyle(worksheet.ParentWbook.XfTable[style_id + 21]));
                 // bestFit is copied as given. It is never checked for 0 or 1.
                 curColumnDesc.bestFit = bestFit;
-                intervalDesc[cntr++] = curColumnDesc;
+                intervalDesc[index++] = curColumnDesc;
             }
 
             return intervalDesc;
@@ -101,12 +101,12 @@ namespace Docs.Excel
         {
             // Binary column records are already 0-based, and their XF index is used without the 21
             // offset that the XML path adds.
-            int curcntr = 0;
+            int index = 0;
             ColumnDescriptor[] intervalDesc = new ColumnDescriptor[colInfo.LastColumn - colInfo.FirstColumn + 1];
             // LastColumn below FirstColumn makes the array size negative, and the allocation
             // throws.
             for (int curcol = colInfo.FirstColumn; curcol <= colInfo.LastColumn; curcol++)
-                intervalDesc[curcntr++] = new ColumnDescriptor(curcol, colInfo.Width, colInfo.Hidden, new ExcelStyle(worksheet.ParentWbook.XfTable[colInfo.XFIndex]));
+                intervalDesc[index++] = new ColumnDescriptor(curcol, colInfo.Width, colInfo.Hidden, new ExcelStyle(worksheet.ParentWbook.XfTable[colInfo.XFIndex]));
 
             return intervalDesc;
         }
