@@ -186,7 +186,7 @@ namespace Docs.Excel
                         writer.Write((short)cell._CellIndex.ColumnIndex);
                         writer.Write((short)cell._CellIndex.ColumnIndex);
 
-                        writer.Write(cell._Hyperlink.StreamVersion);
+                        writer.Write(cell._Hyperlink.HyperlinkClsid);
 
                         writer.Write(2);
 
@@ -205,7 +205,7 @@ namespace Docs.Excel
                         writer.Write((short)cell._CellIndex.ColumnIndex);
                         writer.Write((short)cell._CellIndex.ColumnIndex);
 
-                        writer.Write(cell._Hyperlink.StreamVersion);
+                        writer.Write(cell._Hyperlink.HyperlinkClsid);
 
                         writer.Write(2);
                         // The value written next differs depending on whether a description

@@ -39,7 +39,7 @@ namespace Docs.Excel
         /// <summary>
         /// Начальные коды
         /// </summary>
-        private readonly byte[] _StreamVersion = 
+        private readonly byte[] _HyperlinkClsid = 
         { 
             0xD0, 0xC9, 0xEA, 0x79, 0xF9, 0xBA, 0xCE, 0x11, 
             0x8C, 0x82, 0x00, 0xAA, 0x00, 0x4B, 0xA9, 0x0B
@@ -161,9 +161,9 @@ namespace Docs.Excel
             set { _TypeLink = value; }
         }
 
-        internal byte[] StreamVersion
+        internal byte[] HyperlinkClsid
         {
-            get { return _StreamVersion; }
+            get { return _HyperlinkClsid; }
         }
         /// <summary>
         /// URL links get UrlMonikerGuid. Every other type, including BOOKMARK and NONE, gets
