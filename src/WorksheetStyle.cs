@@ -53,8 +53,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							// This copies only the bottom line colour. The bottom line style is a
 							// separate case, bottomW.
@@ -70,8 +70,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.borders.bottomLineStyle = this.borders.bottomLineStyle;
 						}
@@ -85,8 +85,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.borders.diagonal = this.borders.diagonal;
 						}
@@ -100,8 +100,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.borders.leftLineColor = this.borders.leftLineColor;
 						}
@@ -115,8 +115,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.borders.leftLineStyle = this.borders.leftLineStyle;
 						}
@@ -130,8 +130,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.borders.rightLineColor = this.borders.rightLineColor;
 						}
@@ -145,8 +145,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.borders.rightLineStyle = this.borders.rightLineStyle;
 						}
@@ -160,8 +160,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.borders.topLineColor = this.borders.topLineColor;
 						}
@@ -208,8 +208,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.font._Atributes = this.font._Atributes;
 						}
@@ -223,8 +223,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.font._BoldStyle = this.font._BoldStyle;
 						}
@@ -238,8 +238,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.font._Color = this.font._Color;
 						}
@@ -253,8 +253,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.font._Family = this.font._Family;
 						}
@@ -268,8 +268,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.font._Height = this.font._Height;
 						}
@@ -283,8 +283,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.font._Name = this.font._Name;
 						}
@@ -298,8 +298,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.font._Script = this.font._Script;
 						}
@@ -313,8 +313,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.font._Underline = this.font._Underline;
 						}
@@ -343,8 +343,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.backgroundColor = this.backgroundColor;
 						}
@@ -357,8 +357,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							// This replaces the whole border set of each cell. The border overload
 							// above changes only one side, either its colour or its style.
@@ -375,8 +375,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.cellDataFormat = this.cellDataFormat;
 						}
@@ -390,8 +390,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.patternFillStyle = this.patternFillStyle;
 						}
@@ -405,8 +405,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							// This replaces the whole font of each cell. The font overload changes
 							// only one font member.
@@ -422,8 +422,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.patternForeColor = this.patternForeColor;
 						}
@@ -437,8 +437,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.hAlignment = this.hAlignment;
 						}
@@ -452,8 +452,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.hidden = this.hidden;
 						}
@@ -467,8 +467,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.indent = this.indent;
 						}
@@ -482,8 +482,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.locked = this.locked;
 						}
@@ -497,8 +497,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.rotation = this.rotation;
 						}
@@ -512,8 +512,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.shrinkToFit = this.shrinkToFit;
 						}
@@ -527,8 +527,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.stringFormat = this.stringFormat;
 						}
@@ -542,8 +542,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.vAlignment = this.vAlignment;
 						}
@@ -557,8 +557,8 @@ namespace Docs.Excel
 				{
 					for(int i = 0;i < rows.Length;i++)
 					{
-						BasicExcelCell[] cc = rows[i].GetCells();
-						foreach(BasicExcelCell cell in cc)
+						BasicExcelCell[] cells = rows[i].GetCells();
+						foreach(BasicExcelCell cell in cells)
 						{
 							cell._CellStyle.wrapText = this.wrapText;
 						}
