@@ -500,18 +500,18 @@ namespace Docs.Excel
 			// This returns the fraction text and, through FractPosition, the index of '/' in the
 			// format (0 if there is none). FractPosition is set before any early "0" return.
 			bool isFounded=false;
-			int Dectonom=1;
+			int formatDenominator=1;
 			FractPosition=0;
 
 			// приводим числа к ширине дроби 1/xx
-			double Znamenatel=1;
+			double denominator=1;
 			// The digits after the decimal separator become the numerator over a power of ten:
 			// 0.75 gives 75/100. The split accepts both '.' and ',' because the number is
 			// converted with the current culture.
-			string Chaterezit = Convert.ToString(value);
-			string[] cheld=Chaterezit.Split(new Char[] {'.',','});
-			double ost = cheld.Length > 1 ? Convert.ToDouble(cheld[1]) : 0;
-			for (int i=0;cheld.Length > 1 && i<cheld[1].Length;i++)Znamenatel*=10;
+			string valueText = Convert.ToString(value);
+			string[] valueParts=valueText.Split(new Char[] {'.',','});
+			double numerator = valueParts.Length > 1 ? Convert.ToDouble(valueParts[1]) : 0;
+			for (int i=0;valueParts.Length > 1 && i<valueParts[1].Length;i++)denominator*=10;
 			//---------
 			// ищем позицию дроби
 			for (int number = 0; number < format.Length; number++)
@@ -523,7 +523,7 @@ namespace Docs.Excel
 				}
 			}
 			// A whole number has no fraction to show: 0 gives "0", as below, and others nothing.
-			if (ost == 0) return value == 0 ? "0" : "";
+			if (numerator == 0) return value == 0 ? "0" : "";
 			// The denominator is read from the digits after '/'. '2', '4' and '8' are fixed, "16"
 			// gives 16, and '1' followed by zeros gives a power of ten. '?' moves on to the next
 			// character, and any other character stops the scan.
@@ -538,7 +538,7 @@ namespace Docs.Excel
 							{
 								if(value<0.0625m)return "0";
 								isFounded=true;
-								Dectonom=16;
+								formatDenominator=16;
 
 								break;
 							}
@@ -546,24 +546,24 @@ namespace Docs.Excel
 							else
 							{
 								isFounded=true;
-								Dectonom*=10;
+								formatDenominator*=10;
 							}
 						}  
 						break;
 					case '2':
 						if(value<0.5m)return "0";
 						isFounded=true;
-						Dectonom=2;
+						formatDenominator=2;
 						break;
 					case '4':
 						if(value<0.25m)return "0";
 						isFounded=true;
-						Dectonom=4;
+						formatDenominator=4;
 						break;
 					case '8':
 						if(value<0.125m)return "0";
 						isFounded=true;
-						Dectonom=8;
+						formatDenominator=8;
 						break;
 					case '3':break;
 				}
@@ -574,41 +574,40 @@ namespace Docs.Excel
 			// of 25 and gives 3/4.
 			if (isFounded)
 			{
-				double Devider = Znamenatel / Dectonom;
-				Znamenatel/=Devider;
-				ost/=Devider;
+				double Devider = denominator / formatDenominator;
+				denominator/=Devider;
+				numerator/=Devider;
 			}
 			else
 			{
 				// Otherwise the fraction is reduced by repeated division until the remainder is
 				// below 1. For 75/100 the divisor found is 25, which gives 3/4.
-				double buf=Znamenatel;
-				double buf2=ost;
-				int chast;double N;
+				double dividend=denominator;
+				double divisor=numerator;
+				int quotient;double remainder;
 				do
 				{
-					chast=(int)(buf/buf2);
-					N=buf-buf2*chast;
-					if(N==0 || N<1)
+					quotient=(int)(dividend/divisor);
+					remainder=dividend-divisor*quotient;
+					if(remainder==0 || remainder<1)
 					{
-						N=buf2;
+						remainder=divisor;
 						break;
 					}
-					buf=buf2;
-					buf2=N;
+					dividend=divisor;
+					divisor=remainder;
 					
 				}
 				while (true);
-				Znamenatel/=N;
-				ost/=N;
+				denominator/=remainder;
+				numerator/=remainder;
 			}
-			Znamenatel=Math.Round(Znamenatel);
-			ost=Math.Round(ost);
+			denominator=Math.Round(denominator);
+			numerator=Math.Round(numerator);
 			// After rounding the numerator is at least 1.
-			if(ost<1)ost=1;
+			if(numerator<1)numerator=1;
 
-			string Res= Convert.ToString(ost)+"/"+Convert.ToString(Znamenatel);
-			return Res;
+			return Convert.ToString(numerator)+"/"+Convert.ToString(denominator);
 
 		}
 		private string DateToString(decimal serial, string format)
