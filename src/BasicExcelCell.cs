@@ -614,19 +614,19 @@ namespace Docs.Excel
 		{
 			// Serials up to 59 count days from 1899-12-31, and larger serials count one day less.
 			// Serial 1 is 1900-01-01, and serial 61 is 1900-03-01.
-			long d = (long)serial/1;
-			double i = (double)serial-d;
+			long days = (long)serial/1;
+			double dayFraction = (double)serial-days;
 			DateTime result = new DateTime(1899, 12, 31, 0, 0, 0);
 			if (serial <= 59)
-				result = result.AddDays(d);
+				result = result.AddDays(days);
 			else
-				result = result.AddDays(d-1);
+				result = result.AddDays(days-1);
 			// The fractional day becomes whole seconds: 0.5 adds 43200 seconds, which is 12:00.
-			i*=1000000000;
-			double j = i/115740740.74;
-			j*=10000;
-			j = Math.Round(j);
-			result = result.AddSeconds(j);
+			dayFraction*=1000000000;
+			double seconds = dayFraction/115740740.74;
+			seconds*=10000;
+			seconds = Math.Round(seconds);
+			result = result.AddSeconds(seconds);
 			// A bare "mm" is shown as the month.
 			if (format == "mm")
 			{
@@ -805,18 +805,18 @@ namespace Docs.Excel
 					{
 						if ((double)this._Value < 0)
 							return _Value;
-						long d = (long)((double)_Value / 1);
-						double i = (double)_Value - d;
+						long days = (long)((double)_Value / 1);
+						double dayFraction = (double)_Value - days;
 						DateTime result = new DateTime(1899, 12, 31, 0, 0, 0);
 						if ((double)_Value <= 59)
-							result = result.AddDays(d);
+							result = result.AddDays(days);
 						else
-							result = result.AddDays(d - 1);
-						i *= 1000000000;
-						double j = i / 115740740.74;
-						j *= 10000;
-						j = Math.Round(j);
-						result = result.AddSeconds(j);
+							result = result.AddDays(days - 1);
+						dayFraction *= 1000000000;
+						double seconds = dayFraction / 115740740.74;
+						seconds *= 10000;
+						seconds = Math.Round(seconds);
+						result = result.AddSeconds(seconds);
 						return result;
 					}
 					catch (Exception) {return _Value;}
@@ -849,11 +849,11 @@ namespace Docs.Excel
 						// extra day. 12:00 gives a fraction of 0.5 after rounding to 8 places. The
 						// cell's format is set to Date_Time.
 						TimeSpan t = (DateTime)value - new DateTime(1899, 12, 31, 0, 0, 0);
-						double q = t.Ticks / 864000000000;
-						double d = Math.Round((((double)t.Ticks - q * 864000000000) / 10000000) * 0.000011574074, 8);
-						if (q >= 60)
-							q = q + 1;
-						this._Value = Convert.ToDouble(q + d, new CultureInfo("en-US"));
+						double days = t.Ticks / 864000000000;
+						double dayFraction = Math.Round(((t.Ticks - days * 864000000000) / 10000000) * 0.000011574074, 8);
+						if (days >= 60)
+							days = days + 1;
+						this._Value = Convert.ToDouble(days + dayFraction, new CultureInfo("en-US"));
 						this._CellStyle.stringFormat = DefinedFormats.Date_Time;
 						_CellType = TypeOfCells.Number;
 					}
