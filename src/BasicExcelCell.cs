@@ -176,8 +176,8 @@ namespace Docs.Excel
 			if (_CellType == TypeOfCells.Hyperlink)
 				if (prototip._Hyperlink.TypeOfLink == TypeOfHyperlink.BOOKMARK)
 				{
-					string s = prototip._Hyperlink.Link.Split('!')[0];
-					if (s != worksheet._Name)
+					string sheetName = prototip._Hyperlink.Link.Split('!')[0];
+					if (sheetName != worksheet._Name)
 					{
 						_CellType = TypeOfCells.LabelSST;
 						_Value = prototip._Hyperlink._Description;
@@ -212,7 +212,7 @@ namespace Docs.Excel
 			// Возвращаем строковое значение изначал.
 			if (format == "" | format == "@" | format.ToUpper() == "GENERAL")
 				return _Value.ToString();
-			string Outway ="";
+			string fractionText ="";
 			
 			decimal value;
 			try
@@ -229,7 +229,7 @@ namespace Docs.Excel
 			if (type == TypeOfCellDataFormat.Fractional)
 			{
 				int PositionFract;
-				Outway = DecimalToIndicatedDivision(value, format, out PositionFract);
+				fractionText = DecimalToIndicatedDivision(value, format, out PositionFract);
 				format = format.Remove(PositionFract);
 			}
 			// This loop strips format characters that string.Format would misread. A backslash
@@ -295,7 +295,7 @@ namespace Docs.Excel
 				// The (int) cast truncates toward zero, so 2.75 shows its whole part as 2 before
 				// the fraction text.
 				format = string.Format("{0:" + format + "}", (int)value);
-				format = format + Outway;
+				format = format + fractionText;
 			}
 			else if (type == TypeOfCellDataFormat.DataTime)
 			{
@@ -309,7 +309,7 @@ namespace Docs.Excel
 				format = string.Format(info, "{0:" + format + "}", value);
 			}
 			// This removes the leading spaces that '_' padding leaves.
-			return format = format.TrimStart(' ');
+			return format.TrimStart(' ');
 		}
 
 		/// <summary>
@@ -962,8 +962,8 @@ namespace Docs.Excel
 		{
 			// This only adds links. A cell the formula no longer reads stays linked until the
 			// lists are cleared.
-			ArrayList a = FormulaParser.FindUsedCells(this.RPN, this, ParentWsheet);
-			foreach (BasicExcelCell cell in a)
+			ArrayList usedCells = FormulaParser.FindUsedCells(this.RPN, this, ParentWsheet);
+			foreach (BasicExcelCell cell in usedCells)
 				if (!IsUsingCell(cell))
 					UsingCells.Add(cell);
 			foreach (BasicExcelCell cell2 in UsingCells)
