@@ -815,11 +815,11 @@ namespace Docs.Excel
 			// CIEDE2000 colour difference with the weighting factors kL, kC and kH all equal to 1.
 			// 25^7 is the chroma constant used by the G and R_C terms.
 			double pow25to7 = System.Math.Pow( 25.0, 7.0 );
-			double cc_G_L = 1, cc_G_C = 1, cc_G_H = 1;
+			double cc_k_L = 1, cc_k_C = 1, cc_k_H = 1;
 
-			double cc_l1, cc_cbar, cc_cbar7, cc_G, cc_a1_prime, cc_a2_prime, cc_C1_prime, cc_C2_prime;
+			double cc_lbar_prime, cc_cbar, cc_cbar7, cc_G, cc_a1_prime, cc_a2_prime, cc_C1_prime, cc_C2_prime;
 			double cc_h1_prime, cc_h2_prime, cc_hbar_prime, cc_T, cc_delta_h_prime, cc_delta_L_prime, cc_delta_C_prime, cc_delta_H_prime, cc_delta_theta;
-			double cc_R_T, cc_S_C, cc_S_L, cc_S_H;
+			double cc_R_C, cc_S_C, cc_S_L, cc_S_H;
 			double cc_x;
 
 
@@ -870,7 +870,7 @@ namespace Docs.Excel
 			}
 			cc_delta_H_prime = 2 * System.Math.Sqrt(cc_y) * System.Math.Sin(MathUtilities.deg2rad(0.5 * cc_delta_h_prime));
 
-			cc_l1 = (cielab_1.CIE_L+cielab_2.CIE_L) / 2.0;
+			cc_lbar_prime = (cielab_1.CIE_L+cielab_2.CIE_L) / 2.0;
 
 			cc_cbar = (cc_C1_prime + cc_C2_prime) / 2.0;
 
@@ -913,25 +913,25 @@ namespace Docs.Excel
 			cc_delta_theta = 30 * System.Math.Exp(-((cc_hbar_prime - 275) / 25 * ((cc_hbar_prime - 275) / 25)));
 
 			double cc_xx1 = System.Math.Pow( cc_cbar , 7.0 );
-			cc_R_T     = 2*System.Math.Sqrt(cc_xx1/(cc_xx1 + pow25to7));
+			cc_R_C     = 2*System.Math.Sqrt(cc_xx1/(cc_xx1 + pow25to7));
 
-			cc_x = cc_l1-50;
+			cc_x = cc_lbar_prime-50;
 			cc_S_L     = 1+0.015*(cc_x*cc_x)/(System.Math.Sqrt(20+cc_x*cc_x));
 
 			cc_S_C     = 1+0.045*cc_cbar;
 			cc_S_H     = 1+0.015*cc_cbar*cc_T;
 
-			// This is the standard's R_T; cc_R_T above holds R_C.
-			double cc_RT = - ( System.Math.Sin(MathUtilities.deg2rad( 2.0*cc_delta_theta ) ) * cc_R_T );
+			// The standard's rotation term R_T, built from R_C above.
+			double cc_R_T = - ( System.Math.Sin(MathUtilities.deg2rad( 2.0*cc_delta_theta ) ) * cc_R_C );
 
-			cc_delta_L_prime /= cc_G_L*cc_S_L;
-			cc_delta_C_prime /= cc_G_C*cc_S_C;
-			cc_delta_H_prime /= cc_G_H*cc_S_H;
+			cc_delta_L_prime /= cc_k_L*cc_S_L;
+			cc_delta_C_prime /= cc_k_C*cc_S_C;
+			cc_delta_H_prime /= cc_k_H*cc_S_H;
 
 			double cc_deltaE2000 = System.Math.Sqrt(cc_delta_L_prime*cc_delta_L_prime
 				+ cc_delta_C_prime*cc_delta_C_prime
 				+ cc_delta_H_prime*cc_delta_H_prime
-				+ cc_RT*cc_delta_C_prime*cc_delta_H_prime);
+				+ cc_R_T*cc_delta_C_prime*cc_delta_H_prime);
 			return cc_deltaE2000;
 		}
 
