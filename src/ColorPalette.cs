@@ -752,9 +752,7 @@ namespace Docs.Excel
 
 		static internal Color TintCorrection(Color color, double Tint)
 		{
-			Color modifiedColor;
-
-			byte r = 255;
+			byte maxLuminosity = 255;
 			HSLColor hsl = new HSLColor(color);
 			// Negative tint scales luminosity down: tint -0.25 turns 100 into 75, and -1 gives 0.
 			if(Tint < 0)
@@ -763,15 +761,14 @@ namespace Docs.Excel
 			}
 			else if(Tint > 0)
 			{
-				// Positive tint blends luminosity toward 255, since r - r*(1-Tint) is 255*Tint. So
-				// 100 with tint 0.5 becomes 50 + 127.5 = 177.5. Zero tint leaves luminosity
-				// unchanged but still round-trips the colour through HSLColor.
-				hsl.Luminosity = hsl.Luminosity * (1-Tint) + (r-r*(1-Tint));
+				// Positive tint blends luminosity toward 255, since maxLuminosity -
+				// maxLuminosity*(1-Tint) is 255*Tint. So 100 with tint 0.5 becomes 50 + 127.5 =
+				// 177.5. Zero tint leaves luminosity unchanged but still round-trips the colour
+				// through HSLColor.
+				hsl.Luminosity = hsl.Luminosity * (1-Tint) + (maxLuminosity-maxLuminosity*(1-Tint));
 			}
 
-			modifiedColor = (Color)hsl;
-
-			return modifiedColor;
+			return (Color)hsl;
 		}
 
 		/// <summary>
