@@ -26,8 +26,7 @@ namespace Docs.Excel {
                 // Read on each call, so the result follows the current thread culture. With
                 // separator "." and symbol "$", this gives "# ##0.00$".
                 CultureInfo currCulture = CultureInfo.CurrentCulture;
-                string result = "# ##0" + currCulture.NumberFormat.NumberDecimalSeparator.ToString () + "00" + currCulture.NumberFormat.CurrencySymbol;
-                return result;
+                return "# ##0" + currCulture.NumberFormat.NumberDecimalSeparator + "00" + currCulture.NumberFormat.CurrencySymbol;
             }
         }
 
@@ -41,8 +40,7 @@ namespace Docs.Excel {
             get {
                 CultureInfo currCulture = CultureInfo.CurrentCulture;
                 // Builds the same string as Currency.
-                string result = "# ##0" + currCulture.NumberFormat.NumberDecimalSeparator + "00" + currCulture.NumberFormat.CurrencySymbol;
-                return result;
+                return "# ##0" + currCulture.NumberFormat.NumberDecimalSeparator + "00" + currCulture.NumberFormat.CurrencySymbol;
             }
         }
 
