@@ -43,9 +43,9 @@ namespace Docs.Excel
 			this.FontList.Add(key, NewFont);
 			return key;
 		}
-		internal void AddRange(System.Collections.ICollection c)
+		internal void AddRange(System.Collections.ICollection fonts)
 		{
-			foreach (ExcelCellFont newFont in c)
+			foreach (ExcelCellFont newFont in fonts)
 			{
 				this.AddFont(newFont, false);
 			}
