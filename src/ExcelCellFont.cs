@@ -201,13 +201,13 @@ namespace Docs.Excel
                 get
                     {
                         // Integer division: a stored height of 230 reads back as 11, not 11.5.
-                        return (short)(_Height / 20);
+                        return (short)(_Height / ExcelRow.TWIPS_PER_POINT);
                     }
                 set
                     {
                         // Stored as points × 20, so 12 becomes 240. The product is cast to short,
                         // so sizes above 1638 wrap around.
-                        _Height = (short)(value * 20);
+                        _Height = (short)(value * ExcelRow.TWIPS_PER_POINT);
                         style.ToMakeChanges(this, PARAM_HEIGHT);
                     }
             }
