@@ -207,22 +207,22 @@ namespace Docs.Excel
                         }
 
                     string[] Sheets = this.ParentCell.ParentWsheet.ParentWbook._Worksheets.Names;
-                    string[] parse;
-                    string subString;
+                    string[] linkParts;
+                    string sheetName;
 
-                    parse = Link.Split(new char[] { '!' });
-                    subString = parse[0];
+                    linkParts = Link.Split(new char[] { '!' });
+                    sheetName = linkParts[0];
 
                     // A quoted sheet name loses its first and last character. For "'Sheet 1'!A1"
                     // the text compared is "Sheet 1".
-                    if (subString[0] == '\'')
+                    if (sheetName[0] == '\'')
                     {
-                        subString = subString.Remove(0, 1);
-                        subString = subString.Remove(subString.Length - 1);
+                        sheetName = sheetName.Remove(0, 1);
+                        sheetName = sheetName.Remove(sheetName.Length - 1);
                     }
 
                     for (int i = 0; i < Sheets.Length; i++)
-                        if (subString == Sheets[i])
+                        if (sheetName == Sheets[i])
                             return TypeOfHyperlink.BOOKMARK;
 
                     if (Path.GetExtension(Link).Length > 0)
@@ -247,7 +247,7 @@ namespace Docs.Excel
                         string CurrDirect;
                         string[] LinkDirect;
                         string[] CurrDirectory;
-                        int PointerCount;
+                        int parentDirCount;
 
                         // Relative paths are resolved against the current directory. Example: with
                         // C:\a\b\c and "../../d/e.xls", two ".." drop "b" and "c", giving
@@ -255,21 +255,21 @@ namespace Docs.Excel
                         CurrDirect = System.IO.Directory.GetCurrentDirectory();
                         LinkDirect = Link.Split(new char[] { '/' });
                         CurrDirectory = CurrDirect.Split(new char[] { '\\' });
-                        PointerCount = 0;
+                        parentDirCount = 0;
 
                         // Every ".." anywhere in the link is counted, but the loop below skips
-                        // only the first PointerCount segments, so ".." is expected only at the
+                        // only the first parentDirCount segments, so ".." is expected only at the
                         // start.
                         for (int j = 0; j < LinkDirect.Length; j++)
                             if (LinkDirect[j] == "..")
-                                PointerCount++;
+                                parentDirCount++;
 
                         Link = "";
 
-                        for (int j = 0; j < CurrDirectory.Length - PointerCount; j++)
+                        for (int j = 0; j < CurrDirectory.Length - parentDirCount; j++)
                             Link = Link + CurrDirectory[j] + "\\";
 
-                        for (int j = PointerCount; j < LinkDirect.Length; j++)
+                        for (int j = parentDirCount; j < LinkDirect.Length; j++)
                         {
                             Link = Link + LinkDirect[j];
                             Link = Link + "\\";
