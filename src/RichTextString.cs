@@ -230,11 +230,11 @@ namespace Docs.Excel
             {
                 Count = other.Count;
             }
-            int CompareBufer;
+            int comparison;
             for (int i = 0; i < Count; i++)
             {
-                CompareBufer = string.Compare(this.RichString[i]._RichString, other.RichString[i]._RichString);
-                if (CompareBufer != 0) return CompareBufer;
+                comparison = string.Compare(this.RichString[i]._RichString, other.RichString[i]._RichString);
+                if (comparison != 0) return comparison;
             }
             if (this.Count < other.Count)
             {
