@@ -176,8 +176,8 @@ namespace Docs.Excel
 			if (_CellType == TypeOfCells.Hyperlink)
 				if (prototip._Hyperlink.TypeOfLink == TypeOfHyperlink.BOOKMARK)
 				{
-					string s = prototip._Hyperlink.Link.Split('!')[0];
-					if (s != worksheet._Name)
+					string sheetName = prototip._Hyperlink.Link.Split('!')[0];
+					if (sheetName != worksheet._Name)
 					{
 						_CellType = TypeOfCells.LabelSST;
 						_Value = prototip._Hyperlink._Description;
@@ -212,7 +212,7 @@ namespace Docs.Excel
 			// Возвращаем строковое значение изначал.
 			if (format == "" | format == "@" | format.ToUpper() == "GENERAL")
 				return _Value.ToString();
-			string Outway ="";
+			string fractionText ="";
 			
 			decimal value;
 			try
@@ -229,7 +229,7 @@ namespace Docs.Excel
 			if (type == TypeOfCellDataFormat.Fractional)
 			{
 				int PositionFract;
-				Outway = DecimalToIndicatedDivision(value, format, out PositionFract);
+				fractionText = DecimalToIndicatedDivision(value, format, out PositionFract);
 				format = format.Remove(PositionFract);
 			}
 			// This loop strips format characters that string.Format would misread. A backslash
@@ -295,7 +295,7 @@ namespace Docs.Excel
 				// The (int) cast truncates toward zero, so 2.75 shows its whole part as 2 before
 				// the fraction text.
 				format = string.Format("{0:" + format + "}", (int)value);
-				format = format + Outway;
+				format = format + fractionText;
 			}
 			else if (type == TypeOfCellDataFormat.DataTime)
 			{
@@ -309,7 +309,7 @@ namespace Docs.Excel
 				format = string.Format(info, "{0:" + format + "}", value);
 			}
 			// This removes the leading spaces that '_' padding leaves.
-			return format = format.TrimStart(' ');
+			return format.TrimStart(' ');
 		}
 
 		/// <summary>
@@ -500,18 +500,18 @@ namespace Docs.Excel
 			// This returns the fraction text and, through FractPosition, the index of '/' in the
 			// format (0 if there is none). FractPosition is set before any early "0" return.
 			bool isFounded=false;
-			int Dectonom=1;
+			int formatDenominator=1;
 			FractPosition=0;
 
 			// приводим числа к ширине дроби 1/xx
-			double Znamenatel=1;
+			double denominator=1;
 			// The digits after the decimal separator become the numerator over a power of ten:
 			// 0.75 gives 75/100. The split accepts both '.' and ',' because the number is
 			// converted with the current culture.
-			string Chaterezit = Convert.ToString(value);
-			string[] cheld=Chaterezit.Split(new Char[] {'.',','});
-			double ost = cheld.Length > 1 ? Convert.ToDouble(cheld[1]) : 0;
-			for (int i=0;cheld.Length > 1 && i<cheld[1].Length;i++)Znamenatel*=10;
+			string valueText = Convert.ToString(value);
+			string[] valueParts=valueText.Split(new Char[] {'.',','});
+			double numerator = valueParts.Length > 1 ? Convert.ToDouble(valueParts[1]) : 0;
+			for (int i=0;valueParts.Length > 1 && i<valueParts[1].Length;i++)denominator*=10;
 			//---------
 			// ищем позицию дроби
 			for (int number = 0; number < format.Length; number++)
@@ -523,7 +523,7 @@ namespace Docs.Excel
 				}
 			}
 			// A whole number has no fraction to show: 0 gives "0", as below, and others nothing.
-			if (ost == 0) return value == 0 ? "0" : "";
+			if (numerator == 0) return value == 0 ? "0" : "";
 			// The denominator is read from the digits after '/'. '2', '4' and '8' are fixed, "16"
 			// gives 16, and '1' followed by zeros gives a power of ten. '?' moves on to the next
 			// character, and any other character stops the scan.
@@ -538,7 +538,7 @@ namespace Docs.Excel
 							{
 								if(value<0.0625m)return "0";
 								isFounded=true;
-								Dectonom=16;
+								formatDenominator=16;
 
 								break;
 							}
@@ -546,24 +546,24 @@ namespace Docs.Excel
 							else
 							{
 								isFounded=true;
-								Dectonom*=10;
+								formatDenominator*=10;
 							}
 						}  
 						break;
 					case '2':
 						if(value<0.5m)return "0";
 						isFounded=true;
-						Dectonom=2;
+						formatDenominator=2;
 						break;
 					case '4':
 						if(value<0.25m)return "0";
 						isFounded=true;
-						Dectonom=4;
+						formatDenominator=4;
 						break;
 					case '8':
 						if(value<0.125m)return "0";
 						isFounded=true;
-						Dectonom=8;
+						formatDenominator=8;
 						break;
 					case '3':break;
 				}
@@ -574,60 +574,59 @@ namespace Docs.Excel
 			// of 25 and gives 3/4.
 			if (isFounded)
 			{
-				double Devider = Znamenatel / Dectonom;
-				Znamenatel/=Devider;
-				ost/=Devider;
+				double Devider = denominator / formatDenominator;
+				denominator/=Devider;
+				numerator/=Devider;
 			}
 			else
 			{
 				// Otherwise the fraction is reduced by repeated division until the remainder is
 				// below 1. For 75/100 the divisor found is 25, which gives 3/4.
-				double buf=Znamenatel;
-				double buf2=ost;
-				int chast;double N;
+				double dividend=denominator;
+				double divisor=numerator;
+				int quotient;double remainder;
 				do
 				{
-					chast=(int)(buf/buf2);
-					N=buf-buf2*chast;
-					if(N==0 || N<1)
+					quotient=(int)(dividend/divisor);
+					remainder=dividend-divisor*quotient;
+					if(remainder==0 || remainder<1)
 					{
-						N=buf2;
+						remainder=divisor;
 						break;
 					}
-					buf=buf2;
-					buf2=N;
+					dividend=divisor;
+					divisor=remainder;
 					
 				}
 				while (true);
-				Znamenatel/=N;
-				ost/=N;
+				denominator/=remainder;
+				numerator/=remainder;
 			}
-			Znamenatel=Math.Round(Znamenatel);
-			ost=Math.Round(ost);
+			denominator=Math.Round(denominator);
+			numerator=Math.Round(numerator);
 			// After rounding the numerator is at least 1.
-			if(ost<1)ost=1;
+			if(numerator<1)numerator=1;
 
-			string Res= Convert.ToString(ost)+"/"+Convert.ToString(Znamenatel);
-			return Res;
+			return Convert.ToString(numerator)+"/"+Convert.ToString(denominator);
 
 		}
 		private string DateToString(decimal serial, string format)
 		{
 			// Serials up to 59 count days from 1899-12-31, and larger serials count one day less.
 			// Serial 1 is 1900-01-01, and serial 61 is 1900-03-01.
-			long d = (long)serial/1;
-			double i = (double)serial-d;
+			long days = (long)serial/1;
+			double dayFraction = (double)serial-days;
 			DateTime result = new DateTime(1899, 12, 31, 0, 0, 0);
 			if (serial <= 59)
-				result = result.AddDays(d);
+				result = result.AddDays(days);
 			else
-				result = result.AddDays(d-1);
+				result = result.AddDays(days-1);
 			// The fractional day becomes whole seconds: 0.5 adds 43200 seconds, which is 12:00.
-			i*=1000000000;
-			double j = i/115740740.74;
-			j*=10000;
-			j = Math.Round(j);
-			result = result.AddSeconds(j);
+			dayFraction*=1000000000;
+			double seconds = dayFraction/115740740.74;
+			seconds*=10000;
+			seconds = Math.Round(seconds);
+			result = result.AddSeconds(seconds);
 			// A bare "mm" is shown as the month.
 			if (format == "mm")
 			{
@@ -806,18 +805,18 @@ namespace Docs.Excel
 					{
 						if ((double)this._Value < 0)
 							return _Value;
-						long d = (long)((double)_Value / 1);
-						double i = (double)_Value - d;
+						long days = (long)((double)_Value / 1);
+						double dayFraction = (double)_Value - days;
 						DateTime result = new DateTime(1899, 12, 31, 0, 0, 0);
 						if ((double)_Value <= 59)
-							result = result.AddDays(d);
+							result = result.AddDays(days);
 						else
-							result = result.AddDays(d - 1);
-						i *= 1000000000;
-						double j = i / 115740740.74;
-						j *= 10000;
-						j = Math.Round(j);
-						result = result.AddSeconds(j);
+							result = result.AddDays(days - 1);
+						dayFraction *= 1000000000;
+						double seconds = dayFraction / 115740740.74;
+						seconds *= 10000;
+						seconds = Math.Round(seconds);
+						result = result.AddSeconds(seconds);
 						return result;
 					}
 					catch (Exception) {return _Value;}
@@ -850,11 +849,11 @@ namespace Docs.Excel
 						// extra day. 12:00 gives a fraction of 0.5 after rounding to 8 places. The
 						// cell's format is set to Date_Time.
 						TimeSpan t = (DateTime)value - new DateTime(1899, 12, 31, 0, 0, 0);
-						double q = t.Ticks / 864000000000;
-						double d = Math.Round((((double)t.Ticks - q * 864000000000) / 10000000) * 0.000011574074, 8);
-						if (q >= 60)
-							q = q + 1;
-						this._Value = Convert.ToDouble(q + d, new CultureInfo("en-US"));
+						double days = t.Ticks / 864000000000;
+						double dayFraction = Math.Round(((t.Ticks - days * 864000000000) / 10000000) * 0.000011574074, 8);
+						if (days >= 60)
+							days = days + 1;
+						this._Value = Convert.ToDouble(days + dayFraction, new CultureInfo("en-US"));
 						this._CellStyle.stringFormat = DefinedFormats.Date_Time;
 						_CellType = TypeOfCells.Number;
 					}
@@ -963,8 +962,8 @@ namespace Docs.Excel
 		{
 			// This only adds links. A cell the formula no longer reads stays linked until the
 			// lists are cleared.
-			ArrayList a = FormulaParser.FindUsedCells(this.RPN, this, ParentWsheet);
-			foreach (BasicExcelCell cell in a)
+			ArrayList usedCells = FormulaParser.FindUsedCells(this.RPN, this, ParentWsheet);
+			foreach (BasicExcelCell cell in usedCells)
 				if (!IsUsingCell(cell))
 					UsingCells.Add(cell);
 			foreach (BasicExcelCell cell2 in UsingCells)
