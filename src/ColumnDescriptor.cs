@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Docs.Excel {
     /// <summary>
-    /// Представляет дескриптор __com1__.
+    /// Представляет дескриптор столбца.
     /// </summary>
     class ColumnDescriptor {
         public int ColumnIndex;
@@ -38,7 +38,7 @@ namespace Docs.Excel {
         }
 
         /// <summary>
-        /// Создаёт тэг __com1__.
+        /// Создаёт тэг col.
         /// </summary>
         public string CreateColTag (int MinInd, int MaxInd) {
             // en-US keeps the decimal point a dot whatever the thread culture: width 2944 gives
