@@ -160,7 +160,7 @@ namespace Docs.Excel
 			builder.Append(WriteTable());
 			// Pictures are absolutely positioned by pixel offsets, so they are appended after
 			// every table rather than inside a cell.
-			if (options.savePictureMode != 0)
+			if (options.savePictureMode != SavePictureMode.None)
 			{
 				builder.Append(SavePictures());
 			}
