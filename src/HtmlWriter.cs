@@ -66,13 +66,13 @@ namespace Docs.Excel
 			int columnCount = worksheet._Rows.LastColumnIndex;
 			// LastRow and LastColumnIndex are used as counts, not indexes. If either is zero, the
 			// sheet yields an empty table.
-			HtmlCell[][] tbl = new HtmlCell[rowCount][];
+			HtmlCell[][] table = new HtmlCell[rowCount][];
 			for (int i = 0; i < rowCount; i++)
 			{
-				tbl[i] = new HtmlCell[columnCount];
+				table[i] = new HtmlCell[columnCount];
 				for (int j = 0; j < columnCount; j++)
 				{
-					tbl[i][j] = new HtmlCell(worksheet._Rows[i][j]);
+					table[i][j] = new HtmlCell(worksheet._Rows[i][j]);
 				}
 			}
 			//setting borders
@@ -87,42 +87,42 @@ namespace Docs.Excel
 				for (int j = 0; j < columnCount; j++)
 				{
 					// Setting of top border
-					if (tbl[i][j].borders.BottomLineStyle != TypeOfBorderLine.None && (i < rowCount - 1))
+					if (table[i][j].borders.BottomLineStyle != TypeOfBorderLine.None && (i < rowCount - 1))
 					{
-						tbl[i + 1][j].borders.TopLineColor = tbl[i][j].borders.BottomLineColor;
+						table[i + 1][j].borders.TopLineColor = table[i][j].borders.BottomLineColor;
 					}
-					if (tbl[i][j].borders.BottomLineStyle !=
+					if (table[i][j].borders.BottomLineStyle !=
 						TypeOfBorderLine.None && (i < rowCount - 1))
 					{
-						tbl[i + 1][j].borders.TopLineStyle = tbl[i][j].borders.BottomLineStyle;
+						table[i + 1][j].borders.TopLineStyle = table[i][j].borders.BottomLineStyle;
 					}
 					// Setting of lower border
-					if (tbl[i][j].borders.TopLineStyle != TypeOfBorderLine.None && (i > 0))
+					if (table[i][j].borders.TopLineStyle != TypeOfBorderLine.None && (i > 0))
 					{
-						tbl[i - 1][j].borders.BottomLineColor = tbl[i][j].borders.TopLineColor;
+						table[i - 1][j].borders.BottomLineColor = table[i][j].borders.TopLineColor;
 					}
-					if (tbl[i][j].borders.TopLineStyle != TypeOfBorderLine.None && (i > 0))
+					if (table[i][j].borders.TopLineStyle != TypeOfBorderLine.None && (i > 0))
 					{
-						tbl[i - 1][j].borders.BottomLineStyle = tbl[i][j].borders.TopLineStyle;
+						table[i - 1][j].borders.BottomLineStyle = table[i][j].borders.TopLineStyle;
 					}
 					// Setting of left border
-					if (tbl[i][j].borders.LeftLineStyle != TypeOfBorderLine.None && (j > 0))
+					if (table[i][j].borders.LeftLineStyle != TypeOfBorderLine.None && (j > 0))
 					{
-						tbl[i][j - 1].borders.RightLineColor = tbl[i][j].borders.LeftLineColor;
+						table[i][j - 1].borders.RightLineColor = table[i][j].borders.LeftLineColor;
 					}
-					if (tbl[i][j].borders.LeftLineStyle != TypeOfBorderLine.None && (j > 0))
+					if (table[i][j].borders.LeftLineStyle != TypeOfBorderLine.None && (j > 0))
 					{
-						tbl[i][j - 1].borders.RightLineStyle = tbl[i][j].borders.LeftLineStyle;
+						table[i][j - 1].borders.RightLineStyle = table[i][j].borders.LeftLineStyle;
 					}
 					// Setting of right border
-					if (tbl[i][j].borders.RightLineStyle != TypeOfBorderLine.None && (j < columnCount - 1))
+					if (table[i][j].borders.RightLineStyle != TypeOfBorderLine.None && (j < columnCount - 1))
 					{
-						tbl[i][j + 1].borders.LeftLineColor = tbl[i][j].borders.RightLineColor;
+						table[i][j + 1].borders.LeftLineColor = table[i][j].borders.RightLineColor;
 					}
-					if (tbl[i][j].borders.RightLineStyle != TypeOfBorderLine.None &&
+					if (table[i][j].borders.RightLineStyle != TypeOfBorderLine.None &&
 						(j < columnCount - 1))
 					{
-						tbl[i][j + 1].borders.LeftLineStyle = tbl[i][j].borders.RightLineStyle;
+						table[i][j + 1].borders.LeftLineStyle = table[i][j].borders.RightLineStyle;
 					}
 				}
 			}
@@ -136,14 +136,14 @@ namespace Docs.Excel
 					// writes "cellstyle" plus indCellStyle. The value returned by Add must
 					// therefore be on that 1-based scale, or the class attribute will not match
 					// any rule.
-					tbl[i][j].indCellStyle = styles.Add(new HtmlCellStyle(tbl[i][j]));
+					table[i][j].indCellStyle = styles.Add(new HtmlCellStyle(table[i][j]));
 				}
 			}
 			for (int i = 0; i < worksheet._ExcelPictureList.Count; i++)
 			{
 				pictures.Add(new HtmlPicture(worksheet, worksheet._ExcelPictureList[i]));
 			}
-			convertTables.Add(tbl);
+			convertTables.Add(table);
 		}
 
 		private string Write()
@@ -272,29 +272,29 @@ namespace Docs.Excel
 
 		private string GetStyleString(HtmlCell cell)
 		{
-			string retVal;
+			string styleString;
 			// In this mode there is no stylesheet, so the font, borders, alignment and background
 			// are written inline on each cell.
 			if (options.Snippet)
 			{
-				retVal = @"style=""";
-				retVal += FontWriter.Write(cell.font);
+				styleString = @"style=""";
+				styleString += FontWriter.Write(cell.font);
 				if (options.showGrid)
 				{
-					retVal += BordersWriter.Write(cell.borders, options);
+					styleString += BordersWriter.Write(cell.borders, options);
 				}
-				retVal += AlignmentWriter.Write(cell.horizontalAlignment);
-				retVal += AlignmentWriter.Write(cell.verticalAlignment);
+				styleString += AlignmentWriter.Write(cell.horizontalAlignment);
+				styleString += AlignmentWriter.Write(cell.verticalAlignment);
 				// The mask drops the alpha byte, and X6 pads to six hex digits. For example, ARGB
 				// 0xFF336699 becomes "#336699".
 				int rgb = cell.backgroundColor.ToArgb() & 0x00FFFFFF;
-				retVal += @"background-color: #" + string.Format("{0:X6}", rgb) + "; \"";
+				styleString += @"background-color: #" + string.Format("{0:X6}", rgb) + "; \"";
 			}
 			else
 			{
-				retVal = @"class=""cellstyle" + cell.indCellStyle + "\"";
+				styleString = @"class=""cellstyle" + cell.indCellStyle + "\"";
 			}
-			return retVal;
+			return styleString;
 		}
 
 		private string WriteCSS()
