@@ -70,8 +70,8 @@ namespace Docs.Excel
             // a split field is removed: a;"b;c";d gives {"a", "b;c", "d"}. Doubled quotes vanish
             // as well.
             List<string> fields = new List<string>();
-            string SubString;
-            bool indissolubleFlag = false; //Передаёт информацию нужно ли зачитывать следующую строчку из файла при встрече двойной кавычки.
+            string field;
+            bool insideQuotes = false; //Передаёт информацию нужно ли зачитывать следующую строчку из файла при встрече двойной кавычки.
             int beginWordIndex = 0;
 
             for (int i = 0; i < InputString.Length; i++)
@@ -79,13 +79,13 @@ namespace Docs.Excel
                 // Each quote flips the in-quotes state, so a delimiter between an odd and an even
                 // quote does not split.
                 if (InputString[i] == '\"')
-                    indissolubleFlag = !indissolubleFlag; //Каждые две кавычки отрицание flag.
+                    insideQuotes = !insideQuotes; //Каждые две кавычки отрицание insideQuotes.
 
-                if (InputString[i] == Delimeter && !indissolubleFlag)   //Нашли весь имеющийся паттерн.
+                if (InputString[i] == Delimeter && !insideQuotes)   //Нашли весь имеющийся паттерн.
                 {
-                    SubString = InputString.Substring(beginWordIndex, i - beginWordIndex);
-                    SubString = SubString.Replace("\"", "");
-                    fields.Add(SubString);
+                    field = InputString.Substring(beginWordIndex, i - beginWordIndex);
+                    field = field.Replace("\"", "");
+                    fields.Add(field);
                     beginWordIndex = i + 1;   //Запомним начало нового слова
                 }
             }
@@ -99,23 +99,23 @@ namespace Docs.Excel
         /// them with "\n". For example, a;"b followed by c";d becomes a;"b\nc";d. At end of stream
         /// it returns an empty string.
         /// </summary>
-        private string ReadLine(System.IO.StreamReader reader, bool indissolubleFlag)
+        private string ReadLine(System.IO.StreamReader reader, bool insideQuotes)
         {
-            string str = reader.ReadLine();
-            if (str == null)
+            string line = reader.ReadLine();
+            if (line == null)
                 return string.Empty;
 
-            for (int i = 0; i < str.Length; i++)
-                if (str[i] == '\"')
-                    indissolubleFlag = !indissolubleFlag;
+            for (int i = 0; i < line.Length; i++)
+                if (line[i] == '\"')
+                    insideQuotes = !insideQuotes;
 
-            if (indissolubleFlag)
+            if (insideQuotes)
             {
-                str += "\n";
-                str += ReadLine(reader, indissolubleFlag);
+                line += "\n";
+                line += ReadLine(reader, insideQuotes);
             }
 
-            return str;
+            return line;
         }
 
         private void ReadCSVStream(System.IO.Stream csvStream, char csvDelimeter, Encoding characterEncoding)
@@ -156,12 +156,12 @@ namespace Docs.Excel
                     // An empty field becomes a Blank cell, not an empty string.
                     if (valCell[i].Length > 0)  //Значение структуры не нулевое.
                     {
-                        double temp;
+                        double number;
                         // Numeric-looking text becomes a Number. Anything else is kept as text.
-                        if (Double.TryParse(valCell[i], style, provider, out temp))
+                        if (Double.TryParse(valCell[i], style, provider, out number))
                         {
                             curCell.CellType = TypeOfCells.Number;
-                            curCell._Value = temp;
+                            curCell._Value = number;
                         }
                         else
                         {
