@@ -70,7 +70,7 @@ namespace Docs.Excel
                         {
                             CreateLeaf(tag, availableWidth, true);
 
-                            int tempHeight = currentHeight;
+                            int heightBeforeTable = currentHeight;
 
                             if (insideLevel == 0)
                             {
@@ -79,15 +79,15 @@ namespace Docs.Excel
 
                             insideLevel++;
 
-                            var tempTableDescriptor = tableDescriptors;
+                            var outerTableDescriptors = tableDescriptors;
 
                             tableDescriptors = currentLeaf.TableDescriptors;
 
                             tableDescriptors = CreateTableDescriptors(tag, availableWidth);
 
-                            currentHeight = tempHeight;
+                            currentHeight = heightBeforeTable;
 
-                            tableDescriptors = tempTableDescriptor;
+                            tableDescriptors = outerTableDescriptors;
 
                             leafCreated = true;
 
@@ -419,7 +419,7 @@ namespace Docs.Excel
 
             cellDescriptor = ReadAttributes(nodeTag, cellDescriptor);
 
-            List<Leaf> tempTree = currentTree;
+            List<Leaf> outerTree = currentTree;
 
             currentTree = cellDescriptor.leafs;
 
@@ -433,7 +433,7 @@ namespace Docs.Excel
 
                 currentLeaf.isEmpty = false;
             }
-            currentTree = tempTree;
+            currentTree = outerTree;
 
             return cellDescriptor;
         }
@@ -511,9 +511,9 @@ namespace Docs.Excel
 
                         if (currentLeaf.LeafType == ELeafType.Table)
                         {
-                            Leaf tempLeaf = currentLeaf;
+                            Leaf tableLeaf = currentLeaf;
                             TableLayout(currentLeaf, X, Y);
-                            currentLeaf = tempLeaf;
+                            currentLeaf = tableLeaf;
                         }
                         else
                         {
