@@ -621,18 +621,18 @@ namespace Docs.Excel
         }
         private void InsertCell(List<HtmlCellDescriptor[]> table, int rowIndex, int columnIndex, bool continueColSpan, bool continueRowSpan)
         {
-            HtmlCellDescriptor tempCell = new HtmlCellDescriptor();
-            HtmlCellDescriptor[] tempRow = new HtmlCellDescriptor[table[rowIndex].Length + 1];
+            HtmlCellDescriptor insertedCell = new HtmlCellDescriptor();
+            HtmlCellDescriptor[] widerRow = new HtmlCellDescriptor[table[rowIndex].Length + 1];
 
-            for (int i = 0; i < columnIndex; i++) tempRow[i] = table[rowIndex][i];
-            for (int i = columnIndex; i < tempRow.Length - 1; i++) tempRow[i + 1] = table[rowIndex][i];
+            for (int i = 0; i < columnIndex; i++) widerRow[i] = table[rowIndex][i];
+            for (int i = columnIndex; i < widerRow.Length - 1; i++) widerRow[i + 1] = table[rowIndex][i];
 
-            tempCell.ContinueColSpan = continueColSpan;
-            tempCell.ContinueRowSpan = continueRowSpan;
+            insertedCell.ContinueColSpan = continueColSpan;
+            insertedCell.ContinueRowSpan = continueRowSpan;
 
-            tempRow[columnIndex] = tempCell;
+            widerRow[columnIndex] = insertedCell;
 
-            table[rowIndex] = tempRow;
+            table[rowIndex] = widerRow;
         }
         private void SetBounds(List<HtmlCellDescriptor[]> table, int availableWidth)
         {
@@ -755,8 +755,8 @@ namespace Docs.Excel
                         currWidth = widthList[col];
 
                     cellDescriptor.Transform(currWidth);
-                    int maxCountLeavs = cellDescriptor.leafs.Count - 1;
-                    for (int i = 0; i <= maxCountLeavs; i++)
+                    int lastLeafIndex = cellDescriptor.leafs.Count - 1;
+                    for (int i = 0; i <= lastLeafIndex; i++)
                     {
                         cellDescriptor.leafs[i].Style.BorderLeft = cellDescriptor.Style.BorderLeft;
                         cellDescriptor.leafs[i].Style.BorderRight = cellDescriptor.Style.BorderRight;
@@ -764,7 +764,7 @@ namespace Docs.Excel
                             cellDescriptor.leafs[i].Style.BorderTop = cellDescriptor.Style.BorderTop;
                         else
                             cellDescriptor.leafs[i].Style.BorderTop.Style = EBorderStyle.None;
-                        if (i == maxCountLeavs)
+                        if (i == lastLeafIndex)
                             cellDescriptor.leafs[i].Style.BorderBottom = cellDescriptor.Style.BorderBottom;
                         else
                             cellDescriptor.leafs[i].Style.BorderBottom.Style = EBorderStyle.None;
@@ -803,10 +803,10 @@ namespace Docs.Excel
                     }
                     else
                     {
-                        int count = 0;
+                        int spannedHeight = 0;
                         for (int i = row; i < tableDescriptors[row][col].RowSpan + row; i++)
-                            count += heightList[i];
-                        tableDescriptors[row][col].bounds.Height = count;
+                            spannedHeight += heightList[i];
+                        tableDescriptors[row][col].bounds.Height = spannedHeight;
                         tableDescriptors[row][col].SetHeight();
                     }
                 }
