@@ -314,15 +314,15 @@ namespace Docs.Excel
             // spanned[k]: the slots of row k that cells of earlier rows take by their rowspan.
             var spanned = new List<int>();
 
-            foreach (HtmlTag node in GetRows(tableTag))
+            foreach (HtmlTag rowTag in GetRows(tableTag))
             {
                 while (spanned.Count <= height)
                     spanned.Add(0);
-                currWidth = CalculateRowLength(node) + spanned[height];
+                currWidth = CalculateRowLength(rowTag) + spanned[height];
 
                 width = currWidth > width ? currWidth : width;
 
-                foreach (HtmlNode cellNode in node.Nodes)
+                foreach (HtmlNode cellNode in rowTag.Nodes)
                 {
                     var cellTag = cellNode as HtmlTag;
                     if (cellTag == null || (cellTag.Name != "td" && cellTag.Name != "th"))
