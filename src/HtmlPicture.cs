@@ -22,32 +22,32 @@ namespace Docs.Excel
 		public HtmlPicture(ExcelWorksheet sheet, ExcelPicture excelPicture)
 		{
 			left = 0;
-			int j = excelPicture.Anchor.From.Column;
-			for(int i = 0; i < j; i++)
+			int anchorIndex = excelPicture.Anchor.From.Column;
+			for(int i = 0; i < anchorIndex; i++)
 			{
 				left += sheet.ColumnWidths.GetColumnWidth(i);
 			}
 			left += excelPicture.Anchor.From.ColumnOffset;
 
 			right = 0;
-			j = excelPicture.Anchor.To.Column;
-			for(int i = 0; i < j; i++)
+			anchorIndex = excelPicture.Anchor.To.Column;
+			for(int i = 0; i < anchorIndex; i++)
 			{
 				right += sheet.ColumnWidths.GetColumnWidth(i);
 			}
 			right += excelPicture.Anchor.To.ColumnOffset;
 
 			top = 0;
-			j = excelPicture.Anchor.From.Row;
-			for(int i = 0; i < j; i++)
+			anchorIndex = excelPicture.Anchor.From.Row;
+			for(int i = 0; i < anchorIndex; i++)
 			{
 				top += sheet._Rows[i].Height;
 			}
 			top += excelPicture.Anchor.From.RowOffset;
 
 			bottom = 0;
-			j = excelPicture.Anchor.To.Row;
-			for(int i = 0; i < j; i++)
+			anchorIndex = excelPicture.Anchor.To.Row;
+			for(int i = 0; i < anchorIndex; i++)
 			{
 				bottom += sheet._Rows[i].Height;
 			}
