@@ -368,10 +368,10 @@ namespace Docs.Services
             for (int i = 0; i < styleSplit.Length; i++)
             {
                 styleSplit[i] = styleSplit[i].Trim();
-                string[] val = styleSplit[i].Split(split);
-                if (val.Length == 2)
+                string[] nameAndValue = styleSplit[i].Split(split);
+                if (nameAndValue.Length == 2)
                 {
-                    styleItems[val[0].Trim()] = val[1].Trim();
+                    styleItems[nameAndValue[0].Trim()] = nameAndValue[1].Trim();
                 }
             }
             return styleItems;
@@ -616,8 +616,8 @@ namespace Docs.Services
         {
             Match matchNumber = Regex.Match(size, @"^[0-9]+");
             Match matchUnit = Regex.Match(size, @"%|p[t|x]$");
-            double val;
-            if (!double.TryParse(matchNumber.Value, out val))
+            double number;
+            if (!double.TryParse(matchNumber.Value, out number))
             {
                 return -1;
             }
@@ -625,11 +625,11 @@ namespace Docs.Services
             {
                 case "pt":
                 case "px":
-                    return (int)val;
+                    return (int)number;
                 case "%":
-                    return (int)((availableSize * val) / 100);
+                    return (int)((availableSize * number) / 100);
                 default:
-                    return (int)val;
+                    return (int)number;
             }
         }
         #endregion
