@@ -54,8 +54,8 @@ namespace Docs.Services
 
         public void SetGridBorder(Declaration declaration)
         {
-            foreach (Term t in declaration.Expression.Terms)
-                SetGridBorder(t);
+            foreach (Term term in declaration.Expression.Terms)
+                SetGridBorder(term);
         }
 
         public void SetGridBorder(Term borderTerm)
@@ -117,9 +117,9 @@ namespace Docs.Services
         /// </summary>
         private byte GetBorderWidth(string borderWidthAsString)
         {
-            Match m = Regex.Match(borderWidthAsString, "^[0-9]+");
+            Match digits = Regex.Match(borderWidthAsString, "^[0-9]+");
             byte width = 1;
-            Byte.TryParse(m.Value, out width);
+            Byte.TryParse(digits.Value, out width);
             return width;
         }
 
