@@ -103,7 +103,7 @@ namespace Docs.Services
 
         private void ReadAttrubutes(string[] attrStrings)
         {
-            string[] attr;
+            string[] nameAndValue;
             char[] separator = { '=' };
             // The first token is the tag name, so there is one attribute fewer than there are
             // tokens. An attribute without '=' gets an empty value.
@@ -111,11 +111,11 @@ namespace Docs.Services
             for (int i = 0; i < Attributes.Length; i++)
             {
                 // Only the first '=' ends the name; the value may hold more.
-                attr = attrStrings[i + 1].Split(separator, 2);
-                if (attr.Length == 1)
-                    Attributes[i] = new XmlAttribute(attr[0],"");
+                nameAndValue = attrStrings[i + 1].Split(separator, 2);
+                if (nameAndValue.Length == 1)
+                    Attributes[i] = new XmlAttribute(nameAndValue[0],"");
                 else
-                 Attributes[i] = new XmlAttribute(attr[0], GetAttributeValue(attr[1]));
+                 Attributes[i] = new XmlAttribute(nameAndValue[0], GetAttributeValue(nameAndValue[1]));
             }
         }
 
