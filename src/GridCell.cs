@@ -179,19 +179,19 @@ namespace Docs.Excel
                     }
                 }
             }
-            int emptyCell = 0;
+            int emptyColumns = 0;
             int commonWidth = 0;
             for (int i = 0; i < widthArray.Length; i++)
             {
                 if (widthArray[i] == 0)
-                    emptyCell++;
+                    emptyColumns++;
                 else commonWidth += widthArray[i];
             }
             // расчет ширины
             int otherWidth = 0;
             // Empty columns share what is left equally: 600, minus 100 and 200, over two empty
             // columns gives 150 each.
-            if (emptyCell > 0) otherWidth = (availableWidth - commonWidth) / emptyCell;
+            if (emptyColumns > 0) otherWidth = (availableWidth - commonWidth) / emptyColumns;
             for (int i = 0; i < widthArray.Length; i++)
             {
                 if (widthArray[i] == 0)
