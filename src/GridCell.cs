@@ -272,7 +272,7 @@ namespace Docs.Excel
             int columnIndex, int sensitivity)
         {
             int width;
-            int length;
+            int extraColumns;
             // если в ячейке ничего нет(это последняя ячейка)
             if (InsideCellList.Count == 0)
             {
@@ -311,14 +311,14 @@ namespace Docs.Excel
             // если внутреннии ячейки есть
             {
                 // начинаем расставлять ячейки
-                length = 0;
+                extraColumns = 0;
                 int processedRow = 0;
                 int columnOffset = MergedColumn;
                 int maxRows = 0;
                 for (int i = 0; i < InsideCellList.Count; i++)
                 {
                     MergedColumn = columnOffset;
-                    length = 0;
+                    extraColumns = 0;
                     for (int j = 0; j < InsideCellList[i].Count; j++)
                     {
                         if (InsideCellList[i][j].InsideRows > maxRows)
@@ -328,7 +328,7 @@ namespace Docs.Excel
                         // sheet columns, which pushes this cell to the right.
                         if (j > 0)
                             if (InsideCellList[i][j - 1].InsideColumns > 0)
-                                length += InsideCellList[i][j - 1].InsideColumns - 1;
+                                extraColumns += InsideCellList[i][j - 1].InsideColumns - 1;
 
                         if (InsideCellList[i][j].RowSpanStatus == SpanStatus.start)
                         {
@@ -353,7 +353,7 @@ namespace Docs.Excel
                                 InsideCellList[i][j].Width += InsideCellList[i][j + p + 1].Width;
                             }
                             MergedColumn += InsideCellList[i][j].PlaceExcelCell(workbook, widthList, rowIndex + processedRow + i, 
-                                columnIndex + MergedColumn + j + length, sensitivity);
+                                columnIndex + MergedColumn + j + extraColumns, sensitivity);
                             // PlaceExcelCell has already returned the columns this span took, and
                             // j skips past them next. Taking ColSpan - 1 back stops them being
                             // counted twice: for ColSpan 3 the call adds 2 and this line takes 2
@@ -371,7 +371,7 @@ namespace Docs.Excel
                         else
                         {
                             MergedColumn += InsideCellList[i][j].PlaceExcelCell(workbook, widthList, rowIndex + processedRow + i, 
-                                columnIndex + MergedColumn + j + length, sensitivity);
+                                columnIndex + MergedColumn + j + extraColumns, sensitivity);
                         }
                     }
                     // The next row moves down by the tallest nested row count minus one: a cell
