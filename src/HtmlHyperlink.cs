@@ -4,7 +4,7 @@ namespace Docs.Excel
 	{
 		#region Fields
 		internal string link;
-		internal string descriptor;
+		internal string description;
 		internal string title;
 		#endregion
 
@@ -20,7 +20,7 @@ namespace Docs.Excel
 			{
 				this.link = "#";
 			}
-			this.descriptor = hyperlink.Description;
+			this.description = hyperlink.Description;
 			this.title      = hyperlink.Tooltip;
 		}
 	}

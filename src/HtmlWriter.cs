@@ -227,7 +227,7 @@ namespace Docs.Excel
 								{
 									builder.Append(@"title=""" + WebUtility.HtmlEncode(cell.hyperlink.title) + @""" ");
 								}
-								builder.Append(">" + WebUtility.HtmlEncode(cell.hyperlink.descriptor) + "</a>");
+								builder.Append(">" + WebUtility.HtmlEncode(cell.hyperlink.description) + "</a>");
 							}
 							else if (cell.text != string.Empty)
 							{
