@@ -27,7 +27,7 @@ namespace Docs.Excel
 
 		#region Public methods
 
-		public static void Initialized()
+		public static void Initialize()
 		{
 			if(!isInitialized)
 			{
@@ -46,7 +46,7 @@ namespace Docs.Excel
 			{
 				if(!isInitialized)
 				{
-					Initialized();
+					Initialize();
 				}
 				return canvas.graphics;
 			}
