@@ -114,7 +114,7 @@ namespace Docs.Excel {
             // The sheet count of the workbook's own supbook changes once, whatever the refs.
             for (int Loop = 0; Loop < SupBookList.Count; Loop++) {
                 Supbook Supbook = SupBookList[Loop];
-                if (Supbook.OwnWorkbook == 0x0401) {
+                if (Supbook.OwnWorkbook == Supbook.INTERNAL_REFERENCES) {
                     Supbook.NumberOfSheets += ReplasementValue;
                     SupBookList[Loop] = Supbook;
                 }
