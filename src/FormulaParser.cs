@@ -2611,30 +2611,30 @@ namespace Docs.Excel {
 		}
 
 		private static byte[] GetIDOf3DRef (byte[] RPN, short IndRef) {			
-			byte CountID;
-			byte[] SupbookBytes;			
+			byte Ref3dID;
+			byte[] IndRefBytes;			
 			byte[] NewRPN = new byte[RPN.Length + 2];			
 			string IDHex = string.Format ("{0:X}", RPN[0]);			
 			char[] IDChar = IDHex.ToCharArray ();			
 			RPN.CopyTo (NewRPN, 2);
 
 			switch(IDChar[0]) {
-				case '2': CountID = 0x30; break;
-				case '4': CountID = 0x50; break;
-				case '6': CountID = 0x70; break;
+				case '2': Ref3dID = 0x30; break;
+				case '4': Ref3dID = 0x50; break;
+				case '6': Ref3dID = 0x70; break;
 				default: throw new Exception ("Incorrect ID of tRef. ID == " + IDChar[0]);
 			}
 			
-			if(IDChar[1] == '4') CountID = (byte)(CountID + 0x0A);
-			else if(IDChar[1] == '5') CountID = (byte)(CountID + 0x0B);
+			if(IDChar[1] == '4') Ref3dID = (byte)(Ref3dID + 0x0A);
+			else if(IDChar[1] == '5') Ref3dID = (byte)(Ref3dID + 0x0B);
 			else {
 				throw new Exception ("Incorrect ID of tRef. ID == " + IDChar[0]);
 			}
 			
-			NewRPN[0] = CountID;
-			SupbookBytes = BitConverter.GetBytes (IndRef);
+			NewRPN[0] = Ref3dID;
+			IndRefBytes = BitConverter.GetBytes (IndRef);
 			for(byte k = 1; k < 3; k++) {
-				NewRPN[k] = SupbookBytes[k - 1];
+				NewRPN[k] = IndRefBytes[k - 1];
 			}			
 			return NewRPN;
 		}
