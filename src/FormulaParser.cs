@@ -202,16 +202,16 @@ namespace Docs.Excel {
                     stack.Push (21);
                 }
                 else if (ch == '#' && Formula.Substring (i,5) == "#REF!") {
-                    char PriorityChar = '\0';
+                    char PrevChar = '\0';
                     char NextChar = '\0';
-                    if (i > 0) PriorityChar = Formula[i-1]; 
+                    if (i > 0) PrevChar = Formula[i-1]; 
                     if (i + 5 < Formula.Length) NextChar = Formula[i+5];
                     
                     if(NextChar == ':'){
-                        RPN.AddRange (GetIDOfRefErr(Func, ArgumentsCount, true, PriorityChar, NextChar));
+                        RPN.AddRange (GetIDOfRefErr(Func, ArgumentsCount, true, PrevChar, NextChar));
                     }
                     else{
-                         RPN.AddRange (GetIDOfRefErr(Func, ArgumentsCount, false, PriorityChar, NextChar));
+                         RPN.AddRange (GetIDOfRefErr(Func, ArgumentsCount, false, PrevChar, NextChar));
                          
                     }
                     i = i + 4;
@@ -297,11 +297,11 @@ namespace Docs.Excel {
                         }
                     }
                     
-                    char Ch = '\0';
+                    char FollowingChar = '\0';
                     if ((i + Operand.Length) < Formula.Length) 
-                        Ch = Formula [i + Operand.Length];
+                        FollowingChar = Formula [i + Operand.Length];
 
-                    if (Functions.IsFunction(Operand) & Ch == '(') {
+                    if (Functions.IsFunction(Operand) & FollowingChar == '(') {
                         byte FuncArgumentsCount;
                         Function FuncIF = Functions.GetFunction ((short)1);
                         if (Operand.ToUpper () == FuncIF.LocalName || Operand.ToUpper () == FuncIF.Name) {
@@ -475,14 +475,14 @@ namespace Docs.Excel {
                     
                     else {
 
-                        char PriorityChar = '\0';
+                        char PrevChar = '\0';
                         char NextChar = '\0';
 
                         if (Formula.Length > (i + Operand.Length)) {
                             if (Formula [i + Operand.Length] == ':') {
 
                                 if (i - 1 > 0) {
-                                    PriorityChar = Formula [i - 1];
+                                    PrevChar = Formula [i - 1];
                                 }
 
                                 for (int j = i + Operand.Length; j < Formula.Length; j++) {
@@ -501,14 +501,14 @@ namespace Docs.Excel {
                             }
                             else {
                                 if (i - 1 > 0) {
-                                    PriorityChar = Formula[i - 1];
+                                    PrevChar = Formula[i - 1];
                                 }
                                 NextChar = Formula[i + Operand.Length];
                             }
                         }
                         else {                            
                             if (i - 1 > 0) {
-                                PriorityChar = Formula[i - 1];
+                                PrevChar = Formula[i - 1];
                             }                            
                         }                                                                        
 
@@ -519,7 +519,7 @@ namespace Docs.Excel {
                         if (CellNames.Length == 2) {
                             if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[0]) || 
                                 WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[1])) {
-                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x09, PriorityChar, NextChar));
+                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x09, PrevChar, NextChar));
                                 RPN.Add (11);
                                 RPN.Add (0);
                                 IsDefName = true;
@@ -552,11 +552,11 @@ namespace Docs.Excel {
 
 
                         if (CellNames.Length == 2 && IsDefName == false) {
-                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x05, PriorityChar, NextChar));
+                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x05, PrevChar, NextChar));
                             AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [0].RowIndex));
                         }
                         else if (WSheet.ParentWbook.defineCellNameList.HasCellName(CellNames[0])){
-                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PriorityChar, NextChar));
+                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PrevChar, NextChar));
 
                             AddBytes (ref RPN, 
                                 Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex(CellNames[0])));
@@ -564,7 +564,7 @@ namespace Docs.Excel {
                             RPN.Add (0);
                         }
                         else {
-                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PriorityChar, NextChar));
+                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PrevChar, NextChar));
                             AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [0].RowIndex));
                         }
 
@@ -580,7 +580,7 @@ namespace Docs.Excel {
                                 RPN.Add ((byte)RelativeFlags [1]);
                             }
                             else if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[1])) {
-                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PriorityChar, NextChar));
+                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PrevChar, NextChar));
 
                                 AddBytes (ref RPN,
                                     Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex (CellNames[1])));
@@ -594,7 +594,7 @@ namespace Docs.Excel {
                                     RPN.Add ((byte)RelativeFlags[0]);
                                 }
                                 
-                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PriorityChar, NextChar));
+                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PrevChar, NextChar));
 
                                 AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [1].RowIndex));
 
