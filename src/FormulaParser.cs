@@ -2680,26 +2680,26 @@ namespace Docs.Excel {
 				new byte[] { 0x03, 0x04 }, 
 				new byte[] { 0x08, 0x0C, 0x0A, 0x0B, 0x0E, 0x09, 0x0D }
 			};
-			List<byte> TempList = new List<byte> ();
+			List<byte> Popped = new List<byte> ();
 			if (stack.Count > 0) {
 				while (stack.Count > 0) {
 					if (stack.Peek () == 0x15 && !CloseBracket) break;
 					OperatorID = stack.Pop ();
-					TempList.Add (OperatorID);
+					Popped.Add (OperatorID);
 					if (OperatorID == 0x17 || OperatorID == 0x15) break;
 				}
 
 				for (int i = 0; i < PriorityGroups.Length; i++) {
 					for (int j = 0; j < PriorityGroups[i].Length; j++) {
-						for (int k = 0; k < TempList.Count; k++) {
-							if (PriorityGroups[i][j] == TempList[k]) {
-								RPN.Add (TempList[k]);
+						for (int k = 0; k < Popped.Count; k++) {
+							if (PriorityGroups[i][j] == Popped[k]) {
+								RPN.Add (Popped[k]);
 							}
 						}
 					}
 				}
-				int op = TempList.Count - 1;
-				if (op >= 0 && TempList[op] == 0x15) RPN.Add (0x15);
+				int Last = Popped.Count - 1;
+				if (Last >= 0 && Popped[Last] == 0x15) RPN.Add (0x15);
 			}
 		}
 
