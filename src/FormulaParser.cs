@@ -1573,13 +1573,13 @@ namespace Docs.Excel {
 						case 0x21://tFunc.
 						case 0x41://tFunc.
 						case 0x61://tFunc.
-							Int16 IDFunc1 = BitConverter.ToInt16 (RPN, i + 1);                         
-							byte ArgCount = Functions.GetFunction (IDFunc1).NumOfArgMax;
+							Int16 IDFunc = BitConverter.ToInt16 (RPN, i + 1);                         
+							byte ArgCount = Functions.GetFunction (IDFunc).NumOfArgMax;
                             object[] Args= new object [ArgCount];
 							for (int j = 0; j < ArgCount; ++j) {
                                 Args[j] = ResultStack.Pop ();
                             }
-                            Result = Functions.Calculate (IDFunc1, Args);
+                            Result = Functions.Calculate (IDFunc, Args);
                             ResultStack.Push (Result);							
 							
 							i = i + 2;
