@@ -303,7 +303,7 @@ namespace Docs.Excel {
 
                     if (Functions.IsFunction(Operand) & FollowingChar == '(') {
                         byte FuncArgumentsCount;
-                        Function FuncIF = Functions.GetFunction ((short)1);
+                        Function FuncIF = Functions.GetFunction (1);
                         if (Operand.ToUpper () == FuncIF.LocalName || Operand.ToUpper () == FuncIF.Name) {
                             string IfArguments = CorollaryFormula (Formula, i + 2);
                             byte BracketDepth = 0;
@@ -364,8 +364,8 @@ namespace Docs.Excel {
 
                             RPN.Add (34);
                             RPN.Add ((byte)Ranges.Count);
-                            RPN.Add ((byte)0x01);
-                            RPN.Add ((byte)0x00);
+                            RPN.Add (0x01);
+                            RPN.Add (0x00);
                             i = i + IfArguments.Length + 3;
                             continue;
                         }
@@ -384,7 +384,7 @@ namespace Docs.Excel {
                         
 
                         bool IsAttrSum = false;
-                        Function FuncSUM = Functions.GetFunction ((short)4);
+                        Function FuncSUM = Functions.GetFunction (4);
                         if (Operand.ToUpper() == FuncSUM.LocalName | Operand.ToUpper() == FuncSUM.Name){
                             if(FuncArgumentsCount == 1){
                                 RPN.Add(25);
@@ -2584,11 +2584,11 @@ namespace Docs.Excel {
 			byte IDOfRef;
 			byte[] result;
 			if(Type){
-				IDOfRef = (byte)0x0B ;
+				IDOfRef = 0x0B ;
 				result = new byte[9]; 
 			}
 			else{
-				IDOfRef = (byte)0x0A;
+				IDOfRef = 0x0A;
 				result = new byte[5];
 			}
 
