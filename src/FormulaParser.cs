@@ -10,8 +10,7 @@ namespace Docs.Excel {
         
         public static byte[] StringToRPN (string Formula, ExcelWorksheet WSheet){
             byte Count;
-            byte[] Result = Parse (Formula, WSheet, null, out Count);
-            return Result;
+            return Parse (Formula, WSheet, null, out Count);
         }
 
         #region Converting
@@ -1190,8 +1189,7 @@ namespace Docs.Excel {
                 }
             }
 
-            List<byte> FinishList = stack.Pop ();            
-            return FinishList.ToArray ();
+            return stack.Pop ().ToArray ();
         }
 
         #endregion
