@@ -42,8 +42,7 @@ namespace Docs.Excel
             {
                 valueIntegerPart++;
             }
-            double Result = Convert.ToDouble((valueIntegerPart*significance).ToString("G15"));
-            return Result;
+            return Convert.ToDouble((valueIntegerPart*significance).ToString("G15"));
             
         }
     }

@@ -28,8 +28,7 @@ namespace Docs.Excel
             // fractions round to nearest, ties to even.
             Byte code = Convert.ToByte(theValues[0]);
             // The byte is cast straight to char, so no code page is applied.
-            char ch = (char)code;
-            return ch;
+            return (char)code;
         }
     }
 }

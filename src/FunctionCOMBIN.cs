@@ -32,8 +32,7 @@ namespace Docs.Excel
             double chosenFactorial= Convert.ToDouble(new FunctionFACT(locationId).Calculate(Values[0]));
             // A negative difference gets factorial 1, because FACT's loop does not run.
             double differenceFactorial=Convert.ToDouble(new FunctionFACT(locationId).Calculate(number-chosen));
-            double finalValue = numberFactorial / (chosenFactorial * differenceFactorial);
-            return finalValue;
+            return numberFactorial / (chosenFactorial * differenceFactorial);
         }
     }
 }

@@ -69,8 +69,7 @@ namespace Docs.Excel
             {
                 DayCount++;
             }
-            double result = Convert.ToDouble(DayCount);
-            return result;
+            return Convert.ToDouble(DayCount);
         }
     }
 }

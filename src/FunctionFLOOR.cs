@@ -28,8 +28,7 @@ namespace Docs.Excel
             // spreadsheet holds them, so 0.3 and 0.1 give 3, not 2.9999999999999996.
             double valueAfter = Convert.ToDouble((theValues[1] / theValues[0]).ToString("G15"));
             double valueIntegerPart = Math.Floor(valueAfter);
-            double result = Convert.ToDouble((valueIntegerPart * theValues[0]).ToString("G15"));
-            return result;
+            return Convert.ToDouble((valueIntegerPart * theValues[0]).ToString("G15"));
             
         }
     }
