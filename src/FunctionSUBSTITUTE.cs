@@ -35,33 +35,33 @@ namespace Docs.Excel
 			// text and then the new text. The optional instance number, when present, is at index
 			// 0.
 			string sourse = Convert.ToString(Values[count - 1]);
-			string oldCharacter = Convert.ToString(Values[count - 2]);
-			string newCharacter = Convert.ToString(Values[count - 3]);
-			int oldCharacterLength = oldCharacter.Length;
+			string oldText = Convert.ToString(Values[count - 2]);
+			string newText = Convert.ToString(Values[count - 3]);
+			int oldTextLength = oldText.Length;
 			int sourseLength = sourse.Length;
 			double instance_num = -1;
-			int CountNum = 0;
+			int matchCount = 0;
 			if (count == 4)
 				instance_num = Convert.ToDouble(Values[0]);
 			// Without an instance number, every occurrence is replaced.
 			if (instance_num == -1)
 			{
-				sourse = sourse.Replace(oldCharacter, newCharacter);
+				sourse = sourse.Replace(oldText, newText);
 			}
 			else
 			{
 				// Matches are counted at every position, so overlapping occurrences each count.
 				// For "aaaa" with old text "aa" and instance 2, the match at index 1 is replaced.
-				for (int i = 0; i <= sourseLength - oldCharacterLength; i++)
+				for (int i = 0; i <= sourseLength - oldTextLength; i++)
 				{
-					if (sourse.Substring(i, oldCharacterLength) == oldCharacter)
-						CountNum++;
+					if (sourse.Substring(i, oldTextLength) == oldText)
+						matchCount++;
 					// Only the requested occurrence is replaced. If there are fewer matches than
 					// the instance number, the source is returned unchanged.
-					if (CountNum == instance_num)
+					if (matchCount == instance_num)
 					{
-						sourse = sourse.Remove(i, oldCharacterLength);
-						sourse = sourse.Insert(i, newCharacter);
+						sourse = sourse.Remove(i, oldTextLength);
+						sourse = sourse.Insert(i, newText);
 						break;
 					}
 				}
