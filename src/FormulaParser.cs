@@ -307,54 +307,54 @@ namespace Docs.Excel {
                             string IfArguments = CorollaryFormula (Formula, i + 2);
                             byte BracketDepth = 0;
                             int pos = 0;
-                            List<string> Ranges = new List<string> ();
+                            List<string> IfArgs = new List<string> ();
                             
                             for (int j = 0; j <= IfArguments.Length; j++) {
                                 if (j == IfArguments.Length) {
-                                    Ranges.Add (IfArguments.Substring (pos, j - pos));
+                                    IfArgs.Add (IfArguments.Substring (pos, j - pos));
                                     break;
                                 }
                                 if (IfArguments [j] == '(') BracketDepth++;
                                 if (IfArguments [j] == ')') BracketDepth--;
                                 if (IfArguments [j] == ';' || IfArguments[j] == ',') {
                                     if(BracketDepth == 0) {
-                                        Ranges.Add (IfArguments.Substring (pos, j - pos));
+                                        IfArgs.Add (IfArguments.Substring (pos, j - pos));
                                         pos = j+1;
                                     }
                                 }
                             }                            
-                            if (Ranges.Count < FuncIF.NumOfArgMin || Ranges.Count > FuncIF.NumOfArgMax)
+                            if (IfArgs.Count < FuncIF.NumOfArgMin || IfArgs.Count > FuncIF.NumOfArgMax)
                                 throw new FormulaException ("Error in the formula string. Wrong number of arguments of " + Operand + ".");
-                            byte[] RangeRPN1 = Parse (Ranges[0], WSheet, new FunctionIF
+                            byte[] ConditionRPN = Parse (IfArgs[0], WSheet, new FunctionIF
                                 (Functions.LocId), out FuncArgumentsCount);
-                            byte[] RangeRPN2 = Parse (Ranges[1], WSheet, new FunctionIF
+                            byte[] TrueRPN = Parse (IfArgs[1], WSheet, new FunctionIF
                                 (Functions.LocId), out FuncArgumentsCount);
 
-                            byte[] RangeRPN3 = new byte[0];
-                            if (Ranges.Count == 3) {
-                                RangeRPN3 = Parse (Ranges[2], WSheet, new FunctionIF
+                            byte[] FalseRPN = new byte[0];
+                            if (IfArgs.Count == 3) {
+                                FalseRPN = Parse (IfArgs[2], WSheet, new FunctionIF
                                 (Functions.LocId), out FuncArgumentsCount);
                             }
 
-                            for (int j = 0; j < RangeRPN1.Length; j++) {
-                                RPN.Add (RangeRPN1[j]);
+                            for (int j = 0; j < ConditionRPN.Length; j++) {
+                                RPN.Add (ConditionRPN[j]);
                             }
 
                             RPN.Add (25);
                             RPN.Add (0x02);
-                            AddBytes (ref RPN, (short)(RangeRPN2.Length+4));
-                            for (int j= 0; j < RangeRPN2.Length; j++) {
-                                RPN.Add (RangeRPN2[j]);
+                            AddBytes (ref RPN, (short)(TrueRPN.Length+4));
+                            for (int j= 0; j < TrueRPN.Length; j++) {
+                                RPN.Add (TrueRPN[j]);
                             }
                             RPN.Add (25);
                             RPN.Add (0x08);
-                            if(Ranges.Count == 3)
-                                AddBytes (ref RPN, (short)(RangeRPN3.Length + 7));
-                            else AddBytes (ref RPN, (short)(RangeRPN3.Length + 3));
+                            if(IfArgs.Count == 3)
+                                AddBytes (ref RPN, (short)(FalseRPN.Length + 7));
+                            else AddBytes (ref RPN, (short)(FalseRPN.Length + 3));
                             
-                            if (Ranges.Count == 3) {
-                                for (int j = 0; j < RangeRPN3.Length; j++) {
-                                    RPN.Add (RangeRPN3[j]);
+                            if (IfArgs.Count == 3) {
+                                for (int j = 0; j < FalseRPN.Length; j++) {
+                                    RPN.Add (FalseRPN[j]);
                                 }
                                 RPN.Add (25);
                                 RPN.Add (0x08);
@@ -362,7 +362,7 @@ namespace Docs.Excel {
                             }
 
                             RPN.Add (34);
-                            RPN.Add ((byte)Ranges.Count);
+                            RPN.Add ((byte)IfArgs.Count);
                             RPN.Add (0x01);
                             RPN.Add (0x00);
                             i = i + IfArguments.Length + 3;
