@@ -1588,26 +1588,26 @@ namespace Docs.Excel {
 						case 0x22://tFuncVar.
 						case 0x42://tFuncVar.
 						case 0x62://tFuncVar.
-							ArrayList stackBuf = new ArrayList ();
-							ArrayList Buffer = new ArrayList ();
+							ArrayList PoppedArgs = new ArrayList ();
+							ArrayList ArgValues = new ArrayList ();
 							for (int j = 0; j < RPN [i + 1]; ++j) {
-								stackBuf.Add (ResultStack.Pop ());
+								PoppedArgs.Add (ResultStack.Pop ());
 							}
 							Int16 IDFuncVar = BitConverter.ToInt16 (RPN, i + 2);
-							for (int j = 0; j < stackBuf.Count; j++) {
-								if (Functions.Is2DRef (stackBuf[j])) {
-									_2DRef RangeRefvar = (_2DRef)stackBuf [j];
+							for (int j = 0; j < PoppedArgs.Count; j++) {
+								if (Functions.Is2DRef (PoppedArgs[j])) {
+									_2DRef RangeRefvar = (_2DRef)PoppedArgs [j];
 									for (int y = 0; y < RangeRefvar.Count; y++) {
-										Buffer.Add (RangeRefvar [y]);
+										ArgValues.Add (RangeRefvar [y]);
 									}
 								}
 								else {
-									Buffer.Add (stackBuf[j]);
+									ArgValues.Add (PoppedArgs[j]);
 								}
 							}
 
-							Args = new object [Buffer.Count];
-							Buffer.CopyTo (Args);
+							Args = new object [ArgValues.Count];
+							ArgValues.CopyTo (Args);
 							Result = Functions.Calculate (IDFuncVar, Args);
 							ResultStack.Push (Result);
 							
