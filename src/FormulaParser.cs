@@ -304,7 +304,7 @@ namespace Docs.Excel {
                         byte FuncArgumentsCount;
                         Function FuncIF = Functions.GetFunction (1);
                         if (Operand.ToUpper () == FuncIF.LocalName || Operand.ToUpper () == FuncIF.Name) {
-                            string IfArguments = CorollaryFormula (Formula, i + 2);
+                            string IfArguments = GetBracketContent (Formula, i + 2);
                             byte BracketDepth = 0;
                             int pos = 0;
                             List<string> IfArgs = new List<string> ();
@@ -369,7 +369,7 @@ namespace Docs.Excel {
                             continue;
                         }
 
-                        string ArgumentsText = CorollaryFormula (Formula, i + Operand.Length);
+                        string ArgumentsText = GetBracketContent (Formula, i + Operand.Length);
                         RPN.AddRange ( 
                                 Parse (ArgumentsText, WSheet, 
                                 Functions.GetFunction(Operand), out FuncArgumentsCount)
@@ -2537,18 +2537,18 @@ namespace Docs.Excel {
 			return Formula;
 		}
 		
-		private static string CorollaryFormula(string Formula, int StartInd) {
+		private static string GetBracketContent(string Formula, int StartInd) {
 			byte BracketDepth = 0;			
-			string JuncFormula = "";
+			string Content = "";
 			for(int i = StartInd; i<Formula.Length; i++) {
 				if(Formula[i] == '(') BracketDepth++;
 				if(Formula[i] == ')') BracketDepth--;
 				if(BracketDepth == 0) {
-					JuncFormula = Formula.Substring(StartInd + 1, i - StartInd - 1);
+					Content = Formula.Substring(StartInd + 1, i - StartInd - 1);
 					break;
 				}
 			}
-			return JuncFormula;
+			return Content;
 		}
 
 		private static byte GetIDOfRef (Function Func, byte Count, byte Type, char LeftChar, char RightChar) {
