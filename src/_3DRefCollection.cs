@@ -200,8 +200,7 @@ namespace Docs.Excel {
             for (int i = 0; i < SupBookList.Count; i++)
                 SupBookList[i].WriteTo (writer);
 
-            ExternSheet myExternSheet = new ExternSheet (ExternSheetList);
-            myExternSheet.WriteTo (writer);
+            new ExternSheet (ExternSheetList).WriteTo (writer);
         }
     }
 }
