@@ -1327,8 +1327,7 @@ namespace Docs.Excel {
                                     Texts [j] = Convert.ToString (ResultStack.Pop (), numinfo);
                                 }
                             }
-                            string str = Texts [1] + Texts [0];
-                            ResultStack.Push (str);
+                            ResultStack.Push (Texts [1] + Texts [0]);
                             break; 
 
                         #endregion
