@@ -10,8 +10,7 @@ namespace Docs.Excel {
         
         public static byte[] StringToRPN (string Formula, ExcelWorksheet WSheet){
             byte Count;
-            byte[] Result = Parse (Formula, WSheet, null, out Count);
-            return Result;
+            return Parse (Formula, WSheet, null, out Count);
         }
 
         #region Converting
@@ -202,16 +201,16 @@ namespace Docs.Excel {
                     stack.Push (21);
                 }
                 else if (ch == '#' && Formula.Substring (i,5) == "#REF!") {
-                    char PriorityChar = '\0';
+                    char PrevChar = '\0';
                     char NextChar = '\0';
-                    if (i > 0) PriorityChar = Formula[i-1]; 
+                    if (i > 0) PrevChar = Formula[i-1]; 
                     if (i + 5 < Formula.Length) NextChar = Formula[i+5];
                     
                     if(NextChar == ':'){
-                        RPN.AddRange (GetIDOfRefErr(Func, ArgumentsCount, true, PriorityChar, NextChar));
+                        RPN.AddRange (GetIDOfRefErr(Func, ArgumentsCount, true, PrevChar, NextChar));
                     }
                     else{
-                         RPN.AddRange (GetIDOfRefErr(Func, ArgumentsCount, false, PriorityChar, NextChar));
+                         RPN.AddRange (GetIDOfRefErr(Func, ArgumentsCount, false, PrevChar, NextChar));
                          
                     }
                     i = i + 4;
@@ -297,65 +296,65 @@ namespace Docs.Excel {
                         }
                     }
                     
-                    char Ch = '\0';
+                    char FollowingChar = '\0';
                     if ((i + Operand.Length) < Formula.Length) 
-                        Ch = Formula [i + Operand.Length];
+                        FollowingChar = Formula [i + Operand.Length];
 
-                    if (Functions.IsFunction(Operand) & Ch == '(') {
+                    if (Functions.IsFunction(Operand) & FollowingChar == '(') {
                         byte FuncArgumentsCount;
-                        Function FuncIF = Functions.GetFunction ((short)1);
+                        Function FuncIF = Functions.GetFunction (1);
                         if (Operand.ToUpper () == FuncIF.LocalName || Operand.ToUpper () == FuncIF.Name) {
-                            string IfArguments = CorollaryFormula (Formula, i + 2);
+                            string IfArguments = GetBracketContent (Formula, i + 2);
                             byte BracketDepth = 0;
                             int pos = 0;
-                            List<string> Ranges = new List<string> ();
+                            List<string> IfArgs = new List<string> ();
                             
                             for (int j = 0; j <= IfArguments.Length; j++) {
                                 if (j == IfArguments.Length) {
-                                    Ranges.Add (IfArguments.Substring (pos, j - pos));
+                                    IfArgs.Add (IfArguments.Substring (pos, j - pos));
                                     break;
                                 }
                                 if (IfArguments [j] == '(') BracketDepth++;
                                 if (IfArguments [j] == ')') BracketDepth--;
                                 if (IfArguments [j] == ';' || IfArguments[j] == ',') {
                                     if(BracketDepth == 0) {
-                                        Ranges.Add (IfArguments.Substring (pos, j - pos));
+                                        IfArgs.Add (IfArguments.Substring (pos, j - pos));
                                         pos = j+1;
                                     }
                                 }
                             }                            
-                            if (Ranges.Count < FuncIF.NumOfArgMin || Ranges.Count > FuncIF.NumOfArgMax)
+                            if (IfArgs.Count < FuncIF.NumOfArgMin || IfArgs.Count > FuncIF.NumOfArgMax)
                                 throw new FormulaException ("Error in the formula string. Wrong number of arguments of " + Operand + ".");
-                            byte[] RangeRPN1 = Parse (Ranges[0], WSheet, new FunctionIF
+                            byte[] ConditionRPN = Parse (IfArgs[0], WSheet, new FunctionIF
                                 (Functions.LocId), out FuncArgumentsCount);
-                            byte[] RangeRPN2 = Parse (Ranges[1], WSheet, new FunctionIF
+                            byte[] TrueRPN = Parse (IfArgs[1], WSheet, new FunctionIF
                                 (Functions.LocId), out FuncArgumentsCount);
 
-                            byte[] RangeRPN3 = new byte[0];
-                            if (Ranges.Count == 3) {
-                                RangeRPN3 = Parse (Ranges[2], WSheet, new FunctionIF
+                            byte[] FalseRPN = new byte[0];
+                            if (IfArgs.Count == 3) {
+                                FalseRPN = Parse (IfArgs[2], WSheet, new FunctionIF
                                 (Functions.LocId), out FuncArgumentsCount);
                             }
 
-                            for (int j = 0; j < RangeRPN1.Length; j++) {
-                                RPN.Add (RangeRPN1[j]);
+                            for (int j = 0; j < ConditionRPN.Length; j++) {
+                                RPN.Add (ConditionRPN[j]);
                             }
 
                             RPN.Add (25);
                             RPN.Add (0x02);
-                            AddBytes (ref RPN, (short)(RangeRPN2.Length+4));
-                            for (int j= 0; j < RangeRPN2.Length; j++) {
-                                RPN.Add (RangeRPN2[j]);
+                            AddBytes (ref RPN, (short)(TrueRPN.Length+4));
+                            for (int j= 0; j < TrueRPN.Length; j++) {
+                                RPN.Add (TrueRPN[j]);
                             }
                             RPN.Add (25);
                             RPN.Add (0x08);
-                            if(Ranges.Count == 3)
-                                AddBytes (ref RPN, (short)(RangeRPN3.Length + 7));
-                            else AddBytes (ref RPN, (short)(RangeRPN3.Length + 3));
+                            if(IfArgs.Count == 3)
+                                AddBytes (ref RPN, (short)(FalseRPN.Length + 7));
+                            else AddBytes (ref RPN, (short)(FalseRPN.Length + 3));
                             
-                            if (Ranges.Count == 3) {
-                                for (int j = 0; j < RangeRPN3.Length; j++) {
-                                    RPN.Add (RangeRPN3[j]);
+                            if (IfArgs.Count == 3) {
+                                for (int j = 0; j < FalseRPN.Length; j++) {
+                                    RPN.Add (FalseRPN[j]);
                                 }
                                 RPN.Add (25);
                                 RPN.Add (0x08);
@@ -363,14 +362,14 @@ namespace Docs.Excel {
                             }
 
                             RPN.Add (34);
-                            RPN.Add ((byte)Ranges.Count);
-                            RPN.Add ((byte)0x01);
-                            RPN.Add ((byte)0x00);
+                            RPN.Add ((byte)IfArgs.Count);
+                            RPN.Add (0x01);
+                            RPN.Add (0x00);
                             i = i + IfArguments.Length + 3;
                             continue;
                         }
 
-                        string ArgumentsText = CorollaryFormula (Formula, i + Operand.Length);
+                        string ArgumentsText = GetBracketContent (Formula, i + Operand.Length);
                         RPN.AddRange ( 
                                 Parse (ArgumentsText, WSheet, 
                                 Functions.GetFunction(Operand), out FuncArgumentsCount)
@@ -384,7 +383,7 @@ namespace Docs.Excel {
                         
 
                         bool IsAttrSum = false;
-                        Function FuncSUM = Functions.GetFunction ((short)4);
+                        Function FuncSUM = Functions.GetFunction (4);
                         if (Operand.ToUpper() == FuncSUM.LocalName | Operand.ToUpper() == FuncSUM.Name){
                             if(FuncArgumentsCount == 1){
                                 RPN.Add(25);
@@ -475,14 +474,14 @@ namespace Docs.Excel {
                     
                     else {
 
-                        char PriorityChar = '\0';
+                        char PrevChar = '\0';
                         char NextChar = '\0';
 
                         if (Formula.Length > (i + Operand.Length)) {
                             if (Formula [i + Operand.Length] == ':') {
 
                                 if (i - 1 > 0) {
-                                    PriorityChar = Formula [i - 1];
+                                    PrevChar = Formula [i - 1];
                                 }
 
                                 for (int j = i + Operand.Length; j < Formula.Length; j++) {
@@ -501,14 +500,14 @@ namespace Docs.Excel {
                             }
                             else {
                                 if (i - 1 > 0) {
-                                    PriorityChar = Formula[i - 1];
+                                    PrevChar = Formula[i - 1];
                                 }
                                 NextChar = Formula[i + Operand.Length];
                             }
                         }
                         else {                            
                             if (i - 1 > 0) {
-                                PriorityChar = Formula[i - 1];
+                                PrevChar = Formula[i - 1];
                             }                            
                         }                                                                        
 
@@ -519,7 +518,7 @@ namespace Docs.Excel {
                         if (CellNames.Length == 2) {
                             if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[0]) || 
                                 WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[1])) {
-                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x09, PriorityChar, NextChar));
+                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x09, PrevChar, NextChar));
                                 RPN.Add (11);
                                 RPN.Add (0);
                                 IsDefName = true;
@@ -552,11 +551,11 @@ namespace Docs.Excel {
 
 
                         if (CellNames.Length == 2 && IsDefName == false) {
-                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x05, PriorityChar, NextChar));
+                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x05, PrevChar, NextChar));
                             AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [0].RowIndex));
                         }
                         else if (WSheet.ParentWbook.defineCellNameList.HasCellName(CellNames[0])){
-                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PriorityChar, NextChar));
+                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PrevChar, NextChar));
 
                             AddBytes (ref RPN, 
                                 Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex(CellNames[0])));
@@ -564,7 +563,7 @@ namespace Docs.Excel {
                             RPN.Add (0);
                         }
                         else {
-                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PriorityChar, NextChar));
+                            RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PrevChar, NextChar));
                             AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [0].RowIndex));
                         }
 
@@ -580,7 +579,7 @@ namespace Docs.Excel {
                                 RPN.Add ((byte)RelativeFlags [1]);
                             }
                             else if (WSheet.ParentWbook.defineCellNameList.HasCellName (CellNames[1])) {
-                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PriorityChar, NextChar));
+                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x03, PrevChar, NextChar));
 
                                 AddBytes (ref RPN,
                                     Convert.ToInt16 (WSheet.ParentWbook.defineCellNameList.GetIndex (CellNames[1])));
@@ -594,7 +593,7 @@ namespace Docs.Excel {
                                     RPN.Add ((byte)RelativeFlags[0]);
                                 }
                                 
-                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PriorityChar, NextChar));
+                                RPN.Add (GetIDOfRef (Func, ArgumentsCount, 0x04, PrevChar, NextChar));
 
                                 AddBytes (ref RPN, Convert.ToInt16 (CellAddresses [1].RowIndex));
 
@@ -1190,8 +1189,7 @@ namespace Docs.Excel {
                 }
             }
 
-            List<byte> FinishList = stack.Pop ();            
-            return FinishList.ToArray ();
+            return stack.Pop ().ToArray ();
         }
 
         #endregion
@@ -1329,8 +1327,7 @@ namespace Docs.Excel {
                                     Texts [j] = Convert.ToString (ResultStack.Pop (), numinfo);
                                 }
                             }
-                            string str = Texts [1] + Texts [0];
-                            ResultStack.Push (str);
+                            ResultStack.Push (Texts [1] + Texts [0]);
                             break; 
 
                         #endregion
@@ -1573,13 +1570,13 @@ namespace Docs.Excel {
 						case 0x21://tFunc.
 						case 0x41://tFunc.
 						case 0x61://tFunc.
-							Int16 IDFunc1 = BitConverter.ToInt16 (RPN, i + 1);                         
-							byte ArgCount = Functions.GetFunction (IDFunc1).NumOfArgMax;
+							Int16 IDFunc = BitConverter.ToInt16 (RPN, i + 1);                         
+							byte ArgCount = Functions.GetFunction (IDFunc).NumOfArgMax;
                             object[] Args= new object [ArgCount];
 							for (int j = 0; j < ArgCount; ++j) {
                                 Args[j] = ResultStack.Pop ();
                             }
-                            Result = Functions.Calculate (IDFunc1, Args);
+                            Result = Functions.Calculate (IDFunc, Args);
                             ResultStack.Push (Result);							
 							
 							i = i + 2;
@@ -1590,26 +1587,26 @@ namespace Docs.Excel {
 						case 0x22://tFuncVar.
 						case 0x42://tFuncVar.
 						case 0x62://tFuncVar.
-							ArrayList stackBuf = new ArrayList ();
-							ArrayList Buffer = new ArrayList ();
+							ArrayList PoppedArgs = new ArrayList ();
+							ArrayList ArgValues = new ArrayList ();
 							for (int j = 0; j < RPN [i + 1]; ++j) {
-								stackBuf.Add (ResultStack.Pop ());
+								PoppedArgs.Add (ResultStack.Pop ());
 							}
 							Int16 IDFuncVar = BitConverter.ToInt16 (RPN, i + 2);
-							for (int j = 0; j < stackBuf.Count; j++) {
-								if (Functions.Is2DRef (stackBuf[j])) {
-									_2DRef RangeRefvar = (_2DRef)stackBuf [j];
+							for (int j = 0; j < PoppedArgs.Count; j++) {
+								if (Functions.Is2DRef (PoppedArgs[j])) {
+									_2DRef RangeRefvar = (_2DRef)PoppedArgs [j];
 									for (int y = 0; y < RangeRefvar.Count; y++) {
-										Buffer.Add (RangeRefvar [y]);
+										ArgValues.Add (RangeRefvar [y]);
 									}
 								}
 								else {
-									Buffer.Add (stackBuf[j]);
+									ArgValues.Add (PoppedArgs[j]);
 								}
 							}
 
-							Args = new object [Buffer.Count];
-							Buffer.CopyTo (Args);
+							Args = new object [ArgValues.Count];
+							ArgValues.CopyTo (Args);
 							Result = Functions.Calculate (IDFuncVar, Args);
 							ResultStack.Push (Result);
 							
@@ -2539,18 +2536,18 @@ namespace Docs.Excel {
 			return Formula;
 		}
 		
-		private static string CorollaryFormula(string Formula, int StartInd) {
+		private static string GetBracketContent(string Formula, int StartInd) {
 			byte BracketDepth = 0;			
-			string JuncFormula = "";
+			string Content = "";
 			for(int i = StartInd; i<Formula.Length; i++) {
 				if(Formula[i] == '(') BracketDepth++;
 				if(Formula[i] == ')') BracketDepth--;
 				if(BracketDepth == 0) {
-					JuncFormula = Formula.Substring(StartInd + 1, i - StartInd - 1);
+					Content = Formula.Substring(StartInd + 1, i - StartInd - 1);
 					break;
 				}
 			}
-			return JuncFormula;
+			return Content;
 		}
 
 		private static byte GetIDOfRef (Function Func, byte Count, byte Type, char LeftChar, char RightChar) {
@@ -2584,11 +2581,11 @@ namespace Docs.Excel {
 			byte IDOfRef;
 			byte[] result;
 			if(Type){
-				IDOfRef = (byte)0x0B ;
+				IDOfRef = 0x0B ;
 				result = new byte[9]; 
 			}
 			else{
-				IDOfRef = (byte)0x0A;
+				IDOfRef = 0x0A;
 				result = new byte[5];
 			}
 
@@ -2611,30 +2608,30 @@ namespace Docs.Excel {
 		}
 
 		private static byte[] GetIDOf3DRef (byte[] RPN, short IndRef) {			
-			byte CountID;
-			byte[] SupbookBytes;			
+			byte Ref3dID;
+			byte[] IndRefBytes;			
 			byte[] NewRPN = new byte[RPN.Length + 2];			
 			string IDHex = string.Format ("{0:X}", RPN[0]);			
 			char[] IDChar = IDHex.ToCharArray ();			
 			RPN.CopyTo (NewRPN, 2);
 
 			switch(IDChar[0]) {
-				case '2': CountID = 0x30; break;
-				case '4': CountID = 0x50; break;
-				case '6': CountID = 0x70; break;
+				case '2': Ref3dID = 0x30; break;
+				case '4': Ref3dID = 0x50; break;
+				case '6': Ref3dID = 0x70; break;
 				default: throw new Exception ("Incorrect ID of tRef. ID == " + IDChar[0]);
 			}
 			
-			if(IDChar[1] == '4') CountID = (byte)(CountID + 0x0A);
-			else if(IDChar[1] == '5') CountID = (byte)(CountID + 0x0B);
+			if(IDChar[1] == '4') Ref3dID = (byte)(Ref3dID + 0x0A);
+			else if(IDChar[1] == '5') Ref3dID = (byte)(Ref3dID + 0x0B);
 			else {
 				throw new Exception ("Incorrect ID of tRef. ID == " + IDChar[0]);
 			}
 			
-			NewRPN[0] = CountID;
-			SupbookBytes = BitConverter.GetBytes (IndRef);
+			NewRPN[0] = Ref3dID;
+			IndRefBytes = BitConverter.GetBytes (IndRef);
 			for(byte k = 1; k < 3; k++) {
-				NewRPN[k] = SupbookBytes[k - 1];
+				NewRPN[k] = IndRefBytes[k - 1];
 			}			
 			return NewRPN;
 		}
@@ -2680,26 +2677,26 @@ namespace Docs.Excel {
 				new byte[] { 0x03, 0x04 }, 
 				new byte[] { 0x08, 0x0C, 0x0A, 0x0B, 0x0E, 0x09, 0x0D }
 			};
-			List<byte> TempList = new List<byte> ();
+			List<byte> Popped = new List<byte> ();
 			if (stack.Count > 0) {
 				while (stack.Count > 0) {
 					if (stack.Peek () == 0x15 && !CloseBracket) break;
 					OperatorID = stack.Pop ();
-					TempList.Add (OperatorID);
+					Popped.Add (OperatorID);
 					if (OperatorID == 0x17 || OperatorID == 0x15) break;
 				}
 
 				for (int i = 0; i < PriorityGroups.Length; i++) {
 					for (int j = 0; j < PriorityGroups[i].Length; j++) {
-						for (int k = 0; k < TempList.Count; k++) {
-							if (PriorityGroups[i][j] == TempList[k]) {
-								RPN.Add (TempList[k]);
+						for (int k = 0; k < Popped.Count; k++) {
+							if (PriorityGroups[i][j] == Popped[k]) {
+								RPN.Add (Popped[k]);
 							}
 						}
 					}
 				}
-				int op = TempList.Count - 1;
-				if (op >= 0 && TempList[op] == 0x15) RPN.Add (0x15);
+				int Last = Popped.Count - 1;
+				if (Last >= 0 && Popped[Last] == 0x15) RPN.Add (0x15);
 			}
 		}
 

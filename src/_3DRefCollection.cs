@@ -114,7 +114,7 @@ namespace Docs.Excel {
             // The sheet count of the workbook's own supbook changes once, whatever the refs.
             for (int Loop = 0; Loop < SupBookList.Count; Loop++) {
                 Supbook Supbook = SupBookList[Loop];
-                if (Supbook.OwnWorkbook == 0x0401) {
+                if (Supbook.OwnWorkbook == Supbook.INTERNAL_REFERENCES) {
                     Supbook.NumberOfSheets += ReplasementValue;
                     SupBookList[Loop] = Supbook;
                 }
@@ -200,8 +200,7 @@ namespace Docs.Excel {
             for (int i = 0; i < SupBookList.Count; i++)
                 SupBookList[i].WriteTo (writer);
 
-            ExternSheet myExternSheet = new ExternSheet (ExternSheetList);
-            myExternSheet.WriteTo (writer);
+            new ExternSheet (ExternSheetList).WriteTo (writer);
         }
     }
 }
