@@ -47,12 +47,12 @@ namespace Docs.Excel
 
             rc4 = new RC4(CryptoKeyDigest);
             
-            byte[] decryptedVerifierHash = rc4.Encode(filePass.encryptedVerifier);
-            byte[] decryptedVerifierHashHash = rc4.Encode(filePass.encryptedVerifierHash);
+            byte[] decryptedVerifier = rc4.Encode(filePass.encryptedVerifier);
+            byte[] decryptedVerifierHash = rc4.Encode(filePass.encryptedVerifierHash);
 
-            CryptoKeyDigest = md5.ComputeHash(decryptedVerifierHash);
+            CryptoKeyDigest = md5.ComputeHash(decryptedVerifier);
          
-            return KeyEquals(decryptedVerifierHashHash, CryptoKeyDigest);
+            return KeyEquals(decryptedVerifierHash, CryptoKeyDigest);
         }
 
         private bool KeyEquals(byte[] key1, byte[] key2)
