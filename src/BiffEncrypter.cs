@@ -57,9 +57,9 @@ namespace Docs.Excel
 			{
 			MD5 md5 = MD5.Create();
 			// Five key bytes followed by four zero bytes, hashed to seed the stream for block 0.
-			byte[] encryptedKey = new byte[9];
-			Array.Copy(cryptoKey.CryptoKey, encryptedKey, 5);
-			byte[] hash = md5.ComputeHash(encryptedKey);
+			byte[] blockKey = new byte[9];
+			Array.Copy(cryptoKey.CryptoKey, blockKey, 5);
+			byte[] hash = md5.ComputeHash(blockKey);
 
 			rc4 = new RC4(hash);
 
