@@ -53,7 +53,7 @@ namespace Docs.Excel
                     ushort count = reader.ReadUInt16();
 
                     byte flags = reader.ReadByte();
-                    bool wideChars = (flags & 1) == 0;
+                    bool compressedChars = (flags & 1) == 0;
                     bool extText = (flags & 4) != 0;
                     bool richString = (flags & 8) != 0;
                     ushort RichRunsCount = 0;
@@ -77,10 +77,10 @@ namespace Docs.Excel
                             ContinueRecord record = new ContinueRecord(continueBiff);
                             dataStream = record.GetDataStream();
                             reader = new BinaryReader(dataStream);
-                            wideChars = (reader.ReadByte() & 1) == 0;
+                            compressedChars = (reader.ReadByte() & 1) == 0;
                         }
 
-                        if (wideChars)
+                        if (compressedChars)
                         {
                             str += Convert.ToChar(reader.ReadByte());
                         }
