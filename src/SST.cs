@@ -125,7 +125,7 @@ namespace Docs.Excel
 							if (div==0 && mod!=0) index--;
 							}
 						}
-					else return (int)stringList.Values[index];
+					else return stringList.Values[index];
 					}
 				else if (result>0)
 					{
