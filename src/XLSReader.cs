@@ -101,7 +101,7 @@ namespace Docs.Excel
 
 					if(mainBof.Type.Equals(TypeBOF.WorkbookGlobals))
 					{
-						while(biff.Id!=0x000A)
+						while(biff.Id!=(short)RecordTypes.EOF)
 						{
 							biff=new GenericBiff(workbookStream);
 							if(IsDecrypt==true)
@@ -112,7 +112,7 @@ namespace Docs.Excel
 							switch(biff.Id)
 							{
 									//FORMAT
-								case 0x041E://RecordType.Format+SpecialRecords.FormatBase:
+								case (short)TypeofRecord.Format:
 									Format format=FormatReader.Read(biff);
 									targetWB.Formats.AddFormat(format);
 									break;
@@ -124,7 +124,7 @@ namespace Docs.Excel
 									break;
 
 									//SST
-								case 0x00FC://RecordType.SST+SpecialRecords.SSTBase:
+								case Record.SST:
 									
 									targetWB.Sst=SSTReader.ReadSST(biff,IsDecrypt ? decrypter.DecryptContinues(workbookStream) : workbookStream,targetWB.Fonts,targetWB);
 									break;
@@ -143,7 +143,7 @@ namespace Docs.Excel
 									break;
 
 									//FILEPASS
-								case 0x002f://RecordType.FilePass+SpecialRecords.FilePassBase:
+								case (short)RecordTypes.FilePass:
 									FilePassRecord FilePass=new FilePassRecord(biff);
 									decrypter=new BiffDecrypter(FilePass,targetWB.password);
 
@@ -185,7 +185,7 @@ namespace Docs.Excel
 									break;
 
 									//Location NameTable
-								case 0x0018://RecordType.LoctNameTable+SpecialRecords.LocNameTableBase:
+								case (short)RecordTypes.NAME:
 									refCellName=new CellName(biff,targetWB._3DRefs);
 
 									if(refCellName.worksheetInd>=0)
@@ -227,7 +227,7 @@ namespace Docs.Excel
 							decrypter.Skip(20);
 						}
 
-						while (biff.Id!=0x000A)
+						while (biff.Id!=(short)RecordTypes.EOF)
 						{
 							biff=new GenericBiff(workbookStream);
 							if(IsDecrypt==true)
@@ -248,7 +248,7 @@ namespace Docs.Excel
 											biff=decrypter.Decrypt(biff);
 										}
 									}
-									while(biff.Id!=0x000A);
+									while(biff.Id!=(short)RecordTypes.EOF);
 									biff.Id=0;
 									break;
 
@@ -329,14 +329,14 @@ namespace Docs.Excel
 									break;
 
 									//Horizontal Page Break
-								case 0x001B://RecordType.HorizontalPageBreaks+SpecialRecords.HorizontalPageBreaksBase:
+								case (short)Biff8RecordType.HPAGEBREAK:
 									
 									Worksheet._HorizontalPageBreaks.AddRange(
 										PageBreakReader.ReadHorizontalPageBreaks(biff));
 									break;
 
 									//Vertical Page Break
-								case 0x001A://RecordType.VerticalPageBreaks+SpecialRecords.VerticalPageBreaksBase:
+								case (short)Biff8RecordType.VPAGEBREAK:
 
 									
 									Worksheet._VerticalPageBreaks.AddRange(
@@ -344,21 +344,21 @@ namespace Docs.Excel
 									break;
 
 									//Header
-								case 0x0014://RecordType.Header+SpecialRecords.HeaderBase:
+								case (short)TypeofRecord.Header:
 									
 									if(biff.Length>0)
 										Worksheet._Header=new ExcelHeaderFooter(Worksheet,biff);
 									break;
 
 									//Footer
-								case 0x0015://RecordType.Footer+SpecialRecords.FooterBase:
+								case (short)TypeofRecord.Footer:
 									
 									if(biff.Length>0)
 										Worksheet._Footer=new ExcelHeaderFooter(Worksheet,biff);
 									break;
 
 									//Row
-								case 0x0208://RecordType.Row+SpecialRecords.RowBase:
+								case Record.Row:
 
 									ExcelRow Row=new ExcelRow(biff,Worksheet,targetWB.XfTable);
 									if(Row.RowIndex < 64)
@@ -555,7 +555,7 @@ namespace Docs.Excel
 									break;
 
 									//Merger Cells
-								case 0x00E5://RecordType.MergedCells+SpecialRecords.MergedCellsBase:
+								case (short)BiffIdRecords.MERGEDCELLS:
 									
 									MergedExcelCellsCollection mergeRef=new MergedExcelCellsCollection(biff);
 
