@@ -103,7 +103,7 @@ namespace Docs.Excel {
 
 			//ワークシートごとにワークシートストリームを書き出し
             int rowIndex, cellCount;
-            long EndOfRow, BeginOfDBCell;
+            long blockStart, offsetBase;
             DBCell dbc;
             ExcelRow[] rs;
             BasicExcelCell c;
@@ -160,10 +160,10 @@ namespace Docs.Excel {
                     rs = ws.Rows.GetRows();
                     for (int j = 0; j < ws.DBCells.Count; j++) {
                         dbc = ws.DBCells[j];
-                        EndOfRow = w.BaseStream.Position;
+                        blockStart = w.BaseStream.Position;
                         // 20 is the size of one ROW record, so the first offset is measured from
                         // the end of the block's first ROW record.
-                        BeginOfDBCell = EndOfRow + 20;
+                        offsetBase = blockStart + 20;
                         int count = dbc.ArrayOffsets.Length;
                         for (int k = rowIndex; k < rowIndex + count; k++) {
                             RowWriter.Write(w, rs[k]);
@@ -172,8 +172,8 @@ namespace Docs.Excel {
                             // Each entry is the distance from the previous row's cell data, or for
                             // the first row from the end of the first ROW record, to this row's
                             // first cell.
-                            dbc.ArrayOffsets[k] = (short)(w.BaseStream.Position - BeginOfDBCell);
-                            BeginOfDBCell = w.BaseStream.Position;
+                            dbc.ArrayOffsets[k] = (short)(w.BaseStream.Position - offsetBase);
+                            offsetBase = w.BaseStream.Position;
                             BasicExcelCell[] cells = rs[rowIndex++].GetCells();
                             cellCount = cells.Length;
                             for (int cellIndex = 0; cellIndex < cellCount; cellIndex++) {
@@ -187,7 +187,7 @@ namespace Docs.Excel {
                         }
                         // The distance from the block's first ROW record to the DBCELL that
                         // follows it.
-                        dbc.FirstRowOffset = (int)(w.BaseStream.Position - EndOfRow);
+                        dbc.FirstRowOffset = (int)(w.BaseStream.Position - blockStart);
                         w.WritePended((int)w.BaseStream.Position);
                         ws.DBCells[j].WriteTo(w);
                         workbook.OnProgress(blockProgress);
