@@ -209,8 +209,8 @@ namespace Docs.Excel {
 			}
             //@512バイト単位に切り上げ、最低でも4096バイトになるようにサイズを調整
 			if (mst.Length % Sector.SECTOR_SIZE != 0L) {
-                int r = ((int)mst.Length / Sector.SECTOR_SIZE);
-                mst.SetLength(Sector.SECTOR_SIZE * (r + 1));
+                int sectorCount = ((int)mst.Length / Sector.SECTOR_SIZE);
+                mst.SetLength(Sector.SECTOR_SIZE * (sectorCount + 1));
 			}
 			if (mst.Length < 0x1000) {
                 mst.SetLength(4096);
