@@ -10,7 +10,7 @@ namespace Docs.Excel
         public BasicProperties BasicPropers;
         public string BoolError;
         public byte FlagError; 
-        private byte Buffer;
+        private byte Value;
         
         /// <summary>
         /// Constructor of a structure.
@@ -25,9 +25,9 @@ namespace Docs.Excel
                 BasicPropers = new BasicProperties(reader);           
                 // The value byte comes before the flag byte. Flag 0 makes the value a boolean: 1
                 // gives "true" and anything else "false". Any other flag makes it an error code.
-                Buffer = reader.ReadByte();
+                Value = reader.ReadByte();
                 FlagError = reader.ReadByte();
-                BoolError = ErrorType.GetTypeError(Buffer, FlagError);      
+                BoolError = ErrorType.GetTypeError(Value, FlagError);      
             }
             catch (Exception ex)
             {
