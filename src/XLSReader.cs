@@ -206,7 +206,7 @@ namespace Docs.Excel
 							if (workbookStream.Position >= dPart)
 							{
 								dPart += dPart;
-								targetWB.OnProgress( (float)1 );
+								targetWB.OnProgress( 1 );
 							}
 						}
 					}	
@@ -586,7 +586,7 @@ namespace Docs.Excel
 							if (workbookStream.Position >= dPart)
 							{
 								dPart += dPart;
-								targetWB.OnProgress( (float)1 );
+								targetWB.OnProgress( 1 );
 							}
 						}
 						if (targetWB._Worksheets.Count == 3)
@@ -612,7 +612,7 @@ namespace Docs.Excel
 				}
 			}
 			targetWB.RecountFormulas();
-			targetWB.OnProgress((float)3 );
+			targetWB.OnProgress(3 );
 
 			for(int ii=0 ; ii<targetWB.defineCellNameList.Count ; ii++)
 			{
@@ -641,7 +641,7 @@ namespace Docs.Excel
 					else targetWB._Worksheets[i].Rows[hlink.FirstRow].Cells[hlink.FirstCol].Hyperlink._Description=hlink.Description;
 				}
 			}
-			targetWB.OnProgress( (float)2 );
+			targetWB.OnProgress( 2 );
 			targetWB.OnProgress(100 - targetWB.progressing);
 			targetWB.Sst=null;
 			//Close stream.
