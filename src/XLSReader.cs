@@ -270,7 +270,7 @@ namespace Docs.Excel
 								case 0x0063://RecordType.ObjProtect+SpecialRecords.ObjProtectBase:
 									
 									byte[] data=biff.Data;
-									if(data[0]==(byte)1)
+									if(data[0]==1)
 									{
 										Worksheet._ProtectedSheet.Objects=false;
 									}
@@ -280,7 +280,7 @@ namespace Docs.Excel
 								case 0x00DD://RecordType.ScenarioProtect+SpecialRecords.ScenarioProtectBase:
 									
 									data=biff.Data;
-									if(data[0]==(byte)1)
+									if(data[0]==1)
 									{
 										Worksheet._ProtectedSheet.Scenarios=false;
 									}
@@ -289,7 +289,7 @@ namespace Docs.Excel
 									//Feature Header: sheet protection options
 								case 0x0867:
 
-									if(biff.Data[12]==(byte)2)
+									if(biff.Data[12]==2)
 									{
 										Worksheet._ProtectedSheet.SetProtection(biff);
 									}
