@@ -514,11 +514,11 @@ namespace Docs.Excel
 									int cfIndLabelSST=lbl.BasicProperts.XfIndex;
 									int rowIndLabelSST=lbl.BasicProperts.RowIndex;
 									int colIndLabelSST=lbl.BasicProperts.ColumnIndex;
-									object pval="";
+									object emptyValue="";
 
 									if(rowIndLabelSST < 64)
 									{
-										BasicExcelCell cellLabel=new BasicExcelCell(targetWB.XfTable[cfIndLabelSST],pval,Worksheet,rowIndLabelSST,colIndLabelSST);
+										BasicExcelCell cellLabel=new BasicExcelCell(targetWB.XfTable[cfIndLabelSST],emptyValue,Worksheet,rowIndLabelSST,colIndLabelSST);
 
 										if(targetWB.Sst.RichStringList[lbl.IndSST].IsRichString==false)
 										{
