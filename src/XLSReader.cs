@@ -255,15 +255,15 @@ namespace Docs.Excel
 									//Protect
 								case 0x0012://RecordType.Protect+SpecialRecords.ProtectBase:
 									
-									Protect Protect=new Protect(biff);
-									Worksheet._ProtectedSheet.IsProtected=Protect.protect;
+									Protect protectRecord=new Protect(biff);
+									Worksheet._ProtectedSheet.IsProtected=protectRecord.protect;
 									break;
 
 									//Password
 								case 0x0013://RecordType.Password+SpecialRecords.PasswordBase:
 							
-									Password PasswordHash=new Password(biff);
-									Worksheet._ProtectedSheet.SetHashPassword(PasswordHash.hash);
+									Password passwordRecord=new Password(biff);
+									Worksheet._ProtectedSheet.SetHashPassword(passwordRecord.hash);
 									break;
 
 									//Object Protect
