@@ -29,10 +29,10 @@ namespace Docs.Excel
 		/// <summary>
 		/// Create EncryptedVerifierHash.
 		/// </summary>
-		private byte[] CreateEncryptedVerifierHash(byte[] encryptedVerifier)
+		private byte[] CreateEncryptedVerifierHash(byte[] verifier)
 			{
 			MD5 md5 = MD5.Create();
-			return md5.ComputeHash(encryptedVerifier);
+			return md5.ComputeHash(verifier);
 			}
 
 		/// <summary>
