@@ -183,7 +183,7 @@ namespace Docs.Excel {
     }
 
     /// <summary>
-    /// Порождается при попытке получить доступ к __com1__ по неправильному индексу index.
+    /// Порождается при попытке получить доступ к ExcelColumn по неправильному индексу index.
     /// </summary>
     class ExcelColumnIndexException : ExcelIndexException {
         /// <summary>
@@ -219,7 +219,7 @@ namespace Docs.Excel {
     }
 
     /// <summary>
-    /// Порождаается при попытки обращения к __com1__ по неправильному индексу index.
+    /// Порождаается при попытки обращения к ExcelRow по неправильному индексу index.
     /// </summary>
     class ExcelRowIndexException : ExcelIndexException {
         /// <summary>
@@ -237,7 +237,7 @@ namespace Docs.Excel {
     }
 
     ///<summary>
-    /// Порождается при попытке получения доступа к __com1__ по неправильному индексу index.
+    /// Порождается при попытке получения доступа к ExcelWorksheet по неправильному индексу index.
     ///</summary>
     class ExcelWorksheetIndexException : ExcelIndexException {
         /// <summary>
