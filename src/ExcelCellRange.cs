@@ -7,7 +7,7 @@ namespace Docs.Excel {
      * column has already been filled before the constructor is called */
 
     /// <summary>
-    /// Denotes a specific interval in a worksheet; allows users to access class __com1__.
+    /// Denotes a specific interval in a worksheet; allows users to access class ExcelCell.
     /// </summary>
     public class ExcelCellRange {
         // Instance variables
@@ -138,7 +138,7 @@ namespace Docs.Excel {
 
         //Properties
         /// <summary>
-        /// Returns __com1__. 
+        /// Returns ExcelCell. 
         /// </summary>
         public ExcelCell this [int Index] {
             get {

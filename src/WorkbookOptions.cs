@@ -2,7 +2,7 @@ using System;
 using System.Text;
 namespace Docs.Excel {
     /// <summary>
-    /// Опции для __com1__.
+    /// Опции для ExcelWorkbook.
     /// </summary>
     public class WorkbookOptions {
         private ExcelWorkbook _ParentWorkbook;
