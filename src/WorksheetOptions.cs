@@ -237,7 +237,7 @@ namespace Docs.Excel
         }
 
         /// <summary>
-        /// Read-only. In the shown code it is set only by the constructors.
+        /// Read-only. The field is set by the constructors and by the readers for a hidden sheet.
         /// </summary>
         public bool IsHidden
         {
