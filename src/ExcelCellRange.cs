@@ -13,11 +13,11 @@ namespace Docs.Excel {
         // Instance variables
         private SortedList<int, BasicExcelCell> ExcelCells;
         /// <summary>
-        /// One type serves both rows and columns. With IsRow, RowIndex is the row and the indexer
-        /// takes a column. Otherwise RowIndex holds the column and the indexer takes a row.
+        /// One type serves both rows and columns. With IsRow, RangeIndex is the row and the indexer
+        /// takes a column. Otherwise RangeIndex holds the column and the indexer takes a row.
         /// </summary>
         private ExcelWorksheet worksheet;
-        private int RowIndex;
+        private int RangeIndex;
         private ExcelStyle Style;
         private bool IsRow;
 
@@ -25,10 +25,10 @@ namespace Docs.Excel {
         /// Ripped constructor that creaetes either a row or column --
         /// to specify this ROW or COL must be passed in as rowFlag.
         /// </summary>
-        internal ExcelCellRange (ExcelWorksheet worksheet, ExcelStyle style, int rowIndex, SortedList<int, BasicExcelCell> cells, bool rowFlag) {
+        internal ExcelCellRange (ExcelWorksheet worksheet, ExcelStyle style, int rangeIndex, SortedList<int, BasicExcelCell> cells, bool rowFlag) {
             this.worksheet = worksheet;
             Style = style;
-            RowIndex = rowIndex;
+            RangeIndex = rangeIndex;
             IsRow = rowFlag;
             ExcelCells = cells;
         }
@@ -157,7 +157,7 @@ namespace Docs.Excel {
                     }
                 }
 
-                List<BasicExcelCell> Value = new List<BasicExcelCell> ();
+                List<BasicExcelCell> cells = new List<BasicExcelCell> ();
                 if (ExcelCells.ContainsKey (Index)) {
                     // A merged cell returns every cell of its merged area, row by row: a 2×2 merge
                     // yields 4 cells.
@@ -168,32 +168,32 @@ namespace Docs.Excel {
                         int lastColumn = ExcelCells[Index].MergedCells.LastColumn;
                         for (int RowLoop = firstRow; RowLoop <= lastRow; RowLoop++) {
                             for (int ColumnLoop = firstColumn; ColumnLoop <= lastColumn; ColumnLoop++) {
-                                Value.Add (worksheet.Rows[RowLoop][ColumnLoop]);
+                                cells.Add (worksheet.Rows[RowLoop][ColumnLoop]);
                             }
                         }
                     }
                     else {
-                        Value.Add (ExcelCells[Index]);
+                        cells.Add (ExcelCells[Index]);
                     }
-                    return new ExcelCell (worksheet, Value);
+                    return new ExcelCell (worksheet, cells);
                 }
                 // A missing cell is created with the range style and merged with the column's
                 // style in row mode, or the row's style in column mode.
                 BasicExcelCell cell;
                 if (IsRow) {
-                    cell = new BasicExcelCell (Style, worksheet, RowIndex, Index);
+                    cell = new BasicExcelCell (Style, worksheet, RangeIndex, Index);
                     MergedStyle (cell._CellStyle, worksheet.ColumnWidths.GetColumnDescriptor (Index).columnStyle);
                     // The new cell is stored in the worksheet, so reading a missing index adds a
                     // cell to the sheet.
-                    worksheet.Rows[RowIndex][Index] = cell;
+                    worksheet.Rows[RangeIndex][Index] = cell;
                 }
                 else {
-                    cell = new BasicExcelCell (Style, worksheet, Index, RowIndex);
+                    cell = new BasicExcelCell (Style, worksheet, Index, RangeIndex);
                     MergedStyle (cell._CellStyle, worksheet._Rows[Index].style);
-                    worksheet.Rows[Index][RowIndex] = cell;
+                    worksheet.Rows[Index][RangeIndex] = cell;
                 }
-                Value.Add (cell);
-                return new ExcelCell (worksheet, Value);
+                cells.Add (cell);
+                return new ExcelCell (worksheet, cells);
             }
 
             set {
