@@ -133,13 +133,13 @@ namespace Docs.Excel
 							this.cells[i * columnCount].Style.Borders.LeftLineStyle = LineStyle;
 							this.cells[i * columnCount].Style.Borders.LeftLineColor = LineColor;
 						}
-						// bottomEnd is reused as the offset of the last column. For a 3x3 block the
-						// right edge is 2, 5 and 8.
-						bottomEnd = columnCount - 1;
+						// Offset of the last column in each row. For a 3x3 block the right edge is 2,
+						// 5 and 8.
+						int lastColumnOffset = columnCount - 1;
 						for (int i = 0; i < rowCount; i++)
 						{
-							this.cells[bottomEnd + i * columnCount].Style.Borders.RightLineStyle = LineStyle;
-							this.cells[bottomEnd + i * columnCount].Style.Borders.RightLineColor = LineColor;
+							this.cells[lastColumnOffset + i * columnCount].Style.Borders.RightLineStyle = LineStyle;
+							this.cells[lastColumnOffset + i * columnCount].Style.Borders.RightLineColor = LineColor;
 						}
 					}
 					if ((MultipleBorders & TypeOfMultipleBorders.Top) == TypeOfMultipleBorders.Top)
