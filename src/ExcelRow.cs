@@ -380,8 +380,8 @@ namespace Docs.Excel
 			{
 				// Every existing cell gets this same RowStyle instance.
 				style = new RowStyle(value, this);
-				BasicExcelCell[] cellMass = GetCells();
-				foreach(BasicExcelCell cell in cellMass)
+				BasicExcelCell[] cellList = GetCells();
+				foreach(BasicExcelCell cell in cellList)
 				cell._CellStyle = style;
 			}
 		}
@@ -392,8 +392,8 @@ namespace Docs.Excel
 			{
 			get
 				{
-				BasicExcelCell[] cellMass=GetCells();
-				foreach (BasicExcelCell cell in cellMass)
+				BasicExcelCell[] cellList=GetCells();
+				foreach (BasicExcelCell cell in cellList)
 					{
 					// A row with no cells counts as empty.
 					if (!cell.Style.IsDefaultStyle || !cell.IsEmpty || cell.IsMerged) return false;

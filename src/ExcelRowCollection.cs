@@ -78,8 +78,8 @@ namespace Docs.Excel
 					row.RowIndex--;
 					Rows[row.RowIndex] = row;
 					Rows.Remove(row.RowIndex+1);
-					BasicExcelCell[] cellMass = row.GetCells();
-					foreach(BasicExcelCell cell in cellMass)
+					BasicExcelCell[] rowCells = row.GetCells();
+					foreach(BasicExcelCell cell in rowCells)
 						cell._CellIndex.RowIndex -= 1;
 					}
 				}
@@ -88,8 +88,8 @@ namespace Docs.Excel
 			// after renumbering.
 			foreach(ExcelRow row in snapshot)
 				{
-				BasicExcelCell[] cellMass = row.GetCells();
-				foreach(BasicExcelCell cell in cellMass)
+				BasicExcelCell[] rowCells = row.GetCells();
+				foreach(BasicExcelCell cell in rowCells)
 					{
 					if(cell.IsFormula)
 					{
@@ -112,22 +112,22 @@ namespace Docs.Excel
 			ExcelRow sentRow = Rows[RowIndex];
 			for(int i=RowIndex+1; i<=positionIndex; i++)
 			{
-				BasicExcelCell[] cellMass = this[i].GetCells();
-				for(int j=0; j<cellMass.Length; j++)
+				BasicExcelCell[] rowCells = this[i].GetCells();
+				for(int j=0; j<rowCells.Length; j++)
 				{
-					cellMass[j]._CellIndex.RowIndex -= 1;
-					cellMass[j].ResetReference();
+					rowCells[j]._CellIndex.RowIndex -= 1;
+					rowCells[j].ResetReference();
 				}
 				Rows[i].RowIndex--;
 				Rows[Rows[i].RowIndex] = Rows[i];
 			}
 			for(int i=RowIndex-1; i>=positionIndex; i--)
 			{
-				BasicExcelCell[] cellMass = this[i].GetCells();
-				for(int j=0; j<cellMass.Length; j++)
+				BasicExcelCell[] rowCells = this[i].GetCells();
+				for(int j=0; j<rowCells.Length; j++)
 				{
-					cellMass[j]._CellIndex.RowIndex += 1;
-					cellMass[j].ResetReference();
+					rowCells[j]._CellIndex.RowIndex += 1;
+					rowCells[j].ResetReference();
 				}
 				Rows[i].RowIndex++;
 				Rows[Rows[i].RowIndex] = Rows[i];
@@ -189,8 +189,8 @@ namespace Docs.Excel
 
 			foreach(ExcelRow row in snapshot)
 			{
-				BasicExcelCell[] cellMass = row.GetCells();
-				foreach(BasicExcelCell cell in cellMass)
+				BasicExcelCell[] rowCells = row.GetCells();
+				foreach(BasicExcelCell cell in rowCells)
 				{
 					// References are shifted only after all rows are renumbered.
 					if(cell.IsFormula)
@@ -251,18 +251,18 @@ namespace Docs.Excel
 		/// <returns>List of rows.</returns>
 		public ExcelRow[] GetRows()
 			{
-			ExcelRow[] tmp=new ExcelRow[Rows.Count];
-			Rows.Values.CopyTo(tmp, 0);
-			return tmp;
+			ExcelRow[] rows=new ExcelRow[Rows.Count];
+			Rows.Values.CopyTo(rows, 0);
+			return rows;
 			}
 
 		private SortedList<int,ExcelRow> GetIndexedRows()
 		{
 			SortedList<int,ExcelRow> rows = new SortedList<int, ExcelRow>();
-			ExcelRow[] rowsMass = GetRows();
-			for(int i=0; i<rowsMass.Length; i++)
+			ExcelRow[] rowArray = GetRows();
+			for(int i=0; i<rowArray.Length; i++)
 			{
-				rows.Add(rowsMass[i].Index, rowsMass[i]);
+				rows.Add(rowArray[i].Index, rowArray[i]);
 			}
 			return rows;
 		}
@@ -302,9 +302,9 @@ namespace Docs.Excel
 			{
 			get
 				{
-				ExcelRow[] rowsMass=GetRows();
-				if (rowsMass.Length==0) return 0;
-				return rowsMass[0].RowIndex;
+				ExcelRow[] rows=GetRows();
+				if (rows.Length==0) return 0;
+				return rows[0].RowIndex;
 				}
 			}
 		/// <summary>
@@ -314,9 +314,9 @@ namespace Docs.Excel
 			{
 			get
 				{
-				ExcelRow[] rowsMass=GetRows();
-				if (rowsMass.Length==0) return 0;
-				int lastRow=rowsMass[rowsMass.Length-1].RowIndex;
+				ExcelRow[] rows=GetRows();
+				if (rows.Length==0) return 0;
+				int lastRow=rows[rows.Length-1].RowIndex;
 				return ++lastRow;
 				}
 			}
@@ -327,10 +327,10 @@ namespace Docs.Excel
 			{
 			get
 				{
-				ExcelRow[] rowsMass=GetRows();
-				if (rowsMass.Length==0) return 0;
-				int result=rowsMass[0].FirstCellIndex;
-				foreach (ExcelRow row in rowsMass)
+				ExcelRow[] rows=GetRows();
+				if (rows.Length==0) return 0;
+				int result=rows[0].FirstCellIndex;
+				foreach (ExcelRow row in rows)
 					{
 					// Rows without cells report 0 and pull the minimum to 0.
 					if (row.FirstCellIndex<result) result=row.FirstCellIndex;
@@ -346,8 +346,8 @@ namespace Docs.Excel
 			get
 				{
 				int result=0;
-				ExcelRow[] rowsMass=GetRows();
-				foreach (ExcelRow row in rowsMass)
+				ExcelRow[] rows=GetRows();
+				foreach (ExcelRow row in rows)
 					{
 					// Exclusive, as in ExcelRow.LastCellIndex.
 					if (row.LastCellIndex>result) result=row.LastCellIndex;
