@@ -50,9 +50,9 @@ namespace Docs.Excel
 			
 			foreach(ExcelRow row in rows)
 			{
-				BasicExcelCell[] tempRow = row.GetCells();
+				BasicExcelCell[] rowCells = row.GetCells();
 
-				foreach(BasicExcelCell cell in tempRow)
+				foreach(BasicExcelCell cell in rowCells)
 				{
 					// Only rows that actually hold a cell in this column contribute.
 					if(cell._CellIndex.ColumnIndex == ColumnIndex)
@@ -116,9 +116,9 @@ namespace Docs.Excel
 			
 				foreach(ExcelRow row in rows)
 				{
-					BasicExcelCell[] tempRow = row.GetCells();
+					BasicExcelCell[] rowCells = row.GetCells();
 
-					foreach(BasicExcelCell cell in tempRow)
+					foreach(BasicExcelCell cell in rowCells)
 					{
 						if(cell._CellIndex.ColumnIndex == ColumnIndex)
 						{
