@@ -23,15 +23,12 @@ namespace Docs.Excel
 		/// </summary>
 		internal int GetSimpleIndex(string address)
 		{
-			int result;
 			if(address[0] < 'A' || address[0] > 'Z')
 			{
 				throw new ExcelColumnIndexException("The column index contains odd symbols.");
 			}
 
-			result = ExcelColumn.ColumNameToIndex(address);
-			
-			return result;	
+			return ExcelColumn.ColumNameToIndex(address);
 		}
 
 		/// <summary>
