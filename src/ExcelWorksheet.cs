@@ -236,8 +236,7 @@ namespace Docs.Excel
 
         public MemoryStream WriteHTML(Encoding encoding)
         {
-            byte[] outByteMass = encoding.GetBytes(WriteHTML());
-            return new MemoryStream(outByteMass);
+            return new MemoryStream(encoding.GetBytes(WriteHTML()));
         }
 
         public string WriteHTML()
