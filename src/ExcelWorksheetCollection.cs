@@ -29,12 +29,12 @@ namespace Docs.Excel
                 {
                     throw new ExcelWorksheetIndexException("Can't get worksheet names. The worksheet collection is empty.");
                 }
-                string[] strArr = new string[Worksheets.Count];
+                string[] names = new string[Worksheets.Count];
                 for (int i = 0; i < Worksheets.Count; ++i)
                 {
-                    strArr[i] = Worksheets[i].Name;
+                    names[i] = Worksheets[i].Name;
                 }
-                return strArr;
+                return names;
             }
         }
 
@@ -107,11 +107,11 @@ namespace Docs.Excel
 
         internal int GetIndex(string Name)
         {
-            byte retVal = 0;
+            byte index = 0;
             foreach (ExcelWorksheet es in Worksheets)
             {
-                if (es._Name == Name) return retVal;
-                retVal++;
+                if (es._Name == Name) return index;
+                index++;
             }
             return -1;
         }
