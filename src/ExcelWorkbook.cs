@@ -870,7 +870,7 @@ namespace Docs.Excel
         {
             // j stops 8 characters before the end, so j + 7 never runs past the array, and lines
             // of 8 characters or fewer never match.
-            for (int i = line.Length - 8, j = 0; j < i; j++)
+            for (int end = line.Length - 8, j = 0; j < end; j++)
             {
                 if (line[j] == 'c' &&
                     line[j + 1] == 'h' &&
@@ -885,10 +885,10 @@ namespace Docs.Excel
                     for (int m = j + 8; m < line.Length; m++)
                         if (line[m] == '"')
                         {
-                            char[] t = new char[m - (j + 8)];
-                            for (int b = 0; b < t.Length; b++)
-                                t[b] = line[b + j + 8];
-                            return new string(t);
+                            char[] charset = new char[m - (j + 8)];
+                            for (int b = 0; b < charset.Length; b++)
+                                charset[b] = line[b + j + 8];
+                            return new string(charset);
                         }
                 }
                 else if (line[j] == 'b' &&
