@@ -17,11 +17,11 @@ namespace Docs.Excel
             fatTable = new List<int>();
         }
 
-        public FatTable(CompoundFile CompoundFile)
+        public FatTable(CompoundFile compoundFile)
         {
 
-            XlsHeader header = CompoundFile.Header;
-            SectorCollection sectorCollection = CompoundFile.Sectors;
+            XlsHeader header = compoundFile.Header;
+            SectorCollection sectorCollection = compoundFile.Sectors;
             DifTable sectorDif = null;
 
             fatTable = new List<int>();
@@ -30,7 +30,7 @@ namespace Docs.Excel
             if (header.sectDif > 0)
             {
                 FatSectNumbers = FatSectInHead;
-                sectorDif = new DifTable(CompoundFile);
+                sectorDif = new DifTable(compoundFile);
             }
             //Fat numbers on header
             for (int i = 0; i < FatSectNumbers; i++)
@@ -111,30 +111,30 @@ namespace Docs.Excel
 
         public MemoryStream GetStream()
         {
-            int CountRecordsToWrite = Count * 4;
-            MemoryStream retStrm = new MemoryStream(CountRecordsToWrite);
-            BinaryWriter bwriter = new BinaryWriter(retStrm);
+            int byteCount = Count * 4;
+            MemoryStream stream = new MemoryStream(byteCount);
+            BinaryWriter writer = new BinaryWriter(stream);
 
             for (int i = 0; i < fatTable.Count; i++)
             {
-                bwriter.Write(fatTable[i]);
+                writer.Write(fatTable[i]);
             }
 
             //round to sector length 
-            if (retStrm.Length % Sector.SECTOR_SIZE != 0)
+            if (stream.Length % Sector.SECTOR_SIZE != 0)
             {
-                int countOfSector = CountRecordsToWrite / Sector.SECTOR_SIZE;
-                retStrm.SetLength(Sector.SECTOR_SIZE * (countOfSector + 1));
+                int countOfSector = byteCount / Sector.SECTOR_SIZE;
+                stream.SetLength(Sector.SECTOR_SIZE * (countOfSector + 1));
             }
 
             //Filling free sectors
-            for (int i = CountRecordsToWrite; i < retStrm.Length; i++)
+            for (int i = byteCount; i < stream.Length; i++)
             {
-                retStrm.WriteByte(0xFF);
+                stream.WriteByte(0xFF);
             }
 
-            retStrm.Position = 0;
-            return retStrm;
+            stream.Position = 0;
+            return stream;
         }
     }
 }
