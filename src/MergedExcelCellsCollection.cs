@@ -80,9 +80,9 @@ namespace Docs.Excel
         public void AddMergedCells(MergedExcelCells MergedCell)
         {
             bool IsNew = true;
-            foreach (MergedExcelCells MC in MergedCells)
+            foreach (MergedExcelCells existing in MergedCells)
             {
-                if (MC.Equals(MergedCell))
+                if (existing.Equals(MergedCell))
                     IsNew = false;
             }
             if (IsNew == true)
@@ -110,12 +110,12 @@ namespace Docs.Excel
             // bound is narrowed to 16 bits when written.
             writer.NotCryptedWrite((Int16)(2 + RangeCount * 8));
             writer.Write(RangeCount);
-            foreach (MergedExcelCells Merged in MergedCells)
+            foreach (MergedExcelCells range in MergedCells)
             {
-                writer.Write((Int16)Merged.FirstRow);
-                writer.Write((Int16)Merged.LastRow);
-                writer.Write((Int16)Merged.FirstColumn);
-                writer.Write((Int16)Merged.LastColumn);
+                writer.Write((Int16)range.FirstRow);
+                writer.Write((Int16)range.LastRow);
+                writer.Write((Int16)range.FirstColumn);
+                writer.Write((Int16)range.LastColumn);
             }
         }
 	}  
