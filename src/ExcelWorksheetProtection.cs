@@ -124,18 +124,18 @@ namespace Docs.Excel
         /// </summary>
         private string GetHashPassword(string protectPassword)
         {
-            byte[] asciiReps = System.Text.Encoding.UTF8.GetBytes(protectPassword);
+            byte[] passwordBytes = System.Text.Encoding.UTF8.GetBytes(protectPassword);
             int hash = 0;
-            if (asciiReps.Length > 0)
+            if (passwordBytes.Length > 0)
             {
-                int tempIndex = asciiReps.Length;
-                while (tempIndex-- > 0)
+                int index = passwordBytes.Length;
+                while (index-- > 0)
                 {
-                    hash = (((hash >> 14) & 1) | (hash << 1) & 0x7fff) ^ asciiReps[tempIndex];
+                    hash = (((hash >> 14) & 1) | (hash << 1) & 0x7fff) ^ passwordBytes[index];
                 }
                 // The loop keeps the hash within 15 bits, so after the final XOR the result fits
                 // in 16 bits and never exceeds four hex digits.
-                hash = (((hash >> 14) & 0x01) | ((hash << 1) & 0x7fff)) ^ asciiReps.Length ^ 0xCE4B;
+                hash = (((hash >> 14) & 0x01) | ((hash << 1) & 0x7fff)) ^ passwordBytes.Length ^ 0xCE4B;
             }
             return hash.ToString("X");
         }
