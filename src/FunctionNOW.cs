@@ -37,9 +37,9 @@ namespace Docs.Excel
 			double serial, timeOfDay;
 			double seconds = 0.00;
 			DateTime now = DateTime.Now;
-			// The date part is built by FunctionDATE from day, month and year, in that order.
+			// The date part is built by FunctionDATE from year, month and day, in that order.
 			serial = Convert.ToDouble(
-				new FunctionDATE(locationId).Calculate(now.Day, now.Month, now.Year));
+				new FunctionDATE(locationId).Calculate(now.Year, now.Month, now.Day));
 			// Seconds since midnight.
 			seconds+=now.Hour*3600;
 			seconds+=now.Minute*60;

@@ -189,6 +189,14 @@ namespace Docs.Excel.Tests
         }
 
         [Fact]
+        public void NowGivesTheSerialOfToday()
+        {
+            DateTime today = DateTime.Today;
+            Assert.Equal(Convert.ToDouble(Calc(string.Format("=DATE({0};{1};{2})", today.Year, today.Month, today.Day))),
+                Convert.ToDouble(Calc("=INT(NOW())")));
+        }
+
+        [Fact]
         public void DollarUsesTheCurrencyFormatOfTheCulture()
         {
             CultureInfo culture = CultureInfo.CurrentCulture;
